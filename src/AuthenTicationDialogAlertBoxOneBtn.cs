@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Uses the base layout unchanged.
+/// </summary>
+public class AuthenTicationDialogAlertBoxOneBtn : AuthenTicationDialogAlertBoxBase {
+
+ 
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Uses the base layout unchanged.
+/// </summary>
+public class AuthenTicationDialogAlertBoxThreeBtn : AuthenTicationDialogAlertBoxBase {
+
+}

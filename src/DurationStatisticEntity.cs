@@ -1,0 +1,7 @@
+internal class DurationStatisticEntity : StatisticEntity
+{
+    public DurationStatisticEntity(string pageId, long duration)
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using QYIVGUIMessageDefine;
+using QYIVGTimeSeries;
+
+namespace IVG
+{
+    public interface IVGModuleInterface
+    {
+        void ShutDown();
+    }
+}

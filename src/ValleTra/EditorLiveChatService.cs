@@ -1,0 +1,10 @@
+namespace ValleTra
+{
+    internal class EditorLiveChatService:LiveChatService
+    {
+        public EditorLiveChatService()
+        {
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace ValleTra
+{
+    /// <summary>
+    /// Shared flag, false until something sets it.
+    /// </summary>
+    class GlobalStatistic
+    {
+        public static bool isInSandboxMenuAnimate = false;
+    }    
+}
