@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine's Camera: its settings as state, Camera.main, and a pinhole projection for screen points and rays.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public int cullingMask { get; set; } = -1;
+        public float depth { get; set; }
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
+
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+
+        float Focal => pixelHeight * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var p = transform.InverseTransformDirection(position - transform.position);
+            if (orthographic) return new Vector3(pixelWidth * 0.5f + p.x * pixelHeight * 0.5f / orthographicSize, pixelHeight * 0.5f + p.y * pixelHeight * 0.5f / orthographicSize, p.z);
+            float z = p.z == 0f ? 1e-6f : p.z;
+            return new Vector3(pixelWidth * 0.5f + p.x * Focal / z, pixelHeight * 0.5f + p.y * Focal / z, p.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            var local = new Vector3((position.x - pixelWidth * 0.5f) * position.z / Focal, (position.y - pixelHeight * 0.5f) * position.z / Focal, position.z);
+            return transform.position + transform.TransformDirection(local);
+        }
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            var dir = new Vector3(position.x - pixelWidth * 0.5f, position.y - pixelHeight * 0.5f, Focal);
+            return new Ray(transform.position, transform.TransformDirection(dir.normalized));
+        }
+        public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
+    }
+}

@@ -1,0 +1,84 @@
+// Stand-in for the Unity engine's physics: colliders as components, and rays that hit the object the host aims at (Physics.aimTarget).
+using System;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+    }
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+    }
+    public class MeshCollider : Collider
+    {
+        public bool convex { get; set; }
+    }
+    public class Rigidbody : Component
+    {
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; set; }
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Vector2 textureCoord { get; set; }
+        public Transform transform => collider?.transform;
+        public Rigidbody rigidbody => collider?.attachedRigidbody;
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int IgnoreRaycastLayer = 4;
+        public const int AllLayers = -1;
+
+        /// <summary>The object the gaze or laser points at, set by the host; a ray hits it when it or a parent has an enabled collider in the ray's layers.</summary>
+        public static GameObject aimTarget { get; set; }
+
+        static bool Hit(Ray ray, float maxDistance, int layerMask, out RaycastHit hit)
+        {
+            hit = default;
+            var target = aimTarget;
+            if (target == null || !target.activeInHierarchy) return false;
+            Collider col = null;
+            for (var t = target.transform; t != null && col == null; t = t.parent)
+            {
+                var c = t.GetComponent<Collider>();
+                if (c != null && c.enabled) col = c;
+            }
+            if (col == null || (layerMask & (1 << col.gameObject.layer)) == 0) return false;
+            var pos = target.transform.position;
+            float d = Math.Max(0f, Vector3.Dot(pos - ray.origin, ray.direction));
+            d = Math.Min(d, maxDistance);
+            hit = new RaycastHit { collider = col, point = ray.origin + ray.direction * d, normal = -ray.direction, distance = d };
+            return true;
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Hit(ray, maxDistance, layerMask, out _);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) => Hit(ray, maxDistance, layerMask, out hitInfo);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Hit(new Ray(origin, direction), maxDistance, layerMask, out hitInfo);
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Hit(ray, maxDistance, layerMask, out var h) ? new[] { h } : new RaycastHit[0];
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            if (results.Length == 0 || !Hit(ray, maxDistance, layerMask, out var h)) return 0;
+            results[0] = h;
+            return 1;
+        }
+    }
+}
