@@ -1,5 +1,5 @@
 using ValleTra.YKUI;
-using ValleTra.YKUI.VerifyAccountManner;
+using static ValleTra.YKUI.VerifyAccountManner;
 using System;
 
 /// <summary>

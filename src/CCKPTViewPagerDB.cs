@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Cached state of one card list: the latest server response plus an index-aligned list of every

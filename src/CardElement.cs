@@ -9,9 +9,8 @@ using ValleTra;
 using ValleTra.YKUI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using ValleTra.Tools;
 using ValleTra.VideoModule;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class CardElement : MonoBehaviour
 {

@@ -1,8 +1,3 @@
-using ValleTra.Protocol;
-using ValleTra.Serializer;
-using ValleTra.Payment;
-using ValleTra.Payment.Values;
-using ValleTra.Payment.CashierValueData;
 
 
 public class CashierCDProtect

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using UIEffectTools_QY;
 using VRStandardAssets.Menu;
+using ValleTra.GALDELOR;
 
 /// <summary>
 /// Builds the button components at runtime because the prefab holds only images and colliders.

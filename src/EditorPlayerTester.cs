@@ -1,7 +1,7 @@
 using LitJson;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System.Collections.Generic;
 using UnityEngine;
 using brariVio.EditorPlayer;

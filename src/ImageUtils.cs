@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 
 using ValleTra;
-using ValleTra.VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 
 /// <summary>
 /// Builds poster urls with size suffixes, derives cache keys from them, and checks the local image

@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 
 using Eppy;
-using Game.CommonConfig;
 using IVG;
 using IVG.Protocol.Origin;
 using ValleTra;

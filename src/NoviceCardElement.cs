@@ -1,4 +1,3 @@
-using dordator.unity;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;

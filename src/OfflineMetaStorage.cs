@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 
 /// <summary>

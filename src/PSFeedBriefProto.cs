@@ -1,6 +1,6 @@
 using UnityEngine;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Square adapter over one card item of a recommendation feed; the feed-level fields feed the

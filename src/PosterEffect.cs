@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using VRStandardAssets.Shooting;
 using ValleTra;
 /// <summary>
 /// 实现海报上浮的功能

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using LitJson;
 using ValleTra;
 using VRThreadPool;

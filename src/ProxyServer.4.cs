@@ -4,7 +4,7 @@ using UnityEngine;
 using System.IO;
 using Eppy;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public partial class ProxyServer : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Eppy;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using VRThreadPool;
 

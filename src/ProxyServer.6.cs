@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using Eppy;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public partial class ProxyServer : MonoBehaviour
 {

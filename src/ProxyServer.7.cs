@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 
 using VRThreadPool;

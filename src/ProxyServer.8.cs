@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Object = UnityEngine.Object;
 using ValleTra;
 using ValleTra.VideoModule;

@@ -1,31 +1,17 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Common;
 using ValleTra;
-using ValleTra.Plugin;
 using Eppy;
 using System;
 using System.Text;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using PsDynamic;
-using VRPingback;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
 using HVR;
 using LitJson;
 using Newtonsoft.Json;
 using ValleTra.ClientAsset;
-using ValleTra.Coupon;
-using ValleTra.IVR.Patch;
-using ValleTra.PlayHistory;
-using ValleTra.Library;
-using ValleTra.DordatorVideo.Models;
-using ValleTra.Reserve;
-using ValleTra.Tencent;
-using ValleTra.Users;
-using ValleTra.UserInfo;
-using ValleTra.VENdpi;
-using ValleTra.Yunos.Plugin;
 using System.Linq;
 
 public partial class ProxyServer : MonoBehaviour

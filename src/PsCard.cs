@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 
 /// <summary>

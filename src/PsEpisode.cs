@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Eppy;
 
 public class PsEpisode

@@ -1,7 +1,7 @@
 using System;
 
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Description:剧集视频项

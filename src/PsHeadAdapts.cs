@@ -1,4 +1,4 @@
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 /// <summary>
 /// Snapshot of trending search words, stamped with the time it was built.
 /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Description: 点赞数

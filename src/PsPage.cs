@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 
 /// <summary>

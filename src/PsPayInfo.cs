@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Globalization;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class PsPayInfo
 {

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 [Serializable]
 public class PsPersonInfo

@@ -1,6 +1,6 @@
 using UnityEngine;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Square adapter over a playlist entry. Many fields the feed square carries have no source here

@@ -1,7 +1,7 @@
 using System;
 using LitJson;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Description: 搜索结果item

@@ -1,6 +1,6 @@
 using System;
 
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class PsSportTags
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 
 /// <summary>

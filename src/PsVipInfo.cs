@@ -1,5 +1,5 @@
 using System;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class PsVipInfo
 {

@@ -1,6 +1,6 @@
 using System;
 using ValleTra.YKUI;
-using ValleTra.LoginService;
+using static ValleTra.LoginService;
 
 /// <summary>
 /// This adapts the user info request callbacks to optional delegates. Each callback does nothing if

@@ -1,4 +1,3 @@
-using ValleTra.YKProtocol;
 using System.Collections.Generic;
 using ValleTra.YKUI;
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class SearchHistoryStorage
 {

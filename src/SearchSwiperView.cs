@@ -1,4 +1,3 @@
-using AssetBundles;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;

@@ -1,9 +1,10 @@
 using ValleTra.YKUI;
-using ValleTra.SlideView;
+using static ValleTra.SlideView;
 using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra;
 
 /// <summary>
 /// Root of the secondary swipe screen; finds its parts by child path and switches between titled

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ValleTra.YKUI;
-using ValleTra.SlideView;
+using static ValleTra.SlideView;
+using ValleTra;
 
 /// <summary>
 /// One page of the slide view; owns at most one pooled card layout at a time and refills its cards

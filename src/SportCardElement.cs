@@ -2,7 +2,7 @@ using DG.Tweening;
 using Eppy;
 using Newtonsoft.Json;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.YKUI;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.YKUI;
 using UnityEngine;
 using VRStandardAssets.Menu;

@@ -1,6 +1,6 @@
 using Eppy;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,6 @@
 using ValleTra;
 using UnityEngine;
+using ValleTra.YKUI;
 
 /// <summary>
 /// One of the two pages in the slide view; it spawns a pooled module prefab and fills its card

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using LitJson;
 using Newtonsoft.Json.Linq;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.YKUI;
 using UnityEngine;
 using VRStandardAssets.Menu;

@@ -1,4 +1,4 @@
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UIEffectTools_QY;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,9 @@
 using Newtonsoft.Json;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.Utils;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;
-using VRDebug = VRLOG.VRLog;
 
 /// <summary>
 /// Only holds a background and content root for the list; no filling logic is attached here.

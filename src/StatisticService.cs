@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ValleTra;
-using ReportData;
 using UnityEngine;
 
 public abstract class StatisticService : VRService

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using ValleTra;
-using ValleTra.LongYuan;
 using LitJson;
 using System.IO;
 

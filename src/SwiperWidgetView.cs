@@ -1,9 +1,7 @@
-using UIBinder;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using YKControl;
 
 /// <summary>
 /// Carousel container with previous and next pages, a close button and a scroll bar.

@@ -1,7 +1,6 @@
 using System;
 using VRStandardAssets.Menu;
 using UnityEngine;
-using ValleTra.UIExtension;
 
 
 public class Toggle3D : MonoBehaviour{

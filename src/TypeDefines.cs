@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 using ValleTra;
-using ValleTra.VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 
 /// <summary>
 /// The steps of the cashier flow are grouped as VIP, video and cancel-dialog steps. The values are

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using ValleTra;
 using ValleTra.YKUI;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Shows the first marketing image from the proxy server, records one view per display and one

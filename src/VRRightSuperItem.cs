@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VRDebug = VRLOG.VRLog;
 
 
 public class VRRightSuperItem : MonoBehaviour

@@ -1,10 +1,8 @@
-using UIBinder;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using YKControl;
 
 using DG.Tweening;
 /// <summary>

@@ -2,7 +2,6 @@ using DG.Tweening;
 using galriLia;
 using Newtonsoft.Json.Linq;
 using ValleTra;
-using ValleTra.Protocol;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;

@@ -3,10 +3,8 @@ using ValleTra.YKUI;
 using UnityEngine;
 using brariVio;
 using Eppy;
-using iValleTra_SDK;
 using Newtonsoft.Json;
-using DordatorVideo;
-using SimpleJSON;
+using static ValleTra.DordatorVideo;
 
 public class VideoWaterMark : VideoWaterMarkBase
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ValleTra;
-using ValleTra.Yk;
 using ValleTra.YKUI;
 using UnityEngine;
 

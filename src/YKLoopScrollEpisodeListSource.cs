@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ValleTra.VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 
 /// <summary>
 /// Supplies download tasks by index to the looping scroll list. SetEpisodeList must be called

@@ -1,4 +1,3 @@
-using YkComponent;
 using UnityEngine;
 
 public class YKVideoInteractiveGameObjectData : MonoBehaviour

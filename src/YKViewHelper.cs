@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
+using ValleTra.GALDELOR;
 
 /// <summary>
 /// Static helpers for menu views: find or add components, colliders and VR interaction, switch

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AOT;
-using LA;
 using ValleTra;
 using UnityEngine;
 using brariVio;

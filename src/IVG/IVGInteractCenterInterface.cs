@@ -1,7 +1,7 @@
 using IVG.Protocol;
 using LibDordatorPlayerTypes;
-using QYIVGInitModule;
-using QYIVGUIMessageDefine;
+using static IVG.QYIVGInitModule;
+using static IVG.QYIVGUIMessageDefine;
 using System;
 
 namespace IVG

@@ -1,4 +1,4 @@
-using ValleTra.TimerService;
+using static ValleTra.TimerService;
 using System;
 
 namespace IVG

@@ -1,5 +1,4 @@
-using QYIVGUIMessageDefine;
-using QYIVGTimeSeries;
+using static IVG.QYIVGUIMessageDefine;
 
 namespace IVG
 {

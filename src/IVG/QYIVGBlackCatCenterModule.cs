@@ -5,10 +5,8 @@ using Eppy;
 using IVG.Protocol;
 using IVG.Protocol.Origin;
 using ValleTra;
-using ValleTra.DordatorLogin;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.YKUI;
-using ValleTra.YKUniTMP;
 using UnityEngine;
 
 namespace IVG

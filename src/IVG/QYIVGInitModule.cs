@@ -1,5 +1,5 @@
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System;
 
 namespace IVG

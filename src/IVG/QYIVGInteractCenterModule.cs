@@ -10,7 +10,7 @@ using UnityEngine.Video;
 using System.Runtime.InteropServices;
 using IVG.Protocol;
 using IVG;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Newtonsoft.Json.Serialization;
 using DORDATOR.Interactive;
 using galriLia;

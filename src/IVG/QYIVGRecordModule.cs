@@ -1,6 +1,6 @@
 using System;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace IVG
 {

@@ -4,8 +4,8 @@ using IVG.Protocol;
 using IVG.Protocol.Origin;
 using Newtonsoft.Json;
 using ValleTra;
-using ValleTra.WebClientService;
-using ValleTra.DordatorVideo;
+using static ValleTra.WebClientService;
+using static ValleTra.DordatorVideo;
 namespace IVG
 {
 	public class QYIVGScriptModule: IVGModuleInterface

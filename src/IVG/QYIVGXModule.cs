@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using IVG.Protocol;
 using IVG.Protocol.Origin;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 
 namespace IVG

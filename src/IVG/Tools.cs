@@ -1,5 +1,4 @@
 using DG.Tweening;
-using QYIVGController;
 using UnityEngine;
 using UnityEngine.UI;
 using Image = UnityEngine.UI.Image;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DordatorNet;
-using ValleTra.LoginService;
-using ValleTra.DordatorVideo;
+using static ValleTra.LoginService;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 using VRThreadPool;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ValleTra
 {
     using DataProxy;
-    using DordatorVideo;
+    using static ValleTra.DordatorVideo;
 
     /// <summary>
     /// Maps video metadata to entitlement and sports classifications.

@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using DORDATOR.LanlaRio;
 using HVR.QvHttp;
-using LanlaRioToken;
 using LitJson;
 using HVR;
 using System.Timers;

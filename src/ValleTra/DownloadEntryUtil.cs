@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 
 
 namespace ValleTra

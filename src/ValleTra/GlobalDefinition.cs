@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using LitJson;
 using UnityEngine;
-using VRUnity;
 
 namespace ValleTra
 {

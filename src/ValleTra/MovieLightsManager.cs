@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ValleTra
 {
     using ValleTra.YKUI;
-    using DordatorVideo;
+    using static ValleTra.DordatorVideo;
     using System;
     using UnityEngine;
     using UnityEngine.UI;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Eppy;
 using brariVio;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using ValleTra.YKUI;
 

@@ -1,5 +1,5 @@
 using System;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using PosterMark;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using PosterMark;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra
 {

@@ -1,5 +1,5 @@
 using System;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using PosterMark;
 

@@ -1,7 +1,4 @@
-using Dordator.Zip;
 using ValleTra;
-using ValleTra.Common;
-using ValleTra.Rails;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

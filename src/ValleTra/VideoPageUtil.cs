@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ValleTra.KidMode.MicroDomain;
 using ValleTra.YKUI;
 using System;
 using System.Collections.Generic;

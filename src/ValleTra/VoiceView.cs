@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
-using VRStandardAssets.Common;
 using VRStandardAssets.Utils;
-using ValleTra.UI;
 using ValleTra.Utils;
 using ValleTra.YKUI;
 

@@ -1,4 +1,3 @@
-using ValleTra.Device;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValleTra.UI;
 using ValleTra.FSM;
 
 namespace ValleTra

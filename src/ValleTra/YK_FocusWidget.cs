@@ -1,7 +1,6 @@
 using UnityEngine;
 using VRStandardAssets.Menu;
 using DG.Tweening;
-using XLua;
 using UnityEngine.UI;
 
 namespace ValleTra

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using LuaInterface;
-using XLua;
 using VRStandardAssets.Utils;
 using ValleTra.VideoModule;
 using DG.Tweening;
 using ValleTra.YKUI;
-using BestHTTP.Examples;
 
 
 namespace ValleTra

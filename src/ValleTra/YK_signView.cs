@@ -3,6 +3,7 @@ using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra.GALDELOR;
 
 namespace ValleTra
 {

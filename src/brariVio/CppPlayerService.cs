@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System.Collections.Generic;
 using Passport;
 

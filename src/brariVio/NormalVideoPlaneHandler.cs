@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Common.Tools;
 using ValleTra.YKUI;
 using ValleTra;
 using UnityEngine.Video;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValleTra;
 using System;
-using iValleTra_SDK;
 
 namespace brariVio
 {

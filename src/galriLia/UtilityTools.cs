@@ -1,4 +1,3 @@
-using ValleTra.Toolkits;
 using ValleTra;
 using System;
 using System.IO.Compression;
@@ -7,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace galriLia
 {

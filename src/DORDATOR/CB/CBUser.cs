@@ -1,5 +1,5 @@
 using ValleTra;
-using ValleTra.LoginService;
+using static ValleTra.LoginService;
 using Newtonsoft.Json;
 using Eppy;
 

@@ -6,10 +6,9 @@ using Eppy;
 using DORDATOR.Interactive;
 
 using ValleTra;
-using ValleTra.IvgVideo;
-using ValleTra.LoginService;
+using static ValleTra.LoginService;
 using VRThreadPool;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace DORDATOR.Interactive
 {

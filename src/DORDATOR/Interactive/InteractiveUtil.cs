@@ -1,8 +1,7 @@
 using DORDATOR.Interactive;
 
 using ValleTra;
-using ValleTra.IvgVideo;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 using UnityEngine;
 

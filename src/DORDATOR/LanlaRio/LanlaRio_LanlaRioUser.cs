@@ -2,12 +2,9 @@ using System;
 using DORDATOR;
 using DORDATOR.LanlaRio;
 using ValleTra;
-using ValleTra.ChangeBalance;
-using ValleTra.LoginService;
-using ValleTra.LoginService.ThirdLogin;
-using ValleTra.Manager;
+using static ValleTra.LoginService;
 using VRThreadPool;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// 缓存数据

@@ -5,11 +5,9 @@ using Eppy;
 using DORDATOR.LiveChat;
 
 using ValleTra;
-using ValleTra.LoginService;
-using ValleTra.LoginService.ThirdLogin;
-using ValleTra.Manager;
+using static ValleTra.LoginService;
 using VRThreadPool;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace DORDATOR.LiveChat
 {

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using ValleTra;
-using ValleTra.YKUI.CashierCtrl;
+using static ValleTra.YKUI.CashierCtrl;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValleTra.YKUI.CashierCtrl;
+using static ValleTra.YKUI.CashierCtrl;
 using UnityEngine;
 using UnityEngine.UI;
 

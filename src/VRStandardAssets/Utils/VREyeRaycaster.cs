@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ValleTra;
 using System.Collections;
 using UnityEngine.UI;
-using Lib;
 
 namespace VRStandardAssets.Utils
 {

@@ -1,7 +1,7 @@
 namespace ValleTra.ClientAsset
 {
     using System.Collections.Generic;
-    using DordatorVideo;
+    using static ValleTra.DordatorVideo;
 
     /// <summary>
     /// Resource list data from the server: packaged resources in mAssets and extra per-module

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using System.IO;
 using UnityEngine.SceneManagement;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra.ClientAsset
 {

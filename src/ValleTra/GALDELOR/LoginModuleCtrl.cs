@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using ValleTra.YKUI;
 
 namespace ValleTra.GALDELOR
 {

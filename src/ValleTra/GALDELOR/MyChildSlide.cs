@@ -1,5 +1,6 @@
 using ValleTra.GALDELOR;
 using UnityEngine;
+using ValleTra.YKUI;
 
 namespace ValleTra.GALDELOR
 {

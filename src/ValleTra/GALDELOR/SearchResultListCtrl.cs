@@ -6,7 +6,7 @@ using VRStandardAssets.Menu;
 using HVR.Tools;
 using VRStandardAssets.Utils;
 using DG.Tweening;
-using Data;
+using ValleTra.YKUI;
 
 namespace ValleTra.GALDELOR
 {

@@ -2,6 +2,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra.YKUI;
 
 namespace ValleTra.GALDELOR
 {

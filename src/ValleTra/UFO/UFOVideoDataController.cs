@@ -5,7 +5,6 @@ using VRThreadPool;
 using ValleTra;
 using ValleTra.LiveChatDefs;
 using Passport;
-using AOT;
 
 namespace ValleTra.UFO
 {

@@ -1,5 +1,5 @@
 using ValleTra;
-using brariVio.VideoStream;
+using static brariVio.VideoStream;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using brariVio.Tools;
-using ValleTra_User;
 using brariVio;
  
 namespace ValleTra.VideoModule

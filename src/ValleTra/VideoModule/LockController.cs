@@ -1,4 +1,4 @@
-using brariVio.VideoStream;
+using static brariVio.VideoStream;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,7 @@ using ValleTra;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;
-using Action = Newtonsoft.Json.Serialization.Action;
+using Action = System.Action;
 
 namespace ValleTra.VideoModule
 {

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using brariVio.Tools;
-using ValleTra_User;
 using brariVio;
-using brariVio.VideoDecode;
 
 namespace ValleTra.VideoModule
 {

@@ -1,7 +1,6 @@
 namespace ValleTra.VideoModule
 {
     using brariVio;
-    using ValleTra.YKDataService;
     using ValleTra.YKUI;
     using System.Collections.Generic;
     using UnityEngine;

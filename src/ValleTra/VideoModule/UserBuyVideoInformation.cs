@@ -1,6 +1,6 @@
 using brariVio;
 using LibDordatorPlayerTypes;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra.VideoModule
 {

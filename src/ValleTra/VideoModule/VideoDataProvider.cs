@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using brariVio;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Passport;
 using IVG;
 using IVG.Protocol;
-using ValleTra.Protocol.Video;
-using Google.ProtocolBuffers;
 using galriLia;
-using ValleTra.DevUtils;
 using ValleTra.YKUI;
-using ValleTra.YKUI.Pagedata;
 using ViewUtil = ValleTra.YKUI.ViewUtil;
 
 namespace ValleTra.VideoModule

@@ -1,8 +1,6 @@
 using System;
-using DebugTool;
 using brariVio;
 using ValleTra.YKUI;
-using ValleTra.YKUI.YKVideoFront;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;

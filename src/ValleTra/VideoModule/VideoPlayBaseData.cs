@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValleTra.VideoModule;
 using brariVio;
-using ValleTra_User;
 
 namespace ValleTra.VideoModule
 { 

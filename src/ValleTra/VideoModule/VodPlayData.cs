@@ -1,10 +1,7 @@
 using System;
-using ValleTra.Modules.VR.VRModel;
 using UnityEngine;
 using brariVio.Tools;
-using ValleTra_User;
 using brariVio;
-using brariVio.VideoDecode;
 
 namespace ValleTra.VideoModule
 {

@@ -1,5 +1,5 @@
 using ValleTra.YKUI;
-using Debug = ValleTra.Protocol.DordatorLog;
+using Debug = ValleTra.DordatorLog;
 using UnityEngine;
 using UnityEngine.UI;
 

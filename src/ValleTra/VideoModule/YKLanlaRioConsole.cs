@@ -1,8 +1,6 @@
-using ValleTra.Localization;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.VR;
 
 namespace ValleTra.VideoModule
 {

@@ -3,6 +3,7 @@ using brariVio;
 using Eppy;
 using ValleTra.YKUI;
 using ValleTra.VideoModule;
+using ValleTra.GALDELOR;
 
 
 namespace ValleTra.VideoModule

@@ -1,14 +1,4 @@
-using IVG.Core;
-using IVG.Core.Passport;
-using IVG.CTP.Service.Login;
 using IVG.Protocol;
-using IVG.Projection;
-using IVG.Tech.UnityEngine;
-using IVG.Utils;
-using IVG.VisualFramework;
-using ValleTra.GameModule;
-using ValleTra.YKPassportSdk;
-using ValleTra.YKService;
 using ValleTra.YKUI;
 using static ValleTra.YKUI.YKVideoPlayStatistic;
 using System.Collections.Generic;
@@ -315,11 +305,11 @@ namespace ValleTra.VideoModule
             }
 
             CommonBuyDialogStatus result = null;
-            DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, "authType:" + authType);
+            DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, "authType:" + authType);
             if (authType == AuthVideoVipType.Vip)
             {
                 result = this.mIsSportFlow ? this.CheckSportVipFlow() : this.CheckVRVipFlow();
-                DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, new object[]
+                DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, new object[]
                 {
                     "AuthVideoVipType.Vip",
                     result
@@ -337,7 +327,7 @@ namespace ValleTra.VideoModule
                     {
                         result = CheckVRPayFlow();
                     }
-                    DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Buy,IsSportFlow={0},ds={1}", this.mIsSportFlow, result));
+                    DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Buy,IsSportFlow={0},ds={1}", this.mIsSportFlow, result));
                 }
                 else
                 {
@@ -353,7 +343,7 @@ namespace ValleTra.VideoModule
                         {
                             result = this.CheckVRCouponFlow();
                         }
-                        DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Coupon{0},{1}", this.mIsSportFlow, result));
+                        DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Coupon{0},{1}", this.mIsSportFlow, result));
                     }
                 }
             }

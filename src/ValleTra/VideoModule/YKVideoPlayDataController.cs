@@ -1,7 +1,6 @@
 using System;
 using ValleTra.YKUI;
 using ValleTra.Debuger;
-using ValleTra.UIClass;
 
 //video play data controller
 namespace ValleTra.VideoModule{

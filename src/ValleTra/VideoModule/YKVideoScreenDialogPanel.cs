@@ -1,13 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dordator.PayModule;
-using ValleTra.SylevoStatistics;
-using ValleTra.SylevoVip;
-using ValleTra.SylevoVip.Purchase;
 using ValleTra.YKUI;
 using UIEffectTools_QY;
-using Unity.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;

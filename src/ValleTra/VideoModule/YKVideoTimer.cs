@@ -1,4 +1,3 @@
-using ValleTra.Scripts;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

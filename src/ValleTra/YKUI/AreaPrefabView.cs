@@ -1,11 +1,11 @@
 using Newtonsoft.Json;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using YK_LoginWork;
+using static ValleTra.YKUI.YK_LoginWork;
 using YK_Server;
 
 namespace ValleTra.YKUI

@@ -5,7 +5,6 @@ using VRStandardAssets.Menu;
 using ValleTra.VideoModule;
 using ICSharpCode.SharpZipLib.Zip;
 using ValleTra.YKUI.Voice;
-using ValleTra.DeCompress;
 using System.Collections;
 
 namespace ValleTra.YKUI

@@ -3,6 +3,7 @@ using VRStandardAssets.Menu;
 using UnityEngine.UI;
 using ValleTra.YKUI.Voice;
 using UIEffectTools_QY;
+using ValleTra.GALDELOR.Voice;
 
 namespace ValleTra.YKUI
 {

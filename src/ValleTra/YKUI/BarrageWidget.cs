@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using LitJson;
 using ValleTra;
 using ValleTra.LiveChatDefs;
-using ValleTra.TwoD;
-using ValleTra.TwoD.Icon;
 using UnityEngine;
 using UnityEngine.UI;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

@@ -2,8 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
-using ValleTra.Protocol;
-using ValleTra.Serializer;
 using System;
 
 namespace ValleTra.YKUI

@@ -1,7 +1,7 @@
 using ValleTra.YKUI;
 using System.Collections.Generic;
 using UnityEngine;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using VRStandardAssets.Menu;
 
 namespace ValleTra.YKUI

@@ -2,11 +2,9 @@ using System.Text;
 using UIEffectTools_QY;
 using UnityEngine;
 using UnityEngine.UI;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using VRStandardAssets.Menu;
 using YKLoopScrollRectFrameWork;
-using ValleTra.Services.Contents;
-using STCtrl = ValleTra.VideoModule.STCtrl;
 using System;
 
 namespace ValleTra.YKUI

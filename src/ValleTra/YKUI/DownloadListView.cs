@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using static VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using static VRStandardAssets.Utils.VRInput;
 
 namespace ValleTra.YKUI

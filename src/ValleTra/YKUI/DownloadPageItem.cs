@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using VideoDownloadService;
-using VRLog;
+using static ValleTra.VideoDownloadService;
 
 namespace ValleTra.YKUI
 {

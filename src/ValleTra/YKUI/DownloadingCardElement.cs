@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
 

@@ -1,11 +1,8 @@
 using Eppy;
 using EventMgr;
-using HighlightingSystem;
 using brariVio;
 using LitJson;
-using DordatorUtils;
-using DordatorVideo;
-using ValleTra.Tools;
+using static ValleTra.DordatorVideo;
 using ValleTra.VideoModule;
 using System;
 using System.Collections.Generic;
@@ -14,7 +11,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using VRStandardAssets.Utils.VRInput;
+using static VRStandardAssets.Utils.VRInput;
 
 namespace ValleTra.YKUI
 {

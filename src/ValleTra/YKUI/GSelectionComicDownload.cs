@@ -1,4 +1,4 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.YKUI;
 using System.Collections.Generic;
 using UnityEngine;

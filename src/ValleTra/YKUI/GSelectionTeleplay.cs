@@ -5,12 +5,8 @@ using UnityEngine;
 using VRStandardAssets.Utils;
 using static VRStandardAssets.Utils.VRInput;
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
-using DordatorLog = ValleTra.Record.DordatorLog;
+using DordatorLog = ValleTra.DordatorLog;
 using ArrowButton = ValleTra.YKUI.ArrowButton;
-using PsIvrMeta = DordatorVideo.PsIvrMeta;
-using VideoPlay = ValleTra.Play.VideoPlay;
-using MediaType = ValleTra.Play.MediaType;
 
 /* 电视剧的选集数据 */
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using LitJson;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;

@@ -1,4 +1,4 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -218,7 +218,7 @@ namespace ValleTra.YKUI
                 }
                 else
                 {
-                    new YKUI.Toast(YKPageType.HistoryPage).Show("删除失败，请检查网络后再试", false, ToastStyleEnum.Normal);
+                    new Toast(YKPageType.HistoryPage).Show("删除失败，请检查网络后再试", false, ToastStyleEnum.Normal);
                 }
             }
         }
@@ -592,7 +592,7 @@ namespace ValleTra.YKUI
         /// </summary>
         public void LoginSuccessfulExit(object param)
         {
-            new YKUI.Toast(YKPageType.HistoryPage).Show("正在为您同步播放历史", false, ToastStyleEnum.Normal);
+            new Toast(YKPageType.HistoryPage).Show("正在为您同步播放历史", false, ToastStyleEnum.Normal);
             PrepareData(false);
         }
         

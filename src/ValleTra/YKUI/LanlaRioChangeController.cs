@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 using ValleTra.VideoModule;
 using UnityEngine.UI;

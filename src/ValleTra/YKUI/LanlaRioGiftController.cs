@@ -1,10 +1,9 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 using ValleTra.VideoModule;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;
-using YK_Toast;
 
 namespace ValleTra.YKUI
 {

@@ -1,4 +1,4 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 using ValleTra.VideoModule;
 using UnityEngine.UI;

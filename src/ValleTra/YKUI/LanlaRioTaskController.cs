@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 using ValleTra.VideoModule;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;
-using YK_Toast;
 
 namespace ValleTra.YKUI
 {

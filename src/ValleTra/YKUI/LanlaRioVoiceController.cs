@@ -1,12 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValleTra.VideoModule;
-using ValleTra.UIClickFocus;
-using ValleTra.Service;
 using ValleTra.YKUI;
-using ValleTra.Exception;
-using ValleTra.Framework;
-using Debug = ValleTra.Protocol.DordatorLog;
+using Debug = ValleTra.DordatorLog;
 
 namespace ValleTra.YKUI
 {

@@ -1,4 +1,4 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using DORDATOR.LanlaRio;
 using VRStandardAssets.Menu;
 using UnityEngine;

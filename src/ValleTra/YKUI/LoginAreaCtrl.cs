@@ -7,10 +7,9 @@ using UnityEngine.Events;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
 using LitJson;
-using YK_LoginWork;
-using TMPro;
+using static ValleTra.YKUI.YK_LoginWork;
 using UnityEngine.Timeline;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra.YKUI
 {

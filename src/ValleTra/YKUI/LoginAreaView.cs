@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UI = UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using iDORDATOR.GameDataReport;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

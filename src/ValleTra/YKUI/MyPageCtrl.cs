@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using Passport;
 using DORDATOR.LanlaRio;
+using ValleTra.GALDELOR;
 namespace ValleTra.YKUI
 {
 	public class MyPageCtrl : YKBaseView, YKLoginManage.IYKLogin, IMyPageBaseCard, VerifyAccountManner.IVerifyAccountManner

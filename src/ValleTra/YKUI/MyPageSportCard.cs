@@ -4,10 +4,9 @@ using UI = UnityEngine.UI;
 using Passport;
 using System;
 
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using iDORDATOR.GameDataReport;
 
 namespace ValleTra.YKUI
 {

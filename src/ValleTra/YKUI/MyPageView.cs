@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using UI = UnityEngine.UI;
-using iDORDATOR.GameDataReport;
 using VRStandardAssets.Menu;
 
 namespace ValleTra.YKUI

@@ -3,7 +3,6 @@ using UnityEngine;
 using UI = UnityEngine.UI;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using iDORDATOR.GameDataReport;
 
 namespace ValleTra.YKUI
 {

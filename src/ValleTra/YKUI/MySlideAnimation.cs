@@ -2,6 +2,7 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using VRStandardAssets.Utils;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

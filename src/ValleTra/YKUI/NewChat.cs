@@ -2,12 +2,9 @@ using DG.Tweening;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ValleTra.Loader;
 using VRStandardAssets.Menu;
 using ValleTra.YKUI;
-using ValleTra.Module;
 using Newtonsoft.Json;
-using DordatorMediaSDK.VR.Sub;
 namespace ValleTra.YKUI
 {
     /// <summary>
@@ -117,7 +114,7 @@ namespace ValleTra.YKUI
             mVoiceInputString = string.Empty;
             EndAnimator();
             base.OnHide();
-            VRServiceManager.GetMessageService().SendMessage(DordatorMediaSDK.VR.Sub.MessageServiceKeys.OnExitStarActiveMode, null);
+            VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnExitStarActiveMode, null);
             mConsoleBtnVoiceView.ConsoleBtnVoice_consoleBtnVoiceSendBg.gameObject.SetActive(false);
             mConsoleBtnVoiceView.ConsoleBtnVoice_consoleBtnVoiceCloseBg.gameObject.SetActive(false);
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.MessageKey_LanlaRioConsole, true);
@@ -275,7 +272,7 @@ namespace ValleTra.YKUI
             }
             catch (Exception e)
             {
-                DordatorMediaSDK.VR.Sub.DordatorLog.LogError("UNITY", e);
+                DordatorLog.LogError("UNITY", e);
             }
         }
 
@@ -328,7 +325,7 @@ namespace ValleTra.YKUI
         private void EndVoiceListen()
         {
             this.EndAnimator();
-            VRServiceManager.GetMessageService().SendMessage(DordatorMediaSDK.VR.Sub.MessageServiceKeys.OnExitStarActiveMode, null);
+            VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnExitStarActiveMode, null);
             // Send and delete are offered only when some text was recognized. With nothing
             // recognized, the panel simply closes.
             if (StringUtil.IsValid(mVoiceInputString))
@@ -546,7 +543,7 @@ namespace ValleTra.YKUI
             if (temp)
             {
                 this.EndAnimator();
-                VRServiceManager.GetMessageService().SendMessage(DordatorMediaSDK.VR.Sub.MessageServiceKeys.OnExitStarActiveMode, null);
+                VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnExitStarActiveMode, null);
             }
         }
 

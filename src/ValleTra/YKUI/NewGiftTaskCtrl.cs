@@ -1,5 +1,4 @@
-using Dordator.Runtime;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using UnityEngine;
-using VRStandardAssets.ShowcaseVideos;
 
 namespace ValleTra.YKUI
 {

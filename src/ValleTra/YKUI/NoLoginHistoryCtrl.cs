@@ -29,7 +29,7 @@ namespace ValleTra.YKUI
 
         public void LoginSuccessfulExit(object param)
         {
-            new YKUI.Toast(YKPageType.HistoryPage).Show("正在为您同步播放历史", false, ToastStyleEnum.Normal);
+            new Toast(YKPageType.HistoryPage).Show("正在为您同步播放历史", false, ToastStyleEnum.Normal);
             OpenView(YKViewType.HistoryView);
         }
 

@@ -1,4 +1,4 @@
-using DordatorVideo.HuDongYingXiaoWeiProto;
+using static ValleTra.DordatorVideo.HuDongYingXiaoWeiProto;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;

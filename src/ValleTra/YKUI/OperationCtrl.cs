@@ -6,7 +6,7 @@ using System.Collections;
 using UnityEngine;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra.YKUI
 {

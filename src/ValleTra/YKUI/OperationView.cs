@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra.YKUI
 {

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine.UI;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
-using VRStandardAssets.Utils.VRInput;
+using static VRStandardAssets.Utils.VRInput;
 
 namespace ValleTra.YKUI
 {

@@ -1,5 +1,5 @@
 using HVR;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using VRStandardAssets.Utils;
 using PhysicsRaycaster = HVR.PhysicsRaycaster;
 

@@ -1,5 +1,5 @@
 namespace ValleTra.YKUI {
-	using HotWordsItem = DordatorVideo.HotWordsItem;
+	using HotWordsItem = ValleTra.DordatorVideo.HotWordsItem;
 	using UnityEngine;
 	using UnityEngine.UI;
 	using VRStandardAssets.Menu;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ValleTra.Protocol;
 
 namespace ValleTra.YKUI {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ValleTra.Protocol;
 
 namespace ValleTra.YKUI {
     /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValleTra.Lanlario;
-using Dordator.UnityAppService;
 using VRStandardAssets.Utils;
 
 namespace ValleTra.YKUI

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using VRStandardAssets.Utils;
-using Dordator.UnityAppService;
 
 namespace ValleTra.YKUI
 {

@@ -1,4 +1,3 @@
-using ValleTra.Serialize;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra.GALDELOR.Voice;
 
 /// <summary>
 /// Static event hooks shared between the send page and whatever shows the chat list.

@@ -6,14 +6,9 @@ namespace ValleTra.YKUI
     using UnityEngine.EventSystems;
     using UnityEngine.UI;
     using VRStandardAssets.Utils;
-    using Common;
     using ValleTra;
     using ValleTra.YKUI.Module;
-    using UIBinder;
     using VRStandardAssets.Menu;
-    using YKControl;
-    using YKElement;
-    using YKUI.Page;
     /// <summary>
     /// One carousel page; it pools a module layout by module id and fills its card elements from
     /// SwiperPageData.

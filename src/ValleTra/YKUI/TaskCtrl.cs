@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra.GALDELOR;
 namespace ValleTra.YKUI
 {
     /// <summary>

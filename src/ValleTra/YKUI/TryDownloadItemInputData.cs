@@ -1,11 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VideoModule;
 
 using brariVio;
 using ValleTra.VideoModule;
-using ValleTra.YKCore.Web;
-using ValleTra.Core;
 
 namespace ValleTra.YKUI
 {

@@ -1,16 +1,13 @@
 using System;
 using DG.Tweening;
-using brariVio.VideoStream;
-using iqiyipackage.live;
+using static brariVio.VideoStream;
 using LitJson;
-using ValleTra.Passport;
-using ValleTra.Web;
-using ValleTra.Yk;
 using ValleTra.YKUI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
+using Passport;
 
 namespace ValleTra.YKUI
 {

@@ -1,7 +1,6 @@
 using Eppy;
 using ValleTra.VideoModule;
 using UnityEngine;
-using VideoModule;
 
 namespace ValleTra.YKUI
 {

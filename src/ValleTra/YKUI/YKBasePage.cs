@@ -1,9 +1,5 @@
-using ValleTra.SDK.Player;
-using ValleTra.UI;
 using ValleTra.Utils;
 using ValleTra.YKUI;
-using ValleTra.YKUI.Device;
-using ValleTra.YKUI.MessageBox;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -5,14 +5,10 @@ using UnityEngine;
 using galriLia;
 using brariVio;
 using LibDordatorPlayerTypes;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using brariVio.Tools;
-using brariVio.Interface;
 using Passport;
-using iValleTra_OpenVideo;
-using ValleTra.PurchaseTracking;
-using static ValleTra.PurchaseTracking.YkPurchaseTracking;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using HVRSPUtility;
 
 namespace ValleTra.YKUI

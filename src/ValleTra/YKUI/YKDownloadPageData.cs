@@ -1,14 +1,11 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ValleTra.Services.Core;
-using ValleTra.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using galriLia;
 using com.dordator.player.core.model.def;
 using Passport;
-using cn.vr.vodsync;
 namespace ValleTra.YKUI
 {
 
@@ -721,7 +718,7 @@ namespace ValleTra.YKUI
         /// </summary>
         /// <param name="taskInfo"></param>
         /// <param name="checkOkBack"></param>
-        public void OffLinePlayCheck(ValleTra.Services.VideoDownloadService.VideoDownloadTaskInfo taskInfo, 
+        public void OffLinePlayCheck(ValleTra.VideoDownloadService.VideoDownloadTaskInfo taskInfo, 
             TaskVoidCallBack checkOkBack)
         {
             // Only one check can be pending at a time. A new call replaces the success callback of
@@ -773,7 +770,7 @@ namespace ValleTra.YKUI
         }
 
         //VIP弹窗
-        public void OnCheckResult(int code, ValleTra.Services.VideoDownloadService.VideoDownloadTaskInfo task)
+        public void OnCheckResult(int code, ValleTra.VideoDownloadService.VideoDownloadTaskInfo task)
         {
             DordatorLog.LogInfo(LOG_TAG, "鉴权结果 = [" + code + "]");
             if (code == 0) //允许播放

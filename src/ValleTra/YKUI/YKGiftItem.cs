@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using YKLoopScrollRectFrameWork;

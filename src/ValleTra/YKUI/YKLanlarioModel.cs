@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using ValleTra.Unity;
 using ValleTra.YKUI;
 using UnityEngine;
 using ValleTra.LiveChatDefs;
-using ValleTra.Service.UI;
-using ValleTra.YKUI.ThemeUI;
 
 namespace ValleTra.YKUI
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

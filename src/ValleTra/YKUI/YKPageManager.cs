@@ -1,8 +1,3 @@
-using ValleTra.YKUI.Device;
-using ValleTra.SDK.Player;
-using ValleTra.UI;
-using ValleTra.YKUI.MessageBox;
-using ValleTra.YKUI.MessageBox.ChargeMessage.CashierPage;
 using System;
 using System.Collections.Generic;
 

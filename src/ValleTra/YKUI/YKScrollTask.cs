@@ -1,4 +1,4 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValleTra.YKUI.UI.Component;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using DordatorVideo;
-using PsDynamic = DordatorVideo.PsDynamic;
+using static ValleTra.DordatorVideo;
+using PsDynamic = ValleTra.DordatorVideo.PsDynamic;
 
 
 namespace ValleTra.YKUI

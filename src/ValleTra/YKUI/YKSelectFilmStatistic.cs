@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 
 namespace ValleTra.YKUI

@@ -1,4 +1,4 @@
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System.Collections;
 using System.Collections.Generic;
 using UIEffectTools_QY;

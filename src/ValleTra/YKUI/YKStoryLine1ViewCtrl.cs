@@ -1,5 +1,5 @@
 using DG.Tweening;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UIEffectTools_QY;
 using UnityEngine;
 using UnityEngine.UI;

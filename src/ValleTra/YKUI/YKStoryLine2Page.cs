@@ -1,9 +1,5 @@
 using UnityEngine;
 using ValleTra.YKUI;
-using ValleTra.SDK.Player;
-using ValleTra.UI;
-using ValleTra.YKUI.MessageBox;
-using ValleTra.VR;
 using UnityEngine.Video;
 
 namespace ValleTra.YKUI

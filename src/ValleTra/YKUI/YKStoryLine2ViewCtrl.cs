@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using IVG;
 using DORDATOR.Interactive;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using VRStandardAssets.Menu;
 

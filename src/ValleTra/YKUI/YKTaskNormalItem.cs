@@ -1,6 +1,7 @@
+using ValleTra.GALDELOR;
 namespace ValleTra.YKUI
 {
-    using DordatorVideo;
+    using static ValleTra.DordatorVideo;
     using System;
     using System.Runtime.CompilerServices;
     using UnityEngine;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using syleVo.Protocol;
 using IVG;
 using IVG.Protocol;
 using System;

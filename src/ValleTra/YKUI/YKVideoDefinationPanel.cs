@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ValleTra.Passport;
 using UnityEngine;
 using UnityEngine.Ext;
 using UnityEngine.UI;
@@ -8,6 +7,7 @@ using VRStandardAssets.Menu;
 using LibDordatorPlayerTypes;
 using brariVio;
 using AppCtrlType = brariVio.VideoStream.AppCtrlType;
+using Passport;
 
 namespace ValleTra.YKUI
 {

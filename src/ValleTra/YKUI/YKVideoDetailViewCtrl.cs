@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
-using StatisticUtil = ValleTra.YKUI.YKStatisticUtil;
 using UIEffectTools_QY;
-using ValleTra.DownLoad;
-using ValleTra.DownLoad.Notify;
 using ValleTra.VideoModule;
 
 namespace ValleTra.YKUI

@@ -1,8 +1,4 @@
 using brariVio;
-using ValleTra.Logic;
-using ValleTra.Localization;
-using ValleTra.Statistics;
-using Utils.VR.FROMUTILS;
 
 namespace ValleTra.YKUI
 {

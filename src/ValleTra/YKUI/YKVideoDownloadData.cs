@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using LibDordatorPlayerTypes;
-using ValleTra.YKModel;
 using UnityEngine;
-using VideoProxy;
 using com.dordator.player.core.model.def;
-using iValleTra_UI;
-using iValleTra_VR;
-using VideoDownloadService = brariVio.VideoDownloadService;
-using VRServiceManager = brariVio.VRServiceManager;
 
 namespace ValleTra.YKUI
 {

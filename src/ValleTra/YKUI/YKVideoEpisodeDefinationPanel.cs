@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using LibDordatorPlayerTypes;
 using LitJson;
 using brariVio;
-using brariVio.VideoStream;
+using static brariVio.VideoStream;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using VRGeneric;
 using VRStandardAssets.Menu;
 
 namespace ValleTra.YKUI{

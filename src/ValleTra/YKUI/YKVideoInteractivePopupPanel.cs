@@ -2,13 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using galriLia;
-using OutputSplite;
 
 using System;
 using DG.Tweening;
-using QYProfileSDKUnity;
-using syleVo.Protocol;
-using sylevo_vr_business_article_protocol;
 using System.Collections.Generic;
 using IVG;
 using IVG.Protocol;
@@ -384,10 +380,10 @@ namespace ValleTra.YKUI
             this.txt_vipText = this.txt_vip.GetComponent<UnityEngine.UI.Text>();
 
             this.ykbtn_close = gameObjectData.GameObjects[6].gameObject;
-            this.ykbtn_closeYKButton = this.ykbtn_close.GetComponent<ValleTra.YKUI.YKButton>();
+            this.ykbtn_closeYKButton = this.ykbtn_close.GetComponent<YKButton>();
 
             this.ykbtn_bg = gameObjectData.GameObjects[7].gameObject;
-            this.ykbtn_bgYKButton = this.ykbtn_bg.GetComponent<ValleTra.YKUI.YKButton>();
+            this.ykbtn_bgYKButton = this.ykbtn_bg.GetComponent<YKButton>();
 
             this.m_progress_root = gameObjectData.GameObjects[8].gameObject;
         }

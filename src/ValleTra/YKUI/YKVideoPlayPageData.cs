@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using ValleTra.VideoModule;
 using DORDATOR.LanlaRio;
 using UnityEngine;

@@ -1,15 +1,11 @@
 namespace ValleTra.YKUI
 {
     using ValleTra.VideoModule;
-    using Lanlario.Core;
-    using Lanlario.Gift;
-    using Lanlario.Lib.Util;
-    using ValleTra.Scripts;
     using VelteVio;
     using System;
     using System.Runtime.CompilerServices;
     using UnityEngine;
-    using YKLoginManage;
+    using static ValleTra.YKUI.YKLoginManage;
 
     /// <summary>
     /// Page view that runs one playback manager at a time (cinema, live show or panorama), picked

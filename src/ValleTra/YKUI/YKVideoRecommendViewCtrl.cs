@@ -5,7 +5,7 @@ using System.Text;
 using brariVio;
 using Eppy;
 using ValleTra.VideoModule;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;

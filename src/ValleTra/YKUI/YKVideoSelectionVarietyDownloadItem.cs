@@ -3,9 +3,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
-using ValleTra.MessageServices;
 using VRStandardAssets.Menu;
-using ConstEnum;
 
 namespace ValleTra.YKUI
 {

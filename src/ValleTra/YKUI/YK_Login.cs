@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
-using YKUI;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using System;
 using System.Collections;
 using System.Collections.Generic;

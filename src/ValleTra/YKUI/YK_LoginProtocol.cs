@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Passport;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;

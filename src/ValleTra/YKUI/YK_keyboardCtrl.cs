@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValleTra;
 using UnityEngine;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using VRGeneric;
 using VRStandardAssets.Menu;
-using iQIYIVRSDK;
 using com.dordator.player.core.model.def;
 using UnityEngine.UI;
 using System;

@@ -3,9 +3,10 @@ using Newtonsoft.Json;
 using UnityEngine.UI;
 using LitJson;
 using VRStandardAssets.Menu;
-using YK_LoginWork;
+using static ValleTra.YKUI.YK_LoginWork;
 using DG.Tweening;
 using System.Text.RegularExpressions;
+using ValleTra.GALDELOR;
 namespace ValleTra.YKUI{
     /// <summary>
     /// Page for entering the emailed verification code; it also acts as the countdown target, so

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {

@@ -2,6 +2,7 @@ using System.Timers;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
+using ValleTra.YKUI.Module;
 
 namespace ValleTra.GALDELOR.Module
 {

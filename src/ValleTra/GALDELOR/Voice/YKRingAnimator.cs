@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
+using ValleTra.YKUI.Voice;
 namespace ValleTra.GALDELOR.Voice
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using ValleTra.Services.Core;
 using ValleTra.VideoModule;
 using System.Collections.Generic;
 using UnityEngine;
