@@ -41,7 +41,7 @@ public class AndroidSystemInfoService : SystemInfoService
 
             // Java callbacks arrive off Unity's main thread; the work is queued for the next
             // Update so Unity APIs and message receivers run on the main thread.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.GameObjectEvent.Update,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
                 _pp =>
                 {
                     var systemInfoService = VRServiceManager.GetSystemInfoService();
@@ -54,7 +54,7 @@ public class AndroidSystemInfoService : SystemInfoService
         public void onVolumeChanged(float volume)
         {
             // Volume is captured by the lambda and applied on the main thread in the next Update.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.GameObjectEvent.Update,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
                 _pp => VRServiceManager.GetSystemInfoService().OnVolumeChanged(volume));
         }
 

@@ -261,7 +261,7 @@ public class CardElement : MonoBehaviour
         _cornerText.enabled = true;
     }
 
-    public virtual void ResetActive(bool active)
+    public virtual void ResetActive(bool active = false)
     {
     }
 

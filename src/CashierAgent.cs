@@ -1096,7 +1096,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
     /// Unlike the other senders, a rate-limited send here calls secondCallback, so the caller can
     /// reset its UI.
     /// </summary>
-    public void PrepareSendSmsForActivationCode(uint token, System.Action<uint, int> callback, System.Action secondCallback)
+    public void PrepareSendSmsForActivationCode(uint token, System.Action<uint, int> callback, System.Action secondCallback = null)
     {
         ValleTra.VRServiceManager.GetLoginService().GetPassportUser().PrepareSendSmsForActivationCode(token, delegate (uint pToken, int pRet)
         {

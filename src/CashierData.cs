@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CashierData : PopViewData
 {
-    public CashierData(ObjectVoidCallBack closeCallback, object param)
+    public CashierData(ObjectVoidCallBack closeCallback, object param = null)
         : base(closeCallback, param)
     {
     }

@@ -53,10 +53,10 @@ public class CommonStatisticService : StatisticService
         if (result == (int)StatisticReturnCode.StatisticReturn_Success)
         {
             VRServiceManager.GetGameObjectService().RegisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationPause,
+                GameObjectService.EventType.AppPause,
                 OnApplicationPause);
             VRServiceManager.GetGameObjectService().RegisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationQuit,
+                GameObjectService.EventType.AppQuit,
                 OnApplicationQuit);
 
             // 初始化统计工作器。
@@ -77,10 +77,10 @@ public class CommonStatisticService : StatisticService
         if (result == (int)StatisticReturnCode.StatisticReturn_Success)
         {
             VRServiceManager.GetGameObjectService().UnregisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationPause,
+                GameObjectService.EventType.AppPause,
                 OnApplicationPause);
             VRServiceManager.GetGameObjectService().UnregisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationQuit,
+                GameObjectService.EventType.AppQuit,
                 OnApplicationQuit);
 
             // 反初始化统计工作器。

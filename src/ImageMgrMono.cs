@@ -49,7 +49,7 @@ public class ImageMgrMono : MonoBehaviour
         return ++_tokenInc;
     }
 
-    public void PrepareTexture(uint token, string uniqueName, string url, PrepareTextureCallback callback, object callbackThirdParam)
+    public void PrepareTexture(uint token, string uniqueName, string url, PrepareTextureCallback callback = null, object callbackThirdParam = null)
     {
         DordatorLog.LogInfo(_logPrefix, String.Format("PrepareTexture:[{0}][{1}][{2}]", uniqueName, url, token));
 

@@ -134,7 +134,7 @@ public partial class ProxyServer : MonoBehaviour
             Xu,
             Pgl);
 
-        VRServiceManager.GetThreadPoolManagerService().QueueUserTask<object>(ThreadPoolType.TVAPI, QueryDongYingXiaoWei, afterTVAPI, "ProxyServer:PrepareHuDongYingXiaoWei", request);
+        VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI, QueryDongYingXiaoWei, afterTVAPI, "ProxyServer:PrepareHuDongYingXiaoWei", request);
     }
 
     private object QueryDongYingXiaoWei(object param)
@@ -280,7 +280,7 @@ public partial class ProxyServer : MonoBehaviour
                 }
             };
             VRServiceManager.GetThreadPoolManagerService()
-                .QueueUserTask<object>(ThreadPoolType.TVAPI,
+                .QueueUserTask(ThreadPoolType.TVAPI,
                 QuerySendVip,
                 afterTVAPI,
                 "ProxyServer:PrepareSendVip",
@@ -370,7 +370,7 @@ public partial class ProxyServer : MonoBehaviour
             //query
             RequestCbPayUrl request = new RequestCbPayUrl(authCookie, type, PlatformManager.GetPTID());
             VRServiceManager.GetThreadPoolManagerService()
-                .QueueUserTask<object>(ThreadPoolType.TVAPI,
+                .QueueUserTask(ThreadPoolType.TVAPI,
                                        QueryCbPayUrlProto, afterTVAPI,
                                        "CBUser.PrepareCbPayUrl",
                                        request);
@@ -470,7 +470,7 @@ public partial class ProxyServer : MonoBehaviour
             //query
             RequestOnDiamondVip request = new RequestOnDiamondVip();
             VRServiceManager.GetThreadPoolManagerService()
-            .QueueUserTask<object>(ThreadPoolType.TVAPI,
+            .QueueUserTask(ThreadPoolType.TVAPI,
                                    QueryOnDiamondVip, afterTVAPI,
                                    "CBUser.PrepareOnDiamondViP",
                                    request);
@@ -715,7 +715,7 @@ public partial class ProxyServer : MonoBehaviour
                 }
             };
             VRServiceManager.GetThreadPoolManagerService()
-            .QueueUserTask<object>(ThreadPoolType.TVAPI,
+            .QueueUserTask(ThreadPoolType.TVAPI,
                                    QueryVipCashierConfig, afterTVAPI,
                                    "ProxyServer:PrepareVipCashierConfig",
                                    viptype);
@@ -771,7 +771,7 @@ public partial class ProxyServer : MonoBehaviour
                     }
                 };
             VRServiceManager.GetThreadPoolManagerService()
-                .QueueUserTask<object>(ThreadPoolType.TVAPI,
+                .QueueUserTask(ThreadPoolType.TVAPI,
                 QueryVipRights,
                 afterTVAPI,
                 "ProxyServer:PrepareVipRights",
@@ -862,7 +862,7 @@ public partial class ProxyServer : MonoBehaviour
         EppyTuple<int, int> param = new EppyTuple<int, int>(indexS, indexE);
 
         VRServiceManager.GetThreadPoolManagerService()
-            .QueueUserTask<object>(ThreadPoolType.TVAPI, QueryHistorySquareRange, afterTVAPI, "ProxyServer:PrepareHistorySquareRange", param);
+            .QueueUserTask(ThreadPoolType.TVAPI, QueryHistorySquareRange, afterTVAPI, "ProxyServer:PrepareHistorySquareRange", param);
     }
 
     private object QueryHistorySquareRange(object param)

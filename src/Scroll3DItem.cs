@@ -718,7 +718,7 @@ public class Scroll3DItem : MonoBehaviour {
 	/// because it must describe the list as it was before the new data arrived.
 	/// </summary>
 	private void OnNetDataDown(Dictionary<int, int> numDict) {		
-		VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEventType.EndOfFrame, (obj) => {
+		VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (obj) => {
 			bool isLastItemSelected = curIndex == pageDataList.Count - 1;
 			FitServerData(numDict);
 			InitScrollBar();

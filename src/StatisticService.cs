@@ -154,7 +154,7 @@ public abstract class StatisticService : VRService
 
     //接口babel版本
     public abstract void OnBabelClick(string rpage, string block, string rseat,
-        string position, string r, int stype = -1, string s_token = "",
+        string position = "", string r = "", int stype = -1, string s_token = "",
         Dictionary<string, string> customDict = null, string a = "");
 
     //页面曝光

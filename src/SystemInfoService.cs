@@ -38,9 +38,9 @@ public abstract class SystemInfoService : VRService
         GetPhoneOperator(true);
 
         // register events
-        VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectService.UnityCallback.ON_APPLICATION_RESUME, OnApplicationResume, null, true);
-        VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectService.UnityCallback.ON_APPLICATION_PAUSE, OnApplicationPause, null, true);
-        VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectService.UnityCallback.ON_APPLICATION_QUIT, OnApplicationQuit, null, true);
+        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppResume, OnApplicationResume, null, true);
+        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppPause, OnApplicationPause, null, true);
+        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, OnApplicationQuit, null, true);
 
         CreateLocalStorageFolderIfNeeded();
 

@@ -63,7 +63,7 @@ public abstract class VRBase<T> where T : VRBase<T>, new()
     public void ShowController(bool bshow) {
         // Queued as a main-thread event rather than applied at once, so visibility changes in a
         // later dispatch.
-        VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameConstant.MAIN_THREAD_EVENT.DO_SHOW_CONTROLLER, DoShowController, bshow, false);
+        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoShowController, bshow, false);
     }
 
     //不同器件下的控制器引导指示器器操作
@@ -84,7 +84,7 @@ public abstract class VRBase<T> where T : VRBase<T>, new()
     /// stays up until ShowGuide is called again.
     /// </summary>
     public void ShowGuide(bool bshow) {
-        VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameConstant.MAIN_THREAD_EVENT.DO_SHOW_GUIDE, DoShowGuide, bshow, false);
+        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoShowGuide, bshow, false);
     }
 
     //摄像机控制类

@@ -126,7 +126,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
         Disabled,
     }
 
-    public void InitButton(bool isSelect,bool isFocus)
+    public void InitButton(bool isSelect = false,bool isFocus = false)
     {
         _isSelect = isSelect;
         IsFocus = isFocus;

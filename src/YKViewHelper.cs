@@ -352,7 +352,7 @@ public class YKViewHelper
         target.localPosition = Vector3.zero;
     }
 
-    public static void ShowCommonAlert(ObjectVoidCallBack closeCall, string content, string okText, string cancelText, object data = null)
+    public static void ShowCommonAlert(ObjectVoidCallBack closeCall, string content, string okText, string cancelText = "", object data = null)
     {
         var alertData = new CommonAlertPopData(closeCall, data, content, okText, cancelText);
         YKPageManager.GetInstance().GetCurrentBasePage().ShowPopView(YKPopViewType.CommonAlert, alertData);

@@ -101,7 +101,7 @@ namespace ValleTra
         private void InternalCallback(bool succeed)
         {
             DordatorLog.LogInfo("UNITY", "ASRService: InternalCallback: " + succeed);
-            VRServiceManager.GetGameObjectService().RegisterEventAction(AsyncExecutorID.MAIN, (obj) => {
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (obj) => {
                 ASRResult result = new ASRResult();
                 if (succeed)
                 {

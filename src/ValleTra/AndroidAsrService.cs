@@ -57,7 +57,7 @@ namespace ValleTra {
             DordatorLog.LogInfo("UNITY", "AndroidAsrService: DownloadCallback: " + succeed);
             // Moved to the main thread because handlers touch Unity objects. If listening was
             // requested before the download finished, listening starts again.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(AsyncExecutorID.MAIN, (obj) => {
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (obj) => {
                 ASRResult result = new ASRResult();
                 if (succeed) {
                     result.ResultType = ASRResultType.ResultReady;
@@ -79,7 +79,7 @@ namespace ValleTra {
             DordatorLog.LogInfo("UNITY", "AndroidAsrService: InternalCallback: " + type + ", " + content);
             // Java callbacks arrive off the main thread, so the result is handled on the main
             // thread.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(AsyncExecutorID.MAIN, (_param) => {
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (_param) => {
                 // The ints must match the Java side. An unknown type keeps the previous ResultType
                 // but still takes the new text.
                 switch (type) {
@@ -137,7 +137,7 @@ namespace ValleTra {
                 }
 
                 // Releases the Java service when the application quits.
-                VRServiceManager.GetGameObjectService().RegisterEventAction(AsyncExecutorID.APPLICATION_QUIT, (_param) => {
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, (_param) => {
                     Release();
                     }, null, false);
             }

@@ -33,7 +33,7 @@ namespace ValleTra
             LoadLocalHeadAdaptInfor () ;
             UpdateDeviceAdaptInfo () ;
             // The check is repeated each time an ApplicationPause event fires.
-            VRServiceManager . GetGameObjectService () . RegisterEventAction ( GameObjectService . eGameEventType . ApplicationPause , ( object obj ) =>
+            VRServiceManager . GetGameObjectService () . RegisterEventAction ( GameObjectService.EventType.AppPause , ( object obj ) =>
             {
                 UpdateDeviceAdaptInfo () ;
             } , null , true ) ;

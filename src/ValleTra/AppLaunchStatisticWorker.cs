@@ -50,7 +50,7 @@ namespace ValleTra
         /// PlayerPrefs is written from an Update callback so the write happens on the main thread.
         /// </summary>
         private void SavePrefsOnMainThread(){
-                ValleTra.VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventOptionType.Update, (object param) => {
+                ValleTra.VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) => {
                     ValleTra.DordatorLog.LogDebug(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: save `countInQ` " + mStatCountInQ);
                     PlayerPrefs.SetInt(mPrefsKeyLaunchStatisticCountInQ, mStatCountInQ);
                     PlayerPrefs.Save();
@@ -74,7 +74,7 @@ namespace ValleTra
                 if(mStatCountInQ > 0){
                     // The next ping starts from an Update callback instead of recursing inside
                     // this coroutine.
-                    ValleTra.VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventOptionType.Update, (object param) => {
+                    ValleTra.VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) => {
                         ValleTra.DordatorLog.LogDebug(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: Loop SendAppLaunchPinkback on Main");
                         SendAppLaunchPinkback();
                     });    

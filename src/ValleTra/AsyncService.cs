@@ -29,7 +29,7 @@ namespace ValleTra
             {
                 // Status and param travel together in one KeyValuePair because the queued action
                 // takes one object.
-                VRServiceManager.GetGameObjectService().RegisterEventAction(AsyncExecutorID.MAIN, OnTaskStatusChangedAction, new KeyValuePair<int, object>(status, param), false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, OnTaskStatusChangedAction, new KeyValuePair<int, object>(status, param), false);
             }
 
             private void OnTaskStatusChangedAction(object param)

@@ -612,7 +612,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD ,DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update ,DoRequestInMain, req, false);
             }
         }
 
@@ -677,7 +677,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoRequestInMain, req, false);
             }
         }
 
@@ -867,7 +867,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoRequestInMain, req, false);
             }
         }
 

@@ -217,7 +217,7 @@ namespace ValleTra
                 // check current time
                 CurrentTimeProvider.get().CheckSystemTime();
 
-                VRServiceManager.GetGameObjectService().RegisterEventAction(EventID.MainThreadAction, param =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, param =>
                 {
                     VRServiceManager.GetMessageService().SendMessage("OnInitTVApiDone", null);
                 });

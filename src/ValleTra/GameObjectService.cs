@@ -320,7 +320,7 @@ namespace ValleTra
 			return 0;
 		}
 
-		public bool RegisterEventAction(int eventType, Action<object> onEvent, object param, bool isRepeated)
+		public bool RegisterEventAction(int eventType, Action<object> onEvent, object param = null, bool isRepeated = false)
 		{
 			bool result;
 			if (GameObjectService.EventType.IsValid(eventType))

@@ -40,7 +40,7 @@ namespace ValleTra
         {
             // The quit handler is registered on every Initialize call, so initializing twice
             // registers OnApplicationQuit twice.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.GameObjectEvent.EventApplicationQuit, OnApplicationQuit, null, true);
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, OnApplicationQuit, null, true);
             mIsInitialized = true;
             is_Connecting = false;
             return 0;

@@ -192,7 +192,7 @@ public class MessageService : VRService
 
         // Stops the pump when the application quits, so the loop does not outlive the app.
         VRServiceManager.GetGameObjectService().RegisterEventAction(
-            GameObjectService.GameObjectEvent.EventApplicationQuit, 
+            GameObjectService.EventType.AppQuit, 
             new Action<object>((_param) => 
             {
                 this.Uninitialize();
@@ -213,7 +213,7 @@ public class MessageService : VRService
     }
 
     // 发送消息
-    public void SendMessage(string key, System.Object msg)
+    public void SendMessage(string key, System.Object msg = null)
     {
         // Receivers are copied inside the lock and called outside it. This lets a receiver
         // register or unregister without deadlock or changing the set mid-loop, and keeps other

@@ -200,7 +200,7 @@ namespace ValleTra
                 }
                 if (!string.IsNullOrEmpty(ci.result))
                 {
-                    VRServiceManager.GetGameObjectService().RegisterEventAction(VRPartnerEvent.PLAY, UploadNetInfo, param, false);
+                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, UploadNetInfo, param, false);
                 }
             }
         }

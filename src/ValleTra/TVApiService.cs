@@ -55,7 +55,7 @@ namespace ValleTra
                 (handel, status, obj) => 
                 {
                     CurrentTimeProvider.get().CheckSystemTime();
-                    VRServiceManager.GetGameObjectService().RegisterEventAction(EntryPoint.EventType.UPDATE, (param) =>
+                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
                     {
                         if (finishCallBack != null)
                         {

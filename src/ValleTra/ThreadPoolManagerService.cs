@@ -37,7 +37,7 @@ namespace ValleTra
 
             // All pools are destroyed on application quit. A task queued after that goes to a
             // destroyed pool.
-            VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectService.UnityCallback.ON_APPLICATION_QUIT, (obj) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, (obj) =>
             {
                 DestoryAllPool();
             }, null, false);
@@ -69,7 +69,7 @@ namespace ValleTra
         }
 
         public ClientHandle QueueUserTask(ThreadPoolType poolType, UserTask userTask, Action<ClientHandle, TaskStatus, object> userTaskCallback,
-           string taskName, object userTaskParam)
+           string taskName, object userTaskParam = null)
         {
             ClientHandle handle = null;
 

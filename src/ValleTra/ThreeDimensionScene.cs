@@ -221,12 +221,12 @@ namespace ValleTra
         /// Remembers the colour from before the fade so ResetHomeBoxColor can return to it. A
         /// second call while dimmed records the dimmed colour as the original.
         /// </summary>
-        public void TurnDark(Color color, float duration) {
+        public void TurnDark(Color color, float duration = 0.5f) {
             mOriginColor = mViewer.sharedMaterial.color;
             _colorTween = mViewer.sharedMaterial.DOColor(color, duration);
         }
 
-        public void ResetHomeBoxColor(float duration, bool immediately = false) {
+        public void ResetHomeBoxColor(float duration = 0.5f, bool immediately = false) {
             if (_colorTween != null) {
                 // Stops a fade still in progress so it cannot fight the restoring tween.
                 _colorTween.Kill();

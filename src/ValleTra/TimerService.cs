@@ -159,7 +159,7 @@ namespace ValleTra
 
         public override int Initialize(object param)
         {
-            if (VRServiceManager.GetGameObjectService().RegisterEventAction(EntryPoint.EventType.UPDATE, OnUpdate, null, true))
+            if (VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, OnUpdate, null, true))
             {
                 mIsInitialized = true;
                 return 0;
@@ -171,7 +171,7 @@ namespace ValleTra
 
         public override int Uninitialize()
         {
-            VRServiceManager.GetGameObjectService().UnregisterEventAction(EntryPoint.EventType.UPDATE, OnUpdate);
+            VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectService.EventType.Update, OnUpdate);
             mIsInitialized = false;
             return 0;
         }

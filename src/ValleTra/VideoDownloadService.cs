@@ -926,7 +926,7 @@ public abstract class VideoDownloadService : VRService
 								// UI callbacks are deferred to LastFinallyLateUpdate on the main
 								// loop, because this handler can run on a worker thread. When the
 								// application is not playing, no notification is sent.
-								VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _p)
+								VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _p)
 								{
 									this.NotifyStatusChanged();
 								}, null, false);
@@ -954,7 +954,7 @@ public abstract class VideoDownloadService : VRService
 						}
 						if (VRServiceManager.GetSystemInfoService().applicationPlaying)
 						{
-							VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _p)
+							VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _p)
 							{
 								YKStatisticMgr.GetInstance().GetDownloadStatistic().OnDownloadSuccess();
 								this.mVideoDownloadService.ShowTips(string.Format("《{0}\u00A0{1}》已下载完成", this.mTaskInfo.GetShortTitle(), this.mTaskInfo.episodeNumInfo));
@@ -989,7 +989,7 @@ public abstract class VideoDownloadService : VRService
 					// OnlyVipAllow errors are reported through the status callback only.
 					if (this.mTaskInfo.UiStatus == VideoDownloadTaskUIStatus.Error && VRServiceManager.GetSystemInfoService().applicationPlaying)
 					{
-						VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _p)
+						VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _p)
 						{
 							// This uses the stricter CanStartTask, which also refuses carrier
 							// data. On mobile data a failed task is therefore parked as Waiting
@@ -1273,7 +1273,7 @@ public abstract class VideoDownloadService : VRService
 		this.mTaskThread.Start(this);
 		this.mDataThread.Name = "VideoDownload.Data";
 		this.mDataThread.Start(this);
-		VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.AppQuit, new Action<object>(this.OnAppQuit), null, false);
+		VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, new Action<object>(this.OnAppQuit), null, false);
 		VRServiceManager.GetMessageService().RegisterMessageReceiver("SystemInfoService_MessageKeyNetwork", new MessageService.MessageReceiver(this.OnNetworkChanged));
 		VRServiceManager.GetMessageService().RegisterMessageReceiver("MessageKeyOnBitStreamResult", new MessageService.MessageReceiver(this.OnSDKBitStreamInfoMsg));
 		VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.ExitLogin, new MessageService.MessageReceiver(this.RefreshDownStatus));
@@ -1730,7 +1730,7 @@ public abstract class VideoDownloadService : VRService
 							task.Start();
 							if (VRServiceManager.GetSystemInfoService().applicationPlaying)
 							{
-								VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+								VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 								{
 									if (callback != null)
 									{
@@ -1746,7 +1746,7 @@ public abstract class VideoDownloadService : VRService
 			this.LogDebugInfo("add: download task，not existd");
 			// New tasks are created on the main loop and then handed back to the task thread for
 			// the SDK add, so the add happens after this lookup finishes.
-			VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 			{
 				this.CreateNewTaskInMainThread(inputData, statusCallback, callback, userData);
 			}, null, false);
@@ -1764,7 +1764,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.LogDebugInfo("sdk add begin");
 			this.InvokeSDKAddTask(newTask);
-			VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 			{
 				this.SDKAddTaskCallbackInMainThread(newTask, callback, userData);
 			}, null, false);
@@ -1800,7 +1800,7 @@ public abstract class VideoDownloadService : VRService
 				}, task);
 				if (VRServiceManager.GetSystemInfoService().applicationPlaying)
 				{
-					VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+					VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 					{
                         if (callback != null)
                         {
@@ -2152,7 +2152,7 @@ public abstract class VideoDownloadService : VRService
 		}
 		if (!string.IsNullOrEmpty(tips) && VRServiceManager.GetSystemInfoService().applicationPlaying)
 		{
-			VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 			{
 				this.ShowTips(tips);
 			}, null, false);
@@ -2188,7 +2188,7 @@ public abstract class VideoDownloadService : VRService
 				if (VRServiceManager.GetSystemInfoService().applicationPlaying && flag3)
 				{
 					flag3 = false;
-					VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+					VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 					{
 						this.ShowTips("空间不足，已停止视频下载");
 					}, null, false);

@@ -525,7 +525,7 @@ namespace ValleTra
                                 var call = task.OnProgress;
                                 var r = task.BytesReceived;
                                 var t = task.BytesTotal;
-                                VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectServiceEventType.UPDATE,
+                                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
                                     (par) =>
                                     {
                                         call(r, t);
@@ -622,7 +622,7 @@ namespace ValleTra
             mLockTasksCinemaHall = new object();
             mLockTasksOther = new object();
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageKeyOnWebClientFree, OnWebClientFree);
-            VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectServiceEventType.QUIT,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit,
                 (param) =>
             {
                 Release();

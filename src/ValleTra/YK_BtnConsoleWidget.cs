@@ -67,7 +67,7 @@ namespace ValleTra
 		protected const float mDefaultTabOffsetX = 0.68f;
 
 		// ugui button- can't NOT bind bgcollider.
-		public void SetMenuButtonUGUIWithCollider(object param, bool isBlockRay, float fAddWidth = 0f, float fAddHeight = 0f)
+		public void SetMenuButtonUGUIWithCollider(object param = null, bool isBlockRay = true, float fAddWidth = 0f, float fAddHeight = 0f)
 		{
 			// A missing collider is only logged; the call below still runs with it, so the
 			// GetComponent on the next line needs m_bgCollider to be assigned.

@@ -315,7 +315,7 @@ namespace ValleTra
             }
         }
 
-        public static void ShowVideoRelatedView(YKViewType viewType, bool status, ViewData viewData)
+        public static void ShowVideoRelatedView(YKViewType viewType, bool status, ViewData viewData = null)
         {
             // Hiding works on any page. Showing is attempted only when the current page is the
             // video play page.

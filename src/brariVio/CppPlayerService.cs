@@ -88,7 +88,7 @@ namespace brariVio
 
 
 			// Releases the native player when the app quits, only after the SDK has reported in.
-			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventOnQuit, ((object _p) =>
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, ((object _p) =>
 			{
 				DordatorLog.LogInfo("UniPlayerRelease");
 				LibDordatorPlayer.PlayerRelease();

@@ -174,7 +174,7 @@ namespace brariVio
         public override void OnReleased()
         {
             VRServiceManager.GetGameObjectService().RegisterEventAction(
-                GameObjectService.EventAction.Start,
+                GameObjectService.EventType.Update,
                 (object param) =>
                 {
                     DordatorGCNotifyExecuter.NotifyUnloadUnUsedAssets("FrameCallBackRender Stop");
@@ -263,7 +263,7 @@ namespace brariVio
         {
             Log("OnFrameChanged");
             VRServiceManager.GetGameObjectService().RegisterEventAction(
-                GameObjectService.EventAction.Start,
+                GameObjectService.EventType.Update,
                 OnFrameChangedAction,
                 msg,
                 false);

@@ -339,7 +339,7 @@ namespace brariVio
             ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoPlaneHandler, $"OnBgTextureReady");
             // Rather than updating inside the message, a callback on the regular game-object event
             // re-runs the size and texture update; it is not removed here, so it keeps firing.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.EVENT_REGULARLY,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
                 (object p) => { UpdateLanlarioVideoPlane(); });
         }
 

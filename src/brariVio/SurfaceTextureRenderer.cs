@@ -56,7 +56,7 @@ namespace brariVio
             // OnMediaSurfaceInited back onto the service's update loop.
             AndroidMediaSurfacePlugin.QRD_Media_Surface_CreateMediaSurface_AOT(mMediaSurfaceId, (videoTextureId) =>
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectServiceActionOrders.INVOKE_TOP_PRIORITY_ACTIONS, OnMediaSurfaceInited, videoTextureId);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, OnMediaSurfaceInited, videoTextureId);
             });
 
             AndroidMediaSurfacePlugin.IssuePluginEvent(AndroidMediaSurfacePlugin.MediaSurfaceEventType.QRD_InitMediaSurface, mMediaSurfaceId);
@@ -138,7 +138,7 @@ namespace brariVio
             SetSkipFrameCount(SKIPFRAMES);
             mInvokeOnTextureUpdated = true;
             mKeepUpdatingFrames = 0;
-            VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectServiceActionOrders.INVOKE_TOP_PRIORITY_ACTIONS, OnKeepUpdatingFrame);
+            VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectService.EventType.Update, OnKeepUpdatingFrame);
             mUseTimestampAsOnFrameAvailable = true;
             mSurfaceTextureTimestamp = 0;
 
@@ -155,7 +155,7 @@ namespace brariVio
             SetSkipFrameCount(SKIPFRAMES);
             mInvokeOnTextureUpdated = true;
             mKeepUpdatingFrames = 0;
-            VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectServiceActionOrders.INVOKE_TOP_PRIORITY_ACTIONS, OnKeepUpdatingFrame);
+            VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectService.EventType.Update, OnKeepUpdatingFrame);
             mUseTimestampAsOnFrameAvailable = true;
             mSurfaceTextureTimestamp = 0;
             mIsRendering = false;
@@ -316,7 +316,7 @@ namespace brariVio
 
         protected void InvokeOnFrameAvailable()
         {
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectServiceActionOrders.INVOKE_TOP_PRIORITY_ACTIONS, (param) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
             {
                 // At the 1x1 placeholder size, no texture is updated and no callbacks fire.
                 if(mRenderSize != null && mRenderSize[0] == 1 && mRenderSize[1] == 1)
@@ -370,7 +370,7 @@ namespace brariVio
             }
             else
             {
-                VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectServiceActionOrders.INVOKE_TOP_PRIORITY_ACTIONS, OnKeepUpdatingFrame);
+                VRServiceManager.GetGameObjectService().UnregisterEventAction(GameObjectService.EventType.Update, OnKeepUpdatingFrame);
             }
         }
     }

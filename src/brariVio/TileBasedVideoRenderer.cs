@@ -233,7 +233,7 @@ namespace brariVio
             if (mIsTileBasedVideo)
             {
                 // FOV is sent on the service loop, and tile rendering starts only after that.
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectServiceActionOrders.INVOKE_TOP_PRIORITY_ACTIONS, (param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
                 {
                     int playerService = 0;
                     int playerId = 0;

@@ -1663,7 +1663,7 @@ namespace brariVio
         {
             ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("OnPlayerServiceInitStatus() msgObj={0}",(string)msgObj)); 
             
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.TargetUpdatePriority.ImmediatelyUpdate,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
             (object _param) =>
             {
                 InvokeOnPlayerServiceInitStatus(_param);
@@ -1706,7 +1706,7 @@ namespace brariVio
 
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, 
                     string.Format("OnPlayerServiceInitStatus() status={0} success, serviceType={1}, need to CreatePlayer ", status, playerServiceType));
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.TargetUpdatePriority.ImmediatelyUpdate, CreatePlayerAction, playerServiceType);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, CreatePlayerAction, playerServiceType);
             }
             else
             {

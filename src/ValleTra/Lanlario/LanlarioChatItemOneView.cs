@@ -32,7 +32,7 @@ namespace ValleTra.Lanlario
         private int width = 25;
         [SerializeField]
         private string inputString = string.Empty;
-        public void AdaptView(System.Action<object> adaptAction,object param)
+        public void AdaptView(System.Action<object> adaptAction = null,object param = null)
         {
             StartCoroutine(AdaptSize(adaptAction,param));
         }

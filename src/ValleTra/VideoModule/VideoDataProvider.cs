@@ -2006,7 +2006,7 @@ namespace ValleTra.VideoModule
                         mGlobalSendBarrageEnabled = mGlobalDisplayBarrageEnabled;
                         DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDataProvider + YKDebugLogPrefix.s_barrageModule, "Get Barrage Cloud Success");
                     }
-                    VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, true);
+                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, true);
                 });
                 return;
             }
@@ -2041,7 +2041,7 @@ namespace ValleTra.VideoModule
                         // The callback fires even when the sync fails, passing false; in that case
                         // the previous offset is kept.
                         bool success = hasNetwork && ret == 0;
-                        VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, success);
+                        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, success);
                     }
                 });
                 return;
@@ -2086,7 +2086,7 @@ namespace ValleTra.VideoModule
                     }
                     if (success)
                     {
-                        VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, suc);
+                        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, suc);
                     }
                 }));
                 return;

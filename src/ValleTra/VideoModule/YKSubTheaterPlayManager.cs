@@ -140,7 +140,7 @@ namespace ValleTra.VideoModule
         {
             // The permission result may arrive off the main thread, so the login check and the
             // page switch are moved to the main thread.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (_p) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (_p) =>
             {
                 IsOpenSendBarrage();
             });
@@ -2285,7 +2285,7 @@ namespace ValleTra.VideoModule
             // are deferred to the main-thread queue.
             if (curVideoPage != YKPageType.None)
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     BackToVideoPlayPageIfNeeded(false);
                     DoReStartVideoSDKPrepareMovie();
@@ -2304,7 +2304,7 @@ namespace ValleTra.VideoModule
             YKPageType curVideoPage = CurVideoSecondPageOpened();
             if (curVideoPage != YKPageType.None)
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     BackToVideoPlayPageIfNeeded(false);
                     mVideoDataProvider.CurVideoPlayData.mEnterVideoPlayParam.EnterVideoType = EnterVideoPlayType.Restart;
@@ -2331,7 +2331,7 @@ namespace ValleTra.VideoModule
             YKPageType curVideoPage = CurVideoSecondPageOpened();
             if (curVideoPage != YKPageType.None)
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     BackToVideoPlayPageIfNeeded(false);
                     DoReStartVideoSDKPrepareMovie();

@@ -20,7 +20,7 @@ namespace ValleTra.YKUI
         /// param is never stored; onClose, joyStickCall and data go to the base class.
         /// </summary>
         public AuthAlertPopData(ObjectVoidCallBack onClose, object param, string content, VoidCallBack joyStickCall,
-            string btn1, Action btn1Call, string btn2, Action btn2Call, string btn3, Action btn3Call, object data) :
+            string btn1, Action btn1Call, string btn2, Action btn2Call, string btn3, Action btn3Call, object data = null) :
             base(onClose, joyStickCall, data)
         {
             mContent = content;

@@ -98,7 +98,7 @@ namespace ValleTra.YKUI
                 rece.Request(EnvCheckCB, null);
             };
             // check tvapi vali
-            VRServiceManager.GetGameObjectService().RegisterEventAction(UnityMainEventType.METHOD_ASYNC_CALL, action, null, false);
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, action, null, false);
         }
 
         /*
@@ -298,7 +298,7 @@ namespace ValleTra.YKUI
                     rss.Request(ChPhoneCallBackForSMS, null);
                 }
             );
-            VRServiceManager.GetGameObjectService().RegisterEventAction(UnityMainEventType.METHOD_ASYNC_CALL, action, null, false);
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, action, null, false);
         }
         /// <summary>
         /// A non-zero result is the expected path here. The server refuses the change and returns
@@ -366,7 +366,7 @@ namespace ValleTra.YKUI
                     rss.Request(ChPhoneCallBack, null);
                 }
             );
-            VRServiceManager.GetGameObjectService().RegisterEventAction(UnityMainEventType.METHOD_ASYNC_CALL, action, null, false);
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, action, null, false);
         }
         // do not need sms auth, final action
         private void ChPhoneCallBack(int result, DordatorVideo.RequestChPhoneEx rss, System.Object userData)

@@ -163,7 +163,7 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				DordatorLog.LogError("devlog", "No interface", forceLog: false);
+				DordatorLog.LogError("devlog", "No interface");
 			}
 			YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClick("login_pg", "region", "save", string.Empty);
 		}
@@ -180,7 +180,7 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				DordatorLog.LogError("devlog", "No interface", forceLog: false);
+				DordatorLog.LogError("devlog", "No interface");
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				DordatorLog.LogError("devlog", "No interface", forceLog: false);
+				DordatorLog.LogError("devlog", "No interface");
 			}
 			YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClick("login_pg", "region", "cancel", string.Empty);
 		}

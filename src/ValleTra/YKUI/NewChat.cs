@@ -347,7 +347,7 @@ namespace ValleTra.YKUI
             // main thread. The listening check inside runs at dispatch time, which drops results
             // that arrive after EndAnimator.
             VRServiceManager.GetGameObjectService().
-            RegisterEventAction(GameObjectService.RunTime.MAINTHREAD,
+            RegisterEventAction(GameObjectService.EventType.Update,
                 (object param) =>
                 {
                     if (!mIsVoiceListening)

@@ -199,7 +199,7 @@ namespace ValleTra.YKUI
                     tempParticleSystemRenderer.material.renderQueue = 4998;
                     // Each play is triggered by the Star_Duration event after the load finishes,
                     // not by calling Play directly here.
-                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameEventClassfy.Star_Duration, (param) =>
+                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
                     {
                         PlayOtherStarEffect(tempParticleSystem);
                     }, null, false);

@@ -297,7 +297,7 @@ namespace ValleTra.YKUI
         {
             // The callback only schedules IntoSearch on the GameObject service's
             // ModuleUpdatedCallback event. The ret value is not consulted.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.ModuleUpdatedCallback,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
                 value =>
                 {
                     this.IntoSearch();

@@ -159,7 +159,7 @@ namespace ValleTra.YKUI
             {
                 // The send result callback is moved onto the Update loop so UI is touched on the
                 // main thread.
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectMethod.Update, (paramt) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (paramt) =>
                 {
                     DordatorLog.LogInfo("[dev]", "mLiveChatService.SendChatMsg:result = " + msgResult.sendResult);
                     if (msgResult.sendResult)
@@ -396,7 +396,7 @@ namespace ValleTra.YKUI
         private void OnVoiceResult(ASRService.ASRResult result)
         {
             //回调会在子线程操作，抛到主线程中执行
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectMethod.Update, (param) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
             {
                 switch (result.ResultType)
                 {

@@ -9,7 +9,7 @@ namespace ValleTra.YKUI
     {
         public MessageKey messageKey;
         public object messageContent;
-        public UIMessageData(MessageKey key, object content)
+        public UIMessageData(MessageKey key, object content = null)
         {
             messageKey = key;
             messageContent = content;

@@ -113,7 +113,7 @@ namespace ValleTra.YKUI
         /// This opens the view and caches it if it is new. A view that is already cached is simply
         /// opened again.
         /// </summary>
-        public void OpenView(YKViewType type, ViewData data)
+        public void OpenView(YKViewType type, ViewData data = null)
         {
             int index = _cacheViewList.IndexOf(type);
             if (index == -1)
@@ -285,7 +285,7 @@ namespace ValleTra.YKUI
         public YKPageType fromPageType;
         public YKViewType fromViewType;
 
-        public ViewData(object data, YKPageType page = YKPageType.None, YKViewType view = YKViewType.None)
+        public ViewData(object data = null, YKPageType page = YKPageType.None, YKViewType view = YKViewType.None)
         {
             this.content = data;
             this.fromPageType = page;
@@ -302,7 +302,7 @@ namespace ValleTra.YKUI
         /// <summary>
         /// targetPopView stays None until ShowPopView sets it.
         /// </summary>
-        public PopViewData(ObjectVoidCallBack onCloseCall, object param)
+        public PopViewData(ObjectVoidCallBack onCloseCall, object param = null)
         {
             closeCall = onCloseCall;
             this.param = param;

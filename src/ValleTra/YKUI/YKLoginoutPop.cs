@@ -96,7 +96,7 @@ namespace ValleTra.YKUI
 		{
 			// Reporting true is deferred until the logout success event fires, so the caller runs
 			// after the logout has been handled.
-			VRServiceManager.GetGameObjectService().RegisterEventAction(InvokableEvent.OnLogoutSuccessEvent, (paramt) => {
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (paramt) => {
 				if (loginouCallBack != null)
 				{
 					loginouCallBack.Invoke(true);

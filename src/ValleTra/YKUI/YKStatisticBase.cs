@@ -523,7 +523,7 @@ namespace ValleTra.YKUI
             }
         }
 
-        public virtual void OnActionShowContent(string rpage, string block, string rseat, int dataSourceType, string qpid, string position = "", Dictionary<string, string> customDic = null)
+        public virtual void OnActionShowContent(string rpage, string block, string rseat, int dataSourceType = -1, string qpid = "", string position = "", Dictionary<string, string> customDic = null)
         {
             if(VRServiceManager.GetStatisticService().isBableEnable)
             {

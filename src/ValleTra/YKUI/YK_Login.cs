@@ -348,7 +348,7 @@ namespace ValleTra.YKUI
 			}
 			DordatorLog.LogDebug("UNITY", "LoginInSuccess" + VRServiceManager.GetLoginService().IsLogin());
 			VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.LoginSucceeded, null);
-			new Toast(YKPageType.LoginPage).Show("登录成功", isLoading: false, ToastStyleEnum.Normal);
+			new Toast(YKPageType.LoginPage).Show("登录成功", force: false, ToastStyleEnum.Normal);
 			// Only account logins without a phone go to binding; phone logins always have one.
 			if (is_Account && string.IsNullOrEmpty(VRServiceManager.GetLoginService().GetPassportUser().GetUserPhone()))
 			{
@@ -361,7 +361,7 @@ namespace ValleTra.YKUI
 						if (flag)
 						{
 							VerifyAccountManner verifyAccountManner = new VerifyAccountManner(this);
-							verifyAccountManner.StartAction(is_DirectReturn: true);
+							verifyAccountManner.StartAction(is_Temp: true);
 						}
 						else
 						{
@@ -374,7 +374,7 @@ namespace ValleTra.YKUI
 				else
 				{
 					VerifyAccountManner verifyAccountManner = new VerifyAccountManner(this);
-					verifyAccountManner.StartAction(is_DirectReturn: true);
+					verifyAccountManner.StartAction(is_Temp: true);
 				}
 			}
 			else

@@ -272,7 +272,7 @@ namespace ValleTra.YKUI{
         {
             // The result may arrive off the main thread, so the UI work is posted to the main
             // thread, and it is skipped if the view no longer exists.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, delegate (object param)
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate (object param)
             {
                 if (mViewer != null)
                 {
@@ -343,7 +343,7 @@ namespace ValleTra.YKUI{
 
         void OnBeforeExit()
         {
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, delegate (object paramt)
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate (object paramt)
             {
                 VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnExitLoginPanel, null);
             });
@@ -370,7 +370,7 @@ namespace ValleTra.YKUI{
 
         public void OnVerifyCode(bool result, string msg, bool btoast)
         {
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, delegate (object param)
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate (object param)
             {
                 if (mViewer != null)
                 {
