@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using brariVio;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Passport;
 using IVG;
 using IVG.Protocol;
-using ValleTra.Protocol.Video;
-using Google.ProtocolBuffers;
 using galriLia;
-using ValleTra.DevUtils;
 using ValleTra.YKUI;
-using ValleTra.YKUI.Pagedata;
 using ViewUtil = ValleTra.YKUI.ViewUtil;
 
 namespace ValleTra.VideoModule
@@ -2010,7 +2006,7 @@ namespace ValleTra.VideoModule
                         mGlobalSendBarrageEnabled = mGlobalDisplayBarrageEnabled;
                         DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDataProvider + YKDebugLogPrefix.s_barrageModule, "Get Barrage Cloud Success");
                     }
-                    VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, true);
+                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, true);
                 });
                 return;
             }
@@ -2045,7 +2041,7 @@ namespace ValleTra.VideoModule
                         // The callback fires even when the sync fails, passing false; in that case
                         // the previous offset is kept.
                         bool success = hasNetwork && ret == 0;
-                        VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, success);
+                        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, success);
                     }
                 });
                 return;
@@ -2090,7 +2086,7 @@ namespace ValleTra.VideoModule
                     }
                     if (success)
                     {
-                        VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, suc);
+                        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, suc);
                     }
                 }));
                 return;
