@@ -38,7 +38,22 @@ namespace SevenZip.Compression.LZMA
     }
 
     /// <summary>Raw LZMA decoder: SetDecoderProperties with the 5 property bytes, then Code.</summary>
-    public class Decoder : SharpCompress.Compressors.LZMA.Decoder
+    public class Decoder
     {
+        readonly SharpCompress.Compressors.LZMA.Decoder _decoder = new SharpCompress.Compressors.LZMA.Decoder();
+
+        public void SetDecoderProperties(byte[] properties)
+        {
+            _decoder.SetDecoderProperties(properties);
+        }
+
+        /// <summary>Decodes outSize bytes (up to the end marker for -1) from inStream to outStream.</summary>
+        public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
+        {
+            // SharpCompress's coder reports a data error for an empty stream; there is nothing to write.
+            if (outSize == 0)
+                return;
+            _decoder.Code(inStream, outStream, inSize, outSize, progress);
+        }
     }
 }
