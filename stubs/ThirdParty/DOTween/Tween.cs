@@ -219,7 +219,8 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            if (t == null || !t.active || t.sequenceParent != null)
+            // A sequence that has started (or was killed) takes no more tweens; they play on their own.
+            if (!active || startupDone || t == null || !t.active || t.sequenceParent != null)
                 return this;
             TweenManager.Remove(t);
             t.sequenceParent = this;
@@ -230,7 +231,8 @@ namespace DG.Tweening
 
         public Sequence AppendInterval(float interval)
         {
-            duration += interval;
+            if (!startupDone)
+                duration += interval;
             return this;
         }
 

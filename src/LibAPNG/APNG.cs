@@ -1,4 +1,4 @@
-// Stand-in for the LibAPNG library's reader (LibAPNG.APNG, Frame, fcTLChunk): splits an APNG file into frames, each readable as a standalone PNG; its BlendOps/DisposeOps enums are the program's src/LibAPNG/ApngOps.cs.
+// Stand-in for the LibAPNG library's reader (LibAPNG.APNG, Frame, fcTLChunk): splits an APNG file into frames, each readable as a standalone PNG; built beside LibAPNG's BlendOps/DisposeOps already in src/LibAPNG/ApngOps.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the LoopScrollRect base (UnityEngine.UI) of the program's LoopVerticalScrollRect: it takes cells from the program's YKLoopScrollPrefabSource pool for the rows of its YKBaseDataSource and recycles them as the content moves.
+// Stand-in for the LoopScrollRect base (UnityEngine.UI) of the program's LoopVerticalScrollRect: it takes cells from the program's YKLoopScrollPrefabSource pool for the rows of its YKBaseDataSource and recycles them as the content moves. It uses the program's types, so it is built with them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
