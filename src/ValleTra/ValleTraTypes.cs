@@ -619,10 +619,8 @@ namespace ValleTra
         /// </summary>
         public int st;
         /// <summary>
-        /// LPStr is applied to an IntPtr here, so the native response pointer is left as a raw
-        /// pointer.
+        /// The native response pointer is left as a raw pointer.
         /// </summary>
-        [MarshalAs(UnmanagedType.LPStr)]
         public IntPtr respPtr;
     }
 }
