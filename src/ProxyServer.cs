@@ -30,6 +30,8 @@ using System.Linq;
 
 public partial class ProxyServer : MonoBehaviour
 {
+    public delegate void PrepareDoneCallback(uint token, int status);
+
     /// <summary>
     /// These values go out as the actionType of a feedback request. RequestBiDislike always sends
     /// DISLIKE.

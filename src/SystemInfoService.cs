@@ -18,7 +18,7 @@ public abstract class SystemInfoService : VRService
 
     public static SystemInfoService Create()
     {
-        return new AndroidSystemInfoService();
+        return Application.isEditor ? (SystemInfoService)new EditorSystemInfoService() : new AndroidSystemInfoService();
     }
 
     protected SystemInfoService()

@@ -19,16 +19,16 @@ namespace ValleTra
         {
             DordatorLog . LogInfo ( YKDebugLogPrefix . s_androidDevice , "AndroidDeviceAdaptService: " + "Initialize" ) ;
             // These defaults go into the m* fields, but the getters below read mHeadadaptData.
-            mFovIn = 75 ;
-            mFovOut = 75 ;
-            mFovUp = 75 ;
-            mFovDown = 75 ;
-            mScreenDistance = 0.06f ;
+            mFovInner = 75 ;
+            mFovOuter = 75 ;
+            mFovUpper = 75 ;
+            mFovLower = 75 ;
+            mScreenDistance = 0.045f ;
             mOffset = 0 ;
-            mLensSpacing = 0.045f ;
+            mSeparation = 0.06f ;
             mAlignment = 0 ;
-            mK1 = 0.25f ;
-            mK2 = 0.001f ;
+            mCof1 = 0.25f ;
+            mCof2 = 0.001f ;
             mBriefInfo = null ;
             LoadLocalHeadAdaptInfor () ;
             UpdateDeviceAdaptInfo () ;

@@ -58,9 +58,7 @@ public class CurrentTimeProvider{
 	/// </summary>
 	/// <returns>The time stamp seconds.</returns>
 	public long GetTimeStampSeconds(){
-		// Going through float loses precision at current epoch values; float holds about 7
-		// significant digits, so the seconds value is rounded to a multiple of 128.
-		return (long)((float)GetTimeStampMilliSeconds () / 1000f);
+		return GetTimeStampMilliSeconds () / 1000;
 	}
 
 	/// <summary>

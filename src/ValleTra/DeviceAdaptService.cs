@@ -87,7 +87,7 @@ namespace ValleTra
 		/// </summary>
 		public static DeviceAdaptService Create()
 		{
-			return new AndroidDeviceAdaptService();
+			return Application.isEditor ? (DeviceAdaptService)new EditorDeviceAdaptService() : new AndroidDeviceAdaptService();
 		}
 
 		/// <summary>

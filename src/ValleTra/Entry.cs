@@ -259,6 +259,9 @@ namespace ValleTra
             //guide manager
             scriptMgr.GuideManager = _cachedGO.AddComponent<YKMiControlleGuideManager>();
 
+            //native message manager
+            scriptMgr.NativeMessageMgr = _cachedGO.AddComponent<NativeMessageManager>();
+
             //Image Manager
             ImageMgrMono imageMgr = _cachedGO.AddComponent<ImageMgrMono>();
 

@@ -33,7 +33,7 @@ namespace ValleTra
         /// </summary>
         public static LiveChatService Create()
         {
-            return new AndroidLiveChatService();
+            return Application.isEditor ? (LiveChatService)new EditorLiveChatService() : new AndroidLiveChatService();
         }
 
         public override int Initialize(System.Object param)

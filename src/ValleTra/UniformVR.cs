@@ -80,7 +80,7 @@ namespace ValleTra {
 			if (eventSystem != null) {
 				var st = eventSystem.GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
 				if (st) {
-					Destroy(st);
+					UnityEngine.Object.Destroy(st);
 				}
 			}
 			ResourceRequest instCamRequest = Resources.LoadAsync<GameObject>("prefab/HVRCamera");

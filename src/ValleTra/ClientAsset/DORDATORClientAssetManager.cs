@@ -813,7 +813,7 @@ namespace ValleTra.ClientAsset
         {
             DordatorLog.LogInfo(LogTag(), string.Format("NotifyAssetBundleLoadDone() Name={0},Suc={1}", info.ToString(), suc));
             if (!mAssetRequestInfos.ContainsKey(info)
-                && mAssetRequestInfos[info].Count == 0)
+                || mAssetRequestInfos[info].Count == 0)
             {
                 DordatorLog.LogInfo(LogTag(), "NotifyAssetBundleLoadDone() Has No AssetRequest In this Bundle");
             }

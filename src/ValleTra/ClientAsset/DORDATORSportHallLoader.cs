@@ -148,9 +148,9 @@ namespace ValleTra.ClientAsset
             this.gameObjects.Clear();
             this.mWaitcallback = callBack;
             DordatorLog.LogInfo(LogTag, "LoadModel() start");
-            // Needs more than one entry. With zero or exactly one hall entry nothing loads and the
-            // callback never runs.
-            if (this.mhallConfig != null && mhallConfig.datas != null && this.mhallConfig.datas.Count > 1)
+            // Needs at least one entry. With no hall entry nothing loads and the callback never
+            // runs.
+            if (this.mhallConfig != null && mhallConfig.datas != null && this.mhallConfig.datas.Count > 0)
             {
                 // Entry 0 loads first, and the rest start only after it completes. The remaining
                 // loads can finish in any order.
@@ -230,11 +230,9 @@ namespace ValleTra.ClientAsset
             }
             else if (this.mStatus == 0)
             {
-                // The config must hold a moduleId block. FindId is called on it before the null
-                // check, so a missing block throws on the first lookup.
+                // A config without a moduleId block fails the lookup.
                 HallModuleIDData hallModuleIDData = null;
                 hallModuleIDData = mhallConfig.moduleId;
-                bool isHaveId = hallModuleIDData.FindId(moduleId);
                 if (hallModuleIDData == null || !hallModuleIDData.FindId(moduleId))
                 {
                     DordatorLog.LogError(LogTag, string.Format("LoadSmallHallLogo Fail Can't find moduleId={0}", moduleId));
