@@ -9,9 +9,8 @@ using ValleTra;
 using ValleTra.YKUI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using ValleTra.Tools;
 using ValleTra.VideoModule;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class CardElement : MonoBehaviour
 {
@@ -262,7 +261,7 @@ public class CardElement : MonoBehaviour
         _cornerText.enabled = true;
     }
 
-    public virtual void ResetActive(bool active)
+    public virtual void ResetActive(bool active = false)
     {
     }
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using ValleTra.YKUI;
 
 namespace ValleTra.Lanlario
 {
@@ -31,7 +32,7 @@ namespace ValleTra.Lanlario
         private int width = 25;
         [SerializeField]
         private string inputString = string.Empty;
-        public void AdaptView(System.Action<object> adaptAction,object param)
+        public void AdaptView(System.Action<object> adaptAction = null,object param = null)
         {
             StartCoroutine(AdaptSize(adaptAction,param));
         }
