@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's scripting attributes (serialization, inspector, component and menu attributes).
+// Stand-in for the Unity engine's scripting attributes (serialization, inspector, component and menu attributes, AOT callbacks).
 using System;
 
 namespace UnityEngine
@@ -96,5 +96,25 @@ namespace UnityEngine
         public string menuName { get; set; }
         public string fileName { get; set; }
         public int order { get; set; }
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        public string oldName { get; }
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+    }
+}
+
+namespace AOT
+{
+    // Marks a static method that native code calls back through a delegate.
+    [AttributeUsage(AttributeTargets.Method)]
+    public class MonoPInvokeCallbackAttribute : Attribute
+    {
+        public MonoPInvokeCallbackAttribute(Type type) { }
     }
 }
