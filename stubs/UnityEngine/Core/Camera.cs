@@ -16,8 +16,9 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
+        public RenderTexture targetTexture { get; set; }
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>

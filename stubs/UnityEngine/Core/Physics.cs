@@ -23,6 +23,7 @@ namespace UnityEngine
     }
     public class MeshCollider : Collider
     {
+        public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
     }
     public class Rigidbody : Component

@@ -49,11 +49,11 @@ namespace UnityEngine
         static Object Make(string path, Type type)
         {
             string name = Path.GetFileName(path);
-            if (type.Name == "TextAsset" || type == typeof(Object))
+            if (type == typeof(TextAsset) || type == typeof(Object))
             {
                 var file = FindText(path);
-                if (file != null) return null;
-                if (type.Name == "TextAsset") return null;
+                if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = name };
+                if (type == typeof(TextAsset)) return null;
             }
             if (type == typeof(Object) || type == typeof(GameObject)) return PlaceholderObjects.CreatePrefab(name);
             if (typeof(Component).IsAssignableFrom(type)) return PlaceholderObjects.CreatePrefab(name).GetComponent(type);
