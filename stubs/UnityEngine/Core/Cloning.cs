@@ -44,52 +44,62 @@ namespace UnityEngine
         internal static void CopyFields(Dictionary<Object, Object> map)
         {
             foreach (var pair in new List<KeyValuePair<Object, Object>>(map))
-                if (pair.Key is MonoBehaviour || (pair.Key is Component && !(pair.Key is Transform)))
+                if (pair.Key is Component && !(pair.Key is Transform))
                     foreach (var f in SerializedFields(pair.Key.GetType()))
-                        f.SetValue(pair.Value, Copy(f.GetValue(pair.Key), f.FieldType, map, 0));
+                    {
+                        var v = Copy(f.GetValue(pair.Key), map, IsEngine(f.DeclaringType), 0);
+                        if (v != Skip) f.SetValue(pair.Value, v);
+                    }
         }
+
+        static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+        static bool IsEvent(Type t) { for (; t != null; t = t.BaseType) if (t.Namespace == "UnityEngine.Events") return true; return false; }
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.FieldType.IsPointer && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (IsEngine(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.FieldType.IsPointer && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         yield return f;
-            }
         }
 
-        static object Copy(object value, Type type, Dictionary<Object, Object> map, int depth)
+        // Marks a value the engine does not serialize: the copy keeps what its constructor gave it.
+        static readonly object Skip = new object();
+
+        // Copies a field's value as the engine's serializer would; the engine's own components keep their other references.
+        static object Copy(object value, Dictionary<Object, Object> map, bool engine, int depth)
         {
-            if (value == null || depth > 8) return value;
+            if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out var mapped) ? mapped : o;
             var vt = value.GetType();
-            if (vt.IsPrimitive || vt.IsEnum || value is string || vt.IsValueType && vt.Namespace == "UnityEngine") return value;
-            if (vt.Namespace == "UnityEngine.Events") return Activator.CreateInstance(vt, true);
+            if (vt.IsPrimitive || vt.IsEnum || value is string || vt.IsValueType) return value;
+            if (IsEvent(vt)) return Activator.CreateInstance(vt, true);
+            if (depth > 8) return Skip;
             if (value is Array a)
             {
                 var copy = Array.CreateInstance(vt.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) copy.SetValue(Copy(a.GetValue(i), vt.GetElementType(), map, depth + 1), i);
+                for (int i = 0; i < a.Length; i++) { var v = Copy(a.GetValue(i), map, engine, depth + 1); copy.SetValue(v == Skip ? null : v, i); }
                 return copy;
             }
             if (value is IList list && vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var copy = (IList)Activator.CreateInstance(vt);
-                foreach (var item in list) copy.Add(Copy(item, vt.GetGenericArguments()[0], map, depth + 1));
+                foreach (var item in list) { var v = Copy(item, map, engine, depth + 1); copy.Add(v == Skip ? null : v); }
                 return copy;
             }
-            if (vt.IsDefined(typeof(SerializableAttribute), false) && !vt.IsGenericType && !typeof(IEnumerable).IsAssignableFrom(vt))
+            if (vt.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(vt) && vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
-                object copy;
-                try { copy = Activator.CreateInstance(vt, true); } catch (MissingMethodException) { return value; }
+                var copy = Activator.CreateInstance(vt, true);
                 for (var t = vt; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                            f.SetValue(copy, Copy(f.GetValue(value), f.FieldType, map, depth + 1));
+                        {
+                            var v = Copy(f.GetValue(value), map, false, depth + 1);
+                            if (v != Skip) f.SetValue(copy, v);
+                        }
                 return copy;
             }
-            return value;
+            return engine ? value : Skip;
         }
     }
 }

@@ -226,7 +226,7 @@ namespace UnityEngine
             {
                 if (s_Cache.TryGetValue((type, name), out var m)) return m;
                 for (var t = type; t != null && t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                          .Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
                          .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
                 s_Cache[(type, name)] = m;
@@ -241,9 +241,10 @@ namespace UnityEngine
             var ps = m.GetParameters();
             try
             {
-                return m.Invoke(m.IsStatic ? null : target, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
+                return m.Invoke(target, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
+            catch (ArgumentException e) { Debug.LogException(e); return null; }
         }
     }
 }

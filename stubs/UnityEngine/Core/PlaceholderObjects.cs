@@ -64,7 +64,7 @@ namespace UnityEngine
             foreach (var part in path.Split('/'))
             {
                 if (part.Length == 0) continue;
-                var next = part == ".." ? t.parent : t.m_Children.Find(c => c.name == part);
+                var next = t.m_Children.Find(c => c.name == part);
                 t = next ?? CreateChild(t.gameObject, part).transform;
             }
             return t;

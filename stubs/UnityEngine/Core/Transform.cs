@@ -139,7 +139,7 @@ namespace UnityEngine
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
-                var next = part == ".." ? t.m_Parent : t.m_Children.Find(c => c.name == part);
+                var next = t.m_Children.Find(c => c.name == part);
                 if (next == null) return gameObject.m_Placeholder ? PlaceholderObjects.MakePath(this, n) : null;
                 t = next;
             }
