@@ -34,4 +34,9 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
+
+    public static class StackTraceUtility
+    {
+        public static string ExtractStackTrace() => Environment.StackTrace;
+    }
 }

@@ -27,6 +27,7 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             Input.NextFrame();
+            Rigidbody.Step(Time.deltaTime);
             foreach (var b in s_Behaviours.ToArray())
             {
                 if (b.m_Started || !b.isActiveAndEnabled) continue;
@@ -97,6 +98,7 @@ namespace UnityEngine
             Input.ResetState();
             PlayerPrefs.Reload();
             Physics.aimTarget = null;
+            Rigidbody.s_Bodies.Clear();
         }
 
         internal static void RequestQuit() => s_QuitRequested = true;

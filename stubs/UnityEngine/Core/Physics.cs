@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's physics: colliders as components, and rays that hit the object the host aims at (Physics.aimTarget).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -26,10 +27,37 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
         public bool convex { get; set; }
     }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+
+    // A body that moves under gravity and the forces put on it; the frame loop moves it (no collisions).
     public class Rigidbody : Component
     {
+        internal static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
+        public Rigidbody() { s_Bodies.Add(this); }
+
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
+        public float mass { get; set; } = 1f;
+        public Vector3 velocity { get; set; }
+
+        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            float step = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f;
+            float m = mode == ForceMode.Force || mode == ForceMode.Impulse ? mass : 1f;
+            velocity += force * (step / m);
+        }
+
+        internal static void Step(float dt)
+        {
+            s_Bodies.RemoveAll(b => b.m_Destroyed);
+            foreach (var b in s_Bodies.ToArray())
+            {
+                if (b.isKinematic || b.gameObject == null || !b.gameObject.activeInHierarchy) continue;
+                if (b.useGravity) b.velocity += Physics.gravity * dt;
+                b.transform.position += b.velocity * dt;
+            }
+        }
     }
 
     public struct RaycastHit
@@ -39,6 +67,7 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Vector2 textureCoord { get; set; }
+        public Vector2 textureCoord2 { get; set; }
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
@@ -48,6 +77,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
         public const int IgnoreRaycastLayer = 4;
         public const int AllLayers = -1;
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         /// <summary>The object the gaze or laser points at, set by the host; a ray hits it when it or a parent has an enabled collider in the ray's layers.</summary>
         public static GameObject aimTarget { get; set; }

@@ -11,6 +11,22 @@ namespace UnityEngine
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
         public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
         public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public void UpdateGIMaterials() { }
+
+        /// <summary>The world-space box around the mesh of the object's MeshFilter (a point at the object without one).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var mesh = GetComponent<MeshFilter>()?.sharedMesh;
+                if (mesh == null) return new Bounds(transform.position, Vector3.zero);
+                var local = mesh.bounds;
+                var b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z)));
+                return b;
+            }
+        }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer
