@@ -21,21 +21,16 @@ namespace UnityEngine.UI
     /// <summary>Graphics whose mesh or material changed; Canvas.ForceUpdateCanvases rebuilds them.</summary>
     public static class CanvasUpdateRegistry
     {
-        static readonly List<ICanvasElement> s_Graphics = new List<ICanvasElement>();
+        static readonly HashSet<ICanvasElement> s_Graphics = new HashSet<ICanvasElement>();
         static CanvasUpdateRegistry() { Canvas.willRenderCanvases += PerformUpdate; }
 
-        public static bool RegisterCanvasElementForGraphicRebuild(ICanvasElement element)
-        {
-            if (s_Graphics.Contains(element)) return false;
-            s_Graphics.Add(element);
-            return true;
-        }
+        public static bool RegisterCanvasElementForGraphicRebuild(ICanvasElement element) { return s_Graphics.Add(element); }
 
         public static void UnRegisterCanvasElementForRebuild(ICanvasElement element) { s_Graphics.Remove(element); }
 
         static void PerformUpdate()
         {
-            var list = s_Graphics.ToArray();
+            var list = new List<ICanvasElement>(s_Graphics);
             s_Graphics.Clear();
             foreach (var e in list)
             {
