@@ -22,17 +22,17 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
-        public float planeDistance = 100f;
-        public bool pixelPerfect;
-        public bool overrideSorting;
-        public int sortingOrder;
-        public int sortingLayerID;
-        public string sortingLayerName = "Default";
-        public float referencePixelsPerUnit = 100f;
-        public float scaleFactor = 1f;
-        public AdditionalCanvasShaderChannels additionalShaderChannels;
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        public Camera worldCamera { get; set; }
+        public float planeDistance { get; set; } = 100f;
+        public bool pixelPerfect { get; set; }
+        public bool overrideSorting { get; set; }
+        public int sortingOrder { get; set; }
+        public int sortingLayerID { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public float referencePixelsPerUnit { get; set; } = 100f;
+        public float scaleFactor { get; set; } = 1f;
+        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
 
         public bool isRootCanvas { get { return ParentCanvas() == null; } }
 
@@ -64,10 +64,10 @@ namespace UnityEngine
     /// <summary>Alpha, interactable and raycast blocking for its children; Graphic and Selectable read it.</summary>
     public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
     {
-        public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
 
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return blocksRaycasts; }
     }

@@ -239,7 +239,7 @@ namespace UnityEngine.EventSystems
         [NonSerialized] bool m_SelectionGuard;
         [NonSerialized] BaseEventData m_DummyData;
 
-        public GameObject firstSelectedGameObject;
+        public GameObject firstSelectedGameObject { get; set; }
         public bool sendNavigationEvents = true;
         public int pixelDragThreshold = 10;
         public BaseInputModule currentInputModule { get; private set; }
