@@ -57,6 +57,7 @@ namespace UnityEngine.UI
     public interface IClippable { GameObject gameObject { get; } void RecalculateClipping(); RectTransform rectTransform { get; } void Cull(Rect clipRect, bool validRect); void SetClipRect(Rect value, bool validRect); }
 
     /// <summary>A visible UI element: colour, material, raycast target; builds its mesh into a VertexHelper when rebuilt.</summary>
+    [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
     public class Graphic : UIBehaviour, ICanvasElement
     {
         static Material s_DefaultUI;
@@ -499,6 +500,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Limits raycasts on its children to its own rect; the mask graphic's visibility is kept as a setting.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour, ICanvasRaycastFilter, IMaterialModifier
     {
         bool m_ShowMaskGraphic = true;
@@ -520,6 +522,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Culls its clippable children that lie wholly outside its rect and limits raycasts to it.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
     {
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
@@ -542,6 +545,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Sets its canvas's scale factor from the chosen scale mode and the screen size.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
@@ -590,6 +594,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Hits the raycast-target graphics of its canvas whose rect holds the pointer, topmost first.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }

@@ -24,6 +24,7 @@ namespace UnityEngine.UI
     public interface ILayoutIgnorer { bool ignoreLayout { get; } }
 
     /// <summary>Sizes set on one element that override what its other layout elements say.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour, ILayoutElement, ILayoutIgnorer
     {
         bool m_IgnoreLayout;
@@ -42,6 +43,7 @@ namespace UnityEngine.UI
         public virtual int layoutPriority { get { return m_LayoutPriority; } set { m_LayoutPriority = value; } }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         protected RectOffset m_Padding = new RectOffset();
@@ -175,6 +177,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Sizes its own rect to its min or preferred size when the layout is rebuilt.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour, ILayoutSelfController
     {
         public enum FitMode { Unconstrained, MinSize, PreferredSize }

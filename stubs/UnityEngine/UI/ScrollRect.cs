@@ -9,6 +9,7 @@ namespace UnityEngine.UI
     /// Moves its content inside the viewport. Positions are worked out from the rects alone (the content
     /// taken as a child of the viewport), with no layout pass.
     /// </summary>
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }

@@ -418,6 +418,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A value between minValue and maxValue, set directly or by dragging along its handle area.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
     {
         public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
@@ -496,6 +497,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>A 0..1 position with a handle size and optional steps; dragging the handle sets it.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler
     {
         public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
