@@ -51,8 +51,8 @@ namespace UnityEngine
         {
             for (var t = transform.parent; t != null; t = t.parent)
             {
-                var c = t.GetComponent<Canvas>();
-                if (c != null && c.isActiveAndEnabled) return c;
+                Canvas c;
+                if (t.TryGetComponent(out c) && c.isActiveAndEnabled) return c;
             }
             return null;
         }

@@ -340,7 +340,7 @@ namespace UnityEngine.EventSystems
         protected override void OnEnable()
         {
             base.OnEnable();
-            m_EventSystem = GetComponent<EventSystem>();
+            TryGetComponent(out m_EventSystem);
         }
 
         public abstract void Process();
@@ -601,8 +601,8 @@ namespace UnityEngine.EventSystems
                 BaseRaycaster root = this;
                 for (var t = transform.parent; t != null; t = t.parent)
                 {
-                    var r = t.GetComponent<BaseRaycaster>();
-                    if (r != null) root = r;
+                    BaseRaycaster r;
+                    if (t.TryGetComponent(out r)) root = r;
                 }
                 return root;
             }
@@ -623,7 +623,7 @@ namespace UnityEngine.EventSystems
         {
             get
             {
-                if (m_EventCamera == null) m_EventCamera = GetComponent<Camera>();
+                if (m_EventCamera == null) TryGetComponent(out m_EventCamera);
                 return m_EventCamera != null ? m_EventCamera : Camera.main;
             }
         }

@@ -428,7 +428,7 @@ namespace UnityEngine.UI
         {
             get
             {
-                if (m_Graphic == null) m_Graphic = GetComponent<Graphic>();
+                if (m_Graphic == null) TryGetComponent(out m_Graphic);
                 return m_Graphic;
             }
         }
@@ -508,7 +508,7 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
         public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { if (m_ShowMaskGraphic == value) return; m_ShowMaskGraphic = value; if (graphic != null) graphic.SetMaterialDirty(); } }
-        public Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
+        public Graphic graphic { get { if (m_Graphic == null) TryGetComponent(out m_Graphic); return m_Graphic; } }
 
         public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
 
@@ -565,7 +565,7 @@ namespace UnityEngine.UI
 
         [NonSerialized] Canvas m_Canvas;
 
-        protected override void OnEnable() { base.OnEnable(); m_Canvas = GetComponent<Canvas>(); Handle(); }
+        protected override void OnEnable() { base.OnEnable(); TryGetComponent(out m_Canvas); Handle(); }
         protected virtual void Update() { Handle(); }
 
         protected virtual void Handle()
@@ -603,7 +603,7 @@ namespace UnityEngine.UI
         public BlockingObjects blockingObjects = BlockingObjects.None;
         [NonSerialized] Canvas m_Canvas;
 
-        Canvas canvas { get { if (m_Canvas == null) m_Canvas = GetComponent<Canvas>(); return m_Canvas; } }
+        Canvas canvas { get { if (m_Canvas == null) TryGetComponent(out m_Canvas); return m_Canvas; } }
 
         public override int sortOrderPriority { get { return canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.sortingOrder : base.sortOrderPriority; } }
         public override int renderOrderPriority { get { return canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.rootCanvas.sortingOrder : base.renderOrderPriority; } }

@@ -64,8 +64,8 @@ namespace UnityEngine.UI
                 {
                     if (!t.GetChild(i).gameObject.activeInHierarchy) continue;
                     var rect = UIRect.Of(t.GetChild(i));
-                    var ignorer = rect.GetComponent<LayoutElement>();
-                    if (ignorer != null && ignorer.isActiveAndEnabled && ignorer.ignoreLayout) continue;
+                    LayoutElement ignorer;
+                    if (rect.TryGetComponent(out ignorer) && ignorer.isActiveAndEnabled && ignorer.ignoreLayout) continue;
                     list.Add(rect);
                 }
                 return list;

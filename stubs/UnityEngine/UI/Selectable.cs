@@ -114,7 +114,7 @@ namespace UnityEngine.UI
 
         protected override void Awake()
         {
-            if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
+            if (m_TargetGraphic == null) TryGetComponent(out m_TargetGraphic);
         }
 
         protected override void OnEnable()
@@ -143,8 +143,8 @@ namespace UnityEngine.UI
             if (!m_Interactable) return false;
             for (var t = transform; t != null; t = t.parent)
             {
-                var group = t.GetComponent<CanvasGroup>();
-                if (group == null || !group.enabled) continue;
+                CanvasGroup group;
+                if (!t.TryGetComponent(out group) || !group.enabled) continue;
                 if (!group.interactable) return false;
                 if (group.ignoreParentGroups) break;
             }
