@@ -1,0 +1,36 @@
+// Stand-in for the engine's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJNI): there is no Java here, so every call answers with defaults.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>Constructors do nothing; Call/CallStatic/GetStatic return default(T) (null for reference types).</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => default;
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) => default;
+        public T GetStatic<T>(string fieldName) => default;
+        public IntPtr GetRawObject() => IntPtr.Zero;
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    /// <summary>A C# object a Java interface would call into; nothing calls it here.</summary>
+    public class AndroidJavaProxy
+    {
+        public AndroidJavaProxy(string javaInterface) { }
+    }
+
+    public static class AndroidJNI
+    {
+        public static int AttachCurrentThread() => 0;
+        public static int DetachCurrentThread() => 0;
+    }
+}

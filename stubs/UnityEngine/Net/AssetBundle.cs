@@ -1,0 +1,73 @@
+// Stand-in for the engine's asset bundles (AssetBundle, its load requests, AssetBundleManifest) and Caching.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Bundle files are not parsed: every bundle loads as an empty one, and each asset asked of it comes back
+    /// as a blank placeholder of the asked type. As in the engine, a file already loaded loads again as null.
+    /// </summary>
+    public class AssetBundle : Object
+    {
+        static readonly HashSet<string> s_LoadedPaths = new HashSet<string>();
+        string m_Path;
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            AssetBundle bundle = null;
+            if (s_LoadedPaths.Add(path ?? ""))
+                bundle = new AssetBundle { m_Path = path ?? "", name = System.IO.Path.GetFileName(path ?? "") };
+            else
+                Debug.LogError(string.Format("The AssetBundle '{0}' can't be loaded because another AssetBundle with the same files is already loaded.", path));
+            return new AssetBundleCreateRequest(bundle);
+        }
+
+        public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type)
+        {
+            Object asset;
+            if (type == typeof(Object) || type == typeof(GameObject)) asset = PlaceholderObjects.CreatePrefab(name);
+            else if (typeof(Component).IsAssignableFrom(type)) asset = PlaceholderObjects.CreatePrefab(name).GetComponent(type);
+            else asset = PlaceholderObjects.BlankAsset(type, name);
+            return new AssetBundleRequest(asset);
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            s_LoadedPaths.Remove(m_Path);
+            Destroy(this);
+        }
+    }
+
+    /// <summary>A load that finishes on the next frame.</summary>
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        readonly int m_Frame = Time.frameCount;
+        readonly AssetBundle m_Bundle;
+        internal AssetBundleCreateRequest(AssetBundle bundle) { m_Bundle = bundle; }
+        public AssetBundle assetBundle => isDone ? m_Bundle : null;
+
+        protected internal override void Poll()
+        {
+            if (Time.frameCount != m_Frame) Complete();
+        }
+    }
+
+    /// <summary>A load that finishes on the next frame.</summary>
+    public class AssetBundleRequest : ResourceRequest
+    {
+        internal AssetBundleRequest(Object asset) : base(asset) { }
+    }
+
+    public class AssetBundleManifest : Object
+    {
+    }
+
+    /// <summary>Nothing is downloaded into the engine's bundle cache here, so it stays empty.</summary>
+    public static class Caching
+    {
+        public static long spaceOccupied => 0;
+        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
+        public static bool ClearCache() => true;
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the engine's line and particle renderers: they hold their settings; nothing is drawn.
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public sealed class LineRenderer : Renderer
+    {
+        Vector3[] m_Positions = new Vector3[0];
+
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+
+        public void SetPositions(Vector3[] positions) => m_Positions = (Vector3[])positions.Clone();
+    }
+
+    public sealed class ParticleSystemRenderer : Renderer
+    {
+    }
+}
