@@ -1,27 +1,16 @@
 // Stand-in for the engine's asset bundles (AssetBundle, its load requests, AssetBundleManifest) and Caching.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>
     /// Bundle files are not parsed: every bundle loads as an empty one, and each asset asked of it comes back
-    /// as a blank placeholder of the asked type. As in the engine, a file already loaded loads again as null.
+    /// as a blank placeholder of the asked type (a placeholder prefab for GameObjects and components).
     /// </summary>
     public class AssetBundle : Object
     {
-        static readonly HashSet<string> s_LoadedPaths = new HashSet<string>();
-        string m_Path;
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            AssetBundle bundle = null;
-            if (s_LoadedPaths.Add(path ?? ""))
-                bundle = new AssetBundle { m_Path = path ?? "", name = System.IO.Path.GetFileName(path ?? "") };
-            else
-                Debug.LogError(string.Format("The AssetBundle '{0}' can't be loaded because another AssetBundle with the same files is already loaded.", path));
-            return new AssetBundleCreateRequest(bundle);
-        }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) =>
+            new AssetBundleCreateRequest(new AssetBundle { name = System.IO.Path.GetFileName(path ?? "") });
 
         public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type)
         {
@@ -32,11 +21,7 @@ namespace UnityEngine
             return new AssetBundleRequest(asset);
         }
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            s_LoadedPaths.Remove(m_Path);
-            Destroy(this);
-        }
+        public void Unload(bool unloadAllLoadedObjects) => Destroy(this);
     }
 
     /// <summary>A load that finishes on the next frame.</summary>

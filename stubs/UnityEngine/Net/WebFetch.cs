@@ -27,7 +27,7 @@ namespace UnityEngine.Networking
     internal static class WebFetch
     {
         public const string ServerVariable = "STANDIN_SERVER_URL";
-        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
+        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
 
         /// <summary>The URL actually fetched: http(s) moved onto STANDIN_SERVER_URL when it is set.</summary>
         public static string Redirect(string url)
