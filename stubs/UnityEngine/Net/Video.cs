@@ -66,7 +66,11 @@ namespace UnityEngine.Video
         bool HasContent => source == VideoSource.Url ? m_Url.Length > 0 : clip != null;
 
         // Play on awake: when first started (after the creator has set the clip or url) and when enabled again.
-        void Start() => OnEnable();
+        void Start()
+        {
+            if (playOnAwake && !HasContent) Debug.LogWarning("VideoPlayer on " + name + ": play on awake, but no clip or url is set, so nothing plays");
+            OnEnable();
+        }
 
         void OnEnable()
         {
