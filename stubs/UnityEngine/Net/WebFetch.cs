@@ -21,21 +21,22 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>
-    /// Sends requests. http(s) URLs go out through HttpClient; when STANDIN_SERVER_URL is set they keep
-    /// their path and query and go to that base instead. file:// URLs and plain paths read the disk.
+    /// Sends requests. http(s) URLs keep their path and query and go through HttpClient to the base that
+    /// STANDIN_SERVER_URL names; without it set nothing is sent and the request fails as a network error.
+    /// file:// URLs and plain paths read the disk.
     /// </summary>
     internal static class WebFetch
     {
         public const string ServerVariable = "STANDIN_SERVER_URL";
         static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, UseProxy = false }) { Timeout = Timeout.InfiniteTimeSpan };
 
-        /// <summary>The URL actually fetched: http(s) moved onto STANDIN_SERVER_URL when it is set.</summary>
+        /// <summary>The URL actually fetched: an http(s) URL moved onto STANDIN_SERVER_URL (null when that is not set).</summary>
         public static string Redirect(string url)
         {
             string target = Environment.GetEnvironmentVariable(ServerVariable);
-            if (string.IsNullOrEmpty(target) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
                 return url;
-            return target.TrimEnd('/') + uri.PathAndQuery;
+            return string.IsNullOrEmpty(target) ? null : target.TrimEnd('/') + uri.PathAndQuery;
         }
 
         static string LocalPath(string url)
@@ -87,9 +88,16 @@ namespace UnityEngine.Networking
 
         static async Task Fetch(string url, string method, byte[] body, Dictionary<string, string> headers, int timeoutSeconds, CancellationToken abort, WebResult result)
         {
+            string target = Redirect(url);
+            if (target == null)
+            {
+                result.networkError = true;
+                result.error = "Cannot resolve destination host";
+                return;
+            }
             using var cts = CancellationTokenSource.CreateLinkedTokenSource(abort);
             if (timeoutSeconds > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
-            using var req = new HttpRequestMessage(new HttpMethod(method ?? "GET"), Redirect(url));
+            using var req = new HttpRequestMessage(new HttpMethod(method ?? "GET"), target);
             if (body != null)
                 req.Content = new ByteArrayContent(body);
             if (headers != null)
