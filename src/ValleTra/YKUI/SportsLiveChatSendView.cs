@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra.GALDELOR.Voice;
 
 /// <summary>
 /// Static event hooks shared between the send page and whatever shows the chat list.
@@ -158,7 +159,7 @@ namespace ValleTra.YKUI
             {
                 // The send result callback is moved onto the Update loop so UI is touched on the
                 // main thread.
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectMethod.Update, (paramt) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (paramt) =>
                 {
                     DordatorLog.LogInfo("[dev]", "mLiveChatService.SendChatMsg:result = " + msgResult.sendResult);
                     if (msgResult.sendResult)
@@ -395,7 +396,7 @@ namespace ValleTra.YKUI
         private void OnVoiceResult(ASRService.ASRResult result)
         {
             //回调会在子线程操作，抛到主线程中执行
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectMethod.Update, (param) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
             {
                 switch (result.ResultType)
                 {
