@@ -1,7 +1,6 @@
 // Stand-in for DOTween's settings and shortcut extension methods (SetEase, OnComplete, DOScale, DOFade, ...).
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace DG.Tweening
 {
@@ -25,9 +24,9 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween { if (t.active) t.playing = true; return t; }
     }
 
-    public static class ShortcutExtensions
+    public static partial class ShortcutExtensions
     {
-        static Tweener Make<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T end, float duration, Func<T, T, float, T> lerp)
+        internal static Tweener Make<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T end, float duration, Func<T, T, float, T> lerp)
         {
             return new TweenerCore<T>(getter, setter, end, duration, lerp) { target = target };
         }
@@ -124,31 +123,6 @@ namespace DG.Tweening
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
         {
             return Make(target, () => target.anchoredPosition.y, v => target.anchoredPosition = new Vector2(target.anchoredPosition.x, Snap(v, snapping)), endValue, duration, Lerp.Float);
-        }
-
-        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
-        {
-            return Make(target, () => target.color, v => target.color = v, endValue, duration, Lerp.Color);
-        }
-
-        public static Tweener DOFade(this Graphic target, float endValue, float duration)
-        {
-            return Make(target, () => target.color.a, v => { Color c = target.color; c.a = v; target.color = c; }, endValue, duration, Lerp.Float);
-        }
-
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-        {
-            return Make(target, () => target.alpha, v => target.alpha = v, endValue, duration, Lerp.Float);
-        }
-
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
-        {
-            return Make(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration, Lerp.Float);
-        }
-
-        public static Tweener DOColor(this Material target, Color endValue, float duration)
-        {
-            return Make(target, () => target.color, v => target.color = v, endValue, duration, Lerp.Color);
         }
     }
 }
