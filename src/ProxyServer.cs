@@ -8,7 +8,6 @@ using System;
 using System.Text;
 using ValleTra.DordatorVideo;
 using PsDynamic;
-using VRPingback;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
 using HVR;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValleTra;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core;
-using DG.Tweening.Plugins.Options;
 using System.Linq;
 
 namespace brariVio

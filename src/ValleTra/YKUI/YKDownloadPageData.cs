@@ -6,7 +6,6 @@ using ValleTra.Services;
 using UnityEngine;
 using UnityEngine.UI;
 using galriLia;
-using com.dordator.player.core.model.def;
 using Passport;
 using cn.vr.vodsync;
 namespace ValleTra.YKUI

@@ -4,7 +4,6 @@ using LibDordatorPlayerTypes;
 using ValleTra.YKModel;
 using UnityEngine;
 using VideoProxy;
-using com.dordator.player.core.model.def;
 using iValleTra_UI;
 using iValleTra_VR;
 using VideoDownloadService = brariVio.VideoDownloadService;

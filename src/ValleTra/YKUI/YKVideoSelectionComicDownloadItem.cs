@@ -2,7 +2,6 @@ using UnityEngine;
 using VRGeneric;
 using VRStandardAssets.Menu;
 using iQIYIVRSDK;
-using com.dordator.player.core.model.def;
 using UnityEngine.UI;
 using System;
 using ValleTra.YKUI;
