@@ -100,11 +100,12 @@ namespace Gif2Textures
                 for (int f = 0; f < frames; f++)
                 {
                     Color32[] px = m_pixels[first + f];
-                    int ox = (f % cols) * m_width;
-                    int oy = (f / cols) * m_height;
+                    var block = new Color[px.Length];
+                    // GIF rows run top down, texture rows bottom up.
                     for (int row = 0; row < m_height; row++)
                         for (int col = 0; col < m_width; col++)
-                            tex.SetPixel(ox + col, oy + m_height - 1 - row, px[row * m_width + col]);
+                            block[(m_height - 1 - row) * m_width + col] = px[row * m_width + col];
+                    tex.SetPixels((f % cols) * m_width, (f / cols) * m_height, m_width, m_height, block);
                 }
                 tex.Apply();
                 m_textures.Add(tex);
