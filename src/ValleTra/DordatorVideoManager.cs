@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
-using DordatorProtocol;
 using DordatorNet;
 
 namespace ValleTra

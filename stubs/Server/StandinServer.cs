@@ -1,0 +1,119 @@
+// Stand-in for the servers the program calls: answers each path with a data file, on 127.0.0.1.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace Standin
+{
+    /// <summary>
+    /// Answers GET and POST for a path /a/b/c with data/a/b/c when that file exists, else with
+    /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
+    /// 404 when none. "{{server}}" in a json answer becomes this server's address, so the URLs in
+    /// the data point back here.
+    /// </summary>
+    public class StandinServer : IDisposable
+    {
+        readonly HttpListener _listener = new HttpListener();
+        readonly string _dataDir;
+        public string Url { get; }
+
+        public StandinServer(int port = 0, string dataDir = null)
+        {
+            if (port == 0)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            Url = "http://127.0.0.1:" + port;
+            _dataDir = dataDir ?? Path.Combine(AppContext.BaseDirectory, "ServerData");
+            _listener.Prefixes.Add(Url + "/");
+            _listener.Start();
+            new Thread(Loop) { IsBackground = true, Name = "StandinServer" }.Start();
+        }
+
+        void Loop()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = _listener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+            }
+        }
+
+        void Answer(HttpListenerContext ctx)
+        {
+            try
+            {
+                using (var body = new StreamReader(ctx.Request.InputStream)) body.ReadToEnd();
+                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath));
+                var resp = ctx.Response;
+                if (file == null)
+                {
+                    resp.StatusCode = 404;
+                    resp.ContentLength64 = 0;
+                }
+                else
+                {
+                    byte[] data = File.ReadAllBytes(file);
+                    if (file.EndsWith(".json"))
+                    {
+                        resp.ContentType = "application/json; charset=utf-8";
+                        data = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(data).Replace("{{server}}", Url));
+                    }
+                    resp.ContentLength64 = data.Length;
+                    resp.OutputStream.Write(data, 0, data.Length);
+                }
+                resp.Close();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("StandinServer: " + e.Message);
+            }
+        }
+
+        string Find(string path)
+        {
+            string rel = path.Trim('/', ' ');
+            if (rel.Contains("..")) return null;
+            string exact = Path.Combine(_dataDir, rel);
+            if (rel.Length > 0 && File.Exists(exact)) return exact;
+            while (rel.Length > 0)
+            {
+                string json = Path.Combine(_dataDir, rel + ".json");
+                if (File.Exists(json)) return json;
+                int cut = rel.LastIndexOf('/');
+                rel = cut < 0 ? string.Empty : rel.Substring(0, cut);
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
+        }
+
+        /// <summary>
+        /// dotnet run --project stubs/Server [-- port]: the port comes from the argument, else from
+        /// STANDIN_SERVER_URL, else 5055. Runs until stopped (Ctrl+C).
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            int port = 5055;
+            string env = Environment.GetEnvironmentVariable("STANDIN_SERVER_URL");
+            if (args.Length > 0) port = int.Parse(args[0]);
+            else if (!string.IsNullOrEmpty(env)) port = new Uri(env).Port;
+            using (var server = new StandinServer(port))
+            {
+                Console.WriteLine("Server stand-in at " + server.Url);
+                Thread.Sleep(Timeout.Infinite);
+            }
+        }
+    }
+}
