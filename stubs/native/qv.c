@@ -65,21 +65,34 @@ static void url_path(buf_t *b, const char *url)
     }
 }
 
-/* The caller's headers come as a flat JSON object of strings: each pair becomes a header line. */
+/* The caller's headers come as a flat JSON object: each pair with a string value becomes a header
+   line; a pair whose value is not a string (null) is left out. */
+static const char *json_string(buf_t *b, const char *p)
+{
+    p++;
+    while (*p && *p != '"') {
+        if (*p == '\\' && p[1]) p++;
+        put(b, p++, 1);
+    }
+    return *p ? p + 1 : p;
+}
+
 static void json_headers(buf_t *b, const char *json)
 {
     const char *p = json;
-    int field = 0;
-    while (p && *p) {
-        if (*p != '"') { p++; continue; }
-        p++;
-        while (*p && *p != '"') {
-            if (*p == '\\' && p[1]) p++;
-            put(b, p++, 1);
+    while (p && (p = strchr(p, '"')) != NULL) {
+        buf_t line = {0};
+        p = json_string(&line, p);
+        puts_(&line, ": ");
+        while (*p == ' ' || *p == ':') p++;
+        if (*p == '"') {
+            p = json_string(&line, p);
+            puts_(b, line.p);
+            puts_(b, "\r\n");
+        } else {
+            p += strcspn(p, ",}");
         }
-        if (*p) p++;
-        puts_(b, field ? "\r\n" : ": ");
-        field = !field;
+        free(line.p);
     }
 }
 
