@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
+using ValleTra.GALDELOR;
 
 /// <summary>
 /// Static helpers for menu views: find or add components, colliders and VR interaction, switch
@@ -351,7 +352,7 @@ public class YKViewHelper
         target.localPosition = Vector3.zero;
     }
 
-    public static void ShowCommonAlert(ObjectVoidCallBack closeCall, string content, string okText, string cancelText, object data = null)
+    public static void ShowCommonAlert(ObjectVoidCallBack closeCall, string content, string okText, string cancelText = "", object data = null)
     {
         var alertData = new CommonAlertPopData(closeCall, data, content, okText, cancelText);
         YKPageManager.GetInstance().GetCurrentBasePage().ShowPopView(YKPopViewType.CommonAlert, alertData);

@@ -611,7 +611,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD ,DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update ,DoRequestInMain, req, false);
             }
         }
 
@@ -676,7 +676,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoRequestInMain, req, false);
             }
         }
 
@@ -866,7 +866,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoRequestInMain, req, false);
             }
         }
 
