@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using DORDATOR.LanlaRio;
-using HVR.QvHttp;
 using LitJson;
-using HVR;
 using System.Timers;
 
 namespace ValleTra
