@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
-using DordatorProtocol;
 using DordatorNet;
 
 namespace ValleTra
@@ -612,7 +611,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD ,DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update ,DoRequestInMain, req, false);
             }
         }
 
@@ -677,7 +676,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoRequestInMain, req, false);
             }
         }
 
@@ -867,7 +866,7 @@ namespace ValleTra
                 RequestCellphonePara req = new RequestCellphonePara();
                 req.cb = cb;
                 req.userData = userData;
-                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectEvent.MAIN_THREAD, DoRequestInMain, req, false);
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, DoRequestInMain, req, false);
             }
         }
 

@@ -217,7 +217,7 @@ namespace ValleTra
                 // check current time
                 CurrentTimeProvider.get().CheckSystemTime();
 
-                VRServiceManager.GetGameObjectService().RegisterEventAction(EventID.MainThreadAction, param =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, param =>
                 {
                     VRServiceManager.GetMessageService().SendMessage("OnInitTVApiDone", null);
                 });
@@ -258,6 +258,9 @@ namespace ValleTra
 
             //guide manager
             scriptMgr.GuideManager = _cachedGO.AddComponent<YKMiControlleGuideManager>();
+
+            //native message manager
+            scriptMgr.NativeMessageMgr = _cachedGO.AddComponent<NativeMessageManager>();
 
             //Image Manager
             ImageMgrMono imageMgr = _cachedGO.AddComponent<ImageMgrMono>();

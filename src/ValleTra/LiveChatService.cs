@@ -33,14 +33,14 @@ namespace ValleTra
         /// </summary>
         public static LiveChatService Create()
         {
-            return new AndroidLiveChatService();
+            return Application.isEditor ? (LiveChatService)new EditorLiveChatService() : new AndroidLiveChatService();
         }
 
         public override int Initialize(System.Object param)
         {
             // The quit handler is registered on every Initialize call, so initializing twice
             // registers OnApplicationQuit twice.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.GameObjectEvent.EventApplicationQuit, OnApplicationQuit, null, true);
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, OnApplicationQuit, null, true);
             mIsInitialized = true;
             is_Connecting = false;
             return 0;

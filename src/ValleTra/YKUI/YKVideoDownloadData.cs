@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LibDordatorPlayerTypes;
-using ValleTra.YKModel;
 using UnityEngine;
-using VideoProxy;
-using iValleTra_UI;
-using iValleTra_VR;
-using VideoDownloadService = brariVio.VideoDownloadService;
-using VRServiceManager = brariVio.VRServiceManager;
 
 namespace ValleTra.YKUI
 {

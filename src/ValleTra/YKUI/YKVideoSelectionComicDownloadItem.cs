@@ -1,7 +1,5 @@
 using UnityEngine;
-using VRGeneric;
 using VRStandardAssets.Menu;
-using iQIYIVRSDK;
 using UnityEngine.UI;
 using System;
 using ValleTra.YKUI;
