@@ -25,7 +25,7 @@ public class BabelBaseStatisticWorker : StatisticWorker
     {
         if (YKDebugerConfig.GetInstance().GetDebugKey("debug_statistic"))
         {
-            return StatisticWorker.DEBUG_ALROLIA_ADDRESS;
+            return StatisticWorker.DEBUG_MOJING_ADDRESS;
         }
         return "http://stats-collector.example";
     }

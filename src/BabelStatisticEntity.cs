@@ -25,7 +25,7 @@ public class BabelStatisticEntity
             AddProperties("sttype", ((int)startType).ToString());
             // Must agree with the mapping in CommonStatisticService.OnBabelEventStartup, which
             // keeps the same cool/hot decision for GetBabelInitType.
-            AddProperties("inittype", (((startType == StartType.coolStart) ? (int)InitType.cool : (int)InitType.hot)).ToString());
+            AddProperties("inittype", (((startType == StartType.coolStart) ? (int)InitType.Normal : (int)InitType.Resume)).ToString());
             AddBabelProperties(BabelUtils.RN());
             AddBabelProperties(BabelUtils.TM());
             AddBabelProperties(BabelUtils.RID());

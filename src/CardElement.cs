@@ -74,7 +74,7 @@ public class CardElement : MonoBehaviour
     /// </summary>
     protected string mShowTitle = string.Empty;
 
-    protected SecondPageType _pageType = SecondPageType.None;
+    protected SecondPageType _pageType = SecondPageType.NormalType;
     protected int _posterIndex;
     protected SquareInterface _squareData = null;
 
@@ -156,7 +156,7 @@ public class CardElement : MonoBehaviour
 
     public void SetPageType(SecondPageType type)
     {
-        if (type == SecondPageType.None && TVApiUtil.CheckIfTopicAlbum(_squareData.QipuId().ToString()))
+        if (type == SecondPageType.NormalType && TVApiUtil.CheckIfTopicAlbum(_squareData.QipuId().ToString()))
         {
             _pageType = SecondPageType.TopicType;
             return;
@@ -393,7 +393,7 @@ public class CardElement : MonoBehaviour
                 return;
             }
 
-            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadFaild)
+            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
             {
                 loadIndex++;
                 if (loadIndex < _urlList.Count)

@@ -224,7 +224,7 @@ public class CommonStatisticService : StatisticService
     {
         // Sets the value later returned by GetBabelInitType. Until a startup event is recorded,
         // that value is the enum default.
-        _initType = startType == StartType.coolStart ? InitType.cool : InitType.hot;
+        _initType = startType == StartType.coolStart ? InitType.Normal : InitType.Resume;
         mStatistics[StatisticType.BabelStp].AddToCache(new BabelStatisticEntity.BabelEventStartupStatisticEntity(startType));
         // Sends the message only after the startup entity is queued, so listeners see the updated
         // init type.

@@ -64,7 +64,7 @@ public class DomainUtils
 
     // ********************* 接口使用 ************************* //
 
-    public static EnumClientUse eClientUse = EnumClientUse.eClientRelease;
+    public static EnumClientUse eClientUse = EnumClientUse.Gold;
     /// <summary>
     /// No initialiser, so this is null rather than empty before ReSetUrl.
     /// </summary>
@@ -76,7 +76,7 @@ public class DomainUtils
     /// </summary>
     public static void ReSetUrl()
     {
-        if (eClientUse == EnumClientUse.eClientRelease)
+        if (eClientUse == EnumClientUse.Gold)
         {
 
             VrServerUrl = (isHttps ? VR_SERVER_REL_HTTPS : VR_SERVER_REL);
@@ -95,7 +95,7 @@ public class DomainUtils
         BossActServerUrl = BOSS_ACT_SERVER_REL;
         SportServerUrl = SPORT_SERVER_REL;
         HistoryServerUrl = isHttps ? HISTORY_SERVER_REL_HTTPS : HISTORY_SERVER_REL;
-        if (eClientUse == EnumClientUse.eClientRelease)
+        if (eClientUse == EnumClientUse.Gold)
         {
             LanlaRioServerUrl = LANLARIO_SERVER_REL_HTTPS;
             LanlaRioP2ServerUrl = LANLARIO_P2_SERVER_REL;

@@ -147,7 +147,7 @@ public class ImageMgrMono : MonoBehaviour
                 if(null != callback) {
                     // 加载成功返回
                     if(null != imgRef && !imgRef.isNullTexture) {
-                        PosterImageFlag flag = bRemote ? PosterImageFlag.ImageFromNetwork : PosterImageFlag.ImageFromLocal;
+                        PosterImageFlag flag = bRemote ? PosterImageFlag.ImageFromUrl : PosterImageFlag.ImageFromLocal;
                         DordatorLog.LogInfo(_logPrefix, String.Format("LoadTexture[{0}]From[{1}][{2}]", uniqueName, flag, token));
                         callback(token, imgRef, flag, callbackThirdParam);
                     } else {// 如果没有成功，应该返回失败，但是必须返回一张默认的图片

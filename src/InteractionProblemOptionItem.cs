@@ -62,9 +62,9 @@ public class InteractionProblemOptionItem : MonoBehaviour
                 && !_select;
             _optionMulSelected.enabled = _problemType == InteractionProblemView.ProblemType.CommonMul
                 && _select;
-            _optionSingleSelected.enabled = _problemType == InteractionProblemView.ProblemType.CommonSingle
+            _optionSingleSelected.enabled = _problemType == InteractionProblemView.ProblemType.Single
                 && _select;
-            _optionSingleUnselect.enabled = _problemType == InteractionProblemView.ProblemType.CommonSingle
+            _optionSingleUnselect.enabled = _problemType == InteractionProblemView.ProblemType.Single
                 && !_select;
             _optionOrderMulSelected.enabled = _problemType == InteractionProblemView.ProblemType.OrderMul
                 && _select;
@@ -167,7 +167,7 @@ public class InteractionProblemOptionItem : MonoBehaviour
     {
         YKStatisticMgr.GetInstance().GetStatisticBase().OnIVGRseatClickWithoutIVGR(RPAGE.Current_RPAGE, "answer_sheet", string.Format("{0}_{1}", _problemId, _info.id),
             _inter.getAid(),  _inter.getSqpid(), _inter.getIamvid(),  _inter.getHd_type());
-        if (_problemType == InteractionProblemView.ProblemType.CommonSingle)
+        if (_problemType == InteractionProblemView.ProblemType.Single)
         {
             // Tapping an already selected single-choice option does nothing, so one stays
             // selected.
@@ -244,7 +244,7 @@ public class InteractionProblemOptionItem : MonoBehaviour
                 return;
             }
 
-            if (_problemType == InteractionProblemView.ProblemType.CommonSingle
+            if (_problemType == InteractionProblemView.ProblemType.Single
                 && Select
                 && _problemId.Equals(data.problemId)
                 && !_info.id.Equals(data.selectOptionId))

@@ -776,7 +776,7 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
         long qpId = (long)param;
         // The request is never sent; this always returns null, so the like count callback always
         // reports failure.
-        int type = IsAlbumId(qpId) ? LIKE_COUNT_TYPE_ALBUM : LIKE_COUNT_TYPE_VIDEO;
+        int type = IsAlbumId(qpId) ? LIKE_TYPE_ALBUM : LIKE_TYPE_VIDEO;
 
         return null;
     }
@@ -802,12 +802,12 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
 
     public void PrepareLike(uint token, OnPostRequest<int> callback, long qpId, long albumId)
     {
-        PrepareLike(token, callback, LIKE_ACTION_TYPE_UP, qpId, albumId);
+        PrepareLike(token, callback, LIKE_ACTION_LIKE, qpId, albumId);
     }
 
     public void PrepareUnlike(uint token, OnPostRequest<int> callback, long qpId, long albumId)
     {
-        PrepareLike(token, callback, LIKE_ACTION_TYPE_DOWN, qpId, albumId);
+        PrepareLike(token, callback, LIKE_ACTION_UNLIKE, qpId, albumId);
     }
 
     private void PrepareLike(uint token, OnPostRequest<int> callback, int actionType, long qpId, long albumId)
@@ -838,7 +838,7 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
         int actionType = te.Item3;
 
         LOG($"RequestLike: qpId=[{qpId}], albumId=[{albumId}], actionType=[{actionType}]");
-        int type = IsAlbumId(qpId) ? LIKE_COUNT_TYPE_ALBUM : LIKE_COUNT_TYPE_VIDEO;
+        int type = IsAlbumId(qpId) ? LIKE_TYPE_ALBUM : LIKE_TYPE_VIDEO;
         string userKey = string.Empty;
         if (VRServiceManager.GetLoginService().IsLogin())
         {
@@ -878,11 +878,11 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
                 PsLikeCount count;
                 if (_dictLikeCountCache.TryGetValue(id, out count))
                 {
-                    if (actionType == LIKE_ACTION_TYPE_UP)
+                    if (actionType == LIKE_ACTION_LIKE)
                     {
                         count.Like(1);// 显示的值+1
                     }
-                    else if (actionType == LIKE_ACTION_TYPE_DOWN)
+                    else if (actionType == LIKE_ACTION_UNLIKE)
                     {
                         count.Unlike(1);// 显示的值-1
                     }

@@ -131,7 +131,7 @@ public class PsCard
     {
         if (card != null)
         {
-            if (card.dataLayout == (int)dataLayoutType.videoType && card.dataSourceType == (int)ValleTra.DataSourceType.SQUARE_DATA_SOURCE_TYPE_RECOMMEND)
+            if (card.dataLayout == (int)dataLayoutType.videoType && card.dataSourceType == (int)ValleTra.DataSourceType.Recommend)
             {
                 return false;
             }

@@ -174,7 +174,7 @@ public class SportStartedItem : MonoBehaviour, SlideView.SlidePanel
                 cardElement.UpdateContent(_pageData.albumInfoList[i], _pageData.startIndex + i, 0, "");
                 cardElement.SetPageType(SecondPageType.NormalType);
                 YKStatisticMgr.GetInstance().GetSportSecondaryStatistic()
-                    .OnScrollContentShow(_pageData.startIndex + i, _pageData.albumInfoList[i].EllarexId().ToString());
+                    .OnScrollContentShow(_pageData.startIndex + i, _pageData.albumInfoList[i].QipuId().ToString());
             }
             else
             {

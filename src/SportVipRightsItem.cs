@@ -38,7 +38,7 @@ public class SportVipRightsItem : MonoBehaviour
 
     private void OnLoadImageDone(uint token, ImageRef imageRef, ValleTra.PosterImageFlag flag, object obj)
     {
-        if (flag == ValleTra.PosterImageFlag.LoadingTexutre || flag == ValleTra.PosterImageFlag.Invalid || imageRef == null)
+        if (flag == ValleTra.PosterImageFlag.LoadingTexutre || flag == ValleTra.PosterImageFlag.None || imageRef == null)
         {
             _rightIcon.texture = null;
             return;

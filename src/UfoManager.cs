@@ -161,7 +161,7 @@ public class UfoManager : MonoBehaviour
 
 	        // Shows the default texture while loading, on an unknown result or with no image, so
 	        // the old image does not linger.
-	        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.UnknowImageFlag || imageRef == null) 
+	        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null) 
             {
 		        this.mUfoPhoto.texture = mdefaultTexture;
                 return;

@@ -275,20 +275,20 @@ public class YKDebugPanel : MonoBehaviour
         {
             if (BackDoorUtil.IsPingbackQATools())
             {
-                return StatisticWorker.DEBUG_QA_ALROLIA_ADDRESS;
+                return StatisticWorker.DEBUG_QA_MOJING_ADDRESS;
             }
             else if (BackDoorUtil.IsPingbackDebug())
             {
-                return StatisticWorker.DEBUG_ALROLIA_ADDRESS;
+                return StatisticWorker.DEBUG_MOJING_ADDRESS;
             }
             else
             {
-                return StatisticWorker.RELEASE_ALROLIA_ADDRESS;
+                return StatisticWorker.RELEASE_MOJING_ADDRESS;
             }
         }
         else
         {
-            return StatisticWorker.RELEASE_ALROLIA_ADDRESS;
+            return StatisticWorker.RELEASE_MOJING_ADDRESS;
         }
     }
 

@@ -134,7 +134,7 @@ public class YkPsDataUtils
 	{
 		// Only an is3D of exactly 1 counts; typeOf3D 4 is top-bottom and every other value
 		// left-right.
-		return is3D == 1 ? ((typeOf3D != 4) ? Video3DType.LeftRight : Video3DType.TopBottom) : Video3DType.None;
+		return is3D == 1 ? ((typeOf3D != 4) ? Video3DType.Horizontal : Video3DType.Verticle) : Video3DType.None;
 	}
 
 	public static string GetPosterGeneralDesc(SquareInterface square)

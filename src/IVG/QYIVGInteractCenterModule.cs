@@ -951,7 +951,7 @@ namespace IVG
             {
                 return true;
             }
-            else if (basePlayAction.ActionType() == IXVAFENPlayBlockActionType.Invalid)
+            else if (basePlayAction.ActionType() == IXVAFENPlayBlockActionType.None)
             {
                 return false;
             }
@@ -990,7 +990,7 @@ namespace IVG
                 Log(string.Format("CheckIfActionValid:ConditionSwitchVideo find valid Action:{0}", result.ToString()));
                 return true;
             }
-            else if(baseAction.ActionType() == IXVAFENInteractActionType.Invalid)
+            else if(baseAction.ActionType() == IXVAFENInteractActionType.None)
             {
                 return false;
             }

@@ -31,7 +31,7 @@ namespace ValleTra
             // The counter keeps launches whose ping has not yet succeeded across restarts, and it
             // is saved right away so a crash still counts this launch.
             mStatCountInQ++;
-            ValleTra.DordatorLog.LogDebug(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: current launch `countInQ` " + mStatCountInQ);
+            ValleTra.DordatorLog.LogDebug(DordatorLog.MODULENAME, "AppLaunchStatisticWorker:: current launch `countInQ` " + mStatCountInQ);
 
             PlayerPrefs.SetInt(mPrefsKeyLaunchStatisticCountInQ, mStatCountInQ);
             PlayerPrefs.Save();
@@ -51,7 +51,7 @@ namespace ValleTra
         /// </summary>
         private void SavePrefsOnMainThread(){
                 ValleTra.VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) => {
-                    ValleTra.DordatorLog.LogDebug(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: save `countInQ` " + mStatCountInQ);
+                    ValleTra.DordatorLog.LogDebug(DordatorLog.MODULENAME, "AppLaunchStatisticWorker:: save `countInQ` " + mStatCountInQ);
                     PlayerPrefs.SetInt(mPrefsKeyLaunchStatisticCountInQ, mStatCountInQ);
                     PlayerPrefs.Save();
                 });    
@@ -70,12 +70,12 @@ namespace ValleTra
                 // Each success sends one queued launch; with 3 queued, three requests go out one
                 // after another until the count reaches 0.
                 mStatCountInQ--;
-                ValleTra.DordatorLog.LogDebug(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: SendLaunchPingback success, " + www.text + " , countInQ " + mStatCountInQ);
+                ValleTra.DordatorLog.LogDebug(DordatorLog.MODULENAME, "AppLaunchStatisticWorker:: SendLaunchPingback success, " + www.text + " , countInQ " + mStatCountInQ);
                 if(mStatCountInQ > 0){
                     // The next ping starts from an Update callback instead of recursing inside
                     // this coroutine.
                     ValleTra.VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) => {
-                        ValleTra.DordatorLog.LogDebug(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: Loop SendAppLaunchPinkback on Main");
+                        ValleTra.DordatorLog.LogDebug(DordatorLog.MODULENAME, "AppLaunchStatisticWorker:: Loop SendAppLaunchPinkback on Main");
                         SendAppLaunchPinkback();
                     });    
                 
@@ -85,7 +85,7 @@ namespace ValleTra
 
             }
             else{
-                ValleTra.DordatorLog.LogError(DordatorLog.LOG_TAG_UNITY, "AppLaunchStatisticWorker:: SendLaunchPingback FAILED, " + www.error + " , CountInQ " + mStatCountInQ);
+                ValleTra.DordatorLog.LogError(DordatorLog.MODULENAME, "AppLaunchStatisticWorker:: SendLaunchPingback FAILED, " + www.error + " , CountInQ " + mStatCountInQ);
                 // On failure the count is kept, and the launches left queued are retried on the
                 // next app start.
                 SavePrefsOnMainThread();

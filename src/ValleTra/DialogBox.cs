@@ -192,7 +192,7 @@ namespace ValleTra
 		*/
 		private void SetVisible(bool isVisible)
 		{
-			mVisibleStatus = isVisible ? PageVisibleStatus.Visible : PageVisibleStatus.Hidden;
+			mVisibleStatus = isVisible ? PageVisibleStatus.Visible : PageVisibleStatus.Invisible;
 		}
 		/*
 		 * 布局

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = UnityEngine.Debug;
 
 namespace ValleTra {
 	/// <summary>

@@ -22,7 +22,7 @@ namespace ValleTra
             }
 
             string strDownloadConfigPath = recordPath + "downloadConfig.txt";
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBInit : " + strDownloadConfigPath);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBInit : " + strDownloadConfigPath);
 
             List<string> listRecordPath = ReadFile(strDownloadConfigPath);
             if(listRecordPath != null)
@@ -32,18 +32,18 @@ namespace ValleTra
                     foreach (var recordPath in listRecordPath)
                     {
                         string reocrdPathInf = recordPath;
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBInit AAA : " + reocrdPathInf);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBInit AAA : " + reocrdPathInf);
                         VideoDownloadTaskImp taskInfoImp = new VideoDownloadTaskImp(this, GenerateTaskId(), null);
                         taskInfoImp.Init();
 
                         string strTaskInfo = ReadWholeFile(reocrdPathInf);
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBInit BBB : " + strTaskInfo);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBInit BBB : " + strTaskInfo);
                         if (!StringUtil.IsEmpty(strTaskInfo))
                         {
                             taskInfoImp.GetTaskInfo().FromJson(strTaskInfo);
                         }
 
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBInit CCC : " + taskInfoImp.GetTaskInfo().albumId);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBInit CCC : " + taskInfoImp.GetTaskInfo().albumId);
                         if (taskInfoImp.GetTaskInfo().albumId > 0)
                         {
                             mListTasks.Add(taskInfoImp);
@@ -54,13 +54,13 @@ namespace ValleTra
                             taskInfoImp.Uninit();
                         }
 
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBInit DDD : " + taskInfoImp.GetTaskInfo().albumId);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBInit DDD : " + taskInfoImp.GetTaskInfo().albumId);
                     }
                     mListTasks.Reverse();
                 }
             }
 
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBInit EEE : " + mListTasks.Count);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBInit EEE : " + mListTasks.Count);
             _isInit = true;
             return _isInit;
         }
@@ -77,14 +77,14 @@ namespace ValleTra
             string jsonTaskInfo = taskInfo.ToJson();
             string taskInfoFilePath = recordPath + taskInfoFileName;
 
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBAdd : " + taskInfoFileName + ", " + jsonTaskInfo);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBAdd : " + taskInfoFileName + ", " + jsonTaskInfo);
             if(!WriteFile(taskInfoFilePath, jsonTaskInfo)) return false;
 
             List<string> listFilePath = new List<string>();
             listFilePath.Add(taskInfoFilePath);
             string strDownloadConfigPath = recordPath + "downloadConfig.txt";
             listFilePath = ReadFile(strDownloadConfigPath, listFilePath);
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBAdd AAA : " + listFilePath.Count + ", " + taskInfoFilePath + ", " + strDownloadConfigPath);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBAdd AAA : " + listFilePath.Count + ", " + taskInfoFilePath + ", " + strDownloadConfigPath);
             return WriteFile(strDownloadConfigPath, listFilePath);
         }
 
@@ -103,7 +103,7 @@ namespace ValleTra
                 {
                     if (taskInfoFilePath.Equals(listFilePath[i]))
                     {
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "DordatorVideoDownloadService.DBRemove BBB");
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "DordatorVideoDownloadService.DBRemove BBB");
                         listFilePath.RemoveAt(i);
                         break;
                     }
@@ -173,7 +173,7 @@ namespace ValleTra
         {
             System.IntPtr output;
             bool sdkRet = LibDordatorPlayer.PlayerDownloadGetLastSdkError(out output);
-            DordatorLog.LogInfo(DordatorLog.UNITY_TAG, "GetLastSdkError errorCode: " + output.ToString());
+            DordatorLog.LogInfo(DordatorLog.MODULENAME, "GetLastSdkError errorCode: " + output.ToString());
             if (sdkRet)
             {
                 string sdkErrorStr = StringUtil.GetString(output);

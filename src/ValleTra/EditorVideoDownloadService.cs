@@ -128,7 +128,7 @@ namespace ValleTra
             }
 
             string strDownloadConfigPath = recordPath + "downloadConfig.txt";
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBInit : " + strDownloadConfigPath);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBInit : " + strDownloadConfigPath);
 
             List<string> listRecordPath = ReadFile(strDownloadConfigPath);
             if(listRecordPath != null)
@@ -142,18 +142,18 @@ namespace ValleTra
                     foreach (var recordPath in listRecordPath)
                     {
                         string reocrdPathInf = recordPath;
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBInit AAA : " + reocrdPathInf);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBInit AAA : " + reocrdPathInf);
                         VideoDownloadTaskImp taskInfoImp = new VideoDownloadTaskImp(this, GenerateTaskId(), null);
                         taskInfoImp.Init();
 
                         string strTaskInfo = ReadWholeFile(reocrdPathInf);
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBInit BBB : " + strTaskInfo);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBInit BBB : " + strTaskInfo);
                         if (!StringUtil.IsEmpty(strTaskInfo))
                         {
                             taskInfoImp.GetTaskInfo().FromJson(strTaskInfo);
                         }
 
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBInit CCC : " + taskInfoImp.GetTaskInfo().albumId);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBInit CCC : " + taskInfoImp.GetTaskInfo().albumId);
                         // A record that is empty or unreadable, or parses to albumId <= 0, is not
                         // kept as a task and is uninitialised straight away.
                         if (taskInfoImp.GetTaskInfo().albumId > 0)
@@ -165,7 +165,7 @@ namespace ValleTra
                         {
                             taskInfoImp.Uninit();
                         }
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBInit DDD : " + taskInfoImp.GetTaskInfo().albumId);
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBInit DDD : " + taskInfoImp.GetTaskInfo().albumId);
                     }
                     // Reverses the load order of the list file. It must stay in step with the
                     // order DBAdd writes entries in.
@@ -173,7 +173,7 @@ namespace ValleTra
                 }
             }
 
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBInit EEE : " + mListTasks.Count);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBInit EEE : " + mListTasks.Count);
             _isInit = true;
             return _isInit;
         }
@@ -185,13 +185,13 @@ namespace ValleTra
 
         protected override bool DBAdd(VideoDownloadTaskInfo taskInfo)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBAdd");
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBAdd");
 
             string taskInfoFileName = taskInfo.GetKey() + ".txt";
             string jsonTaskInfo = taskInfo.ToJson();
             string taskInfoFilePath = recordPath + taskInfoFileName;
 
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBAdd : " + taskInfoFileName + ", " + jsonTaskInfo);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBAdd : " + taskInfoFileName + ", " + jsonTaskInfo);
             // The record file is written before the list file. If this write fails, the list is
             // left untouched and never points at a missing record.
             if (!WriteFile(taskInfoFilePath, jsonTaskInfo)) return false;
@@ -201,13 +201,13 @@ namespace ValleTra
             string strDownloadConfigPath = recordPath + "downloadConfig.txt";
             // The new path goes in first and the existing entries are read in around it.
             listFilePath = ReadFile(strDownloadConfigPath, listFilePath);
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBAdd AAA : " + listFilePath.Count + ", " + taskInfoFilePath + ", " + strDownloadConfigPath);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBAdd AAA : " + listFilePath.Count + ", " + taskInfoFilePath + ", " + strDownloadConfigPath);
             return WriteFile(strDownloadConfigPath, listFilePath);
         }
 
         protected override bool DBRemove(VideoDownloadTaskInfo taskInfo)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBRemove");
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBRemove");
 
             string taskInfoFileName = taskInfo.GetKey() + ".txt";
             string jsonTaskInfo = taskInfo.ToJson();
@@ -224,7 +224,7 @@ namespace ValleTra
                     // same way DBAdd built them.
                     if (taskInfoFilePath.Equals(listFilePath[i]))
                     {
-                        DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBRemove BBB");
+                        DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBRemove BBB");
                         listFilePath.RemoveAt(i);
                         break;
                     }
@@ -238,7 +238,7 @@ namespace ValleTra
 
         protected override bool DBUpdate(VideoDownloadTaskInfo taskInfo)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.DBUpdate");
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.DBUpdate");
 
             string taskInfoFileName = taskInfo.GetKey() + ".txt";
             string jsonTaskInfo = taskInfo.ToJson();
@@ -255,7 +255,7 @@ namespace ValleTra
         protected override VideoDownloadRet SDKAddTask(int taskId, string albumId,
             string tvId, int mediaType, int isVip, int iVideoDef, int iVideoCodec, int iHdrType, int iAudioTrack, int iAudioChannel, string lid)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.SDKAddTask : " + taskId);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.SDKAddTask : " + taskId);
             // Dictionary.Add throws if the same taskId is added twice.
             mDictTaskInfo.Add(taskId, new SDKTask(taskId));
 
@@ -264,7 +264,7 @@ namespace ValleTra
 
         protected override VideoDownloadRet SDKRemoveTask(int taskId)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.SDKRemoveTask : " + taskId);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.SDKRemoveTask : " + taskId);
             if (mDictTaskInfo.ContainsKey(taskId))
             {
                 mDictTaskInfo.Remove(taskId);
@@ -287,7 +287,7 @@ namespace ValleTra
 
         protected override VideoDownloadRet SDKPauseTask(int taskId)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.SDKPauseTask : " + taskId);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.SDKPauseTask : " + taskId);
             if (mDictTaskInfo.ContainsKey(taskId))
             {
                 mDictTaskInfo[taskId].Pause();
@@ -299,7 +299,7 @@ namespace ValleTra
 
         protected override VideoDownloadRet SDKStopTask(int taskId)
         {
-            DordatorLog.LogDebug(DordatorLog.UNITY_TAG, "EditorVideoDownloadSerivce.SDKStopTask : " + taskId);
+            DordatorLog.LogDebug(DordatorLog.MODULENAME, "EditorVideoDownloadSerivce.SDKStopTask : " + taskId);
             if (mDictTaskInfo.ContainsKey(taskId))
             {
                 mDictTaskInfo[taskId].Stop();

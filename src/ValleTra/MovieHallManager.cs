@@ -208,7 +208,7 @@ namespace ValleTra
                 WebClientService.DownloadResult     result     = resultData.ret;
                 string                              url        = resultData.userdata as string;
 
-                if (result == WebClientService.DownloadResult.Success)
+                if (result == WebClientService.DownloadResult.DownloadSucceed)
                 {
                     ScriptManager.GetInstance().TimerMgr.RegisterTimer(new TimerOut(this.SendLoadedMsg, 1));
                     DordatorLog.LogInfo(_logTag, "download succ:" + url);

@@ -242,7 +242,7 @@ namespace ValleTra
                     return;
                 // Any of these load outcomes tears down the whole overlay instead of showing a
                 // partial one.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.ReadyButDuplicated || imageRef == null)
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                 {
                     UnInit();
                     return;

@@ -175,7 +175,7 @@ public class SearchPageItem : MonoBehaviour,SlideView.SlidePanel {
             if(i < _pageData.contentNum && i < _pageData.albumInfoList.Count){
 				// The logged position is 1-based, so startIndex 12 with i 0 logs "play13"; only
 				// cards that received data are logged.
-				YKStatisticMgr.GetInstance().GetStatisticBase().OnActionShowContent("search_pg", "searchResult", string.Format("play{0}", _pageData.startIndex + i + 1),-1,_pageData.albumInfoList[i].EllarexId().ToString(), "");
+				YKStatisticMgr.GetInstance().GetStatisticBase().OnActionShowContent("search_pg", "searchResult", string.Format("play{0}", _pageData.startIndex + i + 1),-1,_pageData.albumInfoList[i].QipuId().ToString(), "");
 			}
 		}
     }

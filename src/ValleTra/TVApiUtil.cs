@@ -187,7 +187,7 @@ namespace ValleTra
         {
             // Depends on enum order: every VideoType declared after VideoType2D counts as
             // panorama.
-            return (videoType > VideoType.VideoType2D);
+            return (videoType > VideoType.Normal);
         }
         
         /// <summary>
@@ -214,11 +214,11 @@ namespace ValleTra
             
             // 节目单
             VideoType videoType_ = (VideoType)videoType;
-            if (videoType_ != VideoType.VideoType2D)
+            if (videoType_ != VideoType.Normal)
             {
                 return true;
             }
-            else if (videoType_ == VideoType.VideoType2D)
+            else if (videoType_ == VideoType.Normal)
             {
                 return false;
             }
@@ -310,9 +310,9 @@ namespace ValleTra
                 if (type == PanoType.AllPanorama ||
                     type == PanoType.PartialParanorama) {
                     if (is3D) {
-                        flag = PosterMarkFlag.PanoAnd3D;
+                        flag = PosterMarkFlag.ThreeDPanorama;
                     } else {
-                        flag = PosterMarkFlag.Paranoma;
+                        flag = PosterMarkFlag.Panorama;
                     }
                 } else if (type != PanoType.AllPanorama && is3D) {
                     flag = PosterMarkFlag.ThreeD;
@@ -320,13 +320,13 @@ namespace ValleTra
             }
             
             VideoType videoType_ = (VideoType)videoType;
-            if (videoType_ != VideoType.VideoType2D) {
+            if (videoType_ != VideoType.Normal) {
                 if (is3D) {
-                    flag = PosterMarkFlag.PanoAnd3D;
+                    flag = PosterMarkFlag.ThreeDPanorama;
                 } else {
-                    flag = PosterMarkFlag.Paranoma;
+                    flag = PosterMarkFlag.Panorama;
                 }
-            } else if (videoType_ == VideoType.VideoType2D && is3D) {
+            } else if (videoType_ == VideoType.Normal && is3D) {
                 flag = PosterMarkFlag.ThreeD;
             }
             

@@ -886,7 +886,7 @@ public abstract class VideoDownloadService : VRService
 			if (array.Length == 2)
 			{
 				MessageType messageType = (MessageType)int.Parse(array[0]);
-				if (messageType == MessageType.DownloadState)
+				if (messageType == MessageType.DownloadStateChange)
 				{
 					int num = int.Parse(array[1]);
 					DownloadState newState = (DownloadState)num;
@@ -1069,7 +1069,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.StartTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]开始失败 error = [{1}]", this.GetTaskInfo().title, errorCode), false);
 					if (errorCode == VideoDownloadRet.VideoDownloadRet_ScError)
@@ -1102,7 +1102,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.PauseTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]暂停失败 error = [{1}]", this.GetTaskInfo().title, errorCode), false);
 				}
@@ -1128,7 +1128,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.PauseTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]等待暂停失败 errorCode = [{1}]", this.GetTaskInfo().title, errorCode), false);
 				}
@@ -1155,7 +1155,7 @@ public abstract class VideoDownloadService : VRService
 			// messages.
 			this.mVideoDownloadService.StopTask(this.mTaskId, delegate(VideoDownloadRet isSucceed)
 			{
-				if (isSucceed != VideoDownloadRet.VideoDownloadRet_Success)
+				if (isSucceed != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					this.mTaskInfo.UiStatus = VideoDownloadTaskUIStatus.Error;
 					this.NotifyStatusChanged();
@@ -1171,7 +1171,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.ResetTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]重置失败 error = [{1}]", this.GetTaskInfo().title, errorCode), false);
 				}
@@ -1692,7 +1692,7 @@ public abstract class VideoDownloadService : VRService
 					{
 						this.ResetTask(_taskImp.TaskId, delegate(VideoDownloadRet errorCode)
 						{
-							if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+							if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 							{
 								DordatorLog.LogInfo("yk download", string.Format("单点付费后 任务[{0}]重置失败 error = [{1}]", inputTask.title, errorCode));
 							}
@@ -1818,7 +1818,7 @@ public abstract class VideoDownloadService : VRService
 		// The SDK is given the episode-level VIP flag and the stream choices saved on the task.
 		// Ids are passed as decimal strings.
 		VideoDownloadRet videoDownloadRet = this.SDKAddTask(task.TaskId, taskInfo.albumId.ToString(), taskInfo.episodeId.ToString(), taskInfo.SDKVideoType, (int)taskInfo.episodeVipInfo, taskInfo.bitStream, (int)taskInfo.streamCodecType, taskInfo.hdrType, (int)taskInfo.audioType, (int)taskInfo.channelType, taskInfo.languageId);
-		if (videoDownloadRet != VideoDownloadRet.VideoDownloadRet_Success)
+		if (videoDownloadRet != VideoDownloadRet.VideoDownloadRet_Succ)
 		{
 			task.GetTaskInfo().DataStatus = DownloadState.DownloadState_ERROR;
 			task.GetTaskInfo().UiStatus = VideoDownloadTaskUIStatus.AddTaskFaile;
@@ -1893,7 +1893,7 @@ public abstract class VideoDownloadService : VRService
 			// Whatever the SDK returns, the record and the file are deleted and the task leaves
 			// the list. The branches differ only in what is logged.
 			VideoDownloadRet videoDownloadRet = this.SDKRemoveTask(videoDownloadTaskImp2.TaskId);
-			if (videoDownloadRet == VideoDownloadRet.VideoDownloadRet_Success)
+			if (videoDownloadRet == VideoDownloadRet.VideoDownloadRet_Succ)
 			{
 				this.LogDebugInfo(string.Format("移除任务成功 ({0})", taskInfo.title));
 				this.DBRemove(taskInfo);

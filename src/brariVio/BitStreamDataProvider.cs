@@ -454,7 +454,7 @@ namespace brariVio
 						// Only Stereo entries feed the language list, one per language id, first
 						// seen wins. A language offered only in Dolby or another type never
 						// appears in the menu list.
-						if ((audioStream.mAudioType == VideoStream.AudioType.Stereo) && !AudioStreamDataListContain(this.mLanguageAudioStreams, audioStream))
+						if ((audioStream.mAudioType == VideoStream.AudioType.Common) && !AudioStreamDataListContain(this.mLanguageAudioStreams, audioStream))
 						{
 							this.mLanguageAudioStreams.Add(audioStream);
 						}

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 namespace brariVio
 {
-    public class DordatorCppVideoPlayer : CppVideoPlayer, IDordatorPlayer
+    public class DordatorCppVideoPlayer : CppVideoPlayer, SyleVoPlayer
     {
         private string NativeMessageKeyOnAdStart = "MessageKeyOnAdStart";
         private string NativeMessageKeyOnAdEnd = "MessageKeyOnAdEnd";
@@ -87,7 +87,7 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                IDordatorPlayerService playerService2 = PlayerServiceUtil.CastIDordatorPlayerService(playerService);
+                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
                 playerService2.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareVod((int)this.mPlayerServiceType, this.mPlayerId, albumId.ToString(), tvId.ToString(), vId, videoType, (!isVip) ? 0 : 1, (int)startPosition, enableSkipHeaderAndTailer, enableSubtitle, bitStream, statisticStr);
@@ -99,7 +99,7 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                IDordatorPlayerService playerService2 = PlayerServiceUtil.CastIDordatorPlayerService(playerService);
+                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
                 playerService2.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareLive((int)this.mPlayerServiceType, this.mPlayerId, channelId.ToString(), programId.ToString(), videoType, (!isVip) ? 0 : 1, false, enableSubtitle, 0, statisticStr);
@@ -111,7 +111,7 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                IDordatorPlayerService playerService2 = PlayerServiceUtil.CastIDordatorPlayerService(playerService);
+                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
                 playerService2.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareLanlaRio((int)this.mPlayerServiceType, this.mPlayerId, roomId.ToString(), userId.ToString(), url, videoType, (!isVip) ? 0 : 1, false, enableSubtitle, 0, statisticStr);
@@ -123,7 +123,7 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                IDordatorPlayerService playerService2 = PlayerServiceUtil.CastIDordatorPlayerService(playerService);
+                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
                 playerService2.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareOffline((int)this.mPlayerServiceType, this.mPlayerId, filePath, videoType, startPosition, tvId, isVip, enableSkipHeaderAndTailer, enableSubtitle, 0, statisticStr);

@@ -513,7 +513,7 @@ namespace brariVio
     	private void SetStaticDynamicScene()
     	{
 			if ((mVideoPlaneCallback as IPanoramaPlaneDataProvider).GetDordatorPlayType() == DordatorPlayType.Live
-				|| (mVideoPlaneCallback as IPanoramaPlaneDataProvider).GetDordatorPlayType() == DordatorPlayType.VOD)
+				|| (mVideoPlaneCallback as IPanoramaPlaneDataProvider).GetDordatorPlayType() == DordatorPlayType.Vod)
 			{
 	    		string dynamicBgId = (mVideoPlaneCallback as IPanoramaVideoDataProvider).GetDynamicBgId();
 	    		string staticBgId = (mVideoPlaneCallback as IPanoramaVideoDataProvider).GetStaticBgId();

@@ -223,7 +223,7 @@ namespace brariVio
         /// </summary>
         public void SwitchBitStream(int definition, int codecType, int hdrType, int audioType, int audioChannel, string lid)
         {
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null)
             {
                 mHasSwitchStream = true;
@@ -240,7 +240,7 @@ namespace brariVio
             int iAudioChannel,
             string lid)
         {
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null)
             {
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("ManualSetDefinitionForNextPrepare() mediaype={0},stream={1},language={2}",
@@ -252,7 +252,7 @@ namespace brariVio
 
         public void EnableSkipHeaderAndTailer(bool enable)
         {
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null)
             {
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("EnableSkipHeaderAndTailer() enable={0}",
@@ -263,7 +263,7 @@ namespace brariVio
 
         public void SetEndTime(long endTime)
         {
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null)
             {
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("SetEndTime() endTime={0}",
@@ -274,7 +274,7 @@ namespace brariVio
 
         public void SetVodNext(string albumId, string tvId, string vId, int sdkVideoType, int isVip,int startPosition)
         {
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null)
             {
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("SetVodNext albumId={0},tvId={1},vId={2},sdkVideoType={3},isVip={4},startPosition={5}",
@@ -285,7 +285,7 @@ namespace brariVio
 
         public void SetLocalMp4Next(string filePath)
         {
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null)
             {
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("SetLocalMp4Next filePath={0}",filePath));
@@ -336,7 +336,7 @@ namespace brariVio
         {
             if (CurPlayer != null)
             {
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 player.UpdateIsDmPingBack(isDm);
             }
            
@@ -350,7 +350,7 @@ namespace brariVio
         {
             if (CurPlayer != null)
             {
-                IDordatorPlayerService service = PlayerServiceUtil.CastIDordatorPlayerService(VRServiceManager.GetPlayerService(mPlayerServiceType));
+                SyleVoPlayerService service = PlayerServiceUtil.CastSyleVoPlayerService(VRServiceManager.GetPlayerService(mPlayerServiceType));
                 DordatorCppPlayerService playerService = service as DordatorCppPlayerService;
                 if (playerService != null)
                 {
@@ -363,7 +363,7 @@ namespace brariVio
         { 
             if (CurPlayer != null)
             {
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 player.TriggerDownloadPingBack();
             }
         }
@@ -372,7 +372,7 @@ namespace brariVio
         {
             if (CurPlayer != null)
             {
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 player.SetPreLoadVideoInfor(tvid, definition, starttime);
             }
         }
@@ -381,7 +381,7 @@ namespace brariVio
         {
             if (CurPlayer != null)
             {
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 player.DeleteAllPreLoadVideoInfor();
             }
         }
@@ -569,7 +569,7 @@ namespace brariVio
             if (pi is PrepareInfo)
             {
                 PrepareInfo prepareInfo = pi as PrepareInfo;
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 if (player != null)
                 {
                     mPrepareInfo = prepareInfo;
@@ -604,7 +604,7 @@ namespace brariVio
                 int renderType = mVideoCallback.GetSDKVideoRenderType(0);
 
                 mPrepareInfo = liveChatPI;
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 if (player != null)
                 {
                     isPreparing =
@@ -623,7 +623,7 @@ namespace brariVio
             else if (pi is LivePrepareInfo)
             {
                 LivePrepareInfo liveInfo = pi as LivePrepareInfo;
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 if (player != null)
                 {
                     int renderType = mVideoCallback.GetSDKVideoRenderType(0);
@@ -649,7 +649,7 @@ namespace brariVio
             else if (pi is OffLinePrepareInfo)
             {
                 OffLinePrepareInfo offlineInfo = pi as OffLinePrepareInfo;
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                
                 // mPrepareInfo is set even when the player cast fails, unlike the other branches.
                 mPrepareInfo = offlineInfo;
@@ -666,7 +666,7 @@ namespace brariVio
             }
 
             // Also reached when pi is none of the four known types, or when the player is not an
-            // IDordatorPlayer. The media status then stays WaitingReleased.
+            // SyleVoPlayer. The media status then stays WaitingReleased.
             if (!isPreparing)
             {
                 DordatorLog.LogError(DebugPrefix.s_videoMoudle, "## Fatal Video Play Error Exception Prepare() MediaStatus=" + s_curmediaplayerstatus);
@@ -762,7 +762,7 @@ namespace brariVio
             if (CurPlayer != null && mStopPlayerCount == 0 && mPlayerReleasingState == PlayerReleasingState.None)
             {
                 DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, "TryReleasePlayer()");
-                IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                 mPlayerReleasingState = PlayerReleasingState.IntheRoad;
                 mStopPlayerCount = 1;
                 player.ReleaseNativePlayer();
@@ -972,7 +972,7 @@ namespace brariVio
 
             // When 3D audio is not in use, head tracking is switched off once at start, so
             // OnUpdate does not need to keep disabling it.
-            IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+            SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
             if (player != null && !IsInvoke3DAudio())
             {
                 DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, "UpdateHeadTracking() disable 3d Audio VideoType=" + mVideoCallback.GetVideoType().ToString());
@@ -1047,7 +1047,7 @@ namespace brariVio
         protected bool IsInvoke3DAudio()
         {
             bool isInvoke3DAudio = false;
-            IDordatorPlayerService service = PlayerServiceUtil.CastIDordatorPlayerService(VRServiceManager.GetPlayerService(mPlayerServiceType));
+            SyleVoPlayerService service = PlayerServiceUtil.CastSyleVoPlayerService(VRServiceManager.GetPlayerService(mPlayerServiceType));
             isInvoke3DAudio = ((mPlayerServiceType == PlayerService.PlayerServiceType.Dordator) && service != null && service.Is3DAudioEnabled());
             return   isInvoke3DAudio && mVideoCallback.GetVideoType() == VideoRenderType.Normal;
         }
@@ -1077,7 +1077,7 @@ namespace brariVio
                     xx = 360 - xx;
                     xx = xx >= 180 ? xx - 360 : xx;
                     yy = yy >= 180 ? yy - 360 : yy;
-                    IDordatorPlayer player = PlayerUtil.CastIDordatorPlayer(CurPlayer);
+                    SyleVoPlayer player = PlayerUtil.CastSyleVoPlayer(CurPlayer);
                     if(player != null)
                     {
                         player.UpdateHeadTracking(true, -yy, -xx);
@@ -1697,7 +1697,7 @@ namespace brariVio
 
                 if(PlayerService.PlayerServiceType.Dordator == playerServiceType)
                 {
-                    IDordatorPlayerService service = PlayerServiceUtil.CastIDordatorPlayerService(VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator));
+                    SyleVoPlayerService service = PlayerServiceUtil.CastSyleVoPlayerService(VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator));
                     if (service != null)
                     {
                         ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, "OnPlayerServiceInitStatus() success");

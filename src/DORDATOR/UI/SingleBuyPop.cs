@@ -244,19 +244,19 @@ namespace DORDATOR.UI
 
             // The title text is picked from the same Movie-or-not test as the colours, so it
             // always matches them.
-            contentTitle.text = _vipType == CashierCtrl.VipType.Movie ? "购买影片": "体育内容购买";
+            contentTitle.text = _vipType == CashierCtrl.VipType.VR_VIP ? "购买影片": "体育内容购买";
         }
 
         private void RefreshImage(Image image)
         {
             // The colours come from CashierAgent.instance, which must already exist when
             // RefreshView runs.
-            image.color = _vipType == CashierCtrl.VipType.Movie ? CashierAgent.instance.selectVrColor : CashierAgent.instance.selectSportColor;
+            image.color = _vipType == CashierCtrl.VipType.VR_VIP ? CashierAgent.instance.selectVrColor : CashierAgent.instance.selectSportColor;
         }
 
         private void RefreshText(Text text)
         {
-            text.color = _vipType == CashierCtrl.VipType.Movie ? CashierAgent.instance.selectVrColor : CashierAgent.instance.selectSportColor;
+            text.color = _vipType == CashierCtrl.VipType.VR_VIP ? CashierAgent.instance.selectVrColor : CashierAgent.instance.selectSportColor;
         }
 
         private void RefreshGradient(UIGradientAdvantance uiGradientAdvantance)

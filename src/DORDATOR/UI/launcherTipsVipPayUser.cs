@@ -280,7 +280,7 @@ namespace DORDATOR.UI {
         private void OnLoadImageDone(uint token, ImageRef imageRef, PosterImageFlag flag, object obj) {
             // A still-loading or invalid result shows the default avatar and keeps any reference
             // already held.
-            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Invalid || imageRef == null) {
+            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null) {
                 launcherTipsVipPayUserName2PayBgPhotoRawImage.texture = _defaultTexture;
                 launcherTipsVipPayUserName3PhotoRawImage.texture = _defaultTexture;
                 return;
@@ -309,7 +309,7 @@ namespace DORDATOR.UI {
                 return;
             }
 
-            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Invalid || imageRef == null) {
+            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null) {
                 // A failed banner load clears the texture but leaves the placeholder and the
                 // translucent tint in place.
                 launcherTipsVipPayUserBanner.texture = null;

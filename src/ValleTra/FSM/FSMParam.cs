@@ -89,7 +89,7 @@ namespace ValleTra.FSM
         public bool CalculatePassExpression(FSMCondition fd)
         {
             bool calculatePass = false;
-            if (fd == null || FSMParamType.InValid == mParamType || FSMExpression.InValid == fd.mExrepssion) {
+            if (fd == null || FSMParamType.None == mParamType || FSMExpression.None == fd.mExrepssion) {
                 DordatorLog.LogError(YKDebugLogPrefix.s_dordatorFSM, "CalculatePassExpression() FSMCondition is Null ParamType=" + mParamType);
                 return calculatePass;
             }

@@ -229,8 +229,8 @@ namespace ValleTra.VideoModule
                 ,mSource.GetLocalDolbyStatus()));
             
             ViewUtil.SetVipConner(ViewUtil.PageData.IsSportVideoNow
-                ? AppCtrlType.SPORT
-                : AppCtrlType.NORMAL, m_vip_conner as Image);
+                ? AppCtrlType.SportVip
+                : AppCtrlType.None, m_vip_conner as Image);
 
             // UpdateIcon must run before EnableButton, since EnableButton overrides the icon
             // colour when disabled. A non-interactable button always shows the off state.

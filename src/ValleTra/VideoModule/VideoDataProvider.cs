@@ -953,7 +953,7 @@ namespace ValleTra.VideoModule
         public DordatorPlayType CurrentPlayType
         {
             get {
-                return m_curVideoPlayData == null? DordatorPlayType.Uknown : m_curVideoPlayData.GetDordatorPlayType;
+                return m_curVideoPlayData == null? DordatorPlayType.Invalid : m_curVideoPlayData.GetDordatorPlayType;
             }
         }
         public bool IsOffLine
@@ -1023,7 +1023,7 @@ namespace ValleTra.VideoModule
         public DordatorPlayType CurDordaTorPlayType
         {
             get {
-                return m_curVideoPlayData == null? DordatorPlayType.Uknown : m_curVideoPlayData.GetDordatorPlayType;
+                return m_curVideoPlayData == null? DordatorPlayType.Invalid : m_curVideoPlayData.GetDordatorPlayType;
             }
         }
 
@@ -1211,7 +1211,7 @@ namespace ValleTra.VideoModule
         {
             get
             { 
-                if (CurrentPlayType == DordatorPlayType.Live || CurrentPlayType == DordatorPlayType.VOD)
+                if (CurrentPlayType == DordatorPlayType.Live || CurrentPlayType == DordatorPlayType.Vod)
                 {
                   string strBgid = GetDynamicBgId();
                   return !string.IsNullOrEmpty(strBgid);
@@ -1224,7 +1224,7 @@ namespace ValleTra.VideoModule
         {
             get
             {
-                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.VOD)
+                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Vod)
                 {
                     VodPlayData curPlayData = m_curVideoPlayData as VodPlayData;
                     var ret = curPlayData.GetWideAngles;
@@ -1840,7 +1840,7 @@ namespace ValleTra.VideoModule
                 return null;
             }
 
-            return mBitStreamDataProvider.FindAudioStreamWithDolby(audioData.mLanguageId, checkDolby == true ? VideoStream.AudioType.DOUBLY : VideoStream.AudioType.NORMAL);
+            return mBitStreamDataProvider.FindAudioStreamWithDolby(audioData.mLanguageId, checkDolby == true ? VideoStream.AudioType.Dolby : VideoStream.AudioType.Common);
         }
 
         /// <summary>
@@ -1977,7 +1977,7 @@ namespace ValleTra.VideoModule
             mGlobalDisplayBarrageEnabled = false;
             mGlobalSendBarrageEnabled = false;
             mGlobalFakeWriteBarrageEnabled = false;
-            if (CurrentPlayType == DordatorPlayType.VOD)
+            if (CurrentPlayType == DordatorPlayType.Vod)
             {
                 // 初始化弹幕动作: 弹幕拉取
                 mLocalBarrageDisplayEnabled = GetLocalBarrageEnabled();
@@ -2315,7 +2315,7 @@ namespace ValleTra.VideoModule
         {
             if (m_curVideoPlayData != null)
             {
-                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Offline || m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.VOD)
+                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Offline || m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Vod)
                 {
                     m_curVideoPlayData.StartVideoTime = (int)saveTemporary;
                     DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDataProvider,"SaveTemporaryStartTimeHistoryWhenNeedRestart() saveStartTime=" + saveTemporary);

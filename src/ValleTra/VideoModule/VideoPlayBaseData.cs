@@ -193,7 +193,7 @@ namespace ValleTra.VideoModule
         /// <summary>
         /// Stays Invalid until a caller assigns where the video was opened from.
         /// </summary>
-        private VideoWhereSourceType _mVideoWhere = VideoWhereSourceType.Invalid;
+        private VideoWhereSourceType _mVideoWhere = VideoWhereSourceType.UnKnown;
         public VideoWhereSourceType VideoWhereSource
         {
             get

@@ -1351,7 +1351,7 @@ namespace ValleTra.VideoModule
             // Manual next requests are ignored while the next-video data is missing or still
             // loading.
             if (mVideoDataProvider.NextVideoSquareStatus == VideoDataProvider.GetNextVideoStatus.Fetching
-                || mVideoDataProvider.NextVideoSquareStatus == VideoDataProvider.GetNextVideoStatus.NotFetch)
+                || mVideoDataProvider.NextVideoSquareStatus == VideoDataProvider.GetNextVideoStatus.None)
             {
                 DordatorLog.LogWarning(YKDebugLogPrefix.s_videoMoudle, "OnNeedToNextVideoByManual Is fetching Next Video Now");
             }
@@ -2063,7 +2063,7 @@ namespace ValleTra.VideoModule
             }
 
             bool retryAcquire = false;
-            VideoDataProvider.PurchaseStatus purchaseStatus = suc ? VideoDataProvider.PurchaseStatus.YK_ACQUIRE_SUC : VideoDataProvider.PurchaseStatus.NoNeedAcquire;
+            VideoDataProvider.PurchaseStatus purchaseStatus = suc ? VideoDataProvider.PurchaseStatus.Succeed : VideoDataProvider.PurchaseStatus.NoNeedAcquire;
             // A failed purchase check is retried through a timer and the status stays Acquiring. A
             // success is marked YK_ACQUIRE_SUC.
             if (mStatusOn && !suc)
@@ -3319,7 +3319,7 @@ namespace ValleTra.VideoModule
             YKMiControlleGuideManager.GuideState guideState = YKMiControlleGuideManager.GuideState.None;
             // NONE shows no guide; normal live shows no seek hints; explore videos show the
             // interactive guide.
-            if (mCurLiveType == VideoLiveType.NONE)
+            if (mCurLiveType == VideoLiveType.None)
             {
                 guideState = YKMiControlleGuideManager.GuideState.None;
             }

@@ -1422,7 +1422,7 @@ namespace ValleTra.VideoModule
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("OpenVRCashierBuy() btnType={0},isSport={1}", btnType.ToString(), isSport));
             // Prices are passed to the cashier in cents, as stored, not scaled.
             CashierData dt = new CashierData(OnCashierClose, null);
-            dt.tp = isSport ? CashierType.CASHIER_VIDEO_SPORT_VOD : CashierType.CASHIER_VIDEO_VR_VOD;
+            dt.tp = isSport ? CashierType.SPORT_VIDEO_CASHIER : CashierType.VIDEO_CASHIER;
             dt.isLive = mIsLive;
             dt.fc = GetFc(btnType, false);
             dt.videoname = string.Format("《{0}》", this.mVideoName);
@@ -1446,7 +1446,7 @@ namespace ValleTra.VideoModule
         {
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("OpenVRCashierVip() btnType={0},isCheckVipSport={1}", btnType.ToString(), isSport));
 
-            CashierType cashierType = isSport ? CashierType.CASHIER_VIDEO_SPORT_VIP : CashierType.CASHIER_VIDEO_VR_VIP;
+            CashierType cashierType = isSport ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER;
             CashierSMSPara.FC_Type fc = CashierSMSPara.FC_Type.VIP_PLAY_BRAND;
             fc = GetFc(btnType, true);
             CashierAgent.instance.OpenVipCashier(cashierType, fc, OnCashierClose);

@@ -44,7 +44,7 @@ namespace ValleTra.VideoModule{
             _offLineVideoData.mChnId = orp.mChnId;
             _offLineVideoData.mVipType = orp.mVipType;
             _offLineVideoData.mRenderType = orp.mRenderType;
-            _offLineVideoData.VideoWhereSource = orp.mExtraData == null?VideoWhereSourceType.Unknown:(VideoWhereSourceType)(int)orp.mExtraData.mSourceType;
+            _offLineVideoData.VideoWhereSource = orp.mExtraData == null?VideoWhereSourceType.UnKnown:(VideoWhereSourceType)(int)orp.mExtraData.mSourceType;
             _offLineVideoData.VideoAutoPlayType = orp.mExtraData == null?AutoPlayType.Click:(AutoPlayType)(int)orp.mExtraData.mAutoPlayType;
             _offLineVideoData.mIsVod = orp.mIsVod;
             _offLineVideoData.mIsVip = orp.mIsVip;
@@ -204,7 +204,7 @@ namespace ValleTra.VideoModule{
             if(result!=null)
             {
                 PrepareVideoInfoStatus _status = (PrepareVideoInfoStatus)result.status;
-                if(_status == PrepareVideoInfoStatus.Success)
+                if(_status == PrepareVideoInfoStatus.OK)
                 {
                     VideoPlayBaseData _resultData = result.data as VideoPlayBaseData;
                     DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDebug, "OnGetVideoPlayDataCallBack() Success");
@@ -333,7 +333,7 @@ namespace ValleTra.VideoModule{
             // request is made.
             if (_cr == null||_cr.mSquare==null)
             {
-                _requestModelResult.status = (int)PrepareVideoInfoStatus.InputError;
+                _requestModelResult.status = (int)PrepareVideoInfoStatus.SquareInputIsNull;
                 onCallBack(_requestModelResult);
                 return;
             }
@@ -341,7 +341,7 @@ namespace ValleTra.VideoModule{
             VideoRequestType _requestType = _cr.mRequestType;
             string _subjectName = _cr.mSubjectName;
             long _subjectQpId = _cr.mSubjectQpId;
-            _requestModelResult.status = (int)PrepareVideoInfoStatus.Success;
+            _requestModelResult.status = (int)PrepareVideoInfoStatus.OK;
             VideoPlayBaseData _retData = null;
             //获得播放信息
             //有 Type 是否是奇秀
@@ -362,7 +362,7 @@ namespace ValleTra.VideoModule{
                 DordatorLog.LogDebug(YKDebugLogPrefix.s_refactorVideoDebug, string.Format( "PrepareVideoPlayModel() LanlaRio Data, roomId={0}, userId={1}, url={2}, platfrom={3},url={4}",
                 _lanlarioData.LanlaRioRoomId,_lanlarioData.UserId,_lanlarioData.GetPosterURL,_lanlarioData.LanlaRioPlatform,_lanlarioData.LanlaRioUrl));
                 _requestModelResult.data = _lanlarioData;
-                _requestModelResult.status = (int)PrepareVideoInfoStatus.Success;
+                _requestModelResult.status = (int)PrepareVideoInfoStatus.OK;
                 onCallBack(_requestModelResult);                
             }
             else if(_square.QipuId()%100 == 23)
@@ -379,7 +379,7 @@ namespace ValleTra.VideoModule{
                     _liveData.mIvrMeta = _meta;
                     _liveData.VideoWhereSource = _cr.mVodExtraData.mSourceType;
                     _liveData.VideoAutoPlayType = _cr.mVodExtraData.mAutoPlayType;
-                    _requestModelResult.status = (int)PrepareVideoInfoStatus.Success;
+                    _requestModelResult.status = (int)PrepareVideoInfoStatus.OK;
                     _requestModelResult.data = _liveData;
                     onCallBack(_requestModelResult);
                 }, string.Format("Request Live Meta Fatal Fali Error QpId={0}",QiPuId), _requestModelResult,false);
@@ -415,7 +415,7 @@ namespace ValleTra.VideoModule{
 							// replaced only when history names a nonzero album.
 							_calculateVideoData.mEpisodeIvrMeta = realPlay;
 							_calculateVideoData.StartVideoTime = time;
-							_requestModelResult.status = (int)PrepareVideoInfoStatus.Success;
+							_requestModelResult.status = (int)PrepareVideoInfoStatus.OK;
 							_requestModelResult.data = _calculateVideoData;
 							if(albumQpid!=0)
 							{
@@ -522,7 +522,7 @@ namespace ValleTra.VideoModule{
 									RequestMeta(realQpId, (epMeta) => {
 										DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDebug, string.Format( "PrepareVideoPlayModel() Common Album GetEpisodeDetail PrepareIvrMeta Success QpId={0}",realQpId));
 										_calculateVideoData.mEpisodeIvrMeta = epMeta;
-										_requestModelResult.status = (int)PrepareVideoInfoStatus.Success;
+										_requestModelResult.status = (int)PrepareVideoInfoStatus.OK;
 										_requestModelResult.data = _calculateVideoData;
 										onCallBack(_requestModelResult);
 									}, string.Format("Common Album GetEpisodeDetail PrepareIvrMeta Fatal Fail Error QpId={0}",realQpId), _requestModelResult,true);
@@ -546,7 +546,7 @@ namespace ValleTra.VideoModule{
 			DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDebug, string.Format( "PrepareVideoPlayModel() Common GetMovieDetail PrepareIvrMeta Success QpId={0}",calculateVideoData.mRealVideoQpId));
 			// Success is set before the album check, so a failed album lookup still reports
 			// success and plays the video on its own.
-			_requestModelResult.status = (int)PrepareVideoInfoStatus.Success;
+			_requestModelResult.status = (int)PrepareVideoInfoStatus.OK;
 			_requestModelResult.data = calculateVideoData;
 			//let try to relation to album/ live will relation to a album also
 			string albumIdString = calculateVideoData.AlbumMeta.GetData().albumId;

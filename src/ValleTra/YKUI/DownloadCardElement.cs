@@ -737,7 +737,7 @@ namespace ValleTra.YKUI
 
                 // On failure the next URL in the list is tried. After the last one fails, the
                 // empty look is shown and every URL and key is logged.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.OnError)//加载失败要去请求新的URL
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)//加载失败要去请求新的URL
                 {
                     loadIndex++;
                     if (loadIndex < _urlList.Count)

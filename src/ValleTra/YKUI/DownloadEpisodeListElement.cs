@@ -321,7 +321,7 @@ namespace ValleTra.YKUI
                 }
                 // A loading or empty result leaves the placeholder in place. Outside release
                 // builds the poster is tinted red so missing art stands out.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Empty)
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
                 {
                     if (!DORDATORReleaseMode.Ins.IsRelease)
                     {

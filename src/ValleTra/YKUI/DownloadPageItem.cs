@@ -109,7 +109,7 @@ namespace ValleTra.YKUI
         {
             _downloadState = type;
             //已经完成
-            if (type == DownloadStateType.complete)
+            if (type == DownloadStateType.downloaded)
             {
                 if (_downloadFinishItems == null)
                 {
@@ -131,7 +131,7 @@ namespace ValleTra.YKUI
         public void RefreshEditShow()
         {
             //已经完成
-            if (_downloadState == DownloadStateType.complete)
+            if (_downloadState == DownloadStateType.downloaded)
             {
                 if (_downloadFinishItems != null)
                 {
@@ -161,7 +161,7 @@ namespace ValleTra.YKUI
         /// <param name="startIndex"></param>
         public void SetDownloadTask(List<VideoDownloadTask> tasklist, int startIndex)
         {
-            if (_downloadState == DownloadStateType.complete)
+            if (_downloadState == DownloadStateType.downloaded)
             {
                 for (int i = 0; i < _downloadFinishItems.Length; i++)
                 {

@@ -575,7 +575,7 @@ namespace ValleTra.YKUI
 
                 // Placeholder or missing results leave the placeholder in place. In non-release
                 // builds the card is tinted red so the failure can be seen.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.NoneTexture)
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
                 {
                     if (!DORDATORReleaseMode.Ins.IsRelease)
                     {

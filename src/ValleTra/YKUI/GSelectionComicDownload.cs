@@ -185,21 +185,21 @@ namespace ValleTra.YKUI {
         private void CurrentVideoDetail(long qipuId, int videoType) {
             // Only the VARIETY type is handled, the same type passed in SetData and
             // PrepareFirstEpisode; other types belong to other panels.
-            if (videoType != (int)VideoType.VARIETY) {
+            if (videoType != (int)YKVideoDownloadData.Variety) {
                 return;
             }
 
             // _initOrder is the episode the tabs open on; GetLevel1Index and GetLevel2Index look
             // it up.
             _initOrder = _pageData.CurrentVideoDetailData.GetData().order;
-            _pageData.PrepareFirstEpisode((int)VideoType.VARIETY);
+            _pageData.PrepareFirstEpisode((int)YKVideoDownloadData.Variety);
         }
 
         /// <summary>
         /// 首个分集数据完成
         /// </summary>
         private void GetFirstEpisode(long qipuId, int videoType) {
-            if (videoType != (int)VideoType.VARIETY) {
+            if (videoType != (int)YKVideoDownloadData.Variety) {
                 return;
             }
 
@@ -218,7 +218,7 @@ namespace ValleTra.YKUI {
             m_level1_root.SetActiveBetter(false);
             m_level2_root.SetActiveBetter(false);
 
-            pageData.PrepareCurrentVideoDetailData((int)VideoType.VARIETY);
+            pageData.PrepareCurrentVideoDetailData((int)YKVideoDownloadData.Variety);
         }
 
         /// <summary>

@@ -238,7 +238,7 @@ namespace ValleTra.YKUI
         private void CurrentVideoDetail(long qipuId, int videoType)
         {
             // Only variety details are handled; other video types share this event.
-            if (videoType != (int) PlayVideoType.VARIETY_VIDEO)
+            if (videoType != (int) YKVideoDownloadData.Variety)
             {
                 return;
             }
@@ -296,7 +296,7 @@ namespace ValleTra.YKUI
             m_month_root.SetActiveBetter(false);
             // The detail request's result arrives later through the DownloadCurrentVideoDetail
             // event, which only reaches CurrentVideoDetail while the panel is shown.
-            _pageData.PrepareCurrentVideoDetailData((int) PlayVideoType.VARIETY_VIDEO);
+            _pageData.PrepareCurrentVideoDetailData((int) YKVideoDownloadData.Variety);
         }
 
         public void SetTitle()

@@ -356,7 +356,7 @@ namespace ValleTra.YKUI
                     {
                         // Callbacks for a texture still loading, an invalid one or a missing ref
                         // are ignored. Only a ready image is cached.
-                        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Invalid || imageRef == null)
+                        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                         {
                             return;
                         }
@@ -517,7 +517,7 @@ namespace ValleTra.YKUI
                             urlName, imageUrl,
                             (token, imageRef, flag, obj) =>
                             {
-                                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Invalid || imageRef == null)
+                                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                                 {
                                     return;
                                 }

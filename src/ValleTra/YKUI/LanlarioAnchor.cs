@@ -150,7 +150,7 @@ namespace ValleTra.YKUI
                         }
                         // A failed or unfinished load puts the default avatar back and also hides
                         // the name and follower count.
-                        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadingUrl || imageRef == null)
+                        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                         {
                             showDetailsView.Image_showDetailsInformationPersonalIcon.texture = defaultHeadTex;
                             showDetailsView.MNickName.enabled = false;
@@ -240,7 +240,7 @@ namespace ValleTra.YKUI
                     {
                         return;
                     }
-                    if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadingUrl || imageRef == null)
+                    if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                     {
                         showDetailsView.MAudienceHeadIconList[index].texture = defaultHeadTex;
                         return;

@@ -351,7 +351,7 @@ namespace ValleTra.YKUI
                     // image is gone.
                     if (mCardImage == null) return;
                     // A still-loading or unloaded flag, or a missing reference, counts as failure.
-                    if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Unload || imageRef == null)
+                    if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                     {
                         if (loadAction != null) loadAction(false);
                         return;

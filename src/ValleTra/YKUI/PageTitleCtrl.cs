@@ -150,7 +150,7 @@ namespace ValleTra.YKUI
                     }
                     // A placeholder, a default or a missing image all fall back to the default
                     // avatar rather than showing the loader's texture.
-                    if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.DefaultTexture || imageRef == null)
+                    if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
                     {
                         SetDefaultHeadIcon();
                         return;

@@ -62,7 +62,7 @@ namespace ValleTra.YKUI {
                     return;
                 }
                 // A loading flag is handled like a failure and moves on to the next URL.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadFail)
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
                 {
                     _loadIndex++;
                     if (_loadIndex < _urlList.Count)

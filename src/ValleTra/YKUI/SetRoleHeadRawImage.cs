@@ -55,7 +55,7 @@ namespace ValleTra.YKUI {
                     return;
                 }
                 // A failed or still-loading result leaves the texture null, and no retry is made.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadFail )
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None )
                 {
                     return;
                 }

@@ -66,7 +66,7 @@ namespace ValleTra.YKUI {
                     return;
                 }
                 // There is no fallback here, so a failure leaves the texture null.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadFail )
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None )
                 {
                     return;
                 }

@@ -68,7 +68,7 @@ namespace ValleTra.YKUI{
                            }
                        }
                        break;
-                   case BindPhone.VerifyType.PHONE:
+                   case BindPhone.VerifyType.SMS:
                        {
                            if (belongLogin)
                            {

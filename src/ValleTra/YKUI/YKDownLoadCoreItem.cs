@@ -800,14 +800,14 @@ namespace ValleTra.YKUI
 
         public void OpenCashierVip()
         {
-            CashierType tp = mIsSportFlow ? CashierType.SPORT_MEMBER_POPUP : CashierType.Vip;
+            CashierType tp = mIsSportFlow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER;
             CashierSMSPara.FC_Type fc = CashierSMSPara.FC_Type.VIP_DOWNLOAD_POPUP;
             CashierAgent.instance.OpenVipCashier(tp, fc, OnCashierClose, mAid);
         }
 
         public void OpenCashierBuy(ObjectVoidCallBack callBack, string validTime, int vipPrice, int commonPrice, int userPrice, string videoName, string aid, string pid, CashierSMSPara.FC_Type fc)
         {
-            CashierType cashierType = mIsSportFlow ? CashierType.CPSportCashier : CashierType.SingleVideo;
+            CashierType cashierType = mIsSportFlow ? CashierType.SPORT_VIDEO_CASHIER : CashierType.VIDEO_CASHIER;
             CashierData data = new CashierData(callBack);
             data.tp = cashierType;
             data.validTime = validTime;

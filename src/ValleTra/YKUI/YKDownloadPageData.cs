@@ -834,7 +834,7 @@ namespace ValleTra.YKUI
                         if (vipType == AuthVideoVipType.Vip || (vipType == AuthVideoVipType.Free && 
                             (task.streamisVip == 0 || task.isMemberOnlyDown == 1)))
                         {
-                            CashierType cT = isSport ? CashierType.VIP_SPORT : CashierType.VIP;
+                            CashierType cT = isSport ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER;
                             alert = new CommonAlertPopData((obj) =>
                             {
                                 bool valid = (bool)obj;

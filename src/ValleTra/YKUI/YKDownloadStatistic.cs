@@ -94,14 +94,14 @@ namespace ValleTra.YKUI
         /// </summary>
         public string GetRpage()
         {
-            if (_type == DownloadStateType.Finished)
+            if (_type == DownloadStateType.downloaded)
                 return "downloaded_pg";
             return "downloading_pg";
         }
 
         public string GetListBlock()
         {
-            if (_type == DownloadStateType.Finished)
+            if (_type == DownloadStateType.downloaded)
                 return "downloadedList";
             return "downloadingList";
         }

@@ -99,7 +99,7 @@ namespace ValleTra.YKUI
             DordatorLog.LogInfo("UNITY", "SetContent-PrepareTextureCallback");
             Texture oldTexture = null;
             if (tempView == null || tempView.GiftTexture == null)return;
-            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.FAIL)return;
+            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)return;
             if (imgRef == null || imgRef.isNullTexture)return;
             oldTexture = tempView.GiftTexture.texture;
             if (oldTexture != null)

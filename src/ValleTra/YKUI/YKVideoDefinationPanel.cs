@@ -104,7 +104,7 @@ namespace ValleTra.YKUI
             _menuButton.SetOnSelected(null, OnPointerClick);
             _menuButton.SetOnOut(null, OnOut);
             _menuButton.SetOnOver(null, OnOver);
-            ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SportVip : AppCtrlType.Vip, DobiVipiImage);
+            ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SportVip : AppCtrlType.VRVip, DobiVipiImage);
             OnOut(null);
 
             mUIDatas.Clear();
@@ -179,7 +179,7 @@ namespace ValleTra.YKUI
                 }
                 
                 mUIDatas[index].mButton.VipTip.SetActiveBetter(streamList[index].mIsVip);
-                ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SportVip : AppCtrlType.Vip, mUIDatas[index].mButton.VipTip.GetComponent<Image>());
+                ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SportVip : AppCtrlType.VRVip, mUIDatas[index].mButton.VipTip.GetComponent<Image>());
                 // These values are taken when the panel is built, not when the button is clicked,
                 // so a change in entitlement after that is not seen by the check below.
                 bool hasAuthen = PageData.HasSwitchBitStreamAuthen;
@@ -210,7 +210,7 @@ namespace ValleTra.YKUI
                         }
                         else
                         {
-                            CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.TYPE_SPORT : CashierType.TYPE_VIP, CashierSMSPara.FC_Type.VIP_DOWNLOAD_BITSTREAM, (btn) =>
+                            CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_DOWNLOAD_BITSTREAM, (btn) =>
                             {
                                 if ((ECashierStep)btn == ECashierStep.VIP_IDLE)
                                 {
@@ -376,7 +376,7 @@ namespace ValleTra.YKUI
                 }
 
                 isOpenVipCashier = true;
-                CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.TYPE_SPORT : CashierType.TYPE_VIP, CashierSMSPara.FC_Type.VIP_DOWNLOAD_DOLBY, OnCloseVipLoginCallback);
+                CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_DOWNLOAD_DOLBY, OnCloseVipLoginCallback);
             }
         }
 

@@ -109,7 +109,7 @@ namespace ValleTra.YKUI
             {
                 return null;
             }
-            VideoStream.AudioType filterType = needDolby ? VideoStream.AudioType.DOLBY : VideoStream.AudioType.NO_DOLBY;
+            VideoStream.AudioType filterType = needDolby ? VideoStream.AudioType.Dolby : VideoStream.AudioType.Common;
             foreach(var item in mCurAudioStreamList)
             {
                 // First match in list order wins when several streams share a language and type.
@@ -128,7 +128,7 @@ namespace ValleTra.YKUI
         {
             foreach(AudioStreamData audioData in mCurAudioStreamList)
             {
-                if(audioData.mAudioType == VideoStream.AudioType.NO_DOLBY)
+                if(audioData.mAudioType == VideoStream.AudioType.Common)
                 {
                     return audioData;
                 }

@@ -128,7 +128,7 @@ namespace ValleTra.YKUI{
 			_menuButton.SetOnSelected(null,OnPointerClick);
 			_menuButton.SetOnOut(null,OnOut);
 			_menuButton.SetOnOver(null,OnOver);
-			ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SPORT_VIP : AppCtrlType.COMMON_VIP, DobiVipiImage);
+			ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SportVip : AppCtrlType.VRVip, DobiVipiImage);
 			OnOut(null);
 
 		    List<VideoStreamData> videoStreamList = YKVideoDownloadManager.Ins.CurVideoStreamListData;
@@ -213,7 +213,7 @@ namespace ValleTra.YKUI{
 						radioButton.Interactable = true;
 						radioButton.SetShowIsCheck(isSame);
 						radioButton.VipTip.SetActiveBetter(videoStreamList[i].mIsVip);
-						ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SPORT_VIP : AppCtrlType.COMMON_VIP, radioButton.VipTip.GetComponent<Image>());
+						ViewUtil.SetVipConner(PageData.IsSportVideoNow ? AppCtrlType.SportVip : AppCtrlType.VRVip, radioButton.VipTip.GetComponent<Image>());
 
 						if (videoStreamList[i].mIsVip)
 						{
@@ -238,7 +238,7 @@ namespace ValleTra.YKUI{
 								}
 								else
 								{
-									CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.ENT_SPORT_CASHIER : CashierType.ENT_VIDEO_CASHIER, CashierSMSPara.FC_Type.VIP_DOWNLOAD_BITSTREAM, delegate(object bt)
+									CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_DOWNLOAD_BITSTREAM, delegate(object bt)
 									{
 										ECashierStep eCashierStep = (ECashierStep) bt;
 										if (eCashierStep == ECashierStep.CLOSE) return;

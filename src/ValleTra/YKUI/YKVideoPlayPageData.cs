@@ -1447,7 +1447,7 @@ namespace ValleTra.YKUI
                         {
                             if (mVideoDataProvider.IsLive)
                             {
-                                return mVideoDataProvider.IsSport ? DordatorStaticVideoType.LiveSport : DordatorStaticVideoType.Live;
+                                return mVideoDataProvider.IsSport ? DordatorStaticVideoType.SportLive : DordatorStaticVideoType.Live2d3d;
                             }
 
                             if (mVideoDataProvider.IsInteractModeVideo)
@@ -1455,16 +1455,16 @@ namespace ValleTra.YKUI
                                 return DordatorStaticVideoType.NormalInteract;
                             }
 
-                            return mVideoDataProvider.IsSport ? DordatorStaticVideoType.VodSport : DordatorStaticVideoType.Vod;
+                            return mVideoDataProvider.IsSport ? DordatorStaticVideoType.NormalSport : DordatorStaticVideoType.Normal2d3d;
                         }
                     case brariVio.SubVideoManagerType.Panorama:
                         {
                             if (mVideoDataProvider.IsInteractModeVideo)
                             {
-                                return mVideoDataProvider.IsBlackCat ? DordatorStaticVideoType.Panorama360InteractBlackCat : DordatorStaticVideoType.Panorama360Interact;
+                                return mVideoDataProvider.IsBlackCat ? DordatorStaticVideoType.BlackCatInteract : DordatorStaticVideoType.PanoramaInteract;
                             }
 
-                            return mVideoDataProvider.IsLive ? DordatorStaticVideoType.Panorama360Live : DordatorStaticVideoType.Panorama360;
+                            return mVideoDataProvider.IsLive ? DordatorStaticVideoType.LivePanorama : DordatorStaticVideoType.NormalPanorama;
                         }
                     case brariVio.SubVideoManagerType.Lanlario:
                         {
@@ -1609,7 +1609,7 @@ namespace ValleTra.YKUI
                 {
                     return 0;
                 }
-                if (mVideoDataProvider.CurrentPlayType == brariVio.DordatorPlayType.VOD)
+                if (mVideoDataProvider.CurrentPlayType == brariVio.DordatorPlayType.Vod)
                 {
                     // The cast uses "as", so a play type that does not match the data class gives
                     // null and the next line throws.
@@ -1692,7 +1692,7 @@ namespace ValleTra.YKUI
                 {
                     return string.Empty;
                 }
-                if (mVideoDataProvider.CurrentPlayType == brariVio.DordatorPlayType.VOD)
+                if (mVideoDataProvider.CurrentPlayType == brariVio.DordatorPlayType.Vod)
                 {
                     ValleTra.VideoModule.VodPlayData mVideoData = VideoData as ValleTra.VideoModule.VodPlayData;
                     return mVideoData.mAlbumIvrMeta.Name();
@@ -1820,7 +1820,7 @@ namespace ValleTra.YKUI
                 {
                     return 0;
                 }       
-                if (mVideoDataProvider.CurrentPlayType == brariVio.DordatorPlayType.VOD)
+                if (mVideoDataProvider.CurrentPlayType == brariVio.DordatorPlayType.Vod)
                 {
                     ValleTra.VideoModule.VodPlayData mVideoData = VideoData as ValleTra.VideoModule.VodPlayData;
                     return (mVideoData != null && mVideoData.mAlbumIvrMeta != null) ? mVideoData.mAlbumIvrMeta.ChnId() : 0;

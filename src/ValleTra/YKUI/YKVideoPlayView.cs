@@ -129,7 +129,7 @@ namespace ValleTra.YKUI
 
 
                 // Play Manager & VideoConsole create
-                if (newVideoManagerType == brariVio.SubVideoManagerType.Theater)
+                if (newVideoManagerType == brariVio.SubVideoManagerType.Normal)
                 {
                     // Each manager is fetched from the factory once per page life and cached.
                     // OnKill clears the cache.
@@ -211,7 +211,7 @@ namespace ValleTra.YKUI
 
                     // Cinema mode only: the theater scene is loaded after play starts. The sport
                     // flag is false, so the load always happens.
-                    if (m_currentVideoManagerType == brariVio.SubVideoManagerType.Theater)
+                    if (m_currentVideoManagerType == brariVio.SubVideoManagerType.Normal)
                     {
                         LoadSceneBeforeEnterPlayVideo(true, false);
                     }

@@ -408,7 +408,7 @@ namespace brariVio.Tools
         {
             return is3D
                 ? (typeOf3D == 4 ? Video3DType.Verticle : Video3DType.Horizontal)
-                : Video3DType.Normal;
+                : Video3DType.None;
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace brariVio.Tools
 
             // Only the large size is side-by-side. Example: platform 100 or 7 gives Horizontal, so
             // the SDK type is 5. Platform 1 gives Normal, so the SDK type is 1.
-            Video3DType video3DType = playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.Normal;
+            Video3DType video3DType = playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.None;
             return video3DType;
         }
 
