@@ -498,7 +498,7 @@ public partial class ProxyServer : MonoBehaviour
                 } else {
                     // When the video is last in the related list, play continues with the first
                     // item of the group after RELATIVES.
-                    retPs = GetFistRecommendData(mainId, playListId, YKUI.YKVideoPlayPageData.RELATIVES + 1, ref type);
+                    retPs = GetFistRecommendData(mainId, playListId, ValleTra.YKUI.YKVideoPlayPageData.RELATIVES + 1, ref type);
                     return retPs;
                 }
             }
@@ -529,7 +529,7 @@ public partial class ProxyServer : MonoBehaviour
                     type = NextSquareType.TOPIC;
                     return retPs;
                 } else {
-                    retPs = GetFistRecommendData(mainId, playListId, YKUI.YKVideoPlayPageData.TOPIC + 1, ref type);
+                    retPs = GetFistRecommendData(mainId, playListId, ValleTra.YKUI.YKVideoPlayPageData.TOPIC + 1, ref type);
                     return retPs;
                 }
             }
@@ -560,7 +560,7 @@ public partial class ProxyServer : MonoBehaviour
                     type = NextSquareType.SUPER;
                     return retPs;
                 } else {
-                    retPs = GetFistRecommendData(mainId, playListId, YKUI.YKVideoPlayPageData.SUPERCATEGORY + 1, ref type);
+                    retPs = GetFistRecommendData(mainId, playListId, ValleTra.YKUI.YKVideoPlayPageData.SUPERCATEGORY + 1, ref type);
                     return retPs;
                 }
             }
@@ -585,11 +585,11 @@ public partial class ProxyServer : MonoBehaviour
                     type = NextSquareType.RECOMMEND;
                     return retPs;
                 } else {
-                    retPs = GetFistRecommendData(mainId, playListId, YKUI.YKVideoPlayPageData.SUPERCATEGORY + 1, ref type);
+                    retPs = GetFistRecommendData(mainId, playListId, ValleTra.YKUI.YKVideoPlayPageData.SUPERCATEGORY + 1, ref type);
                     return retPs;
                 }
             } else {
-                return GetFistRecommendData(mainId, playListId, YKUI.YKVideoPlayPageData.RECOMMEND, ref type);
+                return GetFistRecommendData(mainId, playListId, ValleTra.YKUI.YKVideoPlayPageData.RECOMMEND, ref type);
             }
         }
         return null;

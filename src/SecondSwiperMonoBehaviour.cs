@@ -11,7 +11,7 @@ using ValleTra;
 /// and untitled styles.
 /// </summary>
 public class SecondSwiperMonoBehaviour : MonoBehaviour {
-	public SlideView.SlideView _slideView;
+	public SlideView _slideView;
 	public YKScrollBar _scrollBar;
 	Text _mainText;
 	public Text _secondText;
@@ -37,7 +37,7 @@ public class SecondSwiperMonoBehaviour : MonoBehaviour {
 	}
 
 	void BindStaticPro(){
-		_slideView = GetComponent<SlideView.SlideView> ();
+		_slideView = GetComponent<SlideView> ();
 		// Collects page items once at wake; pages added later are never given the slide view.
 		_pageItems = GetComponentsInChildren<SecondSwiperPageItem> ();
 		_scrollBar = YKViewHelper.GetElementComponent<YKScrollBar> (this.transform, "launcherScrollBar");

@@ -13,10 +13,10 @@ public class SecondSwiperPageItem : MonoBehaviour,SlidePanel {
 	SwiperSecondData _pageData;
 	bool _changeView = false;
 	CardElement[] _elementAry;
-	SlideView.SlideView _slideView;
+	SlideView _slideView;
 	RectTransform _rect;
 
-	public void SetSlideView(SlideView.SlideView slide){
+	public void SetSlideView(SlideView slide){
 		_slideView = slide;
 	}
 

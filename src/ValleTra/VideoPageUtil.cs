@@ -598,9 +598,9 @@ namespace ValleTra
                 if (render != null)
                 {
                     Material m = render.sharedMaterial;
-                    // NotChanged leaves the queue as it is. sharedMaterial is changed, so every
+                    // None leaves the queue as it is. sharedMaterial is changed, so every
                     // renderer that uses this material is affected.
-                    if (m != null && OverlayValue.NotChanged != overlayValue)
+                    if (m != null && OverlayValue.None != overlayValue)
                     {
                         m.renderQueue = (int)overlayValue;
                     }

@@ -75,7 +75,7 @@ namespace ValleTra.GALDELOR
         [SerializeField()]
         string m_SaveName;
 
-        ICommonCountdown m_ICommonCountdown;
+        ValleTra.YKUI.ICommonCountdown m_ICommonCountdown;
 
         protected TimerInterval m_TimerInterval;
         [SerializeField()]
@@ -110,7 +110,7 @@ namespace ValleTra.GALDELOR
             }
         }
 
-        public void StartCountdown(ICommonCountdown tempICommonCountdown)
+        public void StartCountdown(ValleTra.YKUI.ICommonCountdown tempICommonCountdown)
         {
             m_ICommonCountdown = tempICommonCountdown;
 

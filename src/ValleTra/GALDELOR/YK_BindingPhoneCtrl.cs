@@ -9,7 +9,7 @@ namespace ValleTra.GALDELOR
     /// <summary>
     /// 控  制   器
     /// </summary>
-    public class YK_BindingPhoneCtrl : YKBaseView, ICommonCountdown, LoginService.IRequestCallback
+    public class YK_BindingPhoneCtrl : YKBaseView, ValleTra.YKUI.ICommonCountdown, LoginService.IRequestCallback
     {
         /// <summary>
         /// Cleared by OnExit so that closing through the keyboard's exit does not also log the

@@ -170,7 +170,7 @@ namespace ValleTra.UFO
             DordatorLog.LogDebug("UNITY", "UFOVideoDataController.GetUidByThread()");
             // When the user is not logged in, no task is queued and GetUidCallback is never
             // called.
-            if (VRServiceManager.GetLoginService().GetLoginType() == LoginType.NoLogin)
+            if (VRServiceManager.GetLoginService().GetLoginType() == LoginService.LoginType.None)
             {
                 DordatorLog.LogDebug("UNITY", "UFOVideoDataController.GetUidByThread:用户未登录！ ");
                 return;

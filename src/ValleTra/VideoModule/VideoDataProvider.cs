@@ -2067,7 +2067,7 @@ namespace ValleTra.VideoModule
                             // still written to LanlaRioUserID.
                             ulong.TryParse(info.anchor_info.user_id, out userId);
                         }
-                        mLiveChatStatus = info.is_live == 0 ? LiveChatStatus.NotStarted : LiveChatStatus.Started;
+                        mLiveChatStatus = info.is_live == 0 ? LiveChatStatus.NotLive : LiveChatStatus.Living;
                         LiveChatVideoData curPlayData = m_curVideoPlayData as LiveChatVideoData;
                         if (curPlayData != null)
                         {

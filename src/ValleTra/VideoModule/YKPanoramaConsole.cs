@@ -96,7 +96,7 @@ namespace ValleTra.VideoModule
             this.mChatController.BindUI(this.panoramaUIData.mSendChatBtn);
             this.mLockController.BindUI(this.panoramaUIData.mLockBtn, this.panoramaUIData.mLockIcon);
             this.mDobiController.BindUI(this.panoramaUIData.mDoBiBtn, this.panoramaUIData.mDoBiIcon, this.panoramaUIData.mDoBiVipCorner);
-            this.mNextBtnController.BindUI(this.panoramaUIData.mNextBtn, this.panoramaUIData.mNextBtnRawImage, this.panoramaUIData.mNextBtnTitle, this.panoramaUIData.mNextBtnGameObject, this.panoramaUIData.mNextFocus, new Newtonsoft.Json.Serialization.Action(this.CheckAutoHide), this.panoramaUIData.mNextBtnMask, this.panoramaUIData.mDefaultLogo);
+            this.mNextBtnController.BindUI(this.panoramaUIData.mNextBtn, this.panoramaUIData.mNextBtnRawImage, this.panoramaUIData.mNextBtnTitle, this.panoramaUIData.mNextBtnGameObject, this.panoramaUIData.mNextFocus, new System.Action(this.CheckAutoHide), this.panoramaUIData.mNextBtnMask, this.panoramaUIData.mDefaultLogo);
             // The next button container starts hidden. ShowBtns switches the button itself on
             // later.
             this.panoramaUIData.mNextBtnGameObject.SetActiveBetter(false);

@@ -329,7 +329,7 @@ namespace ValleTra.VideoModule{
             // whatever the previous one left in it.
             _requestModelResult.Reset();
             CommonVideoRequest _cr = sif as CommonVideoRequest;
-            // A missing request or square fails at once with InputError, before any network
+            // A missing request or square fails at once with SquareInputIsNull, before any network
             // request is made.
             if (_cr == null||_cr.mSquare==null)
             {

@@ -724,7 +724,7 @@ namespace ValleTra.YKUI
         {
             DordatorLog.LogDebug("UNITY", "BarrageWidget.GetUidByThread()");
 
-            if(VRServiceManager.GetLoginService().GetLoginType() == Passport.E_USER_STATE.E_USER_NONE)
+            if(VRServiceManager.GetLoginService().GetLoginType() == LoginService.LoginType.None)
             {
                 DordatorLog.LogDebug("UNITY", "BarrageWidget.GetUidByThread:用户未登录！ ");
                 return;
