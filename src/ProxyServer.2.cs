@@ -339,7 +339,7 @@ public partial class ProxyServer : MonoBehaviour
         }
         else
         {
-            LOG(PlatformManager.GetAlveNix_p1() + " PrepareCbPayUrl server");
+            LOG(PlatformManager.GetLongYuan_p1() + " PrepareCbPayUrl server");
 
             //after
             Action<ClientHandle, TaskStatus, object> afterTVAPI = (ClientHandle handle, TaskStatus status, object threadReturn) =>

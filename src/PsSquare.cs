@@ -732,7 +732,7 @@ public class PsSquare : SquareInterface
             case PsSquareType.ZhuanJi:
                 return (AlbumSourceType)zhuanJi.albumSourceType;
             default:
-                return AlbumSourceType.ALBUM_SOURCE_TYPE_DEFAULT;
+                return ValleTra.AlbumSourceType.ALBUM_SOURCE_TYPE_DEFAULT;
         }
     }
 

@@ -47,7 +47,7 @@ public abstract class StatisticWorker : TimerService.Timer
 
     private StringBuilder mLogSB;
 
-    public StatisticWorker() : base(null)
+    public StatisticWorker() : base((Action)null)
     {
         this.mOnTimer = this.CheckSendStatistic;
         this.mLogSB = new StringBuilder();

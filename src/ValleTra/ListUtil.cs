@@ -2,16 +2,15 @@ using System;
 using System.Collections.Generic;
 
 namespace ValleTra{
-    public class ListUtil
+    public static class ListUtil
     {
-	    private ListUtil(){}
 
-	    public static int Size<T>(List<T> list) 
+	    public static int Size<T>(this List<T> list) 
         {
 		    return list == null ? 0 : list.Count;
 	    }
 
-	    public static bool IsEmpty<T>(List<T> list) 
+	    public static bool IsEmpty<T>(this List<T> list) 
         {
 		    return list == null || 0 == list.Count;
 	    }
@@ -64,7 +63,7 @@ namespace ValleTra{
 	    /// <summary>
 	    /// Returns default(T) for a null list or an index out of range.
 	    /// </summary>
-	    public static T Get<T>(List<T> list, int index)
+	    public static T Get<T>(this List<T> list, int index)
 	    {
 		    if( index >= 0 && IsNotEmpty(list) && index < list.Count) {
 			    return list[index];

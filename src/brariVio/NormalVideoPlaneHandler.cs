@@ -24,7 +24,7 @@ public class NormalVideoPlaneHandler : DordatorVideoPlaneBaseHandler
 	protected Transform m_backGroundTrs;
 	protected Transform m_maskRenderTrs;
 
-    private VideoPlayer m_WaterMarkAnimation;
+    private UnityEngine.Video.VideoPlayer m_WaterMarkAnimation;
     private Transform m_WaterMarkTrs;
     private GameObject m_WaterMarkGameObject;
     public Anchor3D m_ScreenAnchor;
@@ -134,7 +134,7 @@ public class NormalVideoPlaneHandler : DordatorVideoPlaneBaseHandler
             yield return 0;
         }
         m_WaterMarkGameObject = UnityEngine.Object.Instantiate(request.asset) as GameObject;
-        m_WaterMarkAnimation = m_WaterMarkGameObject.GetComponent<VideoPlayer>();
+        m_WaterMarkAnimation = m_WaterMarkGameObject.GetComponent<UnityEngine.Video.VideoPlayer>();
         m_WaterMarkGameObject.transform.SetParent(transform, false);
         if (m_WaterMarkAnimation != null)
         {
@@ -206,7 +206,7 @@ public class NormalVideoPlaneHandler : DordatorVideoPlaneBaseHandler
     /// 收到回调停止水印动画，视频播放器的回调不一定在主线程。。。
     /// </summary>
     /// <param name="source"></param>
-    private void OnReachLoopPoint(VideoPlayer source)
+    private void OnReachLoopPoint(UnityEngine.Video.VideoPlayer source)
     {
         PlayWaterMarkBlue(false);
     }

@@ -97,8 +97,8 @@ namespace DORDATOR.Interactive
         /// </summary>
         static InteractiveUtil()
         {
-            s1 = VideoSigned.GetIvgVideoSigned_s1();
-            s2 = VideoSigned.GetIvgVideoSigned_s2();
+            s1 = ValleTra.DordatorVideo.GetIvgVideoSigned_s1();
+            s2 = ValleTra.DordatorVideo.GetIvgVideoSigned_s2();
 
             var pairs = new Dictionary<string, string>();
             pairs.Add("qyid", VRServiceManager.GetSystemInfoService().Qyid);

@@ -44,7 +44,7 @@ namespace DORDATOR.LiveChat
             {
                 builder.AppendFormat("{0}={1}|", i, keyValuePairs[i]);
             }
-            return StringUtil.GetMd5Str(builder.ToString() + VideoSigned.GetSportLiveChatSignKey()).ToLower();
+            return StringUtil.GetMd5Str(builder.ToString() + ValleTra.DordatorVideo.GetSportLiveChatSignKey()).ToLower();
         }
     }
 }

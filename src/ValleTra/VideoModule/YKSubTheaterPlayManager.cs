@@ -3050,7 +3050,7 @@ namespace ValleTra.VideoModule
             if (msg != null)
             {
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "OnYKMessage msgType="+msg.messageKey.ToString());
-                this.mBarrageManager.OnYKMessage(msg);
+                mBarrageManager.OnYKMessage(msg);
 
                 //IVG 消息处理
                 if (msg.messageKey == MessageKey.InteractiveBackToPast)
