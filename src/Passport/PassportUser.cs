@@ -6,6 +6,7 @@ using ValleTra;
 using VRThreadPool;
 using System.Collections.Generic;
 using Eppy;
+using UserTaskInfo = VRThreadPool.ClientHandle;
 
 namespace Passport
 {

@@ -65,7 +65,7 @@ namespace ValleTra.YKUI
             int is3d = meta.Is3D();
             int typeof3d = meta.TypeOf3D();
             int videoType = meta.VideoType();
-            int sdkMediaType = Tools.VideoPlayTools.GetSDKVideoType(is3d == 1, typeof3d, videoType);
+            int sdkMediaType = brariVio.Tools.VideoPlayTools.GetSDKVideoType(is3d == 1, typeof3d, videoType);
 
             DordatorLog.LogInfo(YKDebugLogPrefix.s_videoDownloadCore, string.Format("TryDownloadItemInputData SDKMediaType is3d={0},typeof3D={1},videoType={2},sdkMediaType={3}", is3d, typeof3d, videoType, sdkMediaType));
             return sdkMediaType;
