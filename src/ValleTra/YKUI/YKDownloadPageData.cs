@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using galriLia;
-using com.dordator.player.core.model.def;
 using Passport;
 namespace ValleTra.YKUI
 {
