@@ -1,6 +1,5 @@
 using UnityEngine;
 using VRStandardAssets.Menu;
-using com.dordator.player.core.model.def;
 using UnityEngine.UI;
 using System;
 using ValleTra.YKUI;
