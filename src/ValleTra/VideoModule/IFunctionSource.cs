@@ -5,6 +5,14 @@ using UnityEngine;
 namespace ValleTra.VideoModule
 {
 	/// <summary>
+	/// What a console function reads its state from; each kind of source below adds its own
+	/// members.
+	/// </summary>
+	public interface IFunctionSource
+	{
+	}
+
+	/// <summary>
 	/// Every source below extends IFunctionSource, so each can be passed to
 	/// IFunctionController.BindSource.
 	/// </summary>
