@@ -70,8 +70,6 @@ namespace UnityEngine
 
         T Get<T>(int id, T fallback) => m_Values.TryGetValue(id, out object v) && v is T t ? t : fallback;
 
-        public bool HasProperty(string name) => m_Values.ContainsKey(Shader.PropertyToID(name));
-
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_Values[nameID] = value;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
@@ -89,7 +87,6 @@ namespace UnityEngine
         public Color GetColor(int nameID) => Get(nameID, nameID == s_Color ? Color.white : new Color(0f, 0f, 0f, 0f));
 
         public void SetMatrix(string name, Matrix4x4 value) => m_Values[Shader.PropertyToID(name)] = value;
-        public Matrix4x4 GetMatrix(string name) => Get(Shader.PropertyToID(name), Matrix4x4.identity);
 
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
         public void SetTexture(int nameID, Texture value) => m_Values[nameID] = value;
@@ -98,12 +95,10 @@ namespace UnityEngine
 
         public void SetTextureOffset(string name, Vector2 value) => SetTextureOffset(Shader.PropertyToID(name), value);
         public void SetTextureOffset(int nameID, Vector2 value) => m_Offsets[nameID] = value;
-        public Vector2 GetTextureOffset(string name) => GetTextureOffset(Shader.PropertyToID(name));
         public Vector2 GetTextureOffset(int nameID) => m_Offsets.TryGetValue(nameID, out Vector2 v) ? v : Vector2.zero;
 
         public void SetTextureScale(string name, Vector2 value) => SetTextureScale(Shader.PropertyToID(name), value);
         public void SetTextureScale(int nameID, Vector2 value) => m_Scales[nameID] = value;
-        public Vector2 GetTextureScale(string name) => GetTextureScale(Shader.PropertyToID(name));
         public Vector2 GetTextureScale(int nameID) => m_Scales.TryGetValue(nameID, out Vector2 v) ? v : Vector2.one;
     }
 }

@@ -5,10 +5,6 @@ namespace UnityEngine
     {
         static System.Random s_Random = new System.Random();
 
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
-
-        public static float value => (float)s_Random.NextDouble();
-
         // Minimum inclusive, maximum inclusive.
         public static float Range(float minInclusive, float maxInclusive)
             => minInclusive + (maxInclusive - minInclusive) * (float)s_Random.NextDouble();

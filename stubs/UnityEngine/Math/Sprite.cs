@@ -52,14 +52,6 @@ namespace UnityEngine.Sprites
         }
 
         // The outer UVs moved in by the sprite's border (left, bottom, right, top).
-        public static Vector4 GetInnerUV(Sprite sprite)
-        {
-            Texture2D t = sprite.texture;
-            if (t == null || t.width == 0 || t.height == 0) return new Vector4(0f, 0f, 1f, 1f);
-            Rect r = sprite.textureRect;
-            Vector4 b = sprite.border;
-            return new Vector4((r.xMin + b.x) / t.width, (r.yMin + b.y) / t.height, (r.xMax - b.z) / t.width, (r.yMax - b.w) / t.height);
-        }
 
         // Space trimmed from the sprite's rect on each side (left, bottom, right, top).
         public static Vector4 GetPadding(Sprite sprite)
@@ -69,10 +61,5 @@ namespace UnityEngine.Sprites
             return new Vector4(off.x, off.y, r.width - tr.width - off.x, r.height - tr.height - off.y);
         }
 
-        public static Vector2 GetMinSize(Sprite sprite)
-        {
-            Vector4 b = sprite.border;
-            return new Vector2(b.x + b.z, b.y + b.w);
-        }
     }
 }
