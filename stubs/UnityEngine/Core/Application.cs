@@ -14,10 +14,13 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
 
+        // The thread that runs the frame loop; logMessageReceived hears only what is logged there.
+        internal static int s_MainThread = -1;
+
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            if (s_MainThread < 0 || s_MainThread == Environment.CurrentManagedThreadId) logMessageReceived?.Invoke(condition, stackTrace, type);
         }
 
         /// <summary>The folder all of the program's paths lie under: ENGINE_DATA_DIR, else EngineData in the current directory.</summary>

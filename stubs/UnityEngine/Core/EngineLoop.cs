@@ -25,6 +25,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
         {
+            Application.s_MainThread = Environment.CurrentManagedThreadId;
             Time.Advance(deltaTime);
             Input.NextFrame();
             Rigidbody.Step(Time.deltaTime);
