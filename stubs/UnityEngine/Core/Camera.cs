@@ -23,7 +23,6 @@ namespace UnityEngine
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 
         float Focal => pixelHeight * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
@@ -34,16 +33,10 @@ namespace UnityEngine
             float z = p.z == 0f ? 1e-6f : p.z;
             return new Vector3(pixelWidth * 0.5f + p.x * Focal / z, pixelHeight * 0.5f + p.y * Focal / z, p.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            var local = new Vector3((position.x - pixelWidth * 0.5f) * position.z / Focal, (position.y - pixelHeight * 0.5f) * position.z / Focal, position.z);
-            return transform.position + transform.TransformDirection(local);
-        }
         public Ray ScreenPointToRay(Vector3 position)
         {
             var dir = new Vector3(position.x - pixelWidth * 0.5f, position.y - pixelHeight * 0.5f, Focal);
             return new Ray(transform.position, transform.TransformDirection(dir.normalized));
         }
-        public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
     }
 }

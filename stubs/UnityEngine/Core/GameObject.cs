@@ -93,7 +93,6 @@ namespace UnityEngine
             foreach (var c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
         internal Component Find(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
@@ -117,7 +116,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type type) => Collect(type, false, false).FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect(typeof(T), includeInactive, false).Cast<T>().ToArray();
 
         IEnumerable<Component> Collect(Type type, bool includeInactive, bool down)
         {
@@ -140,10 +138,6 @@ namespace UnityEngine
             foreach (var c in m_Components.ToArray())
                 if (c is MonoBehaviour mb && !c.m_Destroyed) Messages.Send(mb, methodName, value);
         }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<MonoBehaviour>(true)) Messages.Send(c, methodName, parameter);
-        }
 
         public static GameObject Find(string name)
         {
@@ -163,8 +157,5 @@ namespace UnityEngine
             }
             return s_All.FirstOrDefault(g => !g.m_Destroyed && g.m_ActiveInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => s_All.Where(g => !g.m_Destroyed && g.m_ActiveInHierarchy && g.tag == tag).ToArray();
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
         public static string inputString => s_Typed;
         public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown => s_Down.Count > 0;
 
         public static bool GetKey(KeyCode key) => s_Held.Contains("key:" + key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains("key:" + key);
@@ -30,11 +29,9 @@ namespace UnityEngine
         public static bool GetButton(string buttonName) => s_Held.Contains("button:" + buttonName);
         public static bool GetButtonDown(string buttonName) => s_Down.Contains("button:" + buttonName);
         public static bool GetButtonUp(string buttonName) => s_Up.Contains("button:" + buttonName);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         // The host's side: state set here is seen from the next frame on (Down/Up for that one frame).
         public static void SetKey(KeyCode key, bool held) => Set("key:" + key, held);

@@ -38,12 +38,9 @@ namespace UnityEngine
         public Mesh mesh { get; set; }
         public Mesh sharedMesh { get => mesh; set => mesh = value; }
     }
-    public enum LightType { Spot, Directional, Point }
     public class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
     }
 }
