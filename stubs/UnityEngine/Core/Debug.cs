@@ -11,7 +11,7 @@ namespace UnityEngine
 
         internal static void Write(LogType type, string message, string stackTrace)
         {
-            Console.Out.WriteLine((type == LogType.Log ? "" : type + ": ") + message);
+            Console.Out.WriteLine((type == LogType.Log ? "" : type + ": ") + message + (type == LogType.Exception ? "\n" + stackTrace : ""));
             Application.RaiseLog(message, stackTrace ?? "", type);
         }
         static string Text(object message) => message == null ? "Null" : message.ToString();

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -23,16 +23,27 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>A blank asset of the given type (texture, sprite, material, shader, font, clip...).</summary>
+        /// <summary>A blank asset of the given type (texture, sprite, material, shader, font, clip...): made with its smallest constructor, sizes 1.</summary>
         internal static Object BlankAsset(Type type, string name)
         {
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             Object o;
-            try { o = (Object)Activator.CreateInstance(type, true); }
-            catch (MissingMethodException) { o = (Object)RuntimeHelpers.GetUninitializedObject(type); }
+            if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+            else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+            else
+            {
+                var ctor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(c => c.GetParameters().All(p => p.ParameterType != type))
+                    .OrderBy(c => c.GetParameters().Length).FirstOrDefault();
+                if (ctor == null) return null;
+                o = (Object)ctor.Invoke(ctor.GetParameters().Select(p => BlankArgument(p.ParameterType)).ToArray());
+            }
             o.name = name ?? "";
             return o;
         }
+
+        static object BlankArgument(Type t) =>
+            t == typeof(int) ? 1 : t == typeof(string) ? "" : typeof(Object).IsAssignableFrom(t) ? null : t.IsValueType ? Activator.CreateInstance(t) : null;
 
         static GameObject CreateChild(GameObject parent, string name)
         {
@@ -71,19 +82,22 @@ namespace UnityEngine
         }
 
         // Fills the serialized fields a scene would have set: strings, lists and serializable classes as the engine's
-        // loading leaves them (empty, not null), objects and components as placeholder children named after the field.
+        // loading leaves them (empty, not null), objects and components as placeholder children named after the field,
+        // art in the program's own components as blank assets.
         internal static void FillFields(Component c, GameObject go)
         {
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
-                    var v = Blank(f.FieldType, f.Name, go);
+                    var v = Blank(f.FieldType, f.Name, go, !IsEngine(t));
                     if (v != null) f.SetValue(c, v);
                 }
         }
 
-        static object Blank(Type type, string name, GameObject go)
+        static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
+
+        static object Blank(Type type, string name, GameObject go, bool assets, int depth = 0)
         {
             if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
@@ -93,11 +107,16 @@ namespace UnityEngine
                 if (go.m_PlaceholderDepth >= MaxDepth) return null;
                 if (type == typeof(GameObject)) return CreateChild(go, name);
                 if (typeof(Component).IsAssignableFrom(type)) return MakeComponent(CreateChild(go, name), type);
-                if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
-                return BlankAsset(type, name);
+                return assets ? BlankAsset(type, name) : null;
             }
-            if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
+            if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)
+            {
+                var o = Activator.CreateInstance(type);
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null)
+                        f.SetValue(o, Blank(f.FieldType, f.Name, go, false, depth + 1));
+                return o;
+            }
             return null;
         }
     }
