@@ -93,6 +93,7 @@ namespace UnityEngine
             foreach (var c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
             return null;
         }
+        public bool TryGetComponent<T>(out T component) { component = (T)(object)Find(typeof(T)); return component != null; }
         internal Component Find(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
