@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValleTra;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core;
-using DG.Tweening.Plugins.Options;
 using System.Linq;
 
 namespace brariVio
@@ -513,7 +510,7 @@ namespace brariVio
     	private void SetStaticDynamicScene()
     	{
 			if ((mVideoPlaneCallback as IPanoramaPlaneDataProvider).GetDordatorPlayType() == DordatorPlayType.Live
-				|| (mVideoPlaneCallback as IPanoramaPlaneDataProvider).GetDordatorPlayType() == DordatorPlayType.VOD)
+				|| (mVideoPlaneCallback as IPanoramaPlaneDataProvider).GetDordatorPlayType() == DordatorPlayType.Vod)
 			{
 	    		string dynamicBgId = (mVideoPlaneCallback as IPanoramaVideoDataProvider).GetDynamicBgId();
 	    		string staticBgId = (mVideoPlaneCallback as IPanoramaVideoDataProvider).GetStaticBgId();

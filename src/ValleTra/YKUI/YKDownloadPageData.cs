@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using galriLia;
-using com.dordator.player.core.model.def;
 using Passport;
 namespace ValleTra.YKUI
 {
@@ -834,7 +833,7 @@ namespace ValleTra.YKUI
                         if (vipType == AuthVideoVipType.Vip || (vipType == AuthVideoVipType.Free && 
                             (task.streamisVip == 0 || task.isMemberOnlyDown == 1)))
                         {
-                            CashierType cT = isSport ? CashierType.VIP_SPORT : CashierType.VIP;
+                            CashierType cT = isSport ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER;
                             alert = new CommonAlertPopData((obj) =>
                             {
                                 bool valid = (bool)obj;

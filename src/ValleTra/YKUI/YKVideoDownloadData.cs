@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LibDordatorPlayerTypes;
 using UnityEngine;
-using com.dordator.player.core.model.def;
 
 namespace ValleTra.YKUI
 {
