@@ -161,7 +161,7 @@ namespace DG.Tweening
     /// <summary>A tween of one value from the target's value at start to an end value.</summary>
     public abstract class Tweener : Tween
     {
-        /// <summary>Sets a new end value (and duration); with snapStartValue it starts again from the target's current value.</summary>
+        /// <summary>Sets a new end value (and duration) and rewinds without pausing; with snapStartValue the start value becomes the target's current value.</summary>
         public abstract Tweener ChangeEndValue(object newEndValue, float newDuration = -1f, bool snapStartValue = false);
     }
 
@@ -197,11 +197,13 @@ namespace DG.Tweening
             _end = (T)newEndValue;
             if (newDuration > 0f)
                 duration = newDuration;
-            if (snapStartValue && startupDone)
+            position = 0f;
+            completedLoops = 0;
+            if (startupDone)
             {
-                _start = _getter();
-                position = 0f;
-                completedLoops = 0;
+                if (snapStartValue)
+                    _start = _getter();
+                Apply(0f);
             }
             return this;
         }
