@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
+using ValleTra;
 using YKLoopScrollRectFrameWork;
 
 namespace UnityEngine.UI
@@ -78,13 +79,15 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Like RefillCells, but adds one row a frame.</summary>
+        /// <summary>Like RefillCells, but adds one row a frame, run by the LoopScrollViewCoroutineManager.</summary>
         public void RefillWithCoroutine(int offset = 0)
         {
             StopRefill();
             ClearCells();
             itemTypeStart = itemTypeEnd = StartIndex(offset);
-            m_refill = StartCoroutine(Refill());
+            // The program's scene-wide runner keeps the fill going apart from any one list item.
+            LoopScrollViewCoroutineManager runner = LoopScrollViewCoroutineManager.Ins;
+            m_refill = runner != null ? runner.StartTargetCoroutine(Refill()) : StartCoroutine(Refill());
         }
 
         IEnumerator Refill()
@@ -107,7 +110,12 @@ namespace UnityEngine.UI
         void StopRefill()
         {
             if (m_refill != null)
-                StopCoroutine(m_refill);
+            {
+                if (LoopScrollViewCoroutineManager.Ins != null)
+                    LoopScrollViewCoroutineManager.Ins.StopTargetCoroutine(m_refill);
+                else
+                    StopCoroutine(m_refill);
+            }
             m_refill = null;
             m_isCoroutine = false;
         }
