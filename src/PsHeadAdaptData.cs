@@ -6,15 +6,15 @@ using System;
 public class PsHeadAdaptData
 {
     private DateTime _cachedTime = new DateTime();
-    private ValleTra.DordatorVideo.HeadadaptData _data = null;
+    private ValleTra.DordatorVideo.HeadAdaptData _data = null;
 
-    public void SetData(ValleTra.DordatorVideo.HeadadaptData data)
+    public void SetData(ValleTra.DordatorVideo.HeadAdaptData data)
     {
         _data = data;
         _cachedTime = DateTime.Now;
     }
 
-    public ValleTra.DordatorVideo.HeadadaptData  GetData()
+    public ValleTra.DordatorVideo.HeadAdaptData  GetData()
     {
         return _data;
     }

@@ -703,5 +703,494 @@ namespace ValleTra
         public class VerifyToken : VerifyInitPage
         {
         }
+        [Serializable]
+        public class HeadAdaptData
+        {
+        }
+
+        [Serializable]
+        public class HDSelfCheck
+        {
+            public string code;
+            public HDSelfCheckInfo data;
+        }
+
+        [Serializable]
+        public class HDSelfCheckInfo
+        {
+        }
+
+        [Serializable]
+        public class VrVipInfo
+        {
+            public string payMark;
+        }
+        [Serializable]
+        public class InteractiveInfoProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class InteractiveLastPointInfoProto
+        {
+            public string code;
+            public InteractivePathData pathData;
+            public List<InteractiveParamPath> paths;
+        }
+
+        [Serializable]
+        public class InteractivePathData
+        {
+            public long tvId;
+            public string blockId;
+            public Dictionary<string, string> globalValues;
+        }
+
+        [Serializable]
+        public class InteractiveLinearStoryInfoProto
+        {
+            public string code;
+            public InteractiveStoryGraph graph;
+        }
+
+        [Serializable]
+        public class InteractiveStoryGraph
+        {
+            public List<InteractiveStoryGraphNodes> nodes;
+        }
+
+        [Serializable]
+        public class InteractiveStoryGraphNodes
+        {
+            public string id;
+            public string type;
+            public string desc;
+            public string mark;
+            public string playBlockId;
+            public string tvid;
+        }
+
+        [Serializable]
+        public class InteractiveStoryGraphLines
+        {
+            public int activated;
+            public List<InteractiveStoryGraphNodesPos> points;
+        }
+
+        [Serializable]
+        public class InteractiveStoryGraphNodesPos
+        {
+            public float x;
+            public float y;
+        }
+
+        [Serializable]
+        public class InteractiveFullPointsInfoProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class InteractiveStoryLineProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class InteractiveStoryPointsInfoProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class InteractiveInteractInfoProto
+        {
+            public string code;
+            public string tvid;
+            public InteractInfo interactInfo;
+        }
+
+        [Serializable]
+        public class InteractInfo
+        {
+            public InteractOperationVideoInfo operationVideoInfo;
+        }
+
+        [Serializable]
+        public class InteractOperationVideoInfo
+        {
+            public string scriptUrl;
+            public int interactionType;
+            public int isEnabledInteraction;
+        }
+
+        [Serializable]
+        public class InteractiveNodeInfoProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class InteractiveverifyProto
+        {
+            public string code;
+        }
+        [Serializable]
+        public class SupportAreaCode
+        {
+            public string code;
+            public string msg;
+            public SupportAreaCodeData data;
+        }
+
+        [Serializable]
+        public class SupportAreaCodeData
+        {
+            public List<AreaCodeKVItem> areas;
+            public List<AreaCodeItem> hotareas;
+        }
+
+        /// <summary>The areas under one initial letter (key).</summary>
+        [Serializable]
+        public class AreaCodeKVItem
+        {
+            public string key;
+            public List<AreaCodeItem> value;
+        }
+
+        [Serializable]
+        public class AreaCodeItem
+        {
+            public string name;
+            public int acode;
+        }
+
+        [Serializable]
+        public class ResponsePhoneNumUsedOrNotProto
+        {
+            public string code;
+            public string msg;
+            public bool used;
+        }
+
+        [Serializable]
+        public class SecureSendCellphoneAuthcode
+        {
+            public string code;
+            public string msg;
+        }
+
+        [Serializable]
+        public class CellphoneAuthcodeLogin
+        {
+            public string code;
+            public string msg;
+            public CellphoneAuthcodeLoginData data;
+        }
+
+        [Serializable]
+        public class CellphoneAuthcodeLoginData
+        {
+            public string authcookie;
+        }
+
+        [Serializable]
+        public class VideoPurchaseProto
+        {
+            public string code;
+            public int price;
+            public int vipPrice;
+            public int userPrice;
+            public string productCode;
+            public int period;
+            /// <summary>1 day, 2 month, 3 hour.</summary>
+            public int periodUnit;
+        }
+
+        [Serializable]
+        public class GrantSportVip
+        {
+            public string code;
+            public int data;
+        }
+
+        [Serializable]
+        public class UseVodCoupon
+        {
+            public string code;
+            public string msg;
+        }
+
+        [Serializable]
+        public class DynamicqAgreement
+        {
+            public string code;
+            public DynamicqAgreementData data;
+        }
+
+        [Serializable]
+        public class DynamicqAgreementData
+        {
+            public string content;
+        }
+
+        [Serializable]
+        public class DynamicqVeriKey
+        {
+            public string code;
+            public DynamicqVeriKeyData data;
+        }
+
+        [Serializable]
+        public class DynamicqVeriKeyData
+        {
+            public string key;
+        }
+
+        [Serializable]
+        public class VerifyInitSBox
+        {
+            public string code;
+            public string msg;
+            public VerifyInitSBoxData data;
+        }
+
+        [Serializable]
+        public class VerifyInitSBoxData
+        {
+            public string sign;
+            public string sid;
+            public string sr;
+        }
+
+        [Serializable]
+        public class DanmuResp
+        {
+            public string code;
+            public string data;
+        }
+
+        [Serializable]
+        public class HuDongYingXiaoWeiList
+        {
+            public string code;
+            public List<HuDongYingXiaoWeiProto> data;
+
+            public bool Contains(string interfaceCode, string strategyCode, string coverCode)
+            {
+                return data != null && data.Exists(p => p.interfaceCode == interfaceCode && p.strategyCode == strategyCode && p.coverCode == coverCode);
+            }
+        }
+
+        [Serializable]
+        public class HuDongYingXiaoWeiProto
+        {
+            /// <summary>Where a slot leads when chosen.</summary>
+            public enum JumpTo
+            {
+                None = 0,
+                VrVip = 1,
+                DiamVip = 2,
+            }
+
+            public string interfaceCode;
+            public string strategyCode;
+            public string coverCode;
+            public string uid;
+            public long expire;
+            public string fc;
+            public JumpTo jump;
+            public float alpha;
+            public float seconds;
+            public bool brightForever;
+            public bool lightOnOff;
+            public List<string> imgUrlList;
+            public List<string> imgUniqueNameList;
+
+            public string GetInterfaceCodeName()
+            {
+                return RequestHuDongYingXiaoWei.GetInterfaceCodeName(interfaceCode);
+            }
+        }
+
+        [Serializable]
+        public class SendSportVip
+        {
+            public string code;
+            public SendSportVipData data;
+        }
+
+        [Serializable]
+        public class SendSportVipData
+        {
+            public int enable;
+        }
+
+        [Serializable]
+        public class OnDiamondVip
+        {
+            public string code;
+            public OnDiamondVipData data;
+        }
+
+        [Serializable]
+        public class OnDiamondVipData
+        {
+            public int enable;
+            public string showname;
+        }
+
+        [Serializable]
+        public class CashierConfigProto
+        {
+            public string code;
+            public CashierConfig data;
+        }
+
+        [Serializable]
+        public class CashierConfig
+        {
+            public string pic;
+            public int jump;
+            public string mainCopy;
+            public string secondCopy;
+            public float discountPrice;
+            public string unit;
+        }
+
+        [Serializable]
+        public class ResponseMovieHallListProto
+        {
+            public string code;
+            public List<ResponseMovieHallProto> data;
+        }
+
+        [Serializable]
+        public class ResponseMovieHallProto
+        {
+            public string id;
+            public string url;
+            public string openMainColor;
+            public string closeMainColor;
+        }
+
+        [Serializable]
+        public class ResponsePanoramaFilterProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class BulletScreens
+        {
+            public string code;
+            public List<string> data;
+        }
+
+        [Serializable]
+        public class ContentBuy
+        {
+            public string code;
+            public string serverTime;
+            public List<contentBuyItem> data;
+        }
+
+        [Serializable]
+        public class contentBuyItem
+        {
+            public string type;
+            public string code;
+            public string period;
+            public string periodUnit;
+            public string price;
+            public string halfPrice;
+            public string originPrice;
+            public string discountPrice;
+            public int vipPrice;
+        }
+
+        [Serializable]
+        public class UpDownAud
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class VRDownLoadHistoryRecordProto
+        {
+            public string code;
+            public VRHistoryRecord data;
+        }
+
+        [Serializable]
+        public class VRUpLoadHistoryRecordProto
+        {
+            public string code;
+        }
+
+        [Serializable]
+        public class VRHistoryRecord
+        {
+            public long subId;
+            public int progress;
+        }
+
+        [Serializable]
+        public class RequestLiveChatLatestMsgInfoProto
+        {
+            public string code;
+            public string msg;
+            public LiveChatLatestMsgInfo data;
+        }
+
+        [Serializable]
+        public class LiveChatLatestMsgInfo
+        {
+            public List<LatestMsg> latest_msg;
+        }
+
+        [Serializable]
+        public class LatestMsg
+        {
+            public string nk;
+            public string ct;
+            public LatestMsgEx msgEx;
+        }
+
+        [Serializable]
+        public class LatestMsgEx
+        {
+            public string supervisor;
+        }
+
+        /// <summary>The dynamic settings read by key (RequestDynamicq).</summary>
+        public class PsDynamic
+        {
+            [Serializable]
+            public class AppVersionInfo
+            {
+                public string version;
+                public int forceUpgrade;
+                public string content;
+            }
+
+            [Serializable]
+            public class CashierConfig
+            {
+                public SportPayConfigItem sportPay;
+                public object sportVIP;
+                public object vrVIP;
+            }
+
+            [Serializable]
+            public class SportPayConfigItem
+            {
+                public string liveContent;
+                public string normalContent;
+                public string livePrice;
+                public string normalPrice;
+            }
+        }
     }
 }

@@ -379,5 +379,659 @@ namespace ValleTra
                 return _respDict;
             }
         }
+        /// <summary>One named value of an interactive request's JSON body.</summary>
+        public class NameParam
+        {
+            public string paramName;
+            public object param;
+
+            public NameParam(string paramName, object param)
+            {
+                this.paramName = paramName;
+                this.param = param;
+            }
+        }
+
+        public class InteractiveParamPath
+        {
+            public string blockId;
+            public string status;
+        }
+
+        /// <summary>
+        /// The state of an interactive video sent to the interactive server: enumerates its fields
+        /// as name/value pairs for the JSON body.
+        /// </summary>
+        public class InteractiveParam : IEnumerable<NameParam>
+        {
+            public string uniqueId;
+            public string fileName;
+            public string version;
+            public string protocolVersion;
+            public string albumId;
+            public string tvId;
+            public string blockId;
+            public string playBlockId;
+            public long switch_time;
+            public long currentTime;
+            public int status;
+            public int autoSelect;
+            public int switch_type;
+            public int interactionMode;
+            public List<InteractiveParamPath> activatedPaths;
+
+            public IEnumerator<NameParam> GetEnumerator()
+            {
+                yield return new NameParam("uniqueId", uniqueId);
+                yield return new NameParam("fileName", fileName);
+                yield return new NameParam("version", version);
+                yield return new NameParam("protocolVersion", protocolVersion);
+                yield return new NameParam("albumId", albumId);
+                yield return new NameParam("tvId", tvId);
+                yield return new NameParam("blockId", blockId);
+                yield return new NameParam("playBlockId", playBlockId);
+                yield return new NameParam("switch_time", switch_time);
+                yield return new NameParam("currentTime", currentTime);
+                yield return new NameParam("status", status);
+                yield return new NameParam("autoSelect", autoSelect);
+                yield return new NameParam("switch_type", switch_type);
+                yield return new NameParam("interactionMode", interactionMode);
+                yield return new NameParam("activatedPaths", activatedPaths);
+            }
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+            {
+                return GetEnumerator();
+            }
+        }
+
+        /// <summary>Adds the script's global values, sent beside the fields.</summary>
+        public class InteractiveParamEx : InteractiveParam
+        {
+            public Dictionary<string, string> mglobalvalues;
+        }
+
+        /// <summary>
+        /// The interactive server's requests: each sends its arguments as the query and parses the
+        /// reply; Response() hands it on as object, and the callers cast it.
+        /// </summary>
+        public class InteractiveRequest<T> : ProtocolRequest<T> where T : class
+        {
+            protected InteractiveRequest(string path, string payload)
+            {
+                _url = DomainUtils.InteractiveServerUrl + path;
+                _payload = payload;
+            }
+
+            public new object Response()
+            {
+                return m_data;
+            }
+        }
+
+        public class RequestInteractive : InteractiveRequest<InteractiveInfoProto>
+        {
+            public RequestInteractive(InteractiveParam interactiveParam)
+                : base("/lazy_cat/2.0/interactive", string.Empty)
+            {
+                Dictionary<string, object> d = new Dictionary<string, object>();
+                foreach (NameParam np in interactiveParam)
+                {
+                    d.Add(np.paramName, np.param);
+                }
+                _post = true;
+                _payload = Newtonsoft.Json.JsonConvert.SerializeObject(d);
+            }
+        }
+
+        public class RequestInteractiveLastPoint : InteractiveRequest<InteractiveLastPointInfoProto>
+        {
+            public RequestInteractiveLastPoint(string uniqueId, string fileName, string version, string protocolVersion)
+                : base("/lazy_cat/1.0/last_point", string.Format("uniqueId={0}&fileName={1}&version={2}&protocolVersion={3}",
+                    Escape(uniqueId), Escape(fileName), Escape(version), Escape(protocolVersion)))
+            {
+            }
+        }
+
+        public class RequestInteractiveLinearStoryLine : InteractiveRequest<InteractiveLinearStoryInfoProto>
+        {
+            public RequestInteractiveLinearStoryLine(string uniqueId, string fileName, string version, string protocolVersion, string scrn_res)
+                : base("/lazy_cat/1.0/linear_story_line", string.Format("uniqueId={0}&fileName={1}&version={2}&protocolVersion={3}&scrn_res={4}",
+                    Escape(uniqueId), Escape(fileName), Escape(version), Escape(protocolVersion), Escape(scrn_res)))
+            {
+            }
+        }
+
+        public class RequestInteractiveFullPoints : InteractiveRequest<InteractiveFullPointsInfoProto>
+        {
+            public RequestInteractiveFullPoints(string uniqueId, string fileName, string version, string protocolVersion)
+                : base("/lazy_cat/2.0/full_points", string.Format("uniqueId={0}&fileName={1}&version={2}&protocolVersion={3}",
+                    Escape(uniqueId), Escape(fileName), Escape(version), Escape(protocolVersion)))
+            {
+            }
+        }
+
+        public class RequestInteractiveStoryLine : InteractiveRequest<InteractiveStoryLineProto>
+        {
+            public RequestInteractiveStoryLine(string uniqueId, string fileName, string version, string protocolVersion)
+                : base("/lazy_cat/2.0/story_line", string.Format("uniqueId={0}&fileName={1}&version={2}&protocolVersion={3}",
+                    Escape(uniqueId), Escape(fileName), Escape(version), Escape(protocolVersion)))
+            {
+            }
+        }
+
+        public class RequestInteractiveStoryPoints : InteractiveRequest<InteractiveStoryPointsInfoProto>
+        {
+            public RequestInteractiveStoryPoints(string uniqueId, string fileName, string version, string protocolVersion)
+                : base("/lazy_cat/2.0/story_points", string.Format("uniqueId={0}&fileName={1}&version={2}&protocolVersion={3}",
+                    Escape(uniqueId), Escape(fileName), Escape(version), Escape(protocolVersion)))
+            {
+            }
+        }
+
+        public class RequestInteractiveInteractInfo : InteractiveRequest<InteractiveInteractInfoProto>
+        {
+            public RequestInteractiveInteractInfo(string uniqueId, string protocolVersion)
+                : base("/lazy_cat/2.0/interact_info", string.Format("uniqueId={0}&protocolVersion={1}", Escape(uniqueId), Escape(protocolVersion)))
+            {
+            }
+        }
+
+        public class RequestInteractiveNodeInfo : InteractiveRequest<InteractiveNodeInfoProto>
+        {
+            public RequestInteractiveNodeInfo()
+                : base("/lazy_cat/2.0/node_info", string.Empty)
+            {
+            }
+        }
+
+        public class RequestInteractiveverify : InteractiveRequest<InteractiveverifyProto>
+        {
+            public RequestInteractiveverify(string code, int type, string protocolVersion)
+                : base("/lazy_cat/2.0/verify", string.Format("code={0}&type={1}&protocolVersion={2}", Escape(code), type, Escape(protocolVersion)))
+            {
+            }
+        }
+
+        public class RequestInteractiveauthentication : InteractiveRequest<InteractiveInfoProto>
+        {
+            public RequestInteractiveauthentication(long tvId)
+                : base("/lazy_cat/2.0/authentication", string.Format("tvId={0}", tvId))
+            {
+            }
+        }
+        /// <summary>The passport and sport requests whose callers read the reply as _proto.</summary>
+        public class ProtoRequest<T> : ProtocolRequest<T> where T : class
+        {
+            public T _proto
+            {
+                get { return m_data; }
+            }
+        }
+
+        public class RequestSupportAreaCode : ProtoRequest<SupportAreaCode>
+        {
+            public RequestSupportAreaCode()
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/phone/get_support_areacode.action";
+            }
+        }
+
+        public class RequestPhoneNumUsedOrNot : ProtocolRequest<ResponsePhoneNumUsedOrNotProto>
+        {
+            public RequestPhoneNumUsedOrNot(string phoneNumber, string areaCode, string agentType, string ptid, string deviceId, string fingerPrint)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/user/check_account.action";
+                _payload = string.Format("account={0}&area_code={1}&agenttype={2}&ptid={3}&device_id={4}&fingerPrint={5}",
+                    Escape(phoneNumber), Escape(areaCode), agentType, ptid, Escape(deviceId), Escape(fingerPrint));
+            }
+        }
+
+        public class RequestSecureSendCellphoneAuthcodeEx : ProtocolRequest<SecureSendCellphoneAuthcode>
+        {
+            public RequestSecureSendCellphoneAuthcodeEx(string areaCode, string cellphoneNumber, string requestType)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/phone/secure_send_cellphone_authcode.action";
+                _post = true;
+                _payload = string.Format("area_code={0}&cellphoneNumber={1}&requestType={2}&agenttype={3}&ptid={4}&QC005={5}",
+                    Escape(areaCode), Escape(cellphoneNumber), requestType, PlatformManager.GetAgentType(), PlatformManager.GetPTID(),
+                    DordatorNet.NetUtils.PassportGetQC005());
+            }
+        }
+
+        public class RequestCellphoneAuthcodeLoginEx : ProtocolRequest<CellphoneAuthcodeLogin>
+        {
+            public RequestCellphoneAuthcodeLoginEx(string areaCode, string cellphoneNumber, string requestType, string authCode)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/reglogin/cellphone_authcode_login.action";
+                _post = true;
+                _payload = string.Format("area_code={0}&cellphoneNumber={1}&requestType={2}&authCode={3}&agenttype={4}&ptid={5}&QC005={6}",
+                    Escape(areaCode), Escape(cellphoneNumber), requestType, Escape(authCode), PlatformManager.GetAgentType(),
+                    PlatformManager.GetPTID(), DordatorNet.NetUtils.PassportGetQC005());
+            }
+        }
+
+        public class RequestPassportUserLogin : ProtocolRequest<UserInfoProto>
+        {
+            public RequestPassportUserLogin(string agentType, string deviceId, string dfp, string email, string passwd, string qc005, string vcode)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/reglogin/login.action";
+                _post = true;
+                _payload = string.Format("agenttype={0}&device_id={1}&dfp={2}&email={3}&passwd={4}&QC005={5}&vcode={6}",
+                    agentType, Escape(deviceId), Escape(dfp), Escape(email), Escape(passwd), qc005, Escape(vcode));
+            }
+        }
+
+        public class RequestPassportUserAuthcookieRenew : ProtoRequest<UserAuthcookieRenewProto>
+        {
+            public RequestPassportUserAuthcookieRenew(string agentType, string authCookie, string deviceId, string dfp, string envInfo, string ptid)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/user/authcookie_renew.action";
+                _post = true;
+                _payload = string.Format("agenttype={0}&authcookie={1}&device_id={2}&dfp={3}&envinfo={4}&ptid={5}",
+                    agentType, Escape(authCookie), Escape(deviceId), Escape(dfp), Escape(envInfo), ptid);
+            }
+        }
+
+        public class RequestPassportUserLogout : ProtoRequest<UserLogoutProto>
+        {
+            public RequestPassportUserLogout(string agentType, string authCookie)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/user/logout.action";
+                _post = true;
+                _payload = string.Format("agenttype={0}&authcookie={1}", agentType, Escape(authCookie));
+            }
+        }
+
+        /// <summary>
+        /// The user's account and VIP state: the passport user info, then the VIP info of the VIP
+        /// server. Returns 0 when the user info came back with code "A00000"; userFi then holds
+        /// both (the VIP parts stay null when the VIP reply fails).
+        /// </summary>
+        public class RequestPassportUserInfo : ProtocolRequest<UserInfoProto>
+        {
+            private readonly string _vipUrl;
+            private readonly string _vipPayload;
+            public UserFullInfo userFi;
+
+            public RequestPassportUserInfo(string agentType, string authCookie, string deviceId, string ptid)
+            {
+                _url = DomainUtils.PassportServerUrl + "/apis/user/info.action";
+                _payload = string.Format("agenttype={0}&authcookie={1}&device_id={2}&ptid={3}", agentType, Escape(authCookie), Escape(deviceId), ptid);
+                _vipUrl = DomainUtils.BossVipServerUrl + "/external/vip_users.action";
+                _vipPayload = string.Format("P00001={0}&platform={1}", Escape(authCookie), ptid);
+            }
+
+            public override int Request()
+            {
+                int res = base.Request();
+                if (res == 0 && !"A00000".Equals(m_data.code))
+                {
+                    res = 1;
+                }
+                if (res != 0)
+                {
+                    return res;
+                }
+                userFi = new UserFullInfo();
+                userFi.userinfo = m_data.data == null ? null : m_data.data.userinfo;
+                string vipResponse;
+                if (qvGet(_vipUrl, null, _vipPayload, out vipResponse) == 0)
+                {
+                    VipInfoProto vip = null;
+                    try
+                    {
+                        vip = LitJson.JsonMapper.ToObject<VipInfoProto>(vipResponse);
+                    }
+                    catch (LitJson.JsonException)
+                    {
+                    }
+                    if (vip != null && vip.data != null)
+                    {
+                        userFi.vip_info = vip.data.vip_info;
+                        userFi.vip_vr_vinfo = vip.data.vip_vr_vinfo;
+                        userFi.sport_vip = vip.data.sport_vip;
+                        userFi.ad_sport_vip = vip.data.ad_sport_vip;
+                    }
+                }
+                return res;
+            }
+        }
+
+        public class RequestSportTicketCount : ProtoRequest<SportGetAvailableTicketCntProto>
+        {
+            public RequestSportTicketCount(string uid, string qpid)
+            {
+                _url = DomainUtils.SportServerUrl + "/sport/ticket/count";
+                _payload = string.Format("uid={0}&qpid={1}", Escape(uid), Escape(qpid));
+            }
+        }
+
+        public class RequestSportTicketExchange : ProtoRequest<SportTicketExchangeProto>
+        {
+            public RequestSportTicketExchange(string uid, string qpid)
+            {
+                _url = DomainUtils.SportServerUrl + "/sport/ticket/exchange";
+                _post = true;
+                _payload = string.Format("uid={0}&qpid={1}", Escape(uid), Escape(qpid));
+            }
+        }
+
+        public class RequestSportConsumeInfo : ProtoRequest<SportConsumeInfoProto>
+        {
+            public RequestSportConsumeInfo(string uid, string qpid)
+            {
+                _url = DomainUtils.SportServerUrl + "/sport/consume/info";
+                _payload = string.Format("uid={0}&qpid={1}", Escape(uid), Escape(qpid));
+            }
+        }
+
+        public class RequestVideoPrice : ProtocolRequest<VideoPurchaseProto>
+        {
+            public RequestVideoPrice(string authCookie, string qpid, string ptid)
+            {
+                _url = DomainUtils.BossServerUrl + "/services/video/price.action";
+                _payload = string.Format("P00001={0}&qpid={1}&platform={2}", Escape(authCookie), Escape(qpid), ptid);
+            }
+
+            public new object Response()
+            {
+                return m_data;
+            }
+        }
+
+        /// <summary>Grants the sport VIP days of the account; Response() is the granted day count.</summary>
+        public class RequestGrantSportVip : ProtocolRequest<GrantSportVip>
+        {
+            public RequestGrantSportVip(string authCookie)
+            {
+                _url = DomainUtils.SportServerUrl + "/sport/vip/grant";
+                _post = true;
+                _payload = string.Format("P00001={0}", Escape(authCookie));
+            }
+
+            public new object Response()
+            {
+                return m_data == null ? 0 : m_data.data;
+            }
+        }
+
+        public class RequestVodCountEx : RequestVodCount
+        {
+            public RequestVodCountEx(string version, string area)
+                : base("vrapp", Guid.NewGuid().ToString("N"), UserUid(), VRServiceManager.GetLoginService().GetAuthCookie(), version, area)
+            {
+            }
+
+            private static long UserUid()
+            {
+                long uid;
+                long.TryParse(VRServiceManager.GetLoginService().GetPassportUser().GetUserUid(), out uid);
+                return uid;
+            }
+        }
+
+        public class RequestUseVodCouponEx : ProtocolRequest<UseVodCoupon>
+        {
+            public RequestUseVodCouponEx(long qpId)
+            {
+                _url = DomainUtils.BossServerUrl + "/services/useVodCoupon.action";
+                _post = true;
+                _payload = string.Format("P00001={0}&aid={1}&platform={2}", Escape(VRServiceManager.GetLoginService().GetAuthCookie()), qpId, PlatformManager.GetPTID());
+            }
+        }
+
+        public class RequestDynamicqAgreement : ProtocolRequest<DynamicqAgreement>
+        {
+            public RequestDynamicqAgreement()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/dynamicq/agreement";
+            }
+        }
+
+        /// <summary>The key the phone binding encrypts with; without an answer the caller keeps its default key.</summary>
+        public class RequestDynamicqVeriKey : ProtocolRequest<DynamicqVeriKey>
+        {
+            public RequestDynamicqVeriKey()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/dynamicq/verikey";
+            }
+        }
+
+        public class RequestVerifyInitSBox : ProtocolRequest<VerifyInitSBox>
+        {
+            public RequestVerifyInitSBox(string secure, string platform, string isNew)
+            {
+                _url = DomainUtils.SecurityServerUrl + "/apis/secure/init_sbox.action";
+                _post = true;
+                _payload = string.Format("secure={0}&platform={1}&isNew={2}", Escape(secure), platform, isNew);
+            }
+        }
+
+        public class RequestPublishDanmu : ProtocolRequest<DanmuResp>
+        {
+            /// <summary>The colour goes as six hex digits, e.g. white as "ffffff".</summary>
+            public RequestPublishDanmu(string authCookie, string tvid, string content, UnityEngine.Color color, int playTimeSecond, string imei, string ptid)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/danmu/publish";
+                _post = true;
+                string rgb = string.Format("{0:x2}{1:x2}{2:x2}", (int)(color.r * 255), (int)(color.g * 255), (int)(color.b * 255));
+                _payload = string.Format("authCookie={0}&tvid={1}&content={2}&color={3}&playTime={4}&imei={5}&ptid={6}",
+                    Escape(authCookie), Escape(tvid), Escape(content), rgb, playTimeSecond, Escape(imei), ptid);
+            }
+        }
+        /// <summary>
+        /// Marketing slots (pop-up window, cloud texture, hall sign, recommend and detail panels)
+        /// for the interface codes asked; Response() is the list of slots.
+        /// </summary>
+        public class RequestHuDongYingXiaoWei : ProtocolRequest<HuDongYingXiaoWeiList>
+        {
+            private static readonly Dictionary<string, string> InterfaceCodeNames = new Dictionary<string, string>
+            {
+                { "a79c5a68000baaac", "YunYingTanChuang" },
+                { "941f4fff414e7b2a", "YunDuoTieTu" },
+                { "80272f2fa3f7a7bf", "YingYuanDengPai" },
+                { "a45435e6bdca6b8b", "TuiJianMianBan" },
+                { "8b13e06211f92a5d", "XiangQingMianBan" },
+            };
+
+            /// <summary>The slot's name for an interface code, or the code itself when unknown.</summary>
+            public static string GetInterfaceCodeName(string interfaceCode)
+            {
+                string name;
+                return interfaceCode != null && InterfaceCodeNames.TryGetValue(interfaceCode, out name) ? name : interfaceCode;
+            }
+
+            public RequestHuDongYingXiaoWei(string P00003, string P00001, string interfaceCode, string qyid, string clientVersion,
+                string device, int tvOp, string uuid, string ce, string P00002, int xp, int qyp, int xu, int pgl)
+            {
+                _url = DomainUtils.BossActServerUrl + "/interact/slots";
+                _payload = string.Format("P00003={0}&P00001={1}&interfaceCode={2}&qyid={3}&clientVersion={4}&device={5}&tvOp={6}&uuid={7}&ce={8}&P00002={9}&xp={10}&qyp={11}&xu={12}&pgl={13}",
+                    Escape(P00003), Escape(P00001), Escape(interfaceCode), Escape(qyid), Escape(clientVersion), Escape(device), tvOp,
+                    Escape(uuid), ce, Escape(P00002), xp, qyp, xu, pgl);
+            }
+
+            public new object Response()
+            {
+                return m_data == null ? null : m_data.data;
+            }
+        }
+
+        public class RequestSendSportVip : ProtocolRequest<SendSportVip>
+        {
+            public RequestSendSportVip()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/sendsportvip";
+            }
+
+            public new SendSportVipData Response()
+            {
+                return m_data == null ? null : m_data.data;
+            }
+        }
+
+        public class RequestOnDiamondVip : ProtocolRequest<OnDiamondVip>
+        {
+            public RequestOnDiamondVip()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/ondiamondvip";
+            }
+
+            public new OnDiamondVipData Response()
+            {
+                return m_data == null ? null : m_data.data;
+            }
+        }
+
+        /// <summary>The cashier's page for one VIP kind (VIPCashierConfigType).</summary>
+        public class RequestCashierConfig : ProtocolRequest<CashierConfigProto>
+        {
+            public RequestCashierConfig(int type, string authCookie, string ptid)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/cashierconfig/" + type;
+                _payload = string.Format("authCookie={0}&ptid={1}", Escape(authCookie), ptid);
+            }
+
+            public new CashierConfig GetData()
+            {
+                return m_data == null ? null : m_data.data;
+            }
+        }
+
+        /// <summary>
+        /// A dynamic setting by key; Data is its value parsed into the type the caller names
+        /// (e.g. PsDynamic.CashierConfig), null when the server has none.
+        /// </summary>
+        public class RequestDynamicq : IRequest
+        {
+            private readonly string _url;
+            private readonly Type _type;
+            public object Data { get; private set; }
+
+            public RequestDynamicq(string key, Type type)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/dynamicq/" + key;
+                _type = type;
+            }
+
+            public int Request()
+            {
+                string responseContent = string.Empty;
+                int res = qvGet(_url, null, string.Empty, out responseContent);
+                if (0 == res)
+                {
+                    Data = null;
+                    try
+                    {
+                        Newtonsoft.Json.Linq.JToken data = Newtonsoft.Json.Linq.JObject.Parse(responseContent)["data"];
+                        if (data != null && data.Type != Newtonsoft.Json.Linq.JTokenType.Null)
+                        {
+                            Data = data.ToObject(_type);
+                        }
+                    }
+                    catch (Newtonsoft.Json.JsonException)
+                    {
+                        res = 1;
+                    }
+                }
+                return res;
+            }
+        }
+
+        public class RequestMovieHallList : ProtocolRequest<ResponseMovieHallListProto>
+        {
+            public RequestMovieHallList()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/moviehalls";
+            }
+
+            public new object Response()
+            {
+                return m_data;
+            }
+        }
+
+        public class RequestPanoramaFilter : ProtocolRequest<ResponsePanoramaFilterProto>
+        {
+            public RequestPanoramaFilter()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/panoramafilters";
+            }
+
+            public new object Response()
+            {
+                return m_data;
+            }
+        }
+
+        /// <summary>The preset chat lines of the live rooms; Response() is the list of lines.</summary>
+        public class RequestBulletScreens : ProtocolRequest<BulletScreens>
+        {
+            public RequestBulletScreens()
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/bulletscreens";
+            }
+
+            public new object Response()
+            {
+                return m_data == null ? null : m_data.data;
+            }
+        }
+
+        public class RequestContentBuyEx : ProtocolRequest<ContentBuy>
+        {
+            public RequestContentBuyEx(string qpId, string version, string lang)
+            {
+                _url = DomainUtils.BossServerUrl + "/services/contentBuy.action";
+                _payload = string.Format("aid={0}&version={1}&lang={2}&platform={3}&P00001={4}", Escape(qpId), version, lang,
+                    PlatformManager.GetPTID(), Escape(VRServiceManager.GetLoginService().GetAuthCookie()));
+            }
+        }
+
+        /// <summary>Likes (action up) or unlikes a video or album for the user.</summary>
+        public class RequestUpDownAudEx : ProtocolRequest<UpDownAud>
+        {
+            public RequestUpDownAudEx(int type, long qpId, long albumId, int actionType, string userKey)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/updown";
+                _post = true;
+                _payload = string.Format("type={0}&qpId={1}&albumId={2}&action={3}&userKey={4}", type, qpId, albumId, actionType, Escape(userKey));
+            }
+        }
+
+        /// <summary>The play point of an interactive video kept on the server for the device.</summary>
+        public class RequestVRDownLoadHistoryRecord : ProtocolRequest<VRDownLoadHistoryRecordProto>
+        {
+            public RequestVRDownLoadHistoryRecord(long qpId)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/vrhistory/" + qpId;
+                _payload = string.Format("deviceId={0}", Escape(VRServiceManager.GetSystemInfoService().DeviceId));
+            }
+        }
+
+        public class RequestVRUpLoadHistoryRecord : ProtocolRequest<VRUpLoadHistoryRecordProto>
+        {
+            public RequestVRUpLoadHistoryRecord(long qpId, VRHistoryRecord record)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/vrhistory/" + qpId;
+                _post = true;
+                _payload = string.Format("deviceId={0}&record={1}", Escape(VRServiceManager.GetSystemInfoService().DeviceId),
+                    Escape(LitJson.JsonMapper.ToJson(record)));
+            }
+        }
+
+        public class RequestLiveChatLatestMsgInfo : ProtocolRequest<RequestLiveChatLatestMsgInfoProto>
+        {
+            public RequestLiveChatLatestMsgInfo(string agentType, string ptid, string deviceId, string roomId)
+            {
+                _url = DomainUtils.LanlaRioServerUrl + "/livechat/latest_msg";
+                _payload = string.Format("agentType={0}&ptid={1}&deviceId={2}&roomId={3}", agentType, ptid, Escape(deviceId), Escape(roomId));
+            }
+
+            public new object Response()
+            {
+                return m_data;
+            }
+        }
     }
 }

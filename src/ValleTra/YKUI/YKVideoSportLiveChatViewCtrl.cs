@@ -338,7 +338,7 @@ namespace ValleTra.YKUI
                     {
                         for (int i = 0, len = _liveChatLatestMsgInfo.latest_msg.Count; i < len; i++)
                         {
-                            DordatorVideo.LatestMsg item = _liveChatLatestMsgInfo.latestMsg[i];
+                            DordatorVideo.LatestMsg item = _liveChatLatestMsgInfo.latest_msg[i];
                             bool isAmin = false;
                             // If supervisor doesn't parse as a bool, isAmin stays false.
                             bool.TryParse(item.msgEx.supervisor, out isAmin);
