@@ -65,6 +65,21 @@ public class DomainUtils
     // ********************* 接口使用 ************************* //
 
     public static EnumClientUse eClientUse = EnumClientUse.eClientRelease;
+
+    /// <summary>
+    /// The server setting: the environment variable STANDIN_SERVER_URL names the server that
+    /// stands in for every host; an address keeps its path and query and goes there. Without it
+    /// no address is reachable.
+    /// </summary>
+    public static System.Uri StandIn(System.Uri address)
+    {
+        string server = System.Environment.GetEnvironmentVariable("STANDIN_SERVER_URL");
+        if (string.IsNullOrEmpty(server))
+        {
+            throw new System.Net.WebException("STANDIN_SERVER_URL is not set");
+        }
+        return new System.Uri(new System.Uri(server), address.PathAndQuery);
+    }
     /// <summary>
     /// No initialiser, so this is null rather than empty before ReSetUrl.
     /// </summary>

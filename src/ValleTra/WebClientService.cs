@@ -274,11 +274,11 @@ namespace ValleTra
 
             /// <summary>
             /// Sets WebRequest.Timeout on each request the client creates so synchronous OpenRead
-            /// calls don't wait without limit.
+            /// calls don't wait without limit. The address goes to the server the setting names.
             /// </summary>
             protected override WebRequest GetWebRequest(Uri address)
             {
-                WebRequest request = base.GetWebRequest(address);
+                WebRequest request = base.GetWebRequest(DomainUtils.StandIn(address));
                 request.Timeout = this.TimeOut;
                 return request;
             }

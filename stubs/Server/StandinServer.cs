@@ -12,7 +12,7 @@ namespace Standin
     /// Answers GET and POST for a path /a/b/c with data/a/b/c when that file exists, else with
     /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
     /// 404 when none. "{{server}}" in a json answer becomes this server's address, so the URLs in
-    /// the data point back here.
+    /// the data point back here, and "{{now}}" the current time in Unix seconds.
     /// </summary>
     public class StandinServer : IDisposable
     {
@@ -65,7 +65,8 @@ namespace Standin
                     if (file.EndsWith(".json"))
                     {
                         resp.ContentType = "application/json; charset=utf-8";
-                        data = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(data).Replace("{{server}}", Url));
+                        data = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(data).Replace("{{server}}", Url)
+                            .Replace("{{now}}", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()));
                     }
                     resp.ContentLength64 = data.Length;
                     resp.OutputStream.Write(data, 0, data.Length);
