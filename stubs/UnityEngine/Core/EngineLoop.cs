@@ -27,6 +27,7 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             Input.NextFrame();
+            Rigidbody.Step(Time.deltaTime);
             foreach (var b in s_Behaviours.ToArray())
             {
                 if (b.m_Started || !b.isActiveAndEnabled) continue;
@@ -97,9 +98,17 @@ namespace UnityEngine
             Input.ResetState();
             PlayerPrefs.Reload();
             Physics.aimTarget = null;
+            Rigidbody.s_Bodies.Clear();
         }
 
         internal static void RequestQuit() => s_QuitRequested = true;
+
+        // For a single-mode scene load: destroys every root object not kept by DontDestroyOnLoad.
+        internal static void DestroySceneObjects()
+        {
+            foreach (var go in GameObject.s_All.ToArray())
+                if (go.transform.parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
+        }
 
         internal static void Register(Behaviour b) { if (b is MonoBehaviour mb) s_Behaviours.Add(mb); }
         internal static void Track(AsyncOperation op) { lock (s_Operations) s_Operations.Add(op); }
@@ -219,7 +228,7 @@ namespace UnityEngine
             {
                 if (s_Cache.TryGetValue((type, name), out var m)) return m;
                 for (var t = type; t != null && t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                          .Where(x => x.Name == name && x.GetParameters().Length <= 1 && !x.IsGenericMethodDefinition)
                          .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
                 s_Cache[(type, name)] = m;
@@ -234,9 +243,10 @@ namespace UnityEngine
             var ps = m.GetParameters();
             try
             {
-                return m.Invoke(m.IsStatic ? null : target, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
+                return m.Invoke(target, ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
+            catch (ArgumentException e) { Debug.LogException(e); return null; }
         }
     }
 }

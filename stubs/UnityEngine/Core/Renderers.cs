@@ -1,0 +1,49 @@
+// Stand-in for the Unity engine's renderers, mesh filter and light: plain components holding their state (nothing is drawn).
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        Material[] m_Materials = new Material[0];
+        public bool enabled { get; set; } = true;
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public int sortingOrder { get; set; }
+        public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
+        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
+        public void UpdateGIMaterials() { }
+
+        /// <summary>The world-space box around the mesh of the object's MeshFilter (a point at the object without one).</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                var mesh = GetComponent<MeshFilter>()?.sharedMesh;
+                if (mesh == null) return new Bounds(transform.position, Vector3.zero);
+                var local = mesh.bounds;
+                var b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z)));
+                return b;
+            }
+        }
+    }
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+    public class MeshFilter : Component
+    {
+        public Mesh mesh { get; set; }
+        public Mesh sharedMesh { get => mesh; set => mesh = value; }
+    }
+    public enum LightType { Spot, Directional, Point }
+    public class Light : Behaviour
+    {
+        public LightType type { get; set; } = LightType.Point;
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+    }
+}
