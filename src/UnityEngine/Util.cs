@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using brariVio;
+using VideoPlayer = UnityEngine.Video.VideoPlayer;
 
 namespace UnityEngine
 {

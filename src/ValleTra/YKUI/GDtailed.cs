@@ -1,5 +1,4 @@
 using Eppy;
-using EventMgr;
 using brariVio;
 using LitJson;
 using static ValleTra.DordatorVideo;
@@ -245,9 +244,9 @@ namespace ValleTra.YKUI
             }
             _playerInfoBgRectTransform = txt_people_name.transform.parent as RectTransform;
             //一些回调
-            EventMgr.EventMgr.RefreshPersonHead += RefreshPersonHeadHandle;
-            EventMgr.EventMgr.OnChangedAudioLanguage += OnChangedAudioLanguage;
-            EventMgr.EventMgr.InitVideoSteam += InitVideoSteam;
+            EventMgr.RefreshPersonHead += RefreshPersonHeadHandle;
+            EventMgr.OnChangedAudioLanguage += OnChangedAudioLanguage;
+            EventMgr.InitVideoSteam += InitVideoSteam;
 
 
             Extensions.SetActiveBetter(txt_title,false);
@@ -268,11 +267,11 @@ namespace ValleTra.YKUI
         /// </summary>
         public void OnShow()
         {
-            EventMgr.EventMgr.InitDetail += InitDetail;
-            EventMgr.EventMgr.CurrentVideoDetail += CurrentVideoDetailHandle;
-            EventMgr.EventMgr.InitDetailLike += InitDetailLike;
-            EventMgr.EventMgr.RefreshDetailLike += RefreshDetailLike;
-            EventMgr.EventMgr.RefreshHotDisplay += RefreshHotDisplay;
+            EventMgr.InitDetail += InitDetail;
+            EventMgr.CurrentVideoDetail += CurrentVideoDetailHandle;
+            EventMgr.InitDetailLike += InitDetailLike;
+            EventMgr.RefreshDetailLike += RefreshDetailLike;
+            EventMgr.RefreshHotDisplay += RefreshHotDisplay;
 
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.DORDATORVideoInfoChanged, OnDORDATORVideoInfoChanged
                 );
@@ -284,11 +283,11 @@ namespace ValleTra.YKUI
         public void OnHide()
         {
             //向事件总线注销事件
-            EventMgr.EventMgr.CurrentVideoDetail -= CurrentVideoDetailHandle;
-            EventMgr.EventMgr.InitDetail -= InitDetail;
-            EventMgr.EventMgr.InitDetailLike -= InitDetailLike;
-            EventMgr.EventMgr.RefreshDetailLike -= RefreshDetailLike;
-            EventMgr.EventMgr.RefreshHotDisplay -= RefreshHotDisplay;
+            EventMgr.CurrentVideoDetail -= CurrentVideoDetailHandle;
+            EventMgr.InitDetail -= InitDetail;
+            EventMgr.InitDetailLike -= InitDetailLike;
+            EventMgr.RefreshDetailLike -= RefreshDetailLike;
+            EventMgr.RefreshHotDisplay -= RefreshHotDisplay;
 
             // The flag is cleared so the next time the panel is shown, SetTitle is allowed to
             // write the detail name again.
@@ -304,9 +303,9 @@ namespace ValleTra.YKUI
         public void OnKill()
         {
             _interactiveItem.OnSwipe -= OnSwipe;
-            EventMgr.EventMgr.RefreshPersonHead -= RefreshPersonHeadHandle;
-            EventMgr.EventMgr.OnChangedAudioLanguage -= OnChangedAudioLanguage;
-            EventMgr.EventMgr.InitVideoSteam -= InitVideoSteam;
+            EventMgr.RefreshPersonHead -= RefreshPersonHeadHandle;
+            EventMgr.OnChangedAudioLanguage -= OnChangedAudioLanguage;
+            EventMgr.InitVideoSteam -= InitVideoSteam;
         }
 
         private void OnDisable()

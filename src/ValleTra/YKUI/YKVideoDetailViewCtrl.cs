@@ -306,7 +306,7 @@ namespace ValleTra.YKUI
                                         {
                                             return;
                                         }
-                                        else if (flag == PosterImageFlag.Error)
+                                        else if (flag == PosterImageFlag.None)
                                         {
                                             return;
                                         }

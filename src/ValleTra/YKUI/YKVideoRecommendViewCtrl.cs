@@ -158,7 +158,7 @@ namespace ValleTra.YKUI
 								// Callbacks still loading, failed, or from a stale token are
 								// ignored. The banner stays hidden unless a texture is actually
 								// ready.
-								if (_t != Token || flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Failed || imageRef == null)
+								if (_t != Token || flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
 								{
 									return;
 								}
