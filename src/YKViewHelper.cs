@@ -11,7 +11,7 @@ using ValleTra.GALDELOR;
 /// Static helpers for menu views: find or add components, colliders and VR interaction, switch
 /// visibility by layer, reparent views and open alerts.
 /// </summary>
-public class YKViewHelper
+public static class YKViewHelper
 {
     /// <summary>
     /// 　如果有在游戏中可能要呼出Alert的地方，都要用当前的这个状态来记录当前是哪个
@@ -23,7 +23,7 @@ public class YKViewHelper
     /// Looks up a direct or path-named child and logs and returns null when the child or the
     /// component is missing.
     /// </summary>
-    public static T GetElementComponent< T >(Transform transform, String childname) where T:Component
+    public static T GetElementComponent< T >(this Transform transform, String childname) where T:Component
     {
         Transform tm = transform.Find(childname);
         if (tm == null)
@@ -66,7 +66,7 @@ public class YKViewHelper
     /// Returns the component already on the child, adding one only when absent, so repeated calls
     /// never stack duplicates.
     /// </summary>
-    public  static T AddElementComponent< T >(Transform transform, string path) where T:Component
+    public  static T AddElementComponent< T >(this Transform transform, string path) where T:Component
     {
         Transform tm = transform.Find(path);
         if (tm == null)
@@ -86,7 +86,7 @@ public class YKViewHelper
         return t;
     }
 
-    public static BoxCollider AddCollider(GameObject gameObject)
+    public static BoxCollider AddCollider(this GameObject gameObject)
     {
         BoxCollider coll = gameObject.GetComponent<BoxCollider>();
         // Size is taken from the RectTransform only when the collider is first added; an existing
@@ -144,7 +144,7 @@ public class YKViewHelper
         return coll;
     }
 
-    public static MenuButton AddMenuButton(GameObject gameObject)
+    public static MenuButton AddMenuButton(this GameObject gameObject)
     {
         MenuButton button = gameObject.GetComponent<MenuButton>();
         if (button == null)
@@ -169,7 +169,7 @@ public class YKViewHelper
         return tem;
     }
 
-    public static YKButtonPopUpEffect AddYKButtonPopUpEffect(GameObject gameObject)
+    public static YKButtonPopUpEffect AddYKButtonPopUpEffect(this GameObject gameObject)
     {
         // Always adds a new effect, so calling this twice on one object leaves two effects.
         YKButtonPopUpEffect tem = gameObject.AddComponent<YKButtonPopUpEffect>();
@@ -210,7 +210,7 @@ public class YKViewHelper
         return width;
     }
 
-    public static void SetLayerRecursively(GameObject go, int newlayer)
+    public static void SetLayerRecursively(this GameObject go, int newlayer)
     {
         // Includes inactive children, so hidden parts of a view also change layer.
         foreach (Transform trans in go.GetComponentsInChildren<Transform>(true))
@@ -219,7 +219,7 @@ public class YKViewHelper
         }
     }
 
-    public static void SetLayerRecursively(GameObject go, string layerName)
+    public static void SetLayerRecursively(this GameObject go, string layerName)
     {
         // A layer name not defined in the project makes NameToLayer return -1.
         int layer = LayerMask.NameToLayer(layerName);
@@ -235,7 +235,7 @@ public class YKViewHelper
     /// <summary>
     /// Shows or hides by layer only; the object stays active and its scripts keep running.
     /// </summary>
-    public static void SetActiveUseChangeLayer(GameObject target, bool active)
+    public static void SetActiveUseChangeLayer(this GameObject target, bool active)
     {
         if (null == target)
         {

@@ -16,7 +16,7 @@ namespace UnityEngine
     /// <summary>
     /// Static helpers; mSpaceIsEnough holds the result of the last forced space check.
     /// </summary>
-    public class Util
+    public static class Util
     {
         public static bool mSpaceIsEnough = true;
 
@@ -123,7 +123,7 @@ namespace UnityEngine
         /// Only the enabled flags of renderers and UI components change; the GameObject stays
         /// active, so its scripts keep running. A null go does nothing.
         /// </summary>
-        public static void Show(GameObject go, bool bShowSelfOnly = false)
+        public static void Show(this GameObject go, bool bShowSelfOnly = false)
         {
             if (bShowSelfOnly && go != null)
             {
@@ -208,7 +208,7 @@ namespace UnityEngine
         /// <summary>
         /// Hides rendering without deactivating the object; a null go does nothing.
         /// </summary>
-        public static void Hide(GameObject go, bool bHideSelfOnly = false)
+        public static void Hide(this GameObject go, bool bHideSelfOnly = false)
         {
             if (bHideSelfOnly && go != null)
             {
@@ -279,7 +279,7 @@ namespace UnityEngine
             }
         }
 
-        public static void EnableCollider(GameObject go, bool bSelfOnly = false)
+        public static void EnableCollider(this GameObject go, bool bSelfOnly = false)
         {
             if (bSelfOnly && go != null)
             {
@@ -316,7 +316,7 @@ namespace UnityEngine
             }
         }
 
-        public static void DisableCollider(GameObject go, bool bSelfOnly = false)
+        public static void DisableCollider(this GameObject go, bool bSelfOnly = false)
         {
             if (bSelfOnly && go != null)
             {

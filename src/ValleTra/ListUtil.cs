@@ -15,7 +15,7 @@ namespace ValleTra{
 		    return list == null || 0 == list.Count;
 	    }
 
-	    public static bool IsNotEmpty<T>(List<T> list) 
+	    public static bool IsNotEmpty<T>(this List<T> list) 
         {
 		    return list != null && 0 < list.Count;
 	    }

@@ -148,7 +148,7 @@ namespace ValleTra
             box.center += offset;
         }
 
-        public static void AddBoxColliderToUGUI(GameObject obj, float addedWidth = 0.0f, float addedHeight = 0.0f, bool checkCollider = true)
+        public static void AddBoxColliderToUGUI(this GameObject obj, float addedWidth = 0.0f, float addedHeight = 0.0f, bool checkCollider = true)
         {
             if (null == obj)
             {
@@ -240,7 +240,7 @@ namespace ValleTra
             return timeTextBuilder.ToString();
         }
 
-        public static T GetNullAddComponent<T>(GameObject obj) where T : Component
+        public static T GetNullAddComponent<T>(this GameObject obj) where T : Component
         {
             if (obj == null)
                 return null;

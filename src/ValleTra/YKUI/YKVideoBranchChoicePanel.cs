@@ -183,7 +183,7 @@ namespace ValleTra.YKUI
             {
                 //有选项标题的视频设置
                 txt_title.SetActiveBetter(true);
-                txt_titleText.SetLableText(title);
+                ViewUtil.SetLableText(txt_titleText, title);
             }
         }
 

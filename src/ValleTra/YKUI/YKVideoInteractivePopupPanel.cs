@@ -264,7 +264,7 @@ namespace ValleTra.YKUI
 
         private void SetTitleData(string title)
         {
-            txt_titleText.SetLableText(title);
+            ViewUtil.SetLableText(txt_titleText, title);
         }
 
         private void SetVipConner(bool isVip)
