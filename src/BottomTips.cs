@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using ValleTra;
 
 /// <summary>
 /// Bottom notice with up to two buttons. It hides after DefaultTime seconds, on a button press, or

@@ -1,3 +1,4 @@
+using ValleTra;
 public class YKSportSecondaryStatistic : ValleTra.YKUI.YkStatisticBase
 {
 	public string Rpage

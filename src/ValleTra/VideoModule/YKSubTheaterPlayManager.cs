@@ -972,15 +972,15 @@ namespace ValleTra.VideoModule
         {
             if (mVideoDataProvider != null)
             {
-                if (mVideoDataProvider.CurInteractMode == Protocol.IXVAFENInteractMode.AlbumMode)
+                if (mVideoDataProvider.CurInteractMode == IVG.Protocol.IXVAFENInteractMode.AlbumMode)
                 {
                     return VideoConloseSubType.Album;
                 }
-                else if (mVideoDataProvider.CurInteractMode == Protocol.IXVAFENInteractMode.BlackCatMode)
+                else if (mVideoDataProvider.CurInteractMode == IVG.Protocol.IXVAFENInteractMode.BlackCatMode)
                 {
                     return VideoConloseSubType.BlackCat;
                 }
-                else if (mVideoDataProvider.CurInteractMode == Protocol.IXVAFENInteractMode.ExploreMode)
+                else if (mVideoDataProvider.CurInteractMode == IVG.Protocol.IXVAFENInteractMode.ExploreMode)
                 {
                     string mainVideoId = mVideoDataProvider.InteractCenter.GetInteractMainVideoIdOrEnterVideoId;
                     long mainTvId = Util.TryParseLong(mainVideoId);
@@ -2015,7 +2015,7 @@ namespace ValleTra.VideoModule
                 return false;
             }
 
-            if (mVideoDataProvider.InteractCenter.GetMode != Protocol.IXVAFENInteractMode.ExploreMode)
+            if (mVideoDataProvider.InteractCenter.GetMode != IVG.Protocol.IXVAFENInteractMode.ExploreMode)
             {
                 return false;
             }
