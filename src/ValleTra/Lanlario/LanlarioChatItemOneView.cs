@@ -69,7 +69,7 @@ namespace ValleTra.Lanlario
             suffixWidth = StringUtil.CalculateLengthOfText(suffix, mBarrageContent);
             mBarrageContent.MaxLine = maxLine;
             int level = 0;
-            string value = LanlarioHelper.CharmConversion(barrageMsg.charm_level, out level);
+            string value = LanlarioHelper.CharmConversion(barrageMsg.charm_level, ref level);
             if (!StringUtil.IsEmpty(value))
             {
                 // Example: a charm level of 45 gives 45/20+1 = 3, so the prefix is "[03]". Levels

@@ -109,7 +109,7 @@ namespace ValleTra.YKUI
 		/// </summary>
 		private void OnEnable()
 		{
-			KeyboardManager.IKeyboard[] keyboards = KeyboardManager.GetKeyboards();
+			var keyboards = KeyboardManager.GetKeyboards();
 			foreach (KeyboardManager.IKeyboard iKeyboard in keyboards)
 			{
 				iKeyboard.BlockKeyboardClick();
@@ -118,7 +118,7 @@ namespace ValleTra.YKUI
 
 		private void OnDisable()
 		{
-			KeyboardManager.IKeyboard[] keyboards = KeyboardManager.GetKeyboards();
+			var keyboards = KeyboardManager.GetKeyboards();
 			foreach (KeyboardManager.IKeyboard iKeyboard in keyboards)
 			{
 				iKeyboard.AllowKeyboardClick();

@@ -114,7 +114,7 @@ namespace ValleTra.YKUI
         }
         //通知关闭滑动条
         void SendMsg(bool msg) {
-            UIMessageData data = new UIMessageData(global::MessageKey.StayCashier, msg);
+            UIMessageData data = new UIMessageData(MessageKey.StayCashier, msg);
             YKViewManager.GetInstance().SendMessageToView(YKViewType.ScrollView, data);
         }
 
