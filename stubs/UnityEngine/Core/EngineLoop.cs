@@ -25,8 +25,10 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame, destruction.</summary>
         public static void Frame(float deltaTime = 1f / 60f)
         {
+            Application.s_MainThread = Environment.CurrentManagedThreadId;
             Time.Advance(deltaTime);
             Input.NextFrame();
+            Rigidbody.Step(Time.deltaTime);
             foreach (var b in s_Behaviours.ToArray())
             {
                 if (b.m_Started || !b.isActiveAndEnabled) continue;
@@ -97,6 +99,7 @@ namespace UnityEngine
             Input.ResetState();
             PlayerPrefs.Reload();
             Physics.aimTarget = null;
+            Rigidbody.s_Bodies.Clear();
         }
 
         internal static void RequestQuit() => s_QuitRequested = true;
