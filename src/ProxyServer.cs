@@ -17,6 +17,21 @@ using System.Linq;
 public partial class ProxyServer : MonoBehaviour
 {
     public delegate void PrepareDoneCallback(uint token, int status);
+    public delegate void PrepareDoneCallbackWithParam(uint token, int status, object param);
+    public delegate void OnPostRequest<T>(uint token, T result);
+
+    /// <summary>
+    /// What QueryNext looks for the next video from: the video, its album, topic and main ids,
+    /// and where the video was picked.
+    /// </summary>
+    public class NextParam
+    {
+        public long qpId;
+        public long albumId;
+        public long topicId;
+        public long mainId;
+        public ValleTra.VideoModule.VideoWhereSourceType sourceType;
+    }
 
     /// <summary>
     /// These values go out as the actionType of a feedback request. RequestBiDislike always sends

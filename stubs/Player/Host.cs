@@ -5,12 +5,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Video;
-using ValleTra;
-using ValleTra.GALDELOR;
 
 namespace Player
 {
@@ -36,7 +35,11 @@ namespace Player
             }
             Say("server stand-in at " + Environment.GetEnvironmentVariable("STANDIN_SERVER_URL"));
 
-            BuildLaunchScene();
+            if (!BuildLaunchScene())
+            {
+                server?.Dispose();
+                return 1;
+            }
             new Thread(ReadInput) { IsBackground = true, Name = "stdin" }.Start();
             RunCommands();
             EngineLoop.Quit();
@@ -45,36 +48,67 @@ namespace Player
             return 0;
         }
 
-        /// <summary>The objects that the launch scene holds, as its serialized fields set them.</summary>
-        public static void BuildLaunchScene()
+        /// <summary>
+        /// The objects that the launch scene holds, with the serialized fields it sets. Like the
+        /// player reading a scene, the host names the program's scripts by type name; it returns
+        /// false when a script is not in the build.
+        /// </summary>
+        public static bool BuildLaunchScene()
         {
+            var missing = new[] { RootReference, AlignCanvas, LayerMaskScript, Splash, EntryScript }.Where(n => Script(n) == null).ToArray();
+            if (missing.Length > 0)
+            {
+                Say("the launch scene's scripts are not in the program's build: " + string.Join(", ", missing));
+                return false;
+            }
+
             var part = new GameObject("3DPart");
             part.SetActive(false);
-            var root = part.AddComponent<YKRootReference>();
-            root.m3DPartRoot = part.transform;
+            var root = part.AddComponent(Script(RootReference));
+            Set(root, "m3DPartRoot", part.transform);
             var align = Child(part.transform, "WorldspaceUIAlignCanvas");
-            align.gameObject.AddComponent<worldspaceUIAlignCanvas>();
-            root.mWorldspaceUIAlignCanvas = align;
-            root.mWorldspaceUI = Child(align, "WorldspaceUI");
-            root.mUIWidgetLayer = Child(root.mWorldspaceUI, "UIWidgetLayer");
-            root.popLayer = Child(root.mWorldspaceUI, "PopLayer");
-            root.dialogLayer = Child(root.mWorldspaceUI, "DialogLayer");
-            root.layerMask = Child(root.mWorldspaceUI, "LayerMask").gameObject.AddComponent<UILayerMask>();
-            root.disableLayer = Child(part.transform, "DisableLayer");
-            root.disableLayer.gameObject.SetActive(false);
+            align.gameObject.AddComponent(Script(AlignCanvas));
+            Set(root, "mWorldspaceUIAlignCanvas", align);
+            var worldspace = Child(align, "WorldspaceUI");
+            Set(root, "mWorldspaceUI", worldspace);
+            Set(root, "mUIWidgetLayer", Child(worldspace, "UIWidgetLayer"));
+            Set(root, "popLayer", Child(worldspace, "PopLayer"));
+            Set(root, "dialogLayer", Child(worldspace, "DialogLayer"));
+            Set(root, "layerMask", Child(worldspace, "LayerMask").gameObject.AddComponent(Script(LayerMaskScript)));
+            var disable = Child(part.transform, "DisableLayer");
+            disable.gameObject.SetActive(false);
+            Set(root, "disableLayer", disable);
             part.SetActive(true);
 
             var splash = new GameObject("StartUpLOGO");
             splash.SetActive(false);
-            var logo = splash.AddComponent<StartUpLOGO>();
-            logo.m_videoPlayer = splash.AddComponent<VideoPlayer>();
+            var logo = splash.AddComponent(Script(Splash));
+            Set(logo, "m_videoPlayer", splash.AddComponent<VideoPlayer>());
 
             var entry = new GameObject("Entry");
             entry.SetActive(false);
-            entry.AddComponent<Entry>().m_startUpLOGO = logo;
+            Set(entry.AddComponent(Script(EntryScript)), "m_startUpLOGO", logo);
 
             splash.SetActive(true);
             entry.SetActive(true);
+            return true;
+        }
+
+        const string RootReference = "ValleTra.YKRootReference";
+        const string AlignCanvas = "ValleTra.GALDELOR.worldspaceUIAlignCanvas";
+        const string LayerMaskScript = "ValleTra.Utils.UILayerMask";
+        const string Splash = "ValleTra.StartUpLOGO";
+        const string EntryScript = "ValleTra.Entry";
+
+        static Type Script(string name)
+        {
+            return Type.GetType(name + ", Assembly-CSharp");
+        }
+
+        static void Set(Component c, string field, object value)
+        {
+            var f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            f.SetValue(c, value);
         }
 
         static Transform Child(Transform parent, string name)
