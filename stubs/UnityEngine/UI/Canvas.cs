@@ -20,6 +20,7 @@ namespace UnityEngine
         bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
@@ -50,8 +51,8 @@ namespace UnityEngine
         {
             for (var t = transform.parent; t != null; t = t.parent)
             {
-                var c = t.GetComponent<Canvas>();
-                if (c != null && c.isActiveAndEnabled) return c;
+                Canvas c;
+                if (t.TryGetComponent(out c) && c.isActiveAndEnabled) return c;
             }
             return null;
         }
