@@ -1,8 +1,4 @@
-// Stand-in for engine types the program names but never calls into: TouchScreenKeyboardType, and one type each for the namespaces it imports unused (UnityEngine.VR, UnityEngine.Assertions).
-namespace UnityEngine
-{
-}
-
+// Stand-in for engine namespaces the program imports without using their types: one type each for UnityEngine.VR and UnityEngine.Assertions.
 namespace UnityEngine.VR
 {
     public static class VRSettings
