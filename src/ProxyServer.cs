@@ -5,7 +5,7 @@ using Eppy;
 using System;
 using System.Text;
 using static ValleTra.DordatorVideo;
-using PsDynamic;
+using static ValleTra.DordatorVideo.PsDynamic;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
 using HVR;
@@ -592,13 +592,13 @@ public partial class ProxyServer : MonoBehaviour
         // DYNAMIC_APP_VERSION is a format string. With channel name "abc", the key becomes
         // "abcAppVersion". The other dynamic keys are used as they are.
         string key = GetDynamicqKey(DYNAMIC_APP_VERSION, true);
-        PrepareDynamicq(token, callback, key, typeof(AppVersionInfo));
+        PrepareDynamicq(token, callback, key, typeof(PsDynamic.AppVersionInfo));
     }
 
-    public AppVersionInfo GetAppVersionInfo()
+    public PsDynamic.AppVersionInfo GetAppVersionInfo()
     {
         string key = GetDynamicqKey(DYNAMIC_APP_VERSION, true);
-        return GetDynamicq(key) as AppVersionInfo;
+        return GetDynamicq(key) as PsDynamic.AppVersionInfo;
     }
 
     public void PrepareDynamicRecommend(uint token, PrepareDoneCallback callback)

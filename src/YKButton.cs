@@ -88,7 +88,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
             mOnHandleOver(mHandleOverParam);
         }
         IsFocus = true;
-        ValleTra.AudioManager.Instance().PlayOnOver();
+        AudioManager.Instance().PlayOnOver();
         DoStateTransition();
     }
     public override void HandleOut()

@@ -57,7 +57,7 @@ public class YKMenuButton : MenuButton
         {
             mOnHandleOver(mHandleOverParam);
         }
-        ValleTra.AudioManager.Instance().PlayOnOver();
+        AudioManager.Instance().PlayOnOver();
     }
 
     [ContextMenu("Normal")]

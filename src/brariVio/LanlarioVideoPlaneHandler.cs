@@ -4,7 +4,6 @@ using Eppy;
 using ValleTra;
 using ValleTra.YKUI;
 using UnityEngine;
-using UnityEngine.DUI;
 using Random = UnityEngine.Random;
 
 namespace brariVio

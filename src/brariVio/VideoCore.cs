@@ -55,7 +55,7 @@ namespace  brariVio
             string text = string.Empty;
             foreach (KeyValuePair<string, string> keyValuePair in str)
             {
-                if (galriLia.StringUtil.IsEmpty(keyValuePair.Key) || keyValuePair.Value == null)
+                if (ValleTra.StringUtil.IsEmpty(keyValuePair.Key) || keyValuePair.Value == null)
                 {
                     continue;
                 }

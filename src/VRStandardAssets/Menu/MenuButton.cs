@@ -175,7 +175,7 @@ namespace VRStandardAssets.Menu
             {
                 mOnHandleOver(mHandleOverParam);
             }
-			ValleTra.AudioManager.Instance ().PlayOnOver ();
+			AudioManager.Instance ().PlayOnOver ();
         }
 
         private void JustLeaveRadial() 

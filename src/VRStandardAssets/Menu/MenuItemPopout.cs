@@ -179,7 +179,7 @@ namespace VRStandardAssets.Menu
             
             if (PlaySound) 
             {
-                ValleTra.AudioManager.Instance().PlayOnOver();
+                AudioManager.Instance().PlayOnOver();
             }
 
 			// The stopped coroutine never reaches its own flag reset, so that flag is cleared

@@ -28,7 +28,7 @@ namespace VRStandardAssets.Menu {
             if (mOnHandleOver != null) {
                 mOnHandleOver(mHandleOverParam);
             }
-            ValleTra.AudioManager.Instance().PlayOnOver();
+            AudioManager.Instance().PlayOnOver();
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Ext;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using LibDordatorPlayerTypes;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Ext;
 using VRStandardAssets.Menu;
 using LibDordatorPlayerTypes;
 
