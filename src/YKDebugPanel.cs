@@ -326,7 +326,7 @@ public class YKDebugPanel : MonoBehaviour
         StringBuilder sb = new StringBuilder();
         sb.AppendFormat("[videoinfo]\ntvId:{0}", info.tvid); sb.AppendLine();
         sb.AppendFormat("interactmode:{0}", info.interactmode);
-        if (info.interactmode != InteractivePlayType.NONE)
+        if (info.interactmode != IVG.Protocol.IXVAFENInteractMode.None)
         {
             sb.Append(info.xvalue);
         }

@@ -297,8 +297,8 @@ namespace ValleTra.VideoModule
 
             AuthVideoVipType authType = mVideoAuthInterface.GetVideoVipType;
 
-            // None means the video needs no prompt, and callers get null.
-            if (authType == AuthVideoVipType.None)
+            // Free means the video needs no prompt, and callers get null.
+            if (authType == AuthVideoVipType.Free)
             {
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, "GetCommonBuyDialogStatus() AuthVideoType=" + authType.ToString());
                 return null;

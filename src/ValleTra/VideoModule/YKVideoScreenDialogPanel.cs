@@ -555,7 +555,7 @@ namespace ValleTra.VideoModule
                     // the buttons are still set.
                     if (buyDialogStatus.mVideoAuthVipType == AuthVideoVipType.Vip)
                     {
-                        if (buyDialogStatus.mInteractiveMode != InteractiveMode.Normal)
+                        if (buyDialogStatus.mInteractiveMode != IVG.Protocol.IXVAFENInteractMode.None)
                         {
                             SetGameActive(mVipRoot, false);
                             SetGameActive(mPayRoot, false);
@@ -789,7 +789,7 @@ namespace ValleTra.VideoModule
                 {
                     _obs = mSportButtons;
                 }
-                else if (_statusData.mInteractiveMode != InteractiveMode.Normal)
+                else if (_statusData.mInteractiveMode != IVG.Protocol.IXVAFENInteractMode.None)
                 {
                     _obs = mInteractiveVipButtons;
                 }
@@ -823,7 +823,7 @@ namespace ValleTra.VideoModule
                 {
                     mSportContentTips.text = _statusData.mMainTips;
                 }
-                else if (status.mInteractiveMode != InteractiveMode.Normal)
+                else if (status.mInteractiveMode != IVG.Protocol.IXVAFENInteractMode.None)
                 {
                     mInteractiveVipContentTips.text = _statusData.mMainTips;
                 }

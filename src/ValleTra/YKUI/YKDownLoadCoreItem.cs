@@ -180,7 +180,7 @@ namespace ValleTra.YKUI
             DordatorLog.LogInfo(YKDebugLogPrefix.s_videoDownloadCore, "RetriveIfDegradebsRate() Enter Download Last Step");
             int mediaType = mTryDownloadItemData.GetSDKMediaType();
             AuthVideoVipType vt = DORDATORDataUtil.GetAuthVideoVipType(mTryDownloadItemData.mEpisodeMeta);
-            int allow = vt == AuthVideoVipType.None ? 0 : 1;
+            int allow = vt == AuthVideoVipType.Free ? 0 : 1;
             long albumID = mTryDownloadItemData.mAlbumMeta.QipuId();
             long tvID = mTryDownloadItemData.mEpisodeMeta.QipuId();
             int tryDownloadStream = mTryDownloadItemData.mUserRealDownloadStreamData.mDefinition;

@@ -946,7 +946,7 @@ namespace ValleTra.YKUI
 
             // Free videos succeed at once through the argument callback; every other path reports
             // through the stored field, which a concurrent call can replace.
-            if (mVideoDataProvider.GetVideoVipType == VideoVipType.Free)
+            if (mVideoDataProvider.GetVideoVipType == AuthVideoVipType.Free)
             {
                 callBack(true);
                 return;
