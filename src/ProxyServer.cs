@@ -5,7 +5,7 @@ using Eppy;
 using System;
 using System.Text;
 using static ValleTra.DordatorVideo;
-using PsDynamic;
+using static ValleTra.DordatorVideo.PsDynamic;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
 using HVR;
@@ -17,6 +17,21 @@ using System.Linq;
 public partial class ProxyServer : MonoBehaviour
 {
     public delegate void PrepareDoneCallback(uint token, int status);
+    public delegate void PrepareDoneCallbackWithParam(uint token, int status, object param);
+    public delegate void OnPostRequest<T>(uint token, T result);
+
+    /// <summary>
+    /// What QueryNext looks for the next video from: the video, its album, topic and main ids,
+    /// and where the video was picked.
+    /// </summary>
+    public class NextParam
+    {
+        public long qpId;
+        public long albumId;
+        public long topicId;
+        public long mainId;
+        public ValleTra.VideoModule.VideoWhereSourceType sourceType;
+    }
 
     /// <summary>
     /// These values go out as the actionType of a feedback request. RequestBiDislike always sends
@@ -577,13 +592,13 @@ public partial class ProxyServer : MonoBehaviour
         // DYNAMIC_APP_VERSION is a format string. With channel name "abc", the key becomes
         // "abcAppVersion". The other dynamic keys are used as they are.
         string key = GetDynamicqKey(DYNAMIC_APP_VERSION, true);
-        PrepareDynamicq(token, callback, key, typeof(AppVersionInfo));
+        PrepareDynamicq(token, callback, key, typeof(PsDynamic.AppVersionInfo));
     }
 
-    public AppVersionInfo GetAppVersionInfo()
+    public PsDynamic.AppVersionInfo GetAppVersionInfo()
     {
         string key = GetDynamicqKey(DYNAMIC_APP_VERSION, true);
-        return GetDynamicq(key) as AppVersionInfo;
+        return GetDynamicq(key) as PsDynamic.AppVersionInfo;
     }
 
     public void PrepareDynamicRecommend(uint token, PrepareDoneCallback callback)
