@@ -9,5 +9,10 @@ namespace UnityEngine
     {
         public bool playOnAwake { get; set; } = true;
         public float volume { get; set; } = 1f;
+        public AudioClip clip { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { }
     }
 }
