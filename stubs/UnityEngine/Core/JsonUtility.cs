@@ -17,8 +17,17 @@ namespace UnityEngine
                 var list = new List<MemberInfo>();
                 for (var t = objectType; t != null && t != typeof(object); t = t.BaseType)
                     list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))));
+                        .Where(f => !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType)));
                 return list;
+            }
+
+            // The field types the engine's serializer writes: plain values, strings, its own structs, [Serializable] types, arrays and lists of them.
+            static bool Serializable(Type t)
+            {
+                if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+                return t.IsPrimitive || t.IsEnum || t == typeof(string) || (t.IsValueType && t.Namespace == "UnityEngine")
+                    || typeof(Object).IsAssignableFrom(t) || (!t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false));
             }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
