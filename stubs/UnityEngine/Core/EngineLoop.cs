@@ -98,6 +98,8 @@ namespace UnityEngine
             Time.ResetClock();
             Input.ResetState();
             PlayerPrefs.Reload();
+            Resources.Forget();
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Physics.aimTarget = null;
             Rigidbody.s_Bodies.Clear();
         }

@@ -64,6 +64,8 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
         public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(Load(path, type));
 
+        internal static void Forget() { lock (s_Cache) { s_Cache.Clear(); s_Dir = null; } }
+
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         public static T GetBuiltinResource<T>(string path) where T : Object => (T)Load("builtin:" + path, typeof(T));
     }
