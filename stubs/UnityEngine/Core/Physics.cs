@@ -84,7 +84,7 @@ namespace UnityEngine
             Collider col = null;
             for (var t = target.transform; t != null && col == null; t = t.parent)
             {
-                var c = t.GetComponent<Collider>();
+                var c = (Collider)t.gameObject.Find(typeof(Collider));
                 if (c != null && c.enabled) col = c;
             }
             if (col == null || (layerMask & (1 << col.gameObject.layer)) == 0) return false;

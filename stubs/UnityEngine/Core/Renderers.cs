@@ -18,7 +18,7 @@ namespace UnityEngine
         {
             get
             {
-                var mesh = GetComponent<MeshFilter>()?.sharedMesh;
+                var mesh = (gameObject.Find(typeof(MeshFilter)) as MeshFilter)?.sharedMesh;
                 if (mesh == null) return new Bounds(transform.position, Vector3.zero);
                 var local = mesh.bounds;
                 var b = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
