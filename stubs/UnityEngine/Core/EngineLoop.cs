@@ -96,6 +96,7 @@ namespace UnityEngine
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Operations.Clear(); s_Invokes.Clear(); s_Delayed.Clear(); s_EndOfFrame.Clear();
             s_QuitRequested = false; HasQuit = false;
             Time.ResetClock();
+            Application.s_MainThread = -1;
             Input.ResetState();
             PlayerPrefs.Reload();
             Resources.Forget();
