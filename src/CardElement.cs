@@ -9,9 +9,8 @@ using ValleTra;
 using ValleTra.YKUI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using ValleTra.Tools;
 using ValleTra.VideoModule;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 public class CardElement : MonoBehaviour
 {
@@ -75,7 +74,7 @@ public class CardElement : MonoBehaviour
     /// </summary>
     protected string mShowTitle = string.Empty;
 
-    protected SecondPageType _pageType = SecondPageType.None;
+    protected SecondPageType _pageType = SecondPageType.NormalType;
     protected int _posterIndex;
     protected SquareInterface _squareData = null;
 
@@ -157,7 +156,7 @@ public class CardElement : MonoBehaviour
 
     public void SetPageType(SecondPageType type)
     {
-        if (type == SecondPageType.None && TVApiUtil.CheckIfTopicAlbum(_squareData.QipuId().ToString()))
+        if (type == SecondPageType.NormalType && TVApiUtil.CheckIfTopicAlbum(_squareData.QipuId().ToString()))
         {
             _pageType = SecondPageType.TopicType;
             return;
@@ -262,7 +261,7 @@ public class CardElement : MonoBehaviour
         _cornerText.enabled = true;
     }
 
-    public virtual void ResetActive(bool active)
+    public virtual void ResetActive(bool active = false)
     {
     }
 
@@ -394,7 +393,7 @@ public class CardElement : MonoBehaviour
                 return;
             }
 
-            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadFaild)
+            if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
             {
                 loadIndex++;
                 if (loadIndex < _urlList.Count)

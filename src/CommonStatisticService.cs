@@ -53,10 +53,10 @@ public class CommonStatisticService : StatisticService
         if (result == (int)StatisticReturnCode.StatisticReturn_Success)
         {
             VRServiceManager.GetGameObjectService().RegisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationPause,
+                GameObjectService.EventType.AppPause,
                 OnApplicationPause);
             VRServiceManager.GetGameObjectService().RegisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationQuit,
+                GameObjectService.EventType.AppQuit,
                 OnApplicationQuit);
 
             // 初始化统计工作器。
@@ -77,10 +77,10 @@ public class CommonStatisticService : StatisticService
         if (result == (int)StatisticReturnCode.StatisticReturn_Success)
         {
             VRServiceManager.GetGameObjectService().UnregisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationPause,
+                GameObjectService.EventType.AppPause,
                 OnApplicationPause);
             VRServiceManager.GetGameObjectService().UnregisterEventAction(
-                GameObjectServiceEventType.GameObjectServiceEvent_ApplicationQuit,
+                GameObjectService.EventType.AppQuit,
                 OnApplicationQuit);
 
             // 反初始化统计工作器。
@@ -224,7 +224,7 @@ public class CommonStatisticService : StatisticService
     {
         // Sets the value later returned by GetBabelInitType. Until a startup event is recorded,
         // that value is the enum default.
-        _initType = startType == StartType.coolStart ? InitType.cool : InitType.hot;
+        _initType = startType == StartType.coolStart ? InitType.Normal : InitType.Resume;
         mStatistics[StatisticType.BabelStp].AddToCache(new BabelStatisticEntity.BabelEventStartupStatisticEntity(startType));
         // Sends the message only after the startup entity is queued, so listeners see the updated
         // init type.

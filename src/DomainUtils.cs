@@ -64,7 +64,22 @@ public class DomainUtils
 
     // ********************* 接口使用 ************************* //
 
-    public static EnumClientUse eClientUse = EnumClientUse.eClientRelease;
+    public static EnumClientUse eClientUse = EnumClientUse.Gold;
+
+    /// <summary>
+    /// The server setting: the environment variable STANDIN_SERVER_URL names the server that
+    /// stands in for every host; an address keeps its path and query and goes there. Without it
+    /// no address is reachable.
+    /// </summary>
+    public static System.Uri StandIn(System.Uri address)
+    {
+        string server = System.Environment.GetEnvironmentVariable("STANDIN_SERVER_URL");
+        if (string.IsNullOrEmpty(server))
+        {
+            throw new System.Net.WebException("STANDIN_SERVER_URL is not set");
+        }
+        return new System.Uri(new System.Uri(server), address.PathAndQuery);
+    }
     /// <summary>
     /// No initialiser, so this is null rather than empty before ReSetUrl.
     /// </summary>
@@ -76,7 +91,7 @@ public class DomainUtils
     /// </summary>
     public static void ReSetUrl()
     {
-        if (eClientUse == EnumClientUse.eClientRelease)
+        if (eClientUse == EnumClientUse.Gold)
         {
 
             VrServerUrl = (isHttps ? VR_SERVER_REL_HTTPS : VR_SERVER_REL);
@@ -95,7 +110,7 @@ public class DomainUtils
         BossActServerUrl = BOSS_ACT_SERVER_REL;
         SportServerUrl = SPORT_SERVER_REL;
         HistoryServerUrl = isHttps ? HISTORY_SERVER_REL_HTTPS : HISTORY_SERVER_REL;
-        if (eClientUse == EnumClientUse.eClientRelease)
+        if (eClientUse == EnumClientUse.Gold)
         {
             LanlaRioServerUrl = LANLARIO_SERVER_REL_HTTPS;
             LanlaRioP2ServerUrl = LANLARIO_P2_SERVER_REL;

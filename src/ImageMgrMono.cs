@@ -49,7 +49,7 @@ public class ImageMgrMono : MonoBehaviour
         return ++_tokenInc;
     }
 
-    public void PrepareTexture(uint token, string uniqueName, string url, PrepareTextureCallback callback, object callbackThirdParam)
+    public void PrepareTexture(uint token, string uniqueName, string url, PrepareTextureCallback callback = null, object callbackThirdParam = null)
     {
         DordatorLog.LogInfo(_logPrefix, String.Format("PrepareTexture:[{0}][{1}][{2}]", uniqueName, url, token));
 
@@ -147,7 +147,7 @@ public class ImageMgrMono : MonoBehaviour
                 if(null != callback) {
                     // 加载成功返回
                     if(null != imgRef && !imgRef.isNullTexture) {
-                        PosterImageFlag flag = bRemote ? PosterImageFlag.ImageFromNetwork : PosterImageFlag.ImageFromLocal;
+                        PosterImageFlag flag = bRemote ? PosterImageFlag.ImageFromUrl : PosterImageFlag.ImageFromLocal;
                         DordatorLog.LogInfo(_logPrefix, String.Format("LoadTexture[{0}]From[{1}][{2}]", uniqueName, flag, token));
                         callback(token, imgRef, flag, callbackThirdParam);
                     } else {// 如果没有成功，应该返回失败，但是必须返回一张默认的图片

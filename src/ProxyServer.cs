@@ -1,35 +1,38 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Common;
 using ValleTra;
-using ValleTra.Plugin;
 using Eppy;
 using System;
 using System.Text;
-using ValleTra.DordatorVideo;
-using PsDynamic;
-using VRPingback;
+using static ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo.PsDynamic;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
 using HVR;
 using LitJson;
 using Newtonsoft.Json;
 using ValleTra.ClientAsset;
-using ValleTra.Coupon;
-using ValleTra.IVR.Patch;
-using ValleTra.PlayHistory;
-using ValleTra.Library;
-using ValleTra.DordatorVideo.Models;
-using ValleTra.Reserve;
-using ValleTra.Tencent;
-using ValleTra.Users;
-using ValleTra.UserInfo;
-using ValleTra.VENdpi;
-using ValleTra.Yunos.Plugin;
 using System.Linq;
 
 public partial class ProxyServer : MonoBehaviour
 {
+    public delegate void PrepareDoneCallback(uint token, int status);
+    public delegate void PrepareDoneCallbackWithParam(uint token, int status, object param);
+    public delegate void OnPostRequest<T>(uint token, T result);
+
+    /// <summary>
+    /// What QueryNext looks for the next video from: the video, its album, topic and main ids,
+    /// and where the video was picked.
+    /// </summary>
+    public class NextParam
+    {
+        public long qpId;
+        public long albumId;
+        public long topicId;
+        public long mainId;
+        public ValleTra.VideoModule.VideoWhereSourceType sourceType;
+    }
+
     /// <summary>
     /// These values go out as the actionType of a feedback request. RequestBiDislike always sends
     /// DISLIKE.
@@ -589,13 +592,13 @@ public partial class ProxyServer : MonoBehaviour
         // DYNAMIC_APP_VERSION is a format string. With channel name "abc", the key becomes
         // "abcAppVersion". The other dynamic keys are used as they are.
         string key = GetDynamicqKey(DYNAMIC_APP_VERSION, true);
-        PrepareDynamicq(token, callback, key, typeof(AppVersionInfo));
+        PrepareDynamicq(token, callback, key, typeof(PsDynamic.AppVersionInfo));
     }
 
-    public AppVersionInfo GetAppVersionInfo()
+    public PsDynamic.AppVersionInfo GetAppVersionInfo()
     {
         string key = GetDynamicqKey(DYNAMIC_APP_VERSION, true);
-        return GetDynamicq(key) as AppVersionInfo;
+        return GetDynamicq(key) as PsDynamic.AppVersionInfo;
     }
 
     public void PrepareDynamicRecommend(uint token, PrepareDoneCallback callback)

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using ValleTra;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 
 /// <summary>
@@ -732,7 +732,7 @@ public class PsSquare : SquareInterface
             case PsSquareType.ZhuanJi:
                 return (AlbumSourceType)zhuanJi.albumSourceType;
             default:
-                return AlbumSourceType.ALBUM_SOURCE_TYPE_DEFAULT;
+                return ValleTra.AlbumSourceType.ALBUM_SOURCE_TYPE_DEFAULT;
         }
     }
 

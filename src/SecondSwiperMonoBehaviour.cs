@@ -1,16 +1,17 @@
 using ValleTra.YKUI;
-using ValleTra.SlideView;
+using static ValleTra.SlideView;
 using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
+using ValleTra;
 
 /// <summary>
 /// Root of the secondary swipe screen; finds its parts by child path and switches between titled
 /// and untitled styles.
 /// </summary>
 public class SecondSwiperMonoBehaviour : MonoBehaviour {
-	public SlideView.SlideView _slideView;
+	public SlideView _slideView;
 	public YKScrollBar _scrollBar;
 	Text _mainText;
 	public Text _secondText;
@@ -36,7 +37,7 @@ public class SecondSwiperMonoBehaviour : MonoBehaviour {
 	}
 
 	void BindStaticPro(){
-		_slideView = GetComponent<SlideView.SlideView> ();
+		_slideView = GetComponent<SlideView> ();
 		// Collects page items once at wake; pages added later are never given the slide view.
 		_pageItems = GetComponentsInChildren<SecondSwiperPageItem> ();
 		_scrollBar = YKViewHelper.GetElementComponent<YKScrollBar> (this.transform, "launcherScrollBar");

@@ -1,6 +1,7 @@
 using UnityEngine;
 using ValleTra.YKUI;
-using ValleTra.SlideView;
+using static ValleTra.SlideView;
+using ValleTra;
 
 /// <summary>
 /// One page of the slide view; owns at most one pooled card layout at a time and refills its cards
@@ -12,10 +13,10 @@ public class SecondSwiperPageItem : MonoBehaviour,SlidePanel {
 	SwiperSecondData _pageData;
 	bool _changeView = false;
 	CardElement[] _elementAry;
-	SlideView.SlideView _slideView;
+	SlideView _slideView;
 	RectTransform _rect;
 
-	public void SetSlideView(SlideView.SlideView slide){
+	public void SetSlideView(SlideView slide){
 		_slideView = slide;
 	}
 

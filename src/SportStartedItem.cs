@@ -1,5 +1,6 @@
 using ValleTra;
 using UnityEngine;
+using ValleTra.YKUI;
 
 /// <summary>
 /// One of the two pages in the slide view; it spawns a pooled module prefab and fills its card
@@ -173,7 +174,7 @@ public class SportStartedItem : MonoBehaviour, SlideView.SlidePanel
                 cardElement.UpdateContent(_pageData.albumInfoList[i], _pageData.startIndex + i, 0, "");
                 cardElement.SetPageType(SecondPageType.NormalType);
                 YKStatisticMgr.GetInstance().GetSportSecondaryStatistic()
-                    .OnScrollContentShow(_pageData.startIndex + i, _pageData.albumInfoList[i].EllarexId().ToString());
+                    .OnScrollContentShow(_pageData.startIndex + i, _pageData.albumInfoList[i].QipuId().ToString());
             }
             else
             {

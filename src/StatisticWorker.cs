@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using ValleTra;
-using ValleTra.LongYuan;
 using LitJson;
 using System.IO;
 
@@ -48,7 +47,7 @@ public abstract class StatisticWorker : TimerService.Timer
 
     private StringBuilder mLogSB;
 
-    public StatisticWorker() : base(null)
+    public StatisticWorker() : base((Action)null)
     {
         this.mOnTimer = this.CheckSendStatistic;
         this.mLogSB = new StringBuilder();

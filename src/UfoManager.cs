@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using ValleTra;
 using ValleTra.YKUI;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 /// <summary>
 /// Shows the first marketing image from the proxy server, records one view per display and one
@@ -161,7 +161,7 @@ public class UfoManager : MonoBehaviour
 
 	        // Shows the default texture while loading, on an unknown result or with no image, so
 	        // the old image does not linger.
-	        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.UnknowImageFlag || imageRef == null) 
+	        if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null) 
             {
 		        this.mUfoPhoto.texture = mdefaultTexture;
                 return;

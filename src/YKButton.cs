@@ -88,7 +88,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
             mOnHandleOver(mHandleOverParam);
         }
         IsFocus = true;
-        ValleTra.AudioManager.Instance().PlayOnOver();
+        AudioManager.Instance().PlayOnOver();
         DoStateTransition();
     }
     public override void HandleOut()
@@ -126,7 +126,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
         Disabled,
     }
 
-    public void InitButton(bool isSelect,bool isFocus)
+    public void InitButton(bool isSelect = false,bool isFocus = false)
     {
         _isSelect = isSelect;
         IsFocus = isFocus;

@@ -275,20 +275,20 @@ public class YKDebugPanel : MonoBehaviour
         {
             if (BackDoorUtil.IsPingbackQATools())
             {
-                return StatisticWorker.DEBUG_QA_ALROLIA_ADDRESS;
+                return StatisticWorker.DEBUG_QA_MOJING_ADDRESS;
             }
             else if (BackDoorUtil.IsPingbackDebug())
             {
-                return StatisticWorker.DEBUG_ALROLIA_ADDRESS;
+                return StatisticWorker.DEBUG_MOJING_ADDRESS;
             }
             else
             {
-                return StatisticWorker.RELEASE_ALROLIA_ADDRESS;
+                return StatisticWorker.RELEASE_MOJING_ADDRESS;
             }
         }
         else
         {
-            return StatisticWorker.RELEASE_ALROLIA_ADDRESS;
+            return StatisticWorker.RELEASE_MOJING_ADDRESS;
         }
     }
 
@@ -326,7 +326,7 @@ public class YKDebugPanel : MonoBehaviour
         StringBuilder sb = new StringBuilder();
         sb.AppendFormat("[videoinfo]\ntvId:{0}", info.tvid); sb.AppendLine();
         sb.AppendFormat("interactmode:{0}", info.interactmode);
-        if (info.interactmode != InteractivePlayType.NONE)
+        if (info.interactmode != IVG.Protocol.IXVAFENInteractMode.None)
         {
             sb.Append(info.xvalue);
         }

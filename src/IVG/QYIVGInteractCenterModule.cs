@@ -10,7 +10,7 @@ using UnityEngine.Video;
 using System.Runtime.InteropServices;
 using IVG.Protocol;
 using IVG;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Newtonsoft.Json.Serialization;
 using DORDATOR.Interactive;
 using galriLia;
@@ -951,7 +951,7 @@ namespace IVG
             {
                 return true;
             }
-            else if (basePlayAction.ActionType() == IXVAFENPlayBlockActionType.Invalid)
+            else if (basePlayAction.ActionType() == IXVAFENPlayBlockActionType.None)
             {
                 return false;
             }
@@ -990,7 +990,7 @@ namespace IVG
                 Log(string.Format("CheckIfActionValid:ConditionSwitchVideo find valid Action:{0}", result.ToString()));
                 return true;
             }
-            else if(baseAction.ActionType() == IXVAFENInteractActionType.Invalid)
+            else if(baseAction.ActionType() == IXVAFENInteractActionType.None)
             {
                 return false;
             }

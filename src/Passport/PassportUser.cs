@@ -1,11 +1,12 @@
 using UnityEngine;
 using DordatorNet;
-using ValleTra.LoginService;
-using ValleTra.DordatorVideo;
+using static ValleTra.LoginService;
+using static ValleTra.DordatorVideo;
 using ValleTra;
 using VRThreadPool;
 using System.Collections.Generic;
 using Eppy;
+using UserTaskInfo = VRThreadPool.ClientHandle;
 
 namespace Passport
 {

@@ -886,7 +886,7 @@ public abstract class VideoDownloadService : VRService
 			if (array.Length == 2)
 			{
 				MessageType messageType = (MessageType)int.Parse(array[0]);
-				if (messageType == MessageType.DownloadState)
+				if (messageType == MessageType.DownloadStateChange)
 				{
 					int num = int.Parse(array[1]);
 					DownloadState newState = (DownloadState)num;
@@ -926,7 +926,7 @@ public abstract class VideoDownloadService : VRService
 								// UI callbacks are deferred to LastFinallyLateUpdate on the main
 								// loop, because this handler can run on a worker thread. When the
 								// application is not playing, no notification is sent.
-								VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _p)
+								VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _p)
 								{
 									this.NotifyStatusChanged();
 								}, null, false);
@@ -954,7 +954,7 @@ public abstract class VideoDownloadService : VRService
 						}
 						if (VRServiceManager.GetSystemInfoService().applicationPlaying)
 						{
-							VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _p)
+							VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _p)
 							{
 								YKStatisticMgr.GetInstance().GetDownloadStatistic().OnDownloadSuccess();
 								this.mVideoDownloadService.ShowTips(string.Format("《{0}\u00A0{1}》已下载完成", this.mTaskInfo.GetShortTitle(), this.mTaskInfo.episodeNumInfo));
@@ -989,7 +989,7 @@ public abstract class VideoDownloadService : VRService
 					// OnlyVipAllow errors are reported through the status callback only.
 					if (this.mTaskInfo.UiStatus == VideoDownloadTaskUIStatus.Error && VRServiceManager.GetSystemInfoService().applicationPlaying)
 					{
-						VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _p)
+						VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _p)
 						{
 							// This uses the stricter CanStartTask, which also refuses carrier
 							// data. On mobile data a failed task is therefore parked as Waiting
@@ -1069,7 +1069,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.StartTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]开始失败 error = [{1}]", this.GetTaskInfo().title, errorCode), false);
 					if (errorCode == VideoDownloadRet.VideoDownloadRet_ScError)
@@ -1102,7 +1102,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.PauseTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]暂停失败 error = [{1}]", this.GetTaskInfo().title, errorCode), false);
 				}
@@ -1128,7 +1128,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.PauseTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]等待暂停失败 errorCode = [{1}]", this.GetTaskInfo().title, errorCode), false);
 				}
@@ -1155,7 +1155,7 @@ public abstract class VideoDownloadService : VRService
 			// messages.
 			this.mVideoDownloadService.StopTask(this.mTaskId, delegate(VideoDownloadRet isSucceed)
 			{
-				if (isSucceed != VideoDownloadRet.VideoDownloadRet_Success)
+				if (isSucceed != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					this.mTaskInfo.UiStatus = VideoDownloadTaskUIStatus.Error;
 					this.NotifyStatusChanged();
@@ -1171,7 +1171,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.mVideoDownloadService.ResetTask(this.mTaskId, delegate(VideoDownloadRet errorCode)
 			{
-				if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+				if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 				{
 					DordatorLog.LogError("yk download", string.Format("任务[{0}]重置失败 error = [{1}]", this.GetTaskInfo().title, errorCode), false);
 				}
@@ -1273,7 +1273,7 @@ public abstract class VideoDownloadService : VRService
 		this.mTaskThread.Start(this);
 		this.mDataThread.Name = "VideoDownload.Data";
 		this.mDataThread.Start(this);
-		VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.AppQuit, new Action<object>(this.OnAppQuit), null, false);
+		VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit, new Action<object>(this.OnAppQuit), null, false);
 		VRServiceManager.GetMessageService().RegisterMessageReceiver("SystemInfoService_MessageKeyNetwork", new MessageService.MessageReceiver(this.OnNetworkChanged));
 		VRServiceManager.GetMessageService().RegisterMessageReceiver("MessageKeyOnBitStreamResult", new MessageService.MessageReceiver(this.OnSDKBitStreamInfoMsg));
 		VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.ExitLogin, new MessageService.MessageReceiver(this.RefreshDownStatus));
@@ -1692,7 +1692,7 @@ public abstract class VideoDownloadService : VRService
 					{
 						this.ResetTask(_taskImp.TaskId, delegate(VideoDownloadRet errorCode)
 						{
-							if (errorCode != VideoDownloadRet.VideoDownloadRet_Success)
+							if (errorCode != VideoDownloadRet.VideoDownloadRet_Succ)
 							{
 								DordatorLog.LogInfo("yk download", string.Format("单点付费后 任务[{0}]重置失败 error = [{1}]", inputTask.title, errorCode));
 							}
@@ -1730,7 +1730,7 @@ public abstract class VideoDownloadService : VRService
 							task.Start();
 							if (VRServiceManager.GetSystemInfoService().applicationPlaying)
 							{
-								VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+								VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 								{
 									if (callback != null)
 									{
@@ -1746,7 +1746,7 @@ public abstract class VideoDownloadService : VRService
 			this.LogDebugInfo("add: download task，not existd");
 			// New tasks are created on the main loop and then handed back to the task thread for
 			// the SDK add, so the add happens after this lookup finishes.
-			VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 			{
 				this.CreateNewTaskInMainThread(inputData, statusCallback, callback, userData);
 			}, null, false);
@@ -1764,7 +1764,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			this.LogDebugInfo("sdk add begin");
 			this.InvokeSDKAddTask(newTask);
-			VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 			{
 				this.SDKAddTaskCallbackInMainThread(newTask, callback, userData);
 			}, null, false);
@@ -1800,7 +1800,7 @@ public abstract class VideoDownloadService : VRService
 				}, task);
 				if (VRServiceManager.GetSystemInfoService().applicationPlaying)
 				{
-					VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+					VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 					{
                         if (callback != null)
                         {
@@ -1818,7 +1818,7 @@ public abstract class VideoDownloadService : VRService
 		// The SDK is given the episode-level VIP flag and the stream choices saved on the task.
 		// Ids are passed as decimal strings.
 		VideoDownloadRet videoDownloadRet = this.SDKAddTask(task.TaskId, taskInfo.albumId.ToString(), taskInfo.episodeId.ToString(), taskInfo.SDKVideoType, (int)taskInfo.episodeVipInfo, taskInfo.bitStream, (int)taskInfo.streamCodecType, taskInfo.hdrType, (int)taskInfo.audioType, (int)taskInfo.channelType, taskInfo.languageId);
-		if (videoDownloadRet != VideoDownloadRet.VideoDownloadRet_Success)
+		if (videoDownloadRet != VideoDownloadRet.VideoDownloadRet_Succ)
 		{
 			task.GetTaskInfo().DataStatus = DownloadState.DownloadState_ERROR;
 			task.GetTaskInfo().UiStatus = VideoDownloadTaskUIStatus.AddTaskFaile;
@@ -1893,7 +1893,7 @@ public abstract class VideoDownloadService : VRService
 			// Whatever the SDK returns, the record and the file are deleted and the task leaves
 			// the list. The branches differ only in what is logged.
 			VideoDownloadRet videoDownloadRet = this.SDKRemoveTask(videoDownloadTaskImp2.TaskId);
-			if (videoDownloadRet == VideoDownloadRet.VideoDownloadRet_Success)
+			if (videoDownloadRet == VideoDownloadRet.VideoDownloadRet_Succ)
 			{
 				this.LogDebugInfo(string.Format("移除任务成功 ({0})", taskInfo.title));
 				this.DBRemove(taskInfo);
@@ -2152,7 +2152,7 @@ public abstract class VideoDownloadService : VRService
 		}
 		if (!string.IsNullOrEmpty(tips) && VRServiceManager.GetSystemInfoService().applicationPlaying)
 		{
-			VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 			{
 				this.ShowTips(tips);
 			}, null, false);
@@ -2188,7 +2188,7 @@ public abstract class VideoDownloadService : VRService
 				if (VRServiceManager.GetSystemInfoService().applicationPlaying && flag3)
 				{
 					flag3 = false;
-					VRServiceManager.GetGameObjectService().RegisterEventAction(EventFlag.LastFinallyLateUpdate, delegate(object _param)
+					VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 					{
 						this.ShowTips("空间不足，已停止视频下载");
 					}, null, false);

@@ -274,11 +274,11 @@ namespace ValleTra
 
             /// <summary>
             /// Sets WebRequest.Timeout on each request the client creates so synchronous OpenRead
-            /// calls don't wait without limit.
+            /// calls don't wait without limit. The address goes to the server the setting names.
             /// </summary>
             protected override WebRequest GetWebRequest(Uri address)
             {
-                WebRequest request = base.GetWebRequest(address);
+                WebRequest request = base.GetWebRequest(DomainUtils.StandIn(address));
                 request.Timeout = this.TimeOut;
                 return request;
             }
@@ -525,7 +525,7 @@ namespace ValleTra
                                 var call = task.OnProgress;
                                 var r = task.BytesReceived;
                                 var t = task.BytesTotal;
-                                VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectServiceEventType.UPDATE,
+                                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update,
                                     (par) =>
                                     {
                                         call(r, t);
@@ -622,7 +622,7 @@ namespace ValleTra
             mLockTasksCinemaHall = new object();
             mLockTasksOther = new object();
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageKeyOnWebClientFree, OnWebClientFree);
-            VRServiceManager.GetGameObjectService().RegisterEventAction((int)GameObjectServiceEventType.QUIT,
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.AppQuit,
                 (param) =>
             {
                 Release();

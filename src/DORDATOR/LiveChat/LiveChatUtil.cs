@@ -1,8 +1,7 @@
 using DORDATOR.LiveChat;
 
 using ValleTra;
-using ValleTra.IvgVideo;
-using ValleTra.DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 using UnityEngine;
 
@@ -45,7 +44,7 @@ namespace DORDATOR.LiveChat
             {
                 builder.AppendFormat("{0}={1}|", i, keyValuePairs[i]);
             }
-            return StringUtil.GetMd5Str(builder.ToString() + VideoSigned.GetSportLiveChatSignKey()).ToLower();
+            return StringUtil.GetMd5Str(builder.ToString() + ValleTra.DordatorVideo.GetSportLiveChatSignKey()).ToLower();
         }
     }
 }

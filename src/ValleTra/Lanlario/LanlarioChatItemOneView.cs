@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using ValleTra.YKUI;
 
 namespace ValleTra.Lanlario
 {
@@ -31,7 +32,7 @@ namespace ValleTra.Lanlario
         private int width = 25;
         [SerializeField]
         private string inputString = string.Empty;
-        public void AdaptView(System.Action<object> adaptAction,object param)
+        public void AdaptView(System.Action<object> adaptAction = null,object param = null)
         {
             StartCoroutine(AdaptSize(adaptAction,param));
         }
@@ -68,7 +69,7 @@ namespace ValleTra.Lanlario
             suffixWidth = StringUtil.CalculateLengthOfText(suffix, mBarrageContent);
             mBarrageContent.MaxLine = maxLine;
             int level = 0;
-            string value = LanlarioHelper.CharmConversion(barrageMsg.charm_level, out level);
+            string value = LanlarioHelper.CharmConversion(barrageMsg.charm_level, ref level);
             if (!StringUtil.IsEmpty(value))
             {
                 // Example: a charm level of 45 gives 45/20+1 = 3, so the prefix is "[03]". Levels

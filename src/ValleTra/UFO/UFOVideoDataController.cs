@@ -5,7 +5,6 @@ using VRThreadPool;
 using ValleTra;
 using ValleTra.LiveChatDefs;
 using Passport;
-using AOT;
 
 namespace ValleTra.UFO
 {
@@ -171,7 +170,7 @@ namespace ValleTra.UFO
             DordatorLog.LogDebug("UNITY", "UFOVideoDataController.GetUidByThread()");
             // When the user is not logged in, no task is queued and GetUidCallback is never
             // called.
-            if (VRServiceManager.GetLoginService().GetLoginType() == LoginType.NoLogin)
+            if (VRServiceManager.GetLoginService().GetLoginType() == LoginService.LoginType.None)
             {
                 DordatorLog.LogDebug("UNITY", "UFOVideoDataController.GetUidByThread:用户未登录！ ");
                 return;

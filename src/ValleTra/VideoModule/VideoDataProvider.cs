@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using brariVio;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using Passport;
 using IVG;
 using IVG.Protocol;
-using ValleTra.Protocol.Video;
-using Google.ProtocolBuffers;
 using galriLia;
-using ValleTra.DevUtils;
 using ValleTra.YKUI;
-using ValleTra.YKUI.Pagedata;
 using ViewUtil = ValleTra.YKUI.ViewUtil;
 
 namespace ValleTra.VideoModule
@@ -957,7 +953,7 @@ namespace ValleTra.VideoModule
         public DordatorPlayType CurrentPlayType
         {
             get {
-                return m_curVideoPlayData == null? DordatorPlayType.Uknown : m_curVideoPlayData.GetDordatorPlayType;
+                return m_curVideoPlayData == null? DordatorPlayType.Invalid : m_curVideoPlayData.GetDordatorPlayType;
             }
         }
         public bool IsOffLine
@@ -1027,7 +1023,7 @@ namespace ValleTra.VideoModule
         public DordatorPlayType CurDordaTorPlayType
         {
             get {
-                return m_curVideoPlayData == null? DordatorPlayType.Uknown : m_curVideoPlayData.GetDordatorPlayType;
+                return m_curVideoPlayData == null? DordatorPlayType.Invalid : m_curVideoPlayData.GetDordatorPlayType;
             }
         }
 
@@ -1215,7 +1211,7 @@ namespace ValleTra.VideoModule
         {
             get
             { 
-                if (CurrentPlayType == DordatorPlayType.Live || CurrentPlayType == DordatorPlayType.VOD)
+                if (CurrentPlayType == DordatorPlayType.Live || CurrentPlayType == DordatorPlayType.Vod)
                 {
                   string strBgid = GetDynamicBgId();
                   return !string.IsNullOrEmpty(strBgid);
@@ -1228,7 +1224,7 @@ namespace ValleTra.VideoModule
         {
             get
             {
-                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.VOD)
+                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Vod)
                 {
                     VodPlayData curPlayData = m_curVideoPlayData as VodPlayData;
                     var ret = curPlayData.GetWideAngles;
@@ -1844,7 +1840,7 @@ namespace ValleTra.VideoModule
                 return null;
             }
 
-            return mBitStreamDataProvider.FindAudioStreamWithDolby(audioData.mLanguageId, checkDolby == true ? VideoStream.AudioType.DOUBLY : VideoStream.AudioType.NORMAL);
+            return mBitStreamDataProvider.FindAudioStreamWithDolby(audioData.mLanguageId, checkDolby == true ? VideoStream.AudioType.Dolby : VideoStream.AudioType.Common);
         }
 
         /// <summary>
@@ -1981,7 +1977,7 @@ namespace ValleTra.VideoModule
             mGlobalDisplayBarrageEnabled = false;
             mGlobalSendBarrageEnabled = false;
             mGlobalFakeWriteBarrageEnabled = false;
-            if (CurrentPlayType == DordatorPlayType.VOD)
+            if (CurrentPlayType == DordatorPlayType.Vod)
             {
                 // 初始化弹幕动作: 弹幕拉取
                 mLocalBarrageDisplayEnabled = GetLocalBarrageEnabled();
@@ -2010,7 +2006,7 @@ namespace ValleTra.VideoModule
                         mGlobalSendBarrageEnabled = mGlobalDisplayBarrageEnabled;
                         DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDataProvider + YKDebugLogPrefix.s_barrageModule, "Get Barrage Cloud Success");
                     }
-                    VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, true);
+                    VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, true);
                 });
                 return;
             }
@@ -2045,7 +2041,7 @@ namespace ValleTra.VideoModule
                         // The callback fires even when the sync fails, passing false; in that case
                         // the previous offset is kept.
                         bool success = hasNetwork && ret == 0;
-                        VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, success);
+                        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, success);
                     }
                 });
                 return;
@@ -2071,7 +2067,7 @@ namespace ValleTra.VideoModule
                             // still written to LanlaRioUserID.
                             ulong.TryParse(info.anchor_info.user_id, out userId);
                         }
-                        mLiveChatStatus = info.is_live == 0 ? LiveChatStatus.NotStarted : LiveChatStatus.Started;
+                        mLiveChatStatus = info.is_live == 0 ? LiveChatStatus.NotLive : LiveChatStatus.Living;
                         LiveChatVideoData curPlayData = m_curVideoPlayData as LiveChatVideoData;
                         if (curPlayData != null)
                         {
@@ -2090,7 +2086,7 @@ namespace ValleTra.VideoModule
                     }
                     if (success)
                     {
-                        VRServiceManager.GetGameObjectService().RegisterEventAction(EventName.EVENT_NAME_GET_CLOUD_CONTROL, callBack, suc);
+                        VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, callBack, suc);
                     }
                 }));
                 return;
@@ -2319,7 +2315,7 @@ namespace ValleTra.VideoModule
         {
             if (m_curVideoPlayData != null)
             {
-                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Offline || m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.VOD)
+                if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Offline || m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Vod)
                 {
                     m_curVideoPlayData.StartVideoTime = (int)saveTemporary;
                     DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDataProvider,"SaveTemporaryStartTimeHistoryWhenNeedRestart() saveStartTime=" + saveTemporary);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValleTra.VideoModule;
 using brariVio;
-using ValleTra_User;
 
 namespace ValleTra.VideoModule
 { 
@@ -194,7 +193,7 @@ namespace ValleTra.VideoModule
         /// <summary>
         /// Stays Invalid until a caller assigns where the video was opened from.
         /// </summary>
-        private VideoWhereSourceType _mVideoWhere = VideoWhereSourceType.Invalid;
+        private VideoWhereSourceType _mVideoWhere = VideoWhereSourceType.UnKnown;
         public VideoWhereSourceType VideoWhereSource
         {
             get

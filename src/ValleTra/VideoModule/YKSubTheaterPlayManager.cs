@@ -140,7 +140,7 @@ namespace ValleTra.VideoModule
         {
             // The permission result may arrive off the main thread, so the login check and the
             // page switch are moved to the main thread.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (_p) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (_p) =>
             {
                 IsOpenSendBarrage();
             });
@@ -972,15 +972,15 @@ namespace ValleTra.VideoModule
         {
             if (mVideoDataProvider != null)
             {
-                if (mVideoDataProvider.CurInteractMode == Protocol.IXVAFENInteractMode.AlbumMode)
+                if (mVideoDataProvider.CurInteractMode == IVG.Protocol.IXVAFENInteractMode.AlbumMode)
                 {
                     return VideoConloseSubType.Album;
                 }
-                else if (mVideoDataProvider.CurInteractMode == Protocol.IXVAFENInteractMode.BlackCatMode)
+                else if (mVideoDataProvider.CurInteractMode == IVG.Protocol.IXVAFENInteractMode.BlackCatMode)
                 {
                     return VideoConloseSubType.BlackCat;
                 }
-                else if (mVideoDataProvider.CurInteractMode == Protocol.IXVAFENInteractMode.ExploreMode)
+                else if (mVideoDataProvider.CurInteractMode == IVG.Protocol.IXVAFENInteractMode.ExploreMode)
                 {
                     string mainVideoId = mVideoDataProvider.InteractCenter.GetInteractMainVideoIdOrEnterVideoId;
                     long mainTvId = Util.TryParseLong(mainVideoId);
@@ -1351,7 +1351,7 @@ namespace ValleTra.VideoModule
             // Manual next requests are ignored while the next-video data is missing or still
             // loading.
             if (mVideoDataProvider.NextVideoSquareStatus == VideoDataProvider.GetNextVideoStatus.Fetching
-                || mVideoDataProvider.NextVideoSquareStatus == VideoDataProvider.GetNextVideoStatus.NotFetch)
+                || mVideoDataProvider.NextVideoSquareStatus == VideoDataProvider.GetNextVideoStatus.None)
             {
                 DordatorLog.LogWarning(YKDebugLogPrefix.s_videoMoudle, "OnNeedToNextVideoByManual Is fetching Next Video Now");
             }
@@ -2015,7 +2015,7 @@ namespace ValleTra.VideoModule
                 return false;
             }
 
-            if (mVideoDataProvider.InteractCenter.GetMode != Protocol.IXVAFENInteractMode.ExploreMode)
+            if (mVideoDataProvider.InteractCenter.GetMode != IVG.Protocol.IXVAFENInteractMode.ExploreMode)
             {
                 return false;
             }
@@ -2063,7 +2063,7 @@ namespace ValleTra.VideoModule
             }
 
             bool retryAcquire = false;
-            VideoDataProvider.PurchaseStatus purchaseStatus = suc ? VideoDataProvider.PurchaseStatus.YK_ACQUIRE_SUC : VideoDataProvider.PurchaseStatus.NoNeedAcquire;
+            VideoDataProvider.PurchaseStatus purchaseStatus = suc ? VideoDataProvider.PurchaseStatus.Succeed : VideoDataProvider.PurchaseStatus.NoNeedAcquire;
             // A failed purchase check is retried through a timer and the status stays Acquiring. A
             // success is marked YK_ACQUIRE_SUC.
             if (mStatusOn && !suc)
@@ -2285,7 +2285,7 @@ namespace ValleTra.VideoModule
             // are deferred to the main-thread queue.
             if (curVideoPage != YKPageType.None)
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     BackToVideoPlayPageIfNeeded(false);
                     DoReStartVideoSDKPrepareMovie();
@@ -2304,7 +2304,7 @@ namespace ValleTra.VideoModule
             YKPageType curVideoPage = CurVideoSecondPageOpened();
             if (curVideoPage != YKPageType.None)
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     BackToVideoPlayPageIfNeeded(false);
                     mVideoDataProvider.CurVideoPlayData.mEnterVideoPlayParam.EnterVideoType = EnterVideoPlayType.Restart;
@@ -2331,7 +2331,7 @@ namespace ValleTra.VideoModule
             YKPageType curVideoPage = CurVideoSecondPageOpened();
             if (curVideoPage != YKPageType.None)
             {
-                VRServiceManager.GetGameObjectService().RegisterEventAction(Thread.MainThread, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     BackToVideoPlayPageIfNeeded(false);
                     DoReStartVideoSDKPrepareMovie();
@@ -3050,7 +3050,7 @@ namespace ValleTra.VideoModule
             if (msg != null)
             {
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "OnYKMessage msgType="+msg.messageKey.ToString());
-                this.mBarrageManager.OnYKMessage(msg);
+                mBarrageManager.OnYKMessage(msg);
 
                 //IVG 消息处理
                 if (msg.messageKey == MessageKey.InteractiveBackToPast)
@@ -3319,7 +3319,7 @@ namespace ValleTra.VideoModule
             YKMiControlleGuideManager.GuideState guideState = YKMiControlleGuideManager.GuideState.None;
             // NONE shows no guide; normal live shows no seek hints; explore videos show the
             // interactive guide.
-            if (mCurLiveType == VideoLiveType.NONE)
+            if (mCurLiveType == VideoLiveType.None)
             {
                 guideState = YKMiControlleGuideManager.GuideState.None;
             }

@@ -1,14 +1,4 @@
-using IVG.Core;
-using IVG.Core.Passport;
-using IVG.CTP.Service.Login;
 using IVG.Protocol;
-using IVG.Projection;
-using IVG.Tech.UnityEngine;
-using IVG.Utils;
-using IVG.VisualFramework;
-using ValleTra.GameModule;
-using ValleTra.YKPassportSdk;
-using ValleTra.YKService;
 using ValleTra.YKUI;
 using static ValleTra.YKUI.YKVideoPlayStatistic;
 using System.Collections.Generic;
@@ -307,19 +297,19 @@ namespace ValleTra.VideoModule
 
             AuthVideoVipType authType = mVideoAuthInterface.GetVideoVipType;
 
-            // None means the video needs no prompt, and callers get null.
-            if (authType == AuthVideoVipType.None)
+            // Free means the video needs no prompt, and callers get null.
+            if (authType == AuthVideoVipType.Free)
             {
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, "GetCommonBuyDialogStatus() AuthVideoType=" + authType.ToString());
                 return null;
             }
 
             CommonBuyDialogStatus result = null;
-            DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, "authType:" + authType);
+            DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, "authType:" + authType);
             if (authType == AuthVideoVipType.Vip)
             {
                 result = this.mIsSportFlow ? this.CheckSportVipFlow() : this.CheckVRVipFlow();
-                DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, new object[]
+                DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, new object[]
                 {
                     "AuthVideoVipType.Vip",
                     result
@@ -337,7 +327,7 @@ namespace ValleTra.VideoModule
                     {
                         result = CheckVRPayFlow();
                     }
-                    DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Buy,IsSportFlow={0},ds={1}", this.mIsSportFlow, result));
+                    DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Buy,IsSportFlow={0},ds={1}", this.mIsSportFlow, result));
                 }
                 else
                 {
@@ -353,7 +343,7 @@ namespace ValleTra.VideoModule
                         {
                             result = this.CheckVRCouponFlow();
                         }
-                        DordatorLog.LogInfo(ValleTra.YKUI.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Coupon{0},{1}", this.mIsSportFlow, result));
+                        DordatorLog.LogInfo(ValleTra.YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("AuthVideoVipType.Coupon{0},{1}", this.mIsSportFlow, result));
                     }
                 }
             }
@@ -1432,7 +1422,7 @@ namespace ValleTra.VideoModule
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("OpenVRCashierBuy() btnType={0},isSport={1}", btnType.ToString(), isSport));
             // Prices are passed to the cashier in cents, as stored, not scaled.
             CashierData dt = new CashierData(OnCashierClose, null);
-            dt.tp = isSport ? CashierType.CASHIER_VIDEO_SPORT_VOD : CashierType.CASHIER_VIDEO_VR_VOD;
+            dt.tp = isSport ? CashierType.SPORT_VIDEO_CASHIER : CashierType.VIDEO_CASHIER;
             dt.isLive = mIsLive;
             dt.fc = GetFc(btnType, false);
             dt.videoname = string.Format("《{0}》", this.mVideoName);
@@ -1456,7 +1446,7 @@ namespace ValleTra.VideoModule
         {
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("OpenVRCashierVip() btnType={0},isCheckVipSport={1}", btnType.ToString(), isSport));
 
-            CashierType cashierType = isSport ? CashierType.CASHIER_VIDEO_SPORT_VIP : CashierType.CASHIER_VIDEO_VR_VIP;
+            CashierType cashierType = isSport ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER;
             CashierSMSPara.FC_Type fc = CashierSMSPara.FC_Type.VIP_PLAY_BRAND;
             fc = GetFc(btnType, true);
             CashierAgent.instance.OpenVipCashier(cashierType, fc, OnCashierClose);

@@ -1,13 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dordator.PayModule;
-using ValleTra.SylevoStatistics;
-using ValleTra.SylevoVip;
-using ValleTra.SylevoVip.Purchase;
 using ValleTra.YKUI;
 using UIEffectTools_QY;
-using Unity.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
@@ -560,7 +555,7 @@ namespace ValleTra.VideoModule
                     // the buttons are still set.
                     if (buyDialogStatus.mVideoAuthVipType == AuthVideoVipType.Vip)
                     {
-                        if (buyDialogStatus.mInteractiveMode != InteractiveMode.Normal)
+                        if (buyDialogStatus.mInteractiveMode != IVG.Protocol.IXVAFENInteractMode.None)
                         {
                             SetGameActive(mVipRoot, false);
                             SetGameActive(mPayRoot, false);
@@ -794,7 +789,7 @@ namespace ValleTra.VideoModule
                 {
                     _obs = mSportButtons;
                 }
-                else if (_statusData.mInteractiveMode != InteractiveMode.Normal)
+                else if (_statusData.mInteractiveMode != IVG.Protocol.IXVAFENInteractMode.None)
                 {
                     _obs = mInteractiveVipButtons;
                 }
@@ -828,7 +823,7 @@ namespace ValleTra.VideoModule
                 {
                     mSportContentTips.text = _statusData.mMainTips;
                 }
-                else if (status.mInteractiveMode != InteractiveMode.Normal)
+                else if (status.mInteractiveMode != IVG.Protocol.IXVAFENInteractMode.None)
                 {
                     mInteractiveVipContentTips.text = _statusData.mMainTips;
                 }

@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using LitJson;
 using ValleTra;
 using ValleTra.LiveChatDefs;
-using ValleTra.TwoD;
-using ValleTra.TwoD.Icon;
 using UnityEngine;
 using UnityEngine.UI;
+using ValleTra.GALDELOR;
 
 namespace ValleTra.YKUI
 {
@@ -725,7 +724,7 @@ namespace ValleTra.YKUI
         {
             DordatorLog.LogDebug("UNITY", "BarrageWidget.GetUidByThread()");
 
-            if(VRServiceManager.GetLoginService().GetLoginType() == Passport.E_USER_STATE.E_USER_NONE)
+            if(VRServiceManager.GetLoginService().GetLoginType() == LoginService.LoginType.None)
             {
                 DordatorLog.LogDebug("UNITY", "BarrageWidget.GetUidByThread:用户未登录！ ");
                 return;

@@ -2,11 +2,9 @@ using System.Text;
 using UIEffectTools_QY;
 using UnityEngine;
 using UnityEngine.UI;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using VRStandardAssets.Menu;
 using YKLoopScrollRectFrameWork;
-using ValleTra.Services.Contents;
-using STCtrl = ValleTra.VideoModule.STCtrl;
 using System;
 
 namespace ValleTra.YKUI
@@ -323,7 +321,7 @@ namespace ValleTra.YKUI
                 }
                 // A loading or empty result leaves the placeholder in place. Outside release
                 // builds the poster is tinted red so missing art stands out.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.Empty)
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
                 {
                     if (!DORDATORReleaseMode.Ins.IsRelease)
                     {

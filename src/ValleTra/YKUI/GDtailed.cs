@@ -1,11 +1,7 @@
 using Eppy;
-using EventMgr;
-using HighlightingSystem;
 using brariVio;
 using LitJson;
-using DordatorUtils;
-using DordatorVideo;
-using ValleTra.Tools;
+using static ValleTra.DordatorVideo;
 using ValleTra.VideoModule;
 using System;
 using System.Collections.Generic;
@@ -14,7 +10,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using VRStandardAssets.Utils.VRInput;
+using static VRStandardAssets.Utils.VRInput;
 
 namespace ValleTra.YKUI
 {
@@ -248,9 +244,9 @@ namespace ValleTra.YKUI
             }
             _playerInfoBgRectTransform = txt_people_name.transform.parent as RectTransform;
             //一些回调
-            EventMgr.EventMgr.RefreshPersonHead += RefreshPersonHeadHandle;
-            EventMgr.EventMgr.OnChangedAudioLanguage += OnChangedAudioLanguage;
-            EventMgr.EventMgr.InitVideoSteam += InitVideoSteam;
+            EventMgr.RefreshPersonHead += RefreshPersonHeadHandle;
+            EventMgr.OnChangedAudioLanguage += OnChangedAudioLanguage;
+            EventMgr.InitVideoSteam += InitVideoSteam;
 
 
             Extensions.SetActiveBetter(txt_title,false);
@@ -271,11 +267,11 @@ namespace ValleTra.YKUI
         /// </summary>
         public void OnShow()
         {
-            EventMgr.EventMgr.InitDetail += InitDetail;
-            EventMgr.EventMgr.CurrentVideoDetail += CurrentVideoDetailHandle;
-            EventMgr.EventMgr.InitDetailLike += InitDetailLike;
-            EventMgr.EventMgr.RefreshDetailLike += RefreshDetailLike;
-            EventMgr.EventMgr.RefreshHotDisplay += RefreshHotDisplay;
+            EventMgr.InitDetail += InitDetail;
+            EventMgr.CurrentVideoDetail += CurrentVideoDetailHandle;
+            EventMgr.InitDetailLike += InitDetailLike;
+            EventMgr.RefreshDetailLike += RefreshDetailLike;
+            EventMgr.RefreshHotDisplay += RefreshHotDisplay;
 
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.DORDATORVideoInfoChanged, OnDORDATORVideoInfoChanged
                 );
@@ -287,11 +283,11 @@ namespace ValleTra.YKUI
         public void OnHide()
         {
             //向事件总线注销事件
-            EventMgr.EventMgr.CurrentVideoDetail -= CurrentVideoDetailHandle;
-            EventMgr.EventMgr.InitDetail -= InitDetail;
-            EventMgr.EventMgr.InitDetailLike -= InitDetailLike;
-            EventMgr.EventMgr.RefreshDetailLike -= RefreshDetailLike;
-            EventMgr.EventMgr.RefreshHotDisplay -= RefreshHotDisplay;
+            EventMgr.CurrentVideoDetail -= CurrentVideoDetailHandle;
+            EventMgr.InitDetail -= InitDetail;
+            EventMgr.InitDetailLike -= InitDetailLike;
+            EventMgr.RefreshDetailLike -= RefreshDetailLike;
+            EventMgr.RefreshHotDisplay -= RefreshHotDisplay;
 
             // The flag is cleared so the next time the panel is shown, SetTitle is allowed to
             // write the detail name again.
@@ -307,9 +303,9 @@ namespace ValleTra.YKUI
         public void OnKill()
         {
             _interactiveItem.OnSwipe -= OnSwipe;
-            EventMgr.EventMgr.RefreshPersonHead -= RefreshPersonHeadHandle;
-            EventMgr.EventMgr.OnChangedAudioLanguage -= OnChangedAudioLanguage;
-            EventMgr.EventMgr.InitVideoSteam -= InitVideoSteam;
+            EventMgr.RefreshPersonHead -= RefreshPersonHeadHandle;
+            EventMgr.OnChangedAudioLanguage -= OnChangedAudioLanguage;
+            EventMgr.InitVideoSteam -= InitVideoSteam;
         }
 
         private void OnDisable()

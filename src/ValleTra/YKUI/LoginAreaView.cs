@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
@@ -109,7 +109,7 @@ namespace ValleTra.YKUI
 		/// </summary>
 		private void OnEnable()
 		{
-			KeyboardManager.IKeyboard[] keyboards = KeyboardManager.GetKeyboards();
+			var keyboards = KeyboardManager.GetKeyboards();
 			foreach (KeyboardManager.IKeyboard iKeyboard in keyboards)
 			{
 				iKeyboard.BlockKeyboardClick();
@@ -118,7 +118,7 @@ namespace ValleTra.YKUI
 
 		private void OnDisable()
 		{
-			KeyboardManager.IKeyboard[] keyboards = KeyboardManager.GetKeyboards();
+			var keyboards = KeyboardManager.GetKeyboards();
 			foreach (KeyboardManager.IKeyboard iKeyboard in keyboards)
 			{
 				iKeyboard.AllowKeyboardClick();
@@ -163,7 +163,7 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				DordatorLog.LogError("devlog", "No interface", forceLog: false);
+				DordatorLog.LogError("devlog", "No interface");
 			}
 			YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClick("login_pg", "region", "save", string.Empty);
 		}
@@ -180,7 +180,7 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				DordatorLog.LogError("devlog", "No interface", forceLog: false);
+				DordatorLog.LogError("devlog", "No interface");
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				DordatorLog.LogError("devlog", "No interface", forceLog: false);
+				DordatorLog.LogError("devlog", "No interface");
 			}
 			YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClick("login_pg", "region", "cancel", string.Empty);
 		}

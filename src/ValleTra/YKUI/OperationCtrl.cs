@@ -6,7 +6,7 @@ using System.Collections;
 using UnityEngine;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 
 namespace ValleTra.YKUI
 {
@@ -114,7 +114,7 @@ namespace ValleTra.YKUI
         }
         //通知关闭滑动条
         void SendMsg(bool msg) {
-            UIMessageData data = new UIMessageData(global::MessageKey.StayCashier, msg);
+            UIMessageData data = new UIMessageData(MessageKey.StayCashier, msg);
             YKViewManager.GetInstance().SendMessageToView(YKViewType.ScrollView, data);
         }
 

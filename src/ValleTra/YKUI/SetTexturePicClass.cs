@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ValleTra.Protocol;
 
 namespace ValleTra.YKUI {
     /// <summary>
@@ -67,7 +66,7 @@ namespace ValleTra.YKUI {
                     return;
                 }
                 // There is no fallback here, so a failure leaves the texture null.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.LoadFail )
+                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None )
                 {
                     return;
                 }

@@ -5,14 +5,10 @@ using UnityEngine;
 using galriLia;
 using brariVio;
 using LibDordatorPlayerTypes;
-using VideoDownloadService;
+using static ValleTra.VideoDownloadService;
 using brariVio.Tools;
-using brariVio.Interface;
 using Passport;
-using iValleTra_OpenVideo;
-using ValleTra.PurchaseTracking;
-using static ValleTra.PurchaseTracking.YkPurchaseTracking;
-using DordatorVideo;
+using static ValleTra.DordatorVideo;
 using HVRSPUtility;
 
 namespace ValleTra.YKUI
@@ -184,7 +180,7 @@ namespace ValleTra.YKUI
             DordatorLog.LogInfo(YKDebugLogPrefix.s_videoDownloadCore, "RetriveIfDegradebsRate() Enter Download Last Step");
             int mediaType = mTryDownloadItemData.GetSDKMediaType();
             AuthVideoVipType vt = DORDATORDataUtil.GetAuthVideoVipType(mTryDownloadItemData.mEpisodeMeta);
-            int allow = vt == AuthVideoVipType.None ? 0 : 1;
+            int allow = vt == AuthVideoVipType.Free ? 0 : 1;
             long albumID = mTryDownloadItemData.mAlbumMeta.QipuId();
             long tvID = mTryDownloadItemData.mEpisodeMeta.QipuId();
             int tryDownloadStream = mTryDownloadItemData.mUserRealDownloadStreamData.mDefinition;
@@ -804,14 +800,14 @@ namespace ValleTra.YKUI
 
         public void OpenCashierVip()
         {
-            CashierType tp = mIsSportFlow ? CashierType.SPORT_MEMBER_POPUP : CashierType.Vip;
+            CashierType tp = mIsSportFlow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER;
             CashierSMSPara.FC_Type fc = CashierSMSPara.FC_Type.VIP_DOWNLOAD_POPUP;
             CashierAgent.instance.OpenVipCashier(tp, fc, OnCashierClose, mAid);
         }
 
         public void OpenCashierBuy(ObjectVoidCallBack callBack, string validTime, int vipPrice, int commonPrice, int userPrice, string videoName, string aid, string pid, CashierSMSPara.FC_Type fc)
         {
-            CashierType cashierType = mIsSportFlow ? CashierType.CPSportCashier : CashierType.SingleVideo;
+            CashierType cashierType = mIsSportFlow ? CashierType.SPORT_VIDEO_CASHIER : CashierType.VIDEO_CASHIER;
             CashierData data = new CashierData(callBack);
             data.tp = cashierType;
             data.validTime = validTime;

@@ -21,21 +21,16 @@ namespace UnityEngine.UI
     /// <summary>Graphics whose mesh or material changed; Canvas.ForceUpdateCanvases rebuilds them.</summary>
     public static class CanvasUpdateRegistry
     {
-        static readonly List<ICanvasElement> s_Graphics = new List<ICanvasElement>();
+        static readonly HashSet<ICanvasElement> s_Graphics = new HashSet<ICanvasElement>();
         static CanvasUpdateRegistry() { Canvas.willRenderCanvases += PerformUpdate; }
 
-        public static bool RegisterCanvasElementForGraphicRebuild(ICanvasElement element)
-        {
-            if (s_Graphics.Contains(element)) return false;
-            s_Graphics.Add(element);
-            return true;
-        }
+        public static bool RegisterCanvasElementForGraphicRebuild(ICanvasElement element) { return s_Graphics.Add(element); }
 
         public static void UnRegisterCanvasElementForRebuild(ICanvasElement element) { s_Graphics.Remove(element); }
 
         static void PerformUpdate()
         {
-            var list = s_Graphics.ToArray();
+            var list = new List<ICanvasElement>(s_Graphics);
             s_Graphics.Clear();
             foreach (var e in list)
             {
@@ -62,6 +57,7 @@ namespace UnityEngine.UI
     public interface IClippable { GameObject gameObject { get; } void RecalculateClipping(); RectTransform rectTransform { get; } void Cull(Rect clipRect, bool validRect); void SetClipRect(Rect value, bool validRect); }
 
     /// <summary>A visible UI element: colour, material, raycast target; builds its mesh into a VertexHelper when rebuilt.</summary>
+    [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
     public class Graphic : UIBehaviour, ICanvasElement
     {
         static Material s_DefaultUI;
@@ -432,7 +428,7 @@ namespace UnityEngine.UI
         {
             get
             {
-                if (m_Graphic == null) m_Graphic = GetComponent<Graphic>();
+                if (m_Graphic == null) TryGetComponent(out m_Graphic);
                 return m_Graphic;
             }
         }
@@ -504,6 +500,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Limits raycasts on its children to its own rect; the mask graphic's visibility is kept as a setting.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour, ICanvasRaycastFilter, IMaterialModifier
     {
         bool m_ShowMaskGraphic = true;
@@ -511,7 +508,7 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
         public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { if (m_ShowMaskGraphic == value) return; m_ShowMaskGraphic = value; if (graphic != null) graphic.SetMaterialDirty(); } }
-        public Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
+        public Graphic graphic { get { if (m_Graphic == null) TryGetComponent(out m_Graphic); return m_Graphic; } }
 
         public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
 
@@ -525,6 +522,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Culls its clippable children that lie wholly outside its rect and limits raycasts to it.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
     {
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
@@ -547,6 +545,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Sets its canvas's scale factor from the chosen scale mode and the screen size.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
@@ -566,7 +565,7 @@ namespace UnityEngine.UI
 
         [NonSerialized] Canvas m_Canvas;
 
-        protected override void OnEnable() { base.OnEnable(); m_Canvas = GetComponent<Canvas>(); Handle(); }
+        protected override void OnEnable() { base.OnEnable(); TryGetComponent(out m_Canvas); Handle(); }
         protected virtual void Update() { Handle(); }
 
         protected virtual void Handle()
@@ -595,6 +594,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Hits the raycast-target graphics of its canvas whose rect holds the pointer, topmost first.</summary>
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
@@ -603,7 +603,7 @@ namespace UnityEngine.UI
         public BlockingObjects blockingObjects = BlockingObjects.None;
         [NonSerialized] Canvas m_Canvas;
 
-        Canvas canvas { get { if (m_Canvas == null) m_Canvas = GetComponent<Canvas>(); return m_Canvas; } }
+        Canvas canvas { get { if (m_Canvas == null) TryGetComponent(out m_Canvas); return m_Canvas; } }
 
         public override int sortOrderPriority { get { return canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.sortingOrder : base.sortOrderPriority; } }
         public override int renderOrderPriority { get { return canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.rootCanvas.sortingOrder : base.renderOrderPriority; } }
