@@ -27,8 +27,8 @@ namespace UnityEngine
 
         public static bool operator ==(Object x, Object y)
         {
-            bool xNull = !IsAlive(x), yNull = !IsAlive(y);
-            if (xNull || yNull) return xNull && yNull;
+            if (ReferenceEquals(y, null)) return !IsAlive(x);
+            if (ReferenceEquals(x, null)) return !IsAlive(y);
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) => !(x == y);
