@@ -112,6 +112,7 @@ namespace UnityEngine
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             UpdateActive();
+            foreach (var b in gameObject.GetComponentsInChildren<MonoBehaviour>()) Messages.Send(b, "OnTransformParentChanged", null);
         }
         public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
 
