@@ -59,7 +59,7 @@ namespace UnityEngine
             else m_Components.Add(c);
         }
 
-        // Called on a freshly built object or hierarchy (AddComponent, Instantiate): awakes what is active.
+        // Called on a freshly copied hierarchy (Instantiate): awakes what is active.
         internal void ActivateNew()
         {
             var p = transform.parent;
@@ -151,7 +151,7 @@ namespace UnityEngine
                 foreach (var go in s_All.ToArray())
                 {
                     if (go.m_Destroyed || go.transform.parent != null || go.name != rootName) continue;
-                    var t = slash < 0 ? go.transform : go.transform.Find(path.Substring(slash + 1));
+                    var t = slash < 0 ? go.transform : go.transform.Find(path.Substring(slash + 1), false);
                     if (t != null && t.gameObject.m_ActiveInHierarchy) return t.gameObject;
                 }
                 return null;

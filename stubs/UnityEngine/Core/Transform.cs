@@ -127,14 +127,15 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public Transform Find(string n)
+        public Transform Find(string n) => Find(n, gameObject.m_Placeholder);
+        internal Transform Find(string n, bool makePlaceholders)
         {
             var t = this;
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                if (next == null) return gameObject.m_Placeholder ? PlaceholderObjects.MakePath(this, n) : null;
+                if (next == null) return makePlaceholders ? PlaceholderObjects.MakePath(this, n) : null;
                 t = next;
             }
             return t;
