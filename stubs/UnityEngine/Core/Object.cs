@@ -52,8 +52,10 @@ namespace UnityEngine
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
             if (srcGo == null)
             {
-                var copy = (Object)original.MemberwiseClone();
-                copy.m_InstanceID = ++s_NextId;
+                // An asset with a copy constructor (Material) copies itself; others copy their fields.
+                var copyCtor = original.GetType().GetConstructor(new[] { original.GetType() });
+                var copy = copyCtor != null ? (Object)copyCtor.Invoke(new object[] { original }) : (Object)original.MemberwiseClone();
+                if (copyCtor == null) copy.m_InstanceID = ++s_NextId;
                 copy.m_Name = original.m_Name + "(Clone)";
                 return copy;
             }
