@@ -100,6 +100,7 @@ namespace UnityEngine
             Input.ResetState();
             PlayerPrefs.Reload();
             Resources.Forget();
+            SceneManagement.SceneManager.Reset();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Physics.aimTarget = null;
             Rigidbody.s_Bodies.Clear();

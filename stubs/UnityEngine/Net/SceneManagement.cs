@@ -91,12 +91,15 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(new Scene { m_Handle = handle });
         }
 
-        /// <summary>Forgets every scene (EngineLoop.Reset).</summary>
+        /// <summary>Forgets every scene and listener (EngineLoop.Reset).</summary>
         internal static void Reset()
         {
             s_Names.Clear();
             s_Loaded.Clear();
             s_Active = 0;
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
         }
 
         /// <summary>A scene load or unload that takes effect on the next frame.</summary>

@@ -10,7 +10,7 @@ namespace UnityEngine.Video
 
     public sealed class VideoClip : Object
     {
-        public double length { get; set; }
+        public double length { get; internal set; }
     }
 
     /// <summary>
