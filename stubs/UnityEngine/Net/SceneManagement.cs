@@ -15,14 +15,16 @@ namespace UnityEngine.SceneManagement
     }
 
     /// <summary>
-    /// Keeps the list of loaded scenes (names only: no scene content is written). The first scene loaded or
-    /// created becomes the active one. Loads finish on the next frame (async) or at once (LoadScene).
+    /// Keeps the list of loaded scenes (names only: no scene content is written). As in a player, the launch
+    /// scene is loaded and active from the start; here it has an empty name. Loads finish on the next frame
+    /// (async) or at once (LoadScene).
     /// </summary>
     public static class SceneManager
     {
         static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
         static readonly List<int> s_Loaded = new List<int>();
-        static int s_Active, s_NextHandle;
+        static int s_NextHandle;
+        static int s_Active = CreateScene("").m_Handle;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
@@ -45,13 +47,12 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        /// <summary>An empty scene of that name (the host makes the launch scene this way).</summary>
+        /// <summary>An empty scene of that name, loaded beside the others.</summary>
         public static Scene CreateScene(string sceneName)
         {
             var scene = new Scene { m_Handle = ++s_NextHandle };
             s_Names[scene.m_Handle] = sceneName;
             s_Loaded.Add(scene.m_Handle);
-            if (s_Active == 0) SetActiveScene(scene);
             return scene;
         }
 
@@ -91,12 +92,12 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(new Scene { m_Handle = handle });
         }
 
-        /// <summary>Forgets every scene and listener (EngineLoop.Reset).</summary>
+        /// <summary>Back to the launch scene alone, with no listeners (EngineLoop.Reset).</summary>
         internal static void Reset()
         {
             s_Names.Clear();
             s_Loaded.Clear();
-            s_Active = 0;
+            s_Active = CreateScene("").m_Handle;
             sceneLoaded = null;
             sceneUnloaded = null;
             activeSceneChanged = null;
