@@ -473,7 +473,7 @@ namespace ValleTra
                         d.Add(kvp.Key, kvp.Value);
                     }
                 }
-                KeyValuePair<string, string>[] gets = DORDATOR.Interactive.InteractiveUtil.GetInteractivePairs;
+                Dictionary<string, string> gets = DORDATOR.Interactive.InteractiveUtil.GetInteractivePairs;
                 foreach (KeyValuePair<string, string> kvp in gets)
                 {
                     d.Add(kvp.Key, kvp.Value);
