@@ -42,7 +42,7 @@ namespace ValleTra.YKUI
         {
             if (roomId != showDetailsCtrl.MLanlarioRequest.RoomId)
             {
-                DordatorMediaSDK.VR.Sub.DordatorLog.LogInfo("UNITY","roomid changed");
+                DordatorLog.LogInfo("UNITY","roomid changed");
                 // The model queue and the on-screen bubbles are both cleared, so messages from the
                 // old room neither linger nor show up later.
                 showDetailsCtrl.LanlarioModel.ClearMsgList();
