@@ -555,7 +555,7 @@ namespace IVG
                     videoProgress = dontShowEndMenuTime;
                     mVideoInterface.Pause();
                     VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.DORDATORVideoInfoChanged, new EppyTuple<brariVio.VideoInfoStatus, object>(brariVio.VideoInfoStatus.ProgressChange, videoProgress));
-                    YKPage ykpage = YKPageManager.GetInstance().GetYKPage<YKVideoPlayPage>(YKPageType.YKVideoPlayPage);
+                    IYKPage ykpage = YKPageManager.GetInstance().GetYKPage<YKVideoPlayPage>(YKPageType.YKVideoPlayPage);
                     ykpage.SendMessageToCacheView(new UIMessageData(MessageKey.ShowConsole, null));
                 }
             }
@@ -585,7 +585,7 @@ namespace IVG
             mDuration = duration;
             OnStartInteractiveStatus(albumid, tvid, url, startposition);
             UIMessageData msg = new UIMessageData(MessageKey.InterctiveVideoStarted, null);
-            YKPage ypage = YKPageManager.GetInstance().GetYKPage<YKVideoPlayPage>(YKPageType.YKVideoPlayPage);
+            IYKPage ypage = YKPageManager.GetInstance().GetYKPage<YKVideoPlayPage>(YKPageType.YKVideoPlayPage);
             ypage.SendMessageToCacheView(msg);
             mStatusData.mWaitForSeek = false;
             // On the first start there is no status chain, so one is created directly. A restart
