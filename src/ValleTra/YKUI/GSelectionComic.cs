@@ -192,7 +192,7 @@ namespace ValleTra.YKUI
 
         private void CurrentVideoDetail(long qipuId, int videoType)
         {
-            if (videoType != (int) PlayCategoryType.FEIGEJU_TYPE)
+            if (videoType != (int) YKVideoPlayPageData.Comic)
                 return;
 
             // The playing episode's order drives which level-1 and level-2 tabs start selected
@@ -201,13 +201,13 @@ namespace ValleTra.YKUI
 
             // The tabs are built in GetFirstEpisode after this request completes, because
             // SetTabLevel1ItemsData needs FirstEpisodeSquare.
-            _pageData.PrepareFirstEpisode((int) PlayCategoryType.FEIGEJU_TYPE);
+            _pageData.PrepareFirstEpisode((int) YKVideoPlayPageData.Comic);
         }
 
 
         private void GetFirstEpisode(long qipuId, int videoType)
         {
-            if (videoType != (int) PlayCategoryType.FEIGEJU_TYPE)
+            if (videoType != (int) YKVideoPlayPageData.Comic)
                 return;
 
             // RefreshScrollPos runs after SetLevel1 because it reads which tab roots are active.
@@ -238,7 +238,7 @@ namespace ValleTra.YKUI
             m_level1_root.SetActiveBetter(false);
             m_level2_root.SetActiveBetter(false);
 
-            pageData.PrepareCurrentVideoDetailData((int) PlayCategoryType.FEIGEJU_TYPE);
+            pageData.PrepareCurrentVideoDetailData((int) YKVideoPlayPageData.Comic);
         }
 
         private void RefreshComic(long qipuId, int pageNo, int PageSize)
