@@ -188,7 +188,7 @@ public class InteractionProblemView : YKBaseView
             // The template is switched on only while it is copied so the clone starts active, then
             // switched off again.
             _view._questionTitle.CacheGameObject.SetActive(true);
-            GameObject go = Instantiate(_view._questionTitle.CacheGameObject);
+            GameObject go = UnityEngine.Object.Instantiate(_view._questionTitle.CacheGameObject);
             result = go.GetComponent<InteractionProblemOptionTitle>();
             _titleList.Add(result);
             _view._questionTitle.CacheGameObject.SetActive(false);
@@ -220,7 +220,7 @@ public class InteractionProblemView : YKBaseView
         else
         {
             _view._optionItem.CacheGameObject.SetActive(true);
-            GameObject go = Instantiate(_view._optionItem.CacheGameObject);
+            GameObject go = UnityEngine.Object.Instantiate(_view._optionItem.CacheGameObject);
             result = go.GetComponent<InteractionProblemOptionItem>();
             _view._optionItem.CacheGameObject.SetActive(false);
             optionList.Add(result);

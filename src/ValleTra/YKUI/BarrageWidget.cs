@@ -148,7 +148,7 @@ namespace ValleTra.YKUI
             {
                 for (var i = 0; i < 3; i++)
                 {
-                    Destroy((GameObject)mViewer.OriginList[i]);
+                    UnityEngine.Object.Destroy((GameObject)mViewer.OriginList[i]);
                 }
 
                 mViewer.OriginList.RemoveRange(0, 3);
@@ -228,7 +228,7 @@ namespace ValleTra.YKUI
                         var text = (GameObject)mBarrageCacheList[i];
                         if (text != null)
                         {
-                            DestroyImmediate(text);
+                            UnityEngine.Object.DestroyImmediate(text);
                         }
                     }
                     // Remove(i) takes the boxed int as a value to find, not as an index, so cache
@@ -249,12 +249,12 @@ namespace ValleTra.YKUI
                         if (obj.Text != null)
                         {
                             obj.Text.SetActive(false);
-                            DestroyImmediate(obj.Text);
+                            UnityEngine.Object.DestroyImmediate(obj.Text);
                         }
                         if (obj.Image != null)
                         {
                             obj.Image.SetActive(false);
-                            DestroyImmediate(obj.Image);
+                            UnityEngine.Object.DestroyImmediate(obj.Image);
                         }
                     }
                 }
@@ -282,7 +282,7 @@ namespace ValleTra.YKUI
                 if (mViewer.OriginList != null && mViewer.OriginList.Count > 0)
                 {
                     var origin = (GameObject)mViewer.OriginList[0];
-                    GameObject text = (GameObject)Instantiate(origin,
+                    GameObject text = (GameObject)UnityEngine.Object.Instantiate(origin,
                         origin.transform.position, origin.transform.rotation);
                     text.transform.SetParent(mViewer.Layout.transform);
                     mBarrageCacheList.Add(text);
@@ -403,7 +403,7 @@ namespace ValleTra.YKUI
                     {
                         if (msg.uid.ToString() == mUid)
                         {
-                            imageObject = (GameObject)Instantiate(mViewer.FrameImage, mViewer.FrameImage.transform.position, mViewer.FrameImage.transform.rotation);
+                            imageObject = (GameObject)UnityEngine.Object.Instantiate(mViewer.FrameImage, mViewer.FrameImage.transform.position, mViewer.FrameImage.transform.rotation);
                             imageObject.transform.SetParent(mViewer.Layout.transform);
 
                             // Frame width is the scaled text width plus half the padded height,
@@ -632,14 +632,14 @@ namespace ValleTra.YKUI
 
             if (obj.Image != null)
             {
-                Destroy(obj.Image);
+                UnityEngine.Object.Destroy(obj.Image);
             }
 
             // Texts moved to the tracking root are destroyed instead of returned to the pool;
             // StartTrackingCamera creates new clones to fill the pool back up.
             if (obj.Text.transform.parent == mViewer.Layout.transform.parent.parent)
             {
-                Destroy(obj.Text);
+                UnityEngine.Object.Destroy(obj.Text);
             } else
             {
                 mBarrageCacheList.Add(obj.Text);
@@ -700,7 +700,7 @@ namespace ValleTra.YKUI
                         if (mViewer.OriginList != null && mViewer.OriginList.Count > 0)
                         {
                             var origin = (GameObject)mViewer.OriginList[0];
-                            GameObject text = (GameObject)Instantiate(origin,
+                            GameObject text = (GameObject)UnityEngine.Object.Instantiate(origin,
                                 origin.transform.position, origin.transform.rotation);
                             text.transform.SetParent(mViewer.Layout.transform);
                             mBarrageCacheList.Add(text);
