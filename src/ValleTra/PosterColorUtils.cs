@@ -1,6 +1,5 @@
 using System;
 using static ValleTra.DordatorVideo;
-using PosterMark;
 using UnityEngine;
 
 namespace ValleTra

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PosterMark;
 using static ValleTra.DordatorVideo;
 
 namespace ValleTra

@@ -1,7 +1,6 @@
 using System;
 using static ValleTra.DordatorVideo;
 using UnityEngine;
-using PosterMark;
 
 namespace ValleTra
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using HVR_SDK_DEFINE;
 using HVR;
-using HV;
 using System.Text;
 
 namespace ValleTra.VideoModule

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
 using static ValleTra.YKUI.YK_LoginWork;
-using YK_Server;
 
 namespace ValleTra.YKUI
 {
