@@ -106,7 +106,7 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 	private void DORDATORVideoScreenChanged(object msg)
 	{
 		YKVideoPlayPageData ykvideoPlayPageData = YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData;
-		VideoModule.Video2DScreenSizeData video2DScreenScreenWidthAndHeightAndPosition = ykvideoPlayPageData.GetVideo2DScreenScreenWidthAndHeightAndPosition;
+		ValleTra.VideoModule.Video2DScreenSizeData video2DScreenScreenWidthAndHeightAndPosition = ykvideoPlayPageData.GetVideo2DScreenScreenWidthAndHeightAndPosition;
 		this._screenSize.Set(video2DScreenScreenWidthAndHeightAndPosition.bottom.x, video2DScreenScreenWidthAndHeightAndPosition.bottom.y, this.SubtitleRoot.position.z);
 		this.SubtitleRoot.position = this._screenSize;
 		this._sizeDelta.Set(video2DScreenScreenWidthAndHeightAndPosition.width, this.Canvas1RectTransform.sizeDelta.y);

@@ -2020,7 +2020,7 @@ namespace ValleTra.VideoModule
                 return false;
             }
 
-            if (mVideoDataProvider.InteractCenter.GetSubInteractType != IVGSubInteractMode.Idle)
+            if (mVideoDataProvider.InteractCenter.GetSubInteractType != IVG.Protocol.IXVAFENInteractSubType.Normal)
             {
                 return false;
             }
