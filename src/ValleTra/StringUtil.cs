@@ -40,7 +40,7 @@ namespace ValleTra
         /// <summary>
         /// True when the string holds something other than white space.
         /// </summary>
-        public static bool IsValid(string str)
+        public static bool IsValid(this string str)
         {
             return !string.IsNullOrWhiteSpace(str);
         }
