@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace ValleTra
 {
-    using DataProxy;
     using static ValleTra.DordatorVideo;
 
     /// <summary>
