@@ -11,7 +11,7 @@ namespace UnityEngine
 
         internal static void Write(LogType type, string message, string stackTrace)
         {
-            Console.Out.WriteLine((type == LogType.Log ? "" : type + ": ") + message);
+            Console.Out.WriteLine((type == LogType.Log ? "" : type + ": ") + message + (type == LogType.Exception ? "\n" + stackTrace : ""));
             Application.RaiseLog(message, stackTrace ?? "", type);
         }
         static string Text(object message) => message == null ? "Null" : message.ToString();
@@ -29,10 +29,7 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message), null); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public static class StackTraceUtility
