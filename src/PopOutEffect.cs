@@ -62,8 +62,8 @@ public class PopOutEffect : MonoBehaviour
         for (float time = 0f; time < Duration; time += Time.deltaTime)
         {
             float t = time / Duration;
-            transform.localScale = Vector3.Lerp(fromScale, scale, t);
-            transform.localRotation = Quaternion.Slerp(fromRotation, rotation, t);
+            transform.localScale = fromScale + (scale - fromScale) * t;
+            transform.localRotation = Quaternion.Lerp(fromRotation, rotation, t);
             yield return null;
         }
         transform.localScale = scale;
