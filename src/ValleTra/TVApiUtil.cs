@@ -185,7 +185,7 @@ namespace ValleTra
         // 全景体验判断，全景还需要考虑3D，暂无延伸框类型
         public static bool IsPanorama(VideoType videoType)
         {
-            // Depends on enum order: every VideoType declared after VideoType2D counts as
+            // Depends on enum order: every VideoType declared after Normal counts as
             // panorama.
             return (videoType > VideoType.Normal);
         }
