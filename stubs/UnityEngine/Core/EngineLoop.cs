@@ -108,6 +108,13 @@ namespace UnityEngine
 
         internal static void RequestQuit() => s_QuitRequested = true;
 
+        // For a single-mode scene load: destroys every root object not kept by DontDestroyOnLoad.
+        internal static void DestroySceneObjects()
+        {
+            foreach (var go in GameObject.s_All.ToArray())
+                if (go.transform.parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
+        }
+
         internal static void Register(Behaviour b) { if (b is MonoBehaviour mb) s_Behaviours.Add(mb); }
         internal static void Track(AsyncOperation op) { lock (s_Operations) s_Operations.Add(op); }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_All = new List<GameObject>();
         internal readonly List<Component> m_Components = new List<Component>();
-        internal bool m_ActiveSelf = true, m_ActiveInHierarchy, m_Placeholder, m_Asset;
+        internal bool m_ActiveSelf = true, m_ActiveInHierarchy, m_DontDestroyOnLoad, m_Placeholder, m_Asset;
         internal int m_PlaceholderDepth;
         Transform m_Transform;
 

@@ -84,8 +84,11 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineLoop.DestroyNow(obj);
-        // Scene loads here destroy no objects, so every object already outlives them.
-        public static void DontDestroyOnLoad(Object target) { }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
+        }
 
         // Find
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
