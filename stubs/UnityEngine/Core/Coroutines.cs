@@ -133,8 +133,8 @@ namespace UnityEngine
                 case null: return !endOfFrame;
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.time >= m_WaitUntilTime;
-                case Coroutine c: return c.m_Done;
-                case AsyncOperation op: return op.isDone;
+                case Coroutine c: return !endOfFrame && c.m_Done;
+                case AsyncOperation op: return !endOfFrame && op.isDone;
                 default: return !endOfFrame;
             }
         }
@@ -159,8 +159,7 @@ namespace UnityEngine
                 var y = top.Current;
                 if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
                 if (y is WaitForSeconds w) m_WaitUntilTime = Time.time + w.m_Seconds;
-                if (y is YieldInstruction || y == null) m_Wait = y;
-                else m_Wait = null;
+                m_Wait = y as YieldInstruction;
                 return;
             }
             Stop();
