@@ -104,7 +104,6 @@ namespace UnityEngine
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Physics.aimTarget = null;
             Rigidbody.s_Bodies.Clear();
-            SceneManagement.SceneManager.Reset();
         }
 
         internal static void RequestQuit() => s_QuitRequested = true;
