@@ -30,7 +30,7 @@ namespace brariVio
             switch (playerSerciceType)
             {
                 case PlayerServiceType.Dordator:
-                    return new DordatorCppPlayerService(playerSerciceType);
+                    return Application.isEditor ? (PlayerService)new EditorPlayerService() : new DordatorCppPlayerService(playerSerciceType);
                 default:
                     return null;
             }
