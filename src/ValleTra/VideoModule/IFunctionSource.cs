@@ -13,6 +13,25 @@ namespace ValleTra.VideoModule
 	}
 
 	/// <summary>
+	/// The live-show console's sources: its manager is handed to each controller as one of these.
+	/// </summary>
+	public interface ILanlaRioChangeSource : IFunctionSource
+	{
+	}
+
+	public interface ILanlaRioTaskeSource : IFunctionSource
+	{
+	}
+
+	public interface ILanlaRioVoiceSource : IFunctionSource
+	{
+	}
+
+	public interface ILanlaRioDisplaytSource : IFunctionSource
+	{
+	}
+
+	/// <summary>
 	/// Every source below extends IFunctionSource, so each can be passed to
 	/// IFunctionController.BindSource.
 	/// </summary>
