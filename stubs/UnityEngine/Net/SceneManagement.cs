@@ -48,7 +48,7 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>An empty scene of that name, loaded beside the others.</summary>
-        public static Scene CreateScene(string sceneName)
+        static Scene CreateScene(string sceneName)
         {
             var scene = new Scene { m_Handle = ++s_NextHandle };
             s_Names[scene.m_Handle] = sceneName;

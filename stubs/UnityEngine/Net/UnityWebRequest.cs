@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            m_Result = WebFetch.Start(m_Url, m_Method, uploadHandler?.data, m_Headers, timeout, m_Abort.Token);
+            m_Result = WebFetch.Start(m_Url, m_Method, uploadHandler?.m_Data, m_Headers, timeout, m_Abort.Token);
             return new UnityWebRequestAsyncOperation(this);
         }
 
@@ -48,7 +48,6 @@ namespace UnityEngine.Networking
             return true;
         }
 
-        public bool isDone => Poll();
         public bool isNetworkError => Poll() && m_Result.networkError;
         public bool isHttpError => Poll() && !m_Result.networkError && m_Result.code >= 400;
         public string error => Poll() ? m_Result.error : null;
@@ -61,24 +60,22 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; }
+        readonly UnityWebRequest m_Request;
 
         internal UnityWebRequestAsyncOperation(UnityWebRequest request)
         {
-            webRequest = request;
+            m_Request = request;
         }
 
         protected internal override void Poll()
         {
-            if (webRequest.Poll()) Complete();
+            if (m_Request.Poll()) Complete();
         }
     }
 
-    public class UploadHandler : IDisposable
+    public class UploadHandler
     {
         internal byte[] m_Data;
-        public byte[] data => m_Data;
-        public void Dispose() { }
     }
 
     public sealed class UploadHandlerRaw : UploadHandler
@@ -89,13 +86,12 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         byte[] m_Data;
         public byte[] data => m_Data;
         public string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
         internal virtual void Receive(byte[] bytes) => m_Data = bytes;
-        public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
@@ -113,7 +109,7 @@ namespace UnityEngine.Networking
             m_Texture = bytes.Length > 0 && tex.LoadImage(bytes) ? tex : null;
         }
 
-        public static Texture2D GetContent(UnityWebRequest www) => (www.isDone ? www.downloadHandler as DownloadHandlerTexture : null)?.m_Texture;
+        public static Texture2D GetContent(UnityWebRequest www) => (www.Poll() ? www.downloadHandler as DownloadHandlerTexture : null)?.m_Texture;
     }
 
     public static class UnityWebRequestTexture

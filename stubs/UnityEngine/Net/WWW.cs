@@ -43,7 +43,6 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        public bool isDone => m_Result.done;
         public override bool keepWaiting => !m_Result.done;
 
         public string error
