@@ -8,7 +8,6 @@ using static ValleTra.DordatorVideo;
 using static ValleTra.DordatorVideo.PsDynamic;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
-using HVR;
 using LitJson;
 using Newtonsoft.Json;
 using ValleTra.ClientAsset;

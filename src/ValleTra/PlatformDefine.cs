@@ -1,4 +1,3 @@
-using YKBase;
 using UnityEngine;
 
 namespace ValleTra

@@ -3,7 +3,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using HVRCORE;
-using YKBase;
 using System.Collections.Generic;
 using System.Collections;
 

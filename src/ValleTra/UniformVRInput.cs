@@ -2,8 +2,6 @@
 
 using UnityEngine;
 using HVRCORE;
-using YKBase.VR;
-using YKBase;
 #endregion
 
 namespace ValleTra

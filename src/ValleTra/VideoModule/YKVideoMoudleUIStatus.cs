@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using HVR_SDK_DEFINE;
-using HVR;
 using HV;
 using System.Text;
 
