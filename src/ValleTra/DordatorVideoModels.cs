@@ -463,30 +463,6 @@ namespace ValleTra
         }
 
         [Serializable]
-        public class RequestCustomRecommendInfoProto
-        {
-            public string code;
-            public RequestBaseCustomRecommendInfo recommend;
-            public RequestBaseCustomRecommendInfo relatives;
-            public RequestBaseCustomRecommendInfo playList;
-            public RequestBaseCustomRecommendInfo superCategory;
-            public Dictionary<int, RequestBaseCustomRecommendInfo> dict;
-        }
-
-        [Serializable]
-        public class RequestBaseCustomRecommendInfo
-        {
-            public string name;
-            public string area;
-            public string bkt;
-            public string eventId;
-            public int Index;
-            public NextSquareType SquareType;
-            public PsPingback Pingback;
-            public List<RecommendBriefInfo> data;
-        }
-
-        [Serializable]
         public class RecommendBriefInfo : PlaylistBriefInfo
         {
             public long mainQpId;

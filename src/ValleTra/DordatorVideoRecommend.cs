@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+
+namespace ValleTra
+{
+    public partial class DordatorVideo
+    {
+        public class RequestCustomRecommend : ProtocolRequest<RequestCustomRecommendInfoProto>
+        {
+            public RequestCustomRecommend(long qpId, string playListId)
+            {
+                _url = DomainUtils.VrServerUrl + "/ivr/recommend/" + qpId;
+                _payload = string.Format("playListId={0}", playListId);
+            }
+        }
+
+        [Serializable]
+        public class RequestCustomRecommendInfoProto
+        {
+            public string code;
+            public RequestBaseCustomRecommendInfo recommend;
+            public RequestBaseCustomRecommendInfo relatives;
+            public RequestBaseCustomRecommendInfo playList;
+            public RequestBaseCustomRecommendInfo superCategory;
+            public Dictionary<int, RequestBaseCustomRecommendInfo> dict;
+        }
+
+        [Serializable]
+        public class RequestBaseCustomRecommendInfo
+        {
+            public string name;
+            public string area;
+            public string bkt;
+            public string eventId;
+            public int Index;
+            public NextSquareType SquareType;
+            public PsPingback Pingback;
+            public List<RecommendBriefInfo> data;
+        }
+    }
+}
