@@ -96,8 +96,12 @@ namespace UnityEngine
             s_Behaviours.Clear(); s_Coroutines.Clear(); s_Operations.Clear(); s_Invokes.Clear(); s_Delayed.Clear(); s_EndOfFrame.Clear();
             s_QuitRequested = false; HasQuit = false;
             Time.ResetClock();
+            Application.s_MainThread = -1;
             Input.ResetState();
             PlayerPrefs.Reload();
+            Resources.Forget();
+            SceneManagement.SceneManager.Reset();
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Physics.aimTarget = null;
             Rigidbody.s_Bodies.Clear();
         }
