@@ -1,6 +1,9 @@
 using System;
 using UnityEngine;
+<<<<<<< HEAD
 using HV;
+=======
+>>>>>>> sdk
 using System.Text;
 
 namespace ValleTra.VideoModule
