@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-<<<<<<< HEAD
-using HV;
-=======
->>>>>>> sdk
 using System.Text;
 
 namespace ValleTra.VideoModule
