@@ -933,7 +933,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
 
     public void PrepareSendSmsForOpenVrVip(uint token, string fc, System.Action<uint, int> callback)
     {
-        ValleTra.VRServiceManager.GetLoginService().GetPassportUser().PrepareSendSmsForOpenVrVip(token, CashierSMSPara.GetFC(this._cashierData.fc), delegate (uint pToken, int pRet)
+        ValleTra.VRServiceManager.GetLoginService().GetPassportUser().PrepareSendSmsForOpenVrVip(token, fc, delegate (uint pToken, int pRet)
         {
             // The send-rate guard is consulted only after the server accepted the request. A
             // refused send shows a toast and never calls the callback, so the caller's UI gets no
@@ -990,7 +990,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
 
     public void PrepareSendSmsForDiamondVip(uint token, string fc, System.Action<uint, int> callback)
     {
-        ValleTra.VRServiceManager.GetLoginService().GetPassportUser().PrepareSendSmsForDiamondVip(token, CashierSMSPara.GetFC(this._cashierData.fc), delegate (uint pToken, int pRet)
+        ValleTra.VRServiceManager.GetLoginService().GetPassportUser().PrepareSendSmsForDiamondVip(token, fc, delegate (uint pToken, int pRet)
         {
             if (pToken == token && pRet == 0)
             {

@@ -300,9 +300,16 @@ public partial class ProxyServer : MonoBehaviour
 
     private void RemoveNavPageCache(int pageId)
     {
-        if (_dictNavPsCard.ContainsKey(pageId))
+        PsPage page = GetNavPage(pageId);
+        List<CardItem> cards = page == null ? null : page.GetCardItemList();
+        if (cards == null)
+            return;
+        foreach (CardItem cardItem in cards)
         {
-            _dictNavPsCard[pageId].ClearSquares();
+            if (_dictNavPsCard.ContainsKey(cardItem.cardID))
+            {
+                _dictNavPsCard[cardItem.cardID].ClearSquares();
+            }
         }
     }
 

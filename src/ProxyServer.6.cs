@@ -765,9 +765,8 @@ public partial class ProxyServer : MonoBehaviour
 
         int ret = 0;
         int total;
-        // Order restarts at 1 even when paging resumes, so orders written after resuming are
-        // numbered relative to that page and not to the whole series.
-        int order = 1;
+        // Orders count from the first episode of the series, also when paging resumes.
+        int order = (pageNo - 1) * pageSize + 1;
         int result = 0;
         // The loop ends when the target is found, when a page is empty or fails, or when the page
         // end passes the total.

@@ -390,7 +390,9 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
                 int ret = Meta2HotDisplay(meta, ref display, ref count);
                 if (ret == (int)ValleTra.API_RESULT.SUCCESS)
                 {
-                    return new EppyTuple<int, PsHotDisplay>(ret, new PsHotDisplay(display, count));
+                    PsHotDisplay metaDisplay = new PsHotDisplay(display, count);
+                    SaveHotDisplayToCache(qpId, albumId, metaDisplay);
+                    return new EppyTuple<int, PsHotDisplay>(ret, metaDisplay);
                 }
             }
         }
@@ -402,7 +404,9 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
                 int ret = Meta2HotDisplay(meta, ref display, ref count);
                 if (ret == (int)ValleTra.API_RESULT.SUCCESS)
                 {
-                    return new EppyTuple<int, PsHotDisplay>(ret, new PsHotDisplay(display, count));
+                    PsHotDisplay metaDisplay = new PsHotDisplay(display, count);
+                    SaveHotDisplayToCache(qpId, albumId, metaDisplay);
+                    return new EppyTuple<int, PsHotDisplay>(ret, metaDisplay);
                 }
             }
         }
@@ -631,7 +635,7 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
             qipuId = historySquare.QipuId();
             playTime = historySquare.PlayTimeMs();
             LOG($"RequestPlayable: find in history, albumId={albumId}, qpId={qipuId}, playTime={playTime}");
-            return new PsPlayable(qipuId, albumId, playTime, topicId, isTopic);
+            return new PsPlayable(qipuId, albumId, playTime, topicId);
         }
 
         // #####step3: 请求专辑的游玩地址
@@ -696,7 +700,7 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
 
         // Reached also for plain video ids that are neither topic nor album and have no history;
         // playTime stays -1 and albumId stays 0 in that case.
-        return new PsPlayable(qipuId, albumId, playTime, topicId, isTopic);
+        return new PsPlayable(qipuId, albumId, playTime, topicId);
     }
 
     #endregion

@@ -8,7 +8,6 @@ using static ValleTra.DordatorVideo;
 using static ValleTra.DordatorVideo.PsDynamic;
 using ICSharpCode.SharpZipLib.Zip;
 using VRThreadPool;
-using HVR;
 using LitJson;
 using Newtonsoft.Json;
 using ValleTra.ClientAsset;
@@ -162,7 +161,7 @@ public partial class ProxyServer : MonoBehaviour
 		if (StringUtil.IsEmpty(area) || entityIds == null || entityIds.Length == 0)
         {
             LOGError("RequestBiFeedback: invalidate params, " + logStr);
-            callback(token, 1);
+            callback?.Invoke(token, 1);
             return;
         }
 

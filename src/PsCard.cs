@@ -48,7 +48,7 @@ public class PsCard
 
         // Only cards of the BOTH data-source type get a card-level pingback; others keep whatever
         // Pingback they had.
-        if (item.dataSourceType == (int)ValleTra.DataSourceType.SQUARE_DATA_SOURCE_TYPE_BOTH)
+        if (item.dataSourceType == (int)ValleTra.DataSourceType.BI)
         {
             ParsePingback(item);
         }

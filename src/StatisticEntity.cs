@@ -83,7 +83,7 @@ public class StatisticEntity : IComparable<StatisticEntity>
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             if (pu.IsVRVip() && pu.GetVRVipStatus() == EnumVipStatus.Valid)
             {
-                sb.Append((int)PUType.VR_VIP);
+                sb.Append((int)EnumVipType.VRVip);
             }
             if (pu.IsSportNormalVip() && pu.GetSportNormalVipStatus() == EnumVipStatus.Valid)
             {
@@ -91,7 +91,7 @@ public class StatisticEntity : IComparable<StatisticEntity>
                 {
                     sb.Append(",");
                 }
-                sb.Append((int)PUType.SPORT_VIP);
+                sb.Append((int)EnumVipType.SportNormalVip);
             }
             if (pu.IsSportSuperVip() && pu.GetSportSuperVipStatus() == EnumVipStatus.Valid)
             {
@@ -99,7 +99,7 @@ public class StatisticEntity : IComparable<StatisticEntity>
                 {
                     sb.Append(",");
                 }
-                sb.Append((int)PUType.SPORT_SUPER_VIP);
+                sb.Append((int)EnumVipType.SportSuperVip);
             }
             // Base membership is added without a validity check, unlike the other three.
             if (pu.IsBaseVip())
@@ -112,13 +112,13 @@ public class StatisticEntity : IComparable<StatisticEntity>
             }
             if (sb.Length == 0)
             {
-                sb.Append((int)PUType.NON_VIP);
+                sb.Append((int)EnumVipType.NotVip);
             }
             hu = sb.ToString();
         }
         else
         {
-            hu = ((int)PUType.NON_VIP).ToString();
+            hu = ((int)EnumVipType.NotVip).ToString();
         }
         return hu;
     }
@@ -343,8 +343,7 @@ class PerformanceStatisticEntity : StatisticEntity
     {
         AddProperties("ec", errorCode.ToString());
         AddProperties("excptnnm", errorTitle);
-        // errers repeats the title; the errorCodeContent argument is not stored.
-        AddProperties("errers", errorTitle);
+        AddProperties("errers", errorCodeContent);
         AddProperties("perfor", performance);
         AddProperties("tm_perfor", tm_performance);
     }

@@ -35,7 +35,8 @@ public enum ECashierStep
 
     SMS_CANCEL,                 //短信取消
     CANCEL_WITH_CONFIRM,        //收银台取消确认框
-    CANCEL_ROAD_TO_H5           //点击取消之后的前往H5的框
+    CANCEL_ROAD_TO_H5,          //点击取消之后的前往H5的框
+    VIP_PAID_RENEW
 }
 
 public enum CashierType

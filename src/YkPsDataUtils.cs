@@ -235,13 +235,13 @@ public class YkPsDataUtils
 
 	public static bool IsCartoon(SquareInterface square)
 	{
-		return square.AlbumSourceType() == AlbumSourceType.ALBUM_SOURCE_TYPE_NORMAL && square.ChnId() == 4 && IsZhuanJi(square);
+		return square.AlbumSourceType() == AlbumSourceType.ALBUM_SOURCE_TYPE_EPISODE && square.ChnId() == 4 && IsZhuanJi(square);
 	}
 
 	public static bool IsTvSets(SquareInterface square)
 	{
 		// ChnId 4 goes to IsCartoon, so the two checks never both hold.
-		return square.AlbumSourceType() == AlbumSourceType.ALBUM_SOURCE_TYPE_NORMAL && square.ChnId() != 4 && square.ChnId() != 0 && IsZhuanJi(square);
+		return square.AlbumSourceType() == AlbumSourceType.ALBUM_SOURCE_TYPE_EPISODE && square.ChnId() != 4 && square.ChnId() != 0 && IsZhuanJi(square);
 	}
 
 	public static bool IsLive(SquareInterface square)

@@ -123,13 +123,13 @@ namespace ValleTra
             public int isInteractive;
             public int interactionType;
             public int albumSourceType;
-            public int episodesNum;
+            public string episodesNum;
             public int len;
             public int panoType;
             public int tvCount;
             public int tvsets;
             public int videoType;
-            public long entityID;
+            public int entityID;
             public LiveInfo liveInfo;
             public VrVipBriefInfo vrVip;
             public SportEpisodeInfo episode;
@@ -195,7 +195,7 @@ namespace ValleTra
             public int _3dtype;
             public int albumSourceType;
             public int chnId;
-            public int episodesNum;
+            public string episodesNum;
             public int interactionType;
             public int is3D;
             public int isDolby;
@@ -248,7 +248,7 @@ namespace ValleTra
         [Serializable]
         public class EntranceGroupItem
         {
-            public long entityID;
+            public int entityID;
             public string name;
             public string pic;
         }
@@ -378,8 +378,8 @@ namespace ValleTra
         [Serializable]
         public class VrSuperIdCategory
         {
-            public List<string> diffSeason;
-            public List<string> diffDub;
+            public List<long> diffSeason;
+            public List<long> diffDub;
         }
 
         [Serializable]
@@ -504,7 +504,7 @@ namespace ValleTra
             public string bucket;
             public string area;
             public string eventId;
-            public List<RecommendBriefInfo> data;
+            public List<ContentsCardItem> data;
         }
 
         [Serializable]
@@ -609,6 +609,10 @@ namespace ValleTra
         {
             public long id;
             public string videoName;
+            public long albumId;
+            public string videoImageUrl;
+            public int videoPlayTime;
+            public long addtime;
         }
 
         [Serializable]
