@@ -1,6 +1,6 @@
 /// <summary>
-/// Who asks the cloud control: the video and the statistics page, block and source page sent with
-/// the request. default(CloudParam) means "no cloud control".
+/// What a cloud-control request is asked for: the video, the page and block it is shown in, and
+/// the page it came from. The default value means no cloud control is asked.
 /// </summary>
 public struct CloudParam
 {

@@ -1,20 +1,37 @@
-using static ValleTra.DordatorVideo;
+using ValleTra;
 
 /// <summary>
-/// The cloud-control switches for one business (barrage, heat display).
+/// The feature switches of a cloud-control reply.
 /// </summary>
 public class PsCloudControl
 {
-    private readonly CloudControlData _data;
+    private readonly DordatorVideo.CloudControlData _data;
 
-    public PsCloudControl(CloudControlData data)
+    public PsCloudControl(DordatorVideo.CloudControlData data)
     {
         _data = data;
     }
 
-    /// <summary>"1" shows the play count, "2" the heat; anything else shows neither.</summary>
-    public string VvHeatEnable() => _data.VvHeatEnable;
-    public bool ContentDisplayEnable() => _data.contentDisplayEnable;
-    public bool InputBoxEnable() => _data.inputBoxEnable;
-    public bool FakeWriteEnable() => _data.fakeWriteEnable;
+    /// <summary>
+    /// "1" shows the play count, "2" the heat.
+    /// </summary>
+    public string VvHeatEnable()
+    {
+        return _data.VvHeatEnable;
+    }
+
+    public bool ContentDisplayEnable()
+    {
+        return _data.contentDisplayEnable;
+    }
+
+    public bool InputBoxEnable()
+    {
+        return _data.inputBoxEnable;
+    }
+
+    public bool FakeWriteEnable()
+    {
+        return _data.fakeWriteEnable;
+    }
 }

@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The pingback values a recommended item carries (bucket, area, event, theme and the item's own
-/// id, rank, source, channel and VIP flag), handed on to the statistics it shows up in.
+/// The statistics a card or an item carries from the server, handed on with its show and click
+/// records: the card's bucket, area, event and theme, and the item's id, rank, source, channel
+/// and vip flag.
 /// </summary>
-[Serializable]
 public class PsPingback
 {
     public string Bucket { get; set; }
@@ -19,48 +18,64 @@ public class PsPingback
     public string Vip { get; set; }
 
     /// <summary>
-    /// The value under one of the per-item statistics keys (r_rank, r_aidlist, r_cid, r_isVip,
-    /// r_source); empty for any other key.
+    /// The value under one of the per-item keys the show statistics join (r_rank, r_aidlist,
+    /// r_cid, r_isVip, r_source); empty when the key is unknown or the value unset.
     /// </summary>
     public string GetValue(string key)
     {
+        string value;
         switch (key)
         {
-            case "r_rank": return Rank;
-            case "r_aidlist": return QpId;
-            case "r_cid": return ChannelId;
-            case "r_isVip": return Vip;
-            case "r_source": return Source;
-            default: return string.Empty;
+            case "r_rank": value = Rank; break;
+            case "r_aidlist": value = QpId; break;
+            case "r_cid": value = ChannelId; break;
+            case "r_isVip": value = Vip; break;
+            case "r_source": value = Source; break;
+            default: ToBabelDict().TryGetValue(key, out value); break;
         }
+        return value ?? string.Empty;
     }
 
-    /// <summary>The block-level values of a shown block (no per-item keys).</summary>
-    public Dictionary<string, string> ToT21Dict()
-    {
-        return new Dictionary<string, string>
-        {
-            { "bkt", Bucket ?? string.Empty },
-            { "r_area", Area ?? string.Empty },
-            { "e", EventId ?? string.Empty },
-        };
-    }
-
-    /// <summary>The values of a click on one item.</summary>
-    public Dictionary<string, string> ToT20Dict()
-    {
-        Dictionary<string, string> dict = ToT21Dict();
-        dict.Add("r_rank", Rank ?? string.Empty);
-        dict.Add("r_source", Source ?? string.Empty);
-        dict.Add("r", QpId ?? string.Empty);
-        return dict;
-    }
-
+    /// <summary>
+    /// Every value that is set.
+    /// </summary>
     public Dictionary<string, string> ToBabelDict()
     {
-        Dictionary<string, string> dict = ToT20Dict();
-        dict.Add("r_themeid", ThemeId ?? string.Empty);
-        dict.Add("c1", ChannelId ?? string.Empty);
+        Dictionary<string, string> dict = ToT21Dict();
+        Add(dict, "r", QpId);
+        Add(dict, "rank", Rank);
+        Add(dict, "source", Source);
+        Add(dict, "c1", ChannelId);
+        Add(dict, "vip", Vip);
         return dict;
+    }
+
+    /// <summary>
+    /// The values of a click on an item.
+    /// </summary>
+    public Dictionary<string, string> ToT20Dict()
+    {
+        return ToBabelDict();
+    }
+
+    /// <summary>
+    /// The card's values, for a card shown.
+    /// </summary>
+    public Dictionary<string, string> ToT21Dict()
+    {
+        Dictionary<string, string> dict = new Dictionary<string, string>();
+        Add(dict, "bkt", Bucket);
+        Add(dict, "area", Area);
+        Add(dict, "e", EventId);
+        Add(dict, "theme", ThemeId);
+        return dict;
+    }
+
+    private static void Add(Dictionary<string, string> dict, string key, string value)
+    {
+        if (!string.IsNullOrEmpty(value))
+        {
+            dict[key] = value;
+        }
     }
 }
