@@ -364,7 +364,8 @@ public partial class ProxyServer:MonoBehaviour
         VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI,
                 (object param)=> {
                     // A null item list with empty set to 1 sends the clear-all form of the delete
-                    // request.
+                    // request; the local copy is emptied too.
+                    _historyStorage.Delete(null);
                     RequestDeleteHistoryRecord history = QueryRequestDeleteHistory(null, 1);
                     int ret = history.Request();
                     return ret;
@@ -421,6 +422,7 @@ public partial class ProxyServer:MonoBehaviour
     private object QueryDeleteHistory(object param)
     {
         List<HistoryDeleteItem> historyDeleteItems = (List<HistoryDeleteItem>)param;
+        _historyStorage.Delete(historyDeleteItems.ConvertAll(item => item.rid));
         RequestDeleteHistoryRecord history = QueryRequestDeleteHistory(historyDeleteItems);
         int ret = history.Request();
         return ret;
