@@ -23,6 +23,12 @@ namespace ValleTra
             public string eventId;
         }
 
+        /// <summary>The VIP rights reply parses through JsonUtility, which needs this mark.</summary>
+        [Serializable]
+        public partial class DynamicqVipRights
+        {
+        }
+
         [Serializable]
         public class UpDownQudbItem
         {

@@ -236,7 +236,7 @@ namespace ValleTra
                 _post = true;
                 _payload = string.Format("authCookie={0}&deviceId={1}&agentType={2}&version={3}&ua={4}&records={5}&empty={6}&ckuid={7}",
                     Escape(authCookie), Escape(deviceId), agentType, appVersion, Escape(ua),
-                    Escape(LitJson.JsonMapper.ToJson(items)), empty, Escape(ckuid));
+                    items == null ? string.Empty : Escape(LitJson.JsonMapper.ToJson(items)), empty, Escape(ckuid));
             }
         }
         public class RequestChPhone : ProtocolRequest<ChPhone>
