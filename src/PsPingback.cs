@@ -18,12 +18,22 @@ public class PsPingback
     public string Vip { get; set; }
 
     /// <summary>
-    /// The value under a statistics key; empty when the key is unknown or the value unset.
+    /// The value under one of the per-item keys the show statistics join (r_rank, r_aidlist,
+    /// r_cid, r_isVip, r_source); empty when the key is unknown or the value unset.
     /// </summary>
     public string GetValue(string key)
     {
         string value;
-        return ToBabelDict().TryGetValue(key, out value) ? value : string.Empty;
+        switch (key)
+        {
+            case "r_rank": value = Rank; break;
+            case "r_aidlist": value = QpId; break;
+            case "r_cid": value = ChannelId; break;
+            case "r_isVip": value = Vip; break;
+            case "r_source": value = Source; break;
+            default: ToBabelDict().TryGetValue(key, out value); break;
+        }
+        return value ?? string.Empty;
     }
 
     /// <summary>
