@@ -58,7 +58,7 @@ public class FastAngSlow : MonoBehaviour
 	{
 		// Local videos keep the indicator at its authored rotation; for other sources it is turned
 		// to follow the camera's yaw.
-		if (ViewUtil.PageData.CurVideoDataProvider.GetManagerType == VideoManagerType.local)
+		if (ViewUtil.PageData.CurVideoDataProvider.GetManagerType == brariVio.SubVideoManagerType.Normal)
 		{
 			transform.localRotation = Quaternion.identity;
 		}

@@ -144,7 +144,8 @@ namespace ValleTra
         DownloadState_STARTED = 1,
         DownloadState_PAUSED = 2,
         DownloadState_COMPLETE = 3,
-        DownloadState_ERROR = 4
+        DownloadState_ERROR = 4,
+        DownloadState_UNAVAILABLE = 5
     }
 
     public interface DynamicPage

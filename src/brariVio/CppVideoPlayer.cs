@@ -100,6 +100,7 @@ namespace brariVio
 			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnStarted), OnStarted);
 			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnPaused), OnPaused);
 			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnStopped), OnStopped);
+			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnReleased), OnReleased);
 			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnCompleted), OnCompleted);
 			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnError), OnError);
 			ValleTra.VRServiceManager.GetMessageService().UnregisterMessageReceiver(getMessageKey (NativeMessageKeyOnBufferStart), OnBufferStart);

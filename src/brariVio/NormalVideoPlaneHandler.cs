@@ -356,7 +356,7 @@ public class NormalVideoPlaneHandler : DordatorVideoPlaneBaseHandler
     {
         DordatorLog.LogInfo(DebugPrefix.s_videoPlaneHandler, string.Format("OnStarted() sliceType={0},3dType={1},renderType={2}", spliceType, video3DType, renderType));
 
-        if (renderType == VideoRenderType.SingleMode)
+        if (renderType == VideoRenderType.Normal)
         {
             if (video3DType == Video3DType.Horizontal || video3DType == Video3DType.Verticle)
             {

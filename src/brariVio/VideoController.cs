@@ -1590,11 +1590,9 @@ namespace brariVio
 
 
                     }
-                    else if (mPrepareInfo.GetPlayType() == DordatorPlayType.Offline
+                    else if (mPrepareInfo.GetPlayType() == DordatorPlayType.Vod
                         && mPrepareInfo != null)
                     {
-                        // Reads startPosition through the cast to PrepareInfo, so this branch
-                        // needs the stored info to be a PrepareInfo.
                         PrepareInfo prepareInfo = mPrepareInfo as PrepareInfo;
                         ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("CheckPreviewProgress vod startPosition={0}, previewDuration={1}",
                             prepareInfo.startPosition, mPreviewDuration));

@@ -109,15 +109,12 @@ namespace ValleTra.VideoModule
                         // Hidden before InitVideoPlaneHandler runs, so nothing renders while the
                         // handler builds its planes.
                         SetActiveTarget(m_normal2dPlane, false);
-                        // This runs before the null check below, so a prefab lacking
-                        // NormalVideoPlaneHandler throws here and the AddComponent fallback is
-                        // never reached.
-                        videoPlaneHandler.InitVideoPlaneHandler();
                         if (videoPlaneHandler == null)
                         {
                             videoPlaneHandler =  m_normal2dPlane.AddComponent<NormalVideoPlaneHandler>();
                             videoPlaneHandler.Reset(null);
                         }
+                        videoPlaneHandler.InitVideoPlaneHandler();
                         // AddNewPlaneType keeps only the first handler per type, so a second
                         // preload of the same plane is ignored while its instance stays in the
                         // scene.

@@ -304,6 +304,7 @@ namespace ValleTra.VideoModule
             mDictTimerConfig.Add(VideoTimerType.RefreshPurchaseInfor, new TimerConfig(new RefreshPurchaseInfoTimer(OnRefreshPurchaseInfoTimer)));
             mDictTimerConfig.Add(VideoTimerType.TryStartLive, new TimerConfig(new TryStartLiveTimer(OnTryStartLiveTimer)));
             mDictTimerConfig.Add(VideoTimerType.TryEndLive, new TimerConfig(new EndLiveTimer(OnEndLiveTimer)));
+            mDictTimerConfig.Add(VideoTimerType.LongBuffTips, new TimerConfig(new LongBuffTipsTimer(OnLongBuffTipsTimer)));
 
             DordatorLog.LogInfo(YKDebugLogPrefix.s_ykVideotimer, "Init Video Timer");
         }
@@ -446,8 +447,7 @@ namespace ValleTra.VideoModule
         }
 
         /// <summary>
-        /// NextVideoTip is left out of the start log. This overload sets the callback and duration
-        /// only.
+        /// NextVideoTip is left out of the start log.
         /// </summary>
         public void StartTimer(VideoTimerType type, System.Action<object> onTimer, object userData, int duration = -1)
         {
@@ -474,6 +474,7 @@ namespace ValleTra.VideoModule
                         DordatorLog.LogWarning(YKDebugLogPrefix.s_ykVideotimer, "Start Time isn't SetDuration Type");
                     }
                 }
+                VRServiceManager.GetTimerService().RegisterTimer(c.timer, userData);
             }
             else
             {

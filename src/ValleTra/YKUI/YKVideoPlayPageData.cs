@@ -1428,7 +1428,7 @@ namespace ValleTra.YKUI
         }
 
         /// <summary>
-        /// Mp4 checks live first, then interactive, then sport, so a live sport stream is LiveSport
+        /// Normal checks live first, then interactive, then sport, so a live sport stream is LiveSport
         /// even if it is also interactive.
         /// </summary>
         public DordatorStaticVideoType GetVideoStaticType
@@ -1443,7 +1443,7 @@ namespace ValleTra.YKUI
                 brariVio.SubVideoManagerType mgrType = mVideoDataProvider.CurVideoPlayData.VideoManagerType;
                 switch (mgrType)
                 {
-                    case brariVio.SubVideoManagerType.Mp4:
+                    case brariVio.SubVideoManagerType.Normal:
                         {
                             if (mVideoDataProvider.IsLive)
                             {
