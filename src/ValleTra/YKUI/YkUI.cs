@@ -109,6 +109,22 @@ namespace ValleTra.YKUI
 		bool CanOpen();
 	}
 
+	public interface ILanlaRioTaskeSource : ValleTra.VideoModule.IFunctionSource
+	{
+	}
+
+	public interface ILanlaRioVoiceSource : ValleTra.VideoModule.IFunctionSource
+	{
+	}
+
+	public interface ILanlaRioChangeSource : ValleTra.VideoModule.IFunctionSource
+	{
+	}
+
+	public interface ILanlaRioDisplaytSource : ValleTra.VideoModule.IFunctionSource
+	{
+	}
+
 	public interface ILanlaRioStarSource : ValleTra.VideoModule.IFunctionSource
 	{
 		int GetStarCount();
