@@ -321,14 +321,15 @@ namespace ValleTra
 
         protected override void GetBitStream(string albumId, string tvId, int mediaType, int isVip)
         {
-            BitStreamData bitStreamData = new BitStreamData();
-            bitStreamData.BitStream = new List<BitStreamItem>();
-            BitStreamItem item = new BitStreamItem();
-            // A single fixed bit stream is reported, sent at once instead of waiting for a native
-            // callback.
-            item.Definition = 4;             // 限忙 的清晰度
-            bitStreamData.BitStream.Add(item);
-            VRServiceManager.GetMessageService().SendMessage(NativeMessageKeyOnBitStreamResult, bitStreamData);
+            LibDordatorPlayerTypes.IBitStreamDownLoad bitStreamData = new LibDordatorPlayerTypes.IBitStreamDownLoad();
+            bitStreamData.tvId = tvId;
+            bitStreamData.videoStreamList = new List<LibDordatorPlayerTypes.IVideoStream>();
+            LibDordatorPlayerTypes.IVideoStream item = new LibDordatorPlayerTypes.IVideoStream();
+            // A single fixed bit stream is reported, sent at once as the JSON the receiver parses
+            // instead of waiting for a native callback.
+            item.definition = 4;             // 限忙 的清晰度
+            bitStreamData.videoStreamList.Add(item);
+            VRServiceManager.GetMessageService().SendMessage(NativeMessageKeyOnBitStreamResult, JsonUtility.ToJson(bitStreamData));
         }
     }
 

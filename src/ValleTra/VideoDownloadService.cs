@@ -1259,7 +1259,7 @@ public abstract class VideoDownloadService : VRService
 	}
 	public static VideoDownloadService Create()
 	{
-		return new DordatorVideoDownloadService();
+		return Application.isEditor ? (VideoDownloadService)new EditorVideoDownloadService() : new DordatorVideoDownloadService();
 	}
 	public override int Initialize(object param)
 	{

@@ -23,14 +23,15 @@ namespace brariVio
         }
 
         /// <summary>
-        /// Only Dordator has a case. Any other value returns null.
+        /// Only Dordator has a case, played by the editor's stand-in player in the editor. Any other
+        /// value returns null.
         /// </summary>
         public static PlayerService Create(PlayerServiceType playerSerciceType)
         {
             switch (playerSerciceType)
             {
                 case PlayerServiceType.Dordator:
-                    return new DordatorCppPlayerService(playerSerciceType);
+                    return Application.isEditor ? (PlayerService)new EditorPlayerService() : new DordatorCppPlayerService(playerSerciceType);
                 default:
                     return null;
             }
