@@ -47,7 +47,7 @@ namespace IVG
         /// <summary>
         /// newProgress is set through ref; step tells whether the seek came from a step input.
         /// </summary>
-        bool CanSetTargetProgress(long inputProgress, ref long newProgress, bool step);
+        bool CanSetTargetProgress(long inputProgress, ref long newProgress, bool step = false);
         void SetVideoInterface(IVGVideoInterface videoInterface);
         string GetInteractMainVideoIdOrEnterVideoId { get; }   //引导视频的videoId
         string GetInteractGuideVideoId { get; }     //绘制时间进度条时用到的videoId

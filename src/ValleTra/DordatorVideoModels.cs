@@ -267,13 +267,22 @@ namespace ValleTra
         public class LiveInfo
         {
             public long channelId;
-            public string chatRoom;
+            public ChatRoom chatRoom;
             public string dynamicHallId;
             public string movieHallId;
-            public float liveFOV;
+            public string liveFOV;
             public long startPlayTime;
             public long stopPlayTime;
             public int maxPlayBackPeriod;
+        }
+
+        [Serializable]
+        public class ChatRoom
+        {
+            public int roomId;
+            public int isEnable;
+            public int shouldDisplay;
+            public string chatRights;
         }
 
         [Serializable]

@@ -20,6 +20,16 @@ namespace brariVio
 	}
 
 	/// <summary>
+	/// What the player library's service init answers: ready at once, or ready once its SDK
+	/// download ends (reported later through the init message).
+	/// </summary>
+	public static class PlayerServiceInitErrorCode
+	{
+		public const int SUCCESS = 0;
+		public const int SUCCESS_DOWNLOADSDK = 1;
+	}
+
+	/// <summary>
 	/// Result of an SDK prepare call; Waiting means the outcome is not known yet, so poll again or
 	/// wait for a callback.
 	/// </summary>

@@ -103,7 +103,7 @@ namespace ValleTra.VideoModule
 		/// <summary>
 		/// callback and loginCallBack default to null, so callers may omit either one.
 		/// </summary>
-		void ExecVideoAuthProgress(AuthenButtonsType btnType, AuthenExecuteType exectuteType, CommonBuyDialogStatus cbd, Action<ECashierStep> callback = null, YKUI.YKLoginManage.IYKLogin loginCallBack = null);
+		void ExecVideoAuthProgress(AuthenButtonsType btnType, AuthenExecuteType exectuteType, CommonBuyDialogStatus cbd = null, Action<ECashierStep> callback = null, YKUI.YKLoginManage.IYKLogin loginCallBack = null);
 	}
 
 	public interface IVideoAuthExecuter

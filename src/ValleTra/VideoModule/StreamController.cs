@@ -330,7 +330,7 @@ namespace ValleTra.VideoModule
                             // Only a completed VIP payment switches the stream; cancelling or any
                             // other step leaves it as it is.
                             this.mSource.DoVideoModuleAuthByType(delegate (ECashierStep bt) {
-                                if (bt != ECashierStep.CancelPaid)
+                                if (bt != ECashierStep.VIP_CANCEL)
                                 {
                                     if (bt == ECashierStep.VIP_PAID)
                                     {

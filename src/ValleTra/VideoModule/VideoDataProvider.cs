@@ -29,7 +29,7 @@ namespace ValleTra.VideoModule
         /// Ids that fail to parse become whatever TryParseLong returns. The debug view shows the
         /// URL when no tv id is given.
         /// </summary>
-        public void SetIVGVideoMediaInfo(string albumId, string tvId, string url, int duration)
+        public void SetIVGVideoMediaInfo(string albumId, string tvId, string url, int duration = 0)
         {
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDataProvider, string.Format("SetIVGVideoMediaInfo() albumid={0},tvid={1},url={2},duration={3}", albumId, tvId, url, duration));
             curIVGVideoPlayerAlbumId = UnityEngine.Util.TryParseLong(albumId);

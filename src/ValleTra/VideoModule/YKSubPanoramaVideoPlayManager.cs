@@ -242,7 +242,7 @@ namespace ValleTra.VideoModule
             {
                 if (frame == 0)
                 {
-                    EventMgr.TriggerEvent(EventMgr.OnVideoPanoramaFadeAnimationStateChanged, (int)FadeAnimationState.SHOW_BLACK_CAT);
+                    EventMgr.TriggerEvent(EventMgr.OnVideoPanoramaFadeAnimationStateChanged, (int)YKPanoramaCutScene.BlackCatPanoramaTriggerType.StartCutScene);
                 }
             }
         }

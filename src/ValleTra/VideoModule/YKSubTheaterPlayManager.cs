@@ -49,6 +49,7 @@ namespace ValleTra.VideoModule
         private YKPanoramaVideoPingBack mPanoromaPingBack = new YKPanoramaVideoPingBack();
         private static YKBarrageManager mBarrageManager = new YKBarrageManager();
         private bool mIsVideoScreenLocked = false;
+        private bool _isSportLiveChatFix;
 
         #region NextVideo
         private const int mCheckNextVideoDuration = 1000 * 10;
@@ -1715,7 +1716,7 @@ namespace ValleTra.VideoModule
                     position -= liveStartTime;
 
                     if (position < 0) position = 0; //修正了seek快捷调整播放点时可能出现负数的情况
-                    else if (position > mVideoDataProvider.GetLiveDuration())
+                    else if (position > (long)mVideoDataProvider.GetLiveDuration())
                     {
                         position = (long)mVideoDataProvider.GetLiveDuration();
                     }
@@ -2063,7 +2064,7 @@ namespace ValleTra.VideoModule
             }
 
             bool retryAcquire = false;
-            VideoDataProvider.PurchaseStatus purchaseStatus = suc ? VideoDataProvider.PurchaseStatus.Succeed : VideoDataProvider.PurchaseStatus.NoNeedAcquire;
+            VideoDataProvider.PurchaseStatus purchaseStatus = suc ? VideoDataProvider.PurchaseStatus.Succeed : VideoDataProvider.PurchaseStatus.Failed;
             // A failed purchase check is retried through a timer and the status stays Acquiring. A
             // success is marked YK_ACQUIRE_SUC.
             if (mStatusOn && !suc)

@@ -684,7 +684,6 @@ namespace ValleTra.VideoModule
         public void OnBitStreamChanged(string strMsg)
         {
             ShowLoading(false);
-            mBitStreamExecuter.OnBitStreamChanged(strMsg);
             OnStreamChanged();
         }
 

@@ -999,7 +999,7 @@ namespace ValleTra.VideoModule
         /// Main dispatcher for prompt buttons. The restart mode is cleared first and each branch
         /// sets its own, so a stale mode from a previous flow cannot drive ExecuteOver.
         /// </summary>
-        public void ExecVideoAuthProgress(AuthenButtonsType btnType, AuthenExecuteType executeType, CommonBuyDialogStatus cbds, System.Action<ECashierStep> callback = null, YKLoginManage.IYKLogin loginCallBack = null)
+        public void ExecVideoAuthProgress(AuthenButtonsType btnType, AuthenExecuteType executeType, CommonBuyDialogStatus cbds = null, System.Action<ECashierStep> callback = null, YKLoginManage.IYKLogin loginCallBack = null)
         {
             this.mVideoCheckOverRestart = AfterAuthCheckVideoRestart.None;
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorScreenDialogUI, string.Format("ExecVideoAuthProgress() btnType={0},exectuteType={1}", btnType.ToString(), executeType.ToString()));
@@ -1060,7 +1060,7 @@ namespace ValleTra.VideoModule
 
                 // Confirming sets the restart mode before opening the cashier, so the close
                 // callback re-checks the purchase.
-                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Right : AuthDialogBoxStyleEnum.Left, sb.ToString(), new VoidCallBack(this.OnAutoBackCloseAlert), s_btn_buysportvideo, delegate
+                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, sb.ToString(), new VoidCallBack(this.OnAutoBackCloseAlert), s_btn_buysportvideo, delegate
                     {
                         this.DoPingBack(executeType);
                         this.RefreshCheckOverRestart(cbds, AuthenButtonsType.None);
@@ -1087,7 +1087,7 @@ namespace ValleTra.VideoModule
                     }
                     YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ShowVideoAuthBlock();
 
-                    YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Right : AuthDialogBoxStyleEnum.Left, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), string.Format(this.s_btn_vipbuyorginmoney_withMark, (float)this.mVipPrice * 0.01f, (float)this.mOriginPrice * 0.01f), () =>
+                    YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), string.Format(this.s_btn_vipbuyorginmoney_withMark, (float)this.mVipPrice * 0.01f, (float)this.mOriginPrice * 0.01f), () =>
                     {
                         DoPingBack(executeType);
                         this.RefreshCheckOverRestart(cbds, AuthenButtonsType.None);
@@ -1112,7 +1112,7 @@ namespace ValleTra.VideoModule
                         // For a pay video the vip button shows the vip price. For a coupon video
                         // it offers "membership plus coupon" instead.
                         string text = executeType == AuthenExecuteType.OpenAlertBoxPayConfirm ? string.Format(this.s_btn_vipbuymoneygetvip, (float)this.mVipPrice * 0.01f) : this.s_btn_buyvipusecoupon;
-                        YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Right : AuthDialogBoxStyleEnum.Left, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), text, delegate
+                        YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), text, delegate
                             {
                                 YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ClickVideoAuth(VideoAuthAndDownloadAuthRseat.vip);
                                 this.RefreshCheckOverRestart(cbds, AuthenButtonsType.None);
@@ -1137,7 +1137,7 @@ namespace ValleTra.VideoModule
 
                 YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ShowVideoAuthBlock();
 
-                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Right : AuthDialogBoxStyleEnum.Left, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), s_btn_confirm, new System.Action(() =>
+                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), s_btn_confirm, new System.Action(() =>
                 {
                     this.DoPingBack(executeType);
                     // The loading animation covers the ticket request and is stopped in both
@@ -1173,7 +1173,7 @@ namespace ValleTra.VideoModule
 
                 YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ShowVideoAuthBlock();
 
-                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Right : AuthDialogBoxStyleEnum.Left, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), s_btn_confirm, new System.Action(() =>
+                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, sb.ToString(), new VoidCallBack(OnAutoBackCloseAlert), s_btn_confirm, new System.Action(() =>
                 {
                     this.DoPingBack(executeType);
                     ScriptManager.GetInstance().OpeningController.StartLoadingAnimation(true);

@@ -45,7 +45,7 @@ namespace ValleTra.VideoModule{
             _offLineVideoData.mVipType = orp.mVipType;
             _offLineVideoData.mRenderType = orp.mRenderType;
             _offLineVideoData.VideoWhereSource = orp.mExtraData == null?VideoWhereSourceType.UnKnown:(VideoWhereSourceType)(int)orp.mExtraData.mSourceType;
-            _offLineVideoData.VideoAutoPlayType = orp.mExtraData == null?AutoPlayType.Click:(AutoPlayType)(int)orp.mExtraData.mAutoPlayType;
+            _offLineVideoData.VideoAutoPlayType = orp.mExtraData == null?AutoPlayType.None:(AutoPlayType)(int)orp.mExtraData.mAutoPlayType;
             _offLineVideoData.mIsVod = orp.mIsVod;
             _offLineVideoData.mIsVip = orp.mIsVip;
             _offLineVideoData.mIsPkg = orp.mIsPkg;
