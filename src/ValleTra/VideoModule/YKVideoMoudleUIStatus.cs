@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using HV;
 using System.Text;
 
 namespace ValleTra.VideoModule
