@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;
 using VRStandardAssets.Menu;
-using HVR.Tools;
 using ValleTra;
 
 /// <summary>

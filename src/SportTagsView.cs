@@ -1,10 +1,8 @@
 using ValleTra;
-using UIBinder;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using VRStandardAssets.Utils;
-using YKControl;
 
 
 /// <summary>

@@ -3,7 +3,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using YKBase.VR;
 using VRStandardAssets.Utils;
 using VRInput = VRStandardAssets.Utils.VRInput;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using HVR.Util;
 using LitJson;
 
 namespace ValleTra

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using HVR;
 using ValleTra;
 using UnityEngine;
 using Debug = UnityEngine.Debug;

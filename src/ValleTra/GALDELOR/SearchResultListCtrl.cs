@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
-using HVR.Tools;
 using VRStandardAssets.Utils;
 using DG.Tweening;
 using ValleTra.YKUI;

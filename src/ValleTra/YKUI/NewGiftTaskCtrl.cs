@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using DG.Tweening;
-using HVR;
 
 namespace ValleTra.YKUI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using PhysicsRaycaster = HVR.PhysicsRaycaster;
 
 namespace ValleTra.YKUI
 {

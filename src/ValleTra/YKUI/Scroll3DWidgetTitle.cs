@@ -1,7 +1,5 @@
-using HVR;
 using static ValleTra.DordatorVideo;
 using VRStandardAssets.Utils;
-using PhysicsRaycaster = HVR.PhysicsRaycaster;
 
 namespace ValleTra.YKUI
 {

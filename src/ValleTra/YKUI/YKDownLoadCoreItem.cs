@@ -9,7 +9,6 @@ using static ValleTra.VideoDownloadService;
 using brariVio.Tools;
 using Passport;
 using static ValleTra.DordatorVideo;
-using HVRSPUtility;
 
 namespace ValleTra.YKUI
 {
