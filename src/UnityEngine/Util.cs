@@ -332,7 +332,7 @@ namespace UnityEngine
                 BoxCollider[] boxColliders = go.GetComponentsInChildren<BoxCollider>();
                 for (int i = 0; i < boxColliders.Length; ++i)
                 {
-                    boxColliders[i].enabled = true;
+                    boxColliders[i].enabled = false;
                 }
             }
             else if (go != null)

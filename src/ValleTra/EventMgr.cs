@@ -53,6 +53,7 @@ namespace ValleTra
 
         // Download selection
         public static Action DownloadInitDetailSelect;
+        public static Action DownloadInitDetail;
         public static Action<int> DownloadDetailSelectReqCommon;
         public static Action<int> DownloadDetailSelectResCommon;
         public static Action<int> DownloadDetailSelectNoNet;

@@ -127,6 +127,7 @@ namespace YKLoopScrollRectFrameWork
         //对外接口调用
         public void UpdateSplitLayOut()
         {
+            OnUpdateSplitLayOut();
         }
 
         public virtual void OnUpdate()

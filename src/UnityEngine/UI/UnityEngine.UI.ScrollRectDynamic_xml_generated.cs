@@ -317,7 +317,7 @@ namespace UnityEngine.UI
 
             }
 
-            base.OnDrag(eventData);
+            DoDrag(eventData);
 
             if (m_OnDragEvent != null)
             {

@@ -257,7 +257,7 @@ namespace VRStandardAssets.Menu
 				{
 					mTransform.localPosition = mPrevPos;
 				}
-				mIsOverAnimating = false;
+				mIsOutAnimating = false;
 				yield break;
 			}
 			

@@ -33,6 +33,7 @@ namespace VRStandardAssets.Utils
                 m_interactiveItem.OnOver += OnAreaOver;
                 m_interactiveItem.OnOut += OnAreaOut;
                 m_interactiveItem.BlockRay = false;
+                m_addedEvent = true;
             }
         }
 
@@ -42,6 +43,7 @@ namespace VRStandardAssets.Utils
             {
                 m_interactiveItem.OnOver -= OnAreaOver;
                 m_interactiveItem.OnOut -= OnAreaOut;
+                m_addedEvent = false;
             }
         }
 

@@ -415,7 +415,7 @@ namespace ValleTra.GALDELOR
             {
                 mCurrentActivedInputField.text = mCurrentActivedInputField.text.Substring(0, mCurrentActivedInputField.text.Length - 1);
             }
-            else if (type == KeyType.Number)
+            else if (type == KeyType.Charactor)
             {
                 // Rejects any key that would go past characterLimit. For example, with a limit of
                 // 11 and 10 characters typed, a 2-character value is refused.
@@ -449,7 +449,7 @@ namespace ValleTra.GALDELOR
             {
                 mCurrentActivedInputField.text = mCurrentActivedInputField.text.Substring(0, mCurrentActivedInputField.text.Length - 1);
             }
-            else if (type == KeyType.Number)
+            else if (type == KeyType.Charactor)
             {
                 if (mCurrentActivedInputField.characterLimit -
                     value.Length < mCurrentActivedInputField.text.Length)

@@ -244,7 +244,7 @@ namespace ValleTra.YKUI
                         this._widgetView.ShowType = BarrageShowType.ChangeWithCamera;
                         this._widgetView.BarrageNodeMask.enabled = false;
                     }
-                    else if (_ReqParam != null && _ReqParam.mBarrageType == YKBarrageType.Marquee)
+                    else if (_ReqParam != null && _ReqParam.mBarrageType == YKBarrageType.Normal2d)
                     {
                         // Marquee comments scroll inside the fixed node, so the mask clips them at
                         // its edges.

@@ -271,7 +271,7 @@ namespace ValleTra.YKUI
             if (barrageSendAcceptInfo != null)
             {
                 DordatorLog.LogInfo("BarrageSendData", " barrageSendAcceptInfo :" + barrageSendAcceptInfo.ToString());
-                if (barrageSendAcceptInfo.mBarrageType == YKBarrageType.Plane)
+                if (barrageSendAcceptInfo.mBarrageType == YKBarrageType.Normal2d)
                 {
                     rpag = (ViewUtil.PageData.CurVideoDataProvider.IsSport) ? "sport_barrage" : "2D_3D_barrage";
                 }

@@ -231,10 +231,7 @@ namespace ValleTra.YKUI
                             UnityEngine.Object.DestroyImmediate(text);
                         }
                     }
-                    // Remove(i) takes the boxed int as a value to find, not as an index, so cache
-                    // entries are not removed by position here; OnHide calls InitBarrageCache
-                    // afterwards to clear the list.
-                    mBarrageCacheList.Remove(i);
+                    mBarrageCacheList.RemoveAt(i);
                 }
             }
 

@@ -375,9 +375,7 @@ namespace ValleTra.YKUI
                 }
             }
 
-            // The int overload of Random.Range excludes its upper bound. With 5 items this picks
-            // an index from 0 to 3.
-            mCurrentRecommend = UnityEngine.Random.Range(0, recommendItems.Count - 1);
+            mCurrentRecommend = UnityEngine.Random.Range(0, recommendItems.Count);
         }
 
         public void GlobalSwip(object param)
@@ -495,7 +493,7 @@ namespace ValleTra.YKUI
                 {
                     // Each hover makes a fresh random pick, so the avatar shown can change on
                     // every hover.
-                    tempNum = UnityEngine.Random.Range(0, recommendItems.Count - 1);
+                    tempNum = UnityEngine.Random.Range(0, recommendItems.Count);
 
                     Texture temp;
                     // A cached avatar is shown at once at focus size and becomes the room a click

@@ -770,7 +770,7 @@ namespace ValleTra.YKUI
 			// finished.
 			ScriptManager.GetInstance ().OpeningController.StopLoadingAnimation ();
 			if(b){
-				if (info != null || pageView == null) {
+				if (info != null && pageView != null) {
 					HideView (YKViewType.CommonErrorView);
 					pageView.vrpageScroll.AddAreaCode (info.vrvip, null);
 					pageView.sportpageScroll.AddAreaCode (info.sportvip, null);

@@ -2,7 +2,7 @@ using UnityEngine;
 namespace ValleTra.YKUI
 {
     /// <summary>
-    /// The sport screen uses index 0 for normal rights and index 1 for super rights when showing or
+    /// The sport screen uses index 0 for super rights and index 1 for normal rights when showing or
     /// hiding groups.
     /// </summary>
     public class MySportScroll : MypageScroll
@@ -11,28 +11,28 @@ namespace ValleTra.YKUI
         {
             base.GeneralRights();
 
-            parentTransform[0].gameObject.SetActive(true);
+            parentTransform[1].gameObject.SetActive(true);
         }
 
         public override void SpecialRights()
         {
             base.SpecialRights();
 
-            parentTransform[1].gameObject.SetActive(true);
+            parentTransform[0].gameObject.SetActive(true);
         }
 
         public override void NoneGeneralRights()
         {
             base.NoneGeneralRights();
 
-            parentTransform[0].gameObject.SetActive(false);
+            parentTransform[1].gameObject.SetActive(false);
         }
 
         public override void NoneSpecialRights()
         {
             base.NoneSpecialRights();
 
-            parentTransform[1].gameObject.SetActive(false);
+            parentTransform[0].gameObject.SetActive(false);
         }
     }
 }

@@ -523,6 +523,7 @@ namespace ValleTra.YKUI
             }
             if (data.GetGiftType() == YKGiftType.Knapsack)
             {
+                _DataPool.Remove(YKGiftType.Knapsack);
                 RequestGiftData(YKGiftType.Knapsack);
             }
             YKGiftGiving();

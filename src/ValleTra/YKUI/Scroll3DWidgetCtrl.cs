@@ -428,10 +428,7 @@ namespace ValleTra.YKUI
 
         private void OnLoadFinish()
         {
-            // This clears the callback by position in _scrollItems using the step counter, while
-            // AddViewByStep set it on the slot _initAry picked, so the two need not be the same
-            // item.
-            _scrollView._scrollItems[_finishViewIndex]._onLoadDataFinish = null;
+            _scrollView._scrollItems[_initAry[_finishViewIndex]]._onLoadDataFinish = null;
             _finishViewIndex++;
             AddViewByStep();
         }

@@ -37,6 +37,7 @@ namespace ValleTra.YKUI {
             }
             // The URL's file name is the cache key, and the URL itself is passed back as the
             // callback argument.
+            _token = ImageMgrMono.Inst.GetToken();
             ImageMgrMono.Inst.PrepareTexture(_token, ViewUtil.GetFileName(textureURL), textureURL,
                 PosterTextureCallback, textureURL);
         }

@@ -723,7 +723,7 @@ namespace ValleTra.YKUI
             if (mButtonInfo.mButtonStatus.Equals("1_1_1"))
             {
                 YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ShowDownloadAuthBlock();
-                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.MultiButtons : AuthDialogBoxStyleEnum.TwoButtons, mButtonInfo.mMainTips, OnAutoBackCloseAlert, mButtonInfo.mButtonText[0], () => {
+                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, mButtonInfo.mMainTips, OnAutoBackCloseAlert, mButtonInfo.mButtonText[0], () => {
                     OnClickAuthButton((ButtonDo)mButtonInfo.mButtonDo[0]);
                 },
                     mButtonInfo.mButtonText[1],
@@ -738,7 +738,7 @@ namespace ValleTra.YKUI
             else if (mButtonInfo.mButtonStatus.Equals("1_0_1"))
             {
                 YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ShowDownloadAuthBlock();
-                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.MultiButtons : AuthDialogBoxStyleEnum.TwoButtons, mButtonInfo.mMainTips, OnAutoBackCloseAlert, mButtonInfo.mButtonText[0], () => {
+                YKViewHelper.ShowAuthAlertWithJoyStick(mIsSportFlow ? AuthDialogBoxStyleEnum.Green : AuthDialogBoxStyleEnum.Gold, mButtonInfo.mMainTips, OnAutoBackCloseAlert, mButtonInfo.mButtonText[0], () => {
                     OnClickAuthButton((ButtonDo)mButtonInfo.mButtonDo[0]);
                 },mButtonInfo.mButtonText[2],
                     () => {

@@ -211,7 +211,7 @@ namespace ValleTra.YKUI
                         {
                             CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_DOWNLOAD_BITSTREAM, (btn) =>
                             {
-                                if ((ECashierStep)btn == ECashierStep.VIP_IDLE)
+                                if ((ECashierStep)btn == ECashierStep.VIP_CANCEL)
                                 {
                                     return;
                                 }
@@ -385,7 +385,7 @@ namespace ValleTra.YKUI
             // Both payment and login turn the switch on without checking membership again. Any
             // other step leaves the switch as it was.
             ECashierStep step = (ECashierStep)obj;
-            if (step == ECashierStep.VIP_IDLE)
+            if (step == ECashierStep.VIP_CANCEL)
                 return;
             else if (step == ECashierStep.VIP_PAID)
             {

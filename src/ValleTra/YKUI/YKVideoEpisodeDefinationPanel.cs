@@ -241,7 +241,7 @@ namespace ValleTra.YKUI{
 									CashierAgent.instance.OpenVipCashier(PageData.IsSportVideoNow ? CashierType.SPORT_VIP_CASHIER : CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_DOWNLOAD_BITSTREAM, delegate(object bt)
 									{
 										ECashierStep eCashierStep = (ECashierStep) bt;
-										if (eCashierStep == ECashierStep.CLOSE) return;
+										if (eCashierStep == ECashierStep.VIP_CANCEL) return;
 
 										if (eCashierStep == ECashierStep.VIP_PAID)
 										{

@@ -930,19 +930,15 @@ namespace ValleTra.YKUI
             });
         }
 
-        /// <summary>
-        /// This log line dereferences mVideoDataProvider before the null check below, so the check
-        /// only helps if the log is moved after it.
-        /// </summary>
         public void AcquireVideoInfoPurchase(System.Action<bool> callBack)
         {
             OnAcquireVideoInfoPurchase = callBack;
-            DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoRequest,string.Format("AcquireVideoInfoPurchase() type={0},QpId={1}", mVideoDataProvider.GetVideoVipType.ToString(), mVideoDataProvider.GetCurrentVideoQpId));
             if (mVideoDataProvider == null)
             {
                 callBack(true);
                 return;
             }
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoRequest,string.Format("AcquireVideoInfoPurchase() type={0},QpId={1}", mVideoDataProvider.GetVideoVipType.ToString(), mVideoDataProvider.GetCurrentVideoQpId));
 
             // Free videos succeed at once through the argument callback; every other path reports
             // through the stored field, which a concurrent call can replace.
@@ -1182,10 +1178,8 @@ namespace ValleTra.YKUI
 
         public void RequestGetDetailDownLoadButtonStatus(long QpId, System.Action<YKDownLoadButtonStatus> callBackSetButton)
         {
-            if (callBackSetButton == null)
+            if (callBackSetButton != null)
             {
-                // A null callback is invoked here before it is stored, so passing null throws
-                // instead of being ignored; callers must always pass a non-null callback.
                 callBackSetButton(YKDownLoadButtonStatus.None);
             }
             mCallBackSetDetailDownloadButton = callBackSetButton;

@@ -498,7 +498,7 @@ namespace ValleTra.YKUI
 				{
 					mCurrentActivedInputField.text = mCurrentActivedInputField.text.Substring(0, mCurrentActivedInputField.text.Length - 1);
 				}
-				else if (type == KeyType.Number)
+				else if (type == KeyType.Charactor)
 				{
 					// Rejects input that would go past characterLimit. Example: limit 11 with 10
 					// characters rejects a 2-character value.
@@ -542,7 +542,7 @@ namespace ValleTra.YKUI
 				{
 					mCurrentActivedInputField.text = mCurrentActivedInputField.text.Substring(0, mCurrentActivedInputField.text.Length - 1);
 				}
-				else if (type == KeyType.Number)
+				else if (type == KeyType.Charactor)
 				{
 					if (mCurrentActivedInputField.characterLimit - value.Length < mCurrentActivedInputField.text.Length)
 					{

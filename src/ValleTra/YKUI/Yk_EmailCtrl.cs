@@ -434,7 +434,7 @@ namespace ValleTra.YKUI{
             {
                 mCurrentActivedInputField.text = mCurrentActivedInputField.text.Substring(0, mCurrentActivedInputField.text.Length - 1);
             }
-            else if (type == KeyType.Number)
+            else if (type == KeyType.Charactor)
             {
                 // Drops a key that would go past characterLimit; for example, with a limit of 6
                 // and 6 characters entered, 6 − 1 < 6, so the digit is rejected.
@@ -468,7 +468,7 @@ namespace ValleTra.YKUI{
             {
                 mCurrentActivedInputField.text = mCurrentActivedInputField.text.Substring(0, mCurrentActivedInputField.text.Length - 1);
             }
-            else if (type == KeyType.Number)
+            else if (type == KeyType.Charactor)
             {
                 if (mCurrentActivedInputField.characterLimit - value.Length < mCurrentActivedInputField.text.Length)
                 {

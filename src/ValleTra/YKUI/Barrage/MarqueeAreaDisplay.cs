@@ -222,6 +222,18 @@ namespace ValleTra.YKUI.Barrage
         }
 
         /// <summary>
+        /// Places a comment in a row: it enters at the right edge and leaves at the left, at the
+        /// row's height.
+        /// </summary>
+        public void AddSingleArea(IBarrageMarqueeDisplay tempSingle, int area, ref Vector3 initialPostion, ref Vector3 endPostion)
+        {
+            Add(area, tempSingle);
+            float y = CountHeight(area);
+            initialPostion = new Vector3(this.width / 2, y, 0);
+            endPostion = new Vector3(-this.width / 2, y, 0);
+        }
+
+        /// <summary>
         /// 在区域中移除
         /// </summary>
         /// <param name="key">键值</param>
