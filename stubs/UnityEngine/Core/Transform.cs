@@ -112,6 +112,7 @@ namespace UnityEngine
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             UpdateActive();
+            foreach (var b in gameObject.GetComponentsInChildren<MonoBehaviour>()) Messages.Send(b, "OnTransformParentChanged", null);
         }
         public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
 
@@ -126,14 +127,15 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public Transform Find(string n)
+        public Transform Find(string n) => Find(n, gameObject.m_Placeholder);
+        internal Transform Find(string n, bool makePlaceholders)
         {
             var t = this;
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                if (next == null) return gameObject.m_Placeholder ? PlaceholderObjects.MakePath(this, n) : null;
+                if (next == null) return makePlaceholders ? PlaceholderObjects.MakePath(this, n) : null;
                 t = next;
             }
             return t;
