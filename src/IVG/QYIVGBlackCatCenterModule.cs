@@ -330,9 +330,9 @@ namespace IVG
                 while (mCurStatus != null)
                 {
                     Log(string.Format("PlayStatus:ResetPlayStatus() status={0}", mCurStatus.ToString()), false);
-                    mCurStatus = mCurStatus.mNextPlayStatus;
-
-                    FreeStatus(mCurStatus);
+                    QYIVGInteractCenterModule.PlayStatus ps = mCurStatus;
+                    mCurStatus = ps.mNextPlayStatus;
+                    FreeStatus(ps);
                 }
             }
             mCurStatus = null;

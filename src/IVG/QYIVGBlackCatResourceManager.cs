@@ -154,11 +154,11 @@ namespace IVG
                 return ResType.NONE;
             }
 
-            if (res.Equals("IMAGE"))
+            if (res.restype == "IMAGE")
             {
                 return ResType.IMAGE;
             }
-            else if (res.Equals("PREFAB"))
+            else if (res.restype == "PREFAB")
             {
                 return ResType.PREFAB;
             }

@@ -548,8 +548,9 @@ namespace IVG
                 while (mCurStatus != null)
                 {
                     Log(string.Format("PlayStatus:ResetPlayStatus() status={0}", mCurStatus.ToString()));
-                    mCurStatus = mCurStatus.mNextPlayStatus;
-                    FreeStatus(mCurStatus);
+                    PlayStatus ps = mCurStatus;
+                    mCurStatus = ps.mNextPlayStatus;
+                    FreeStatus(ps);
                 }
             }
             mCurStatus = null;

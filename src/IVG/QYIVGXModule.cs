@@ -105,7 +105,7 @@ namespace IVG
                     bool hasvalue = GetXValueWithName(slituserlist[i], out xvalue);
                     if (!hasvalue)
                     {
-                        DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, "Warning Can't find xvalue[{0}] in globallist", slituserlist[i]);
+                        DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, string.Format("Warning Can't find xvalue[{0}] in globallist", slituserlist[i]));
                         continue;
                     }
 
@@ -379,7 +379,7 @@ namespace IVG
                 return;
             }
 
-            DordatorLog.LogInfo(string.Format(YKDebugLogPrefix.s_ivgXModule, string.Format("DoAlgorithm() expression:{0}", expression)));
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, string.Format("DoAlgorithm() expression:{0}", expression));
             int indexequal = expression.IndexOf('=');
             int lastindexequal = expression.LastIndexOf('=');
             if (indexequal == -1 || indexequal != lastindexequal)
@@ -440,7 +440,7 @@ namespace IVG
             }
             else
             {
-                DordatorLog.LogError("YKDebugLogPrefix.s_ivgXModule DoAlgorithm() can't find xvalue:" + leftValue);
+                DordatorLog.LogError(YKDebugLogPrefix.s_ivgXModule, "DoAlgorithm() can't find xvalue:" + leftValue);
                 return;
             }
         }

@@ -132,10 +132,10 @@ namespace IVG
                         }
 
                         char chrTmp = str[0];
-                        weight += (int)_opTagList[chrTmp];
-                        if (chrTmp != '(' && chrTmp != ')')
+                        if (chrTmp == '(' || chrTmp == ')') weight += (int)_opTagList[chrTmp];
+                        else
                         {
-                            _opList.Add(new DictionaryEntry(chrTmp, weight));
+                            _opList.Add(new DictionaryEntry(chrTmp, weight + (int)_opTagList[chrTmp]));
                         }
 
                         str.Remove(0, 1);

@@ -145,7 +145,7 @@ namespace Passport
                 StringBuilder vipsString = new StringBuilder();
                 if (user.IsVRVip())
                 {
-                    vipsString.AppendFormat("{0} {1}", (int)PassportVipTypes.VALLETRA, (int)user.GetVRVipStatus());
+                    vipsString.AppendFormat("{0} {1}", (int)EnumVipType.VRVip, (int)user.GetVRVipStatus());
                     vipsCount += 1;
                 }
                 if (user.IsSportNormalVip())
@@ -154,7 +154,7 @@ namespace Passport
                     {
                         vipsString.Append(" ");
                     }
-                    vipsString.AppendFormat("{0} {1}", (int)PassportVipTypes.Sport, (int)user.GetSportNormalVipStatus());
+                    vipsString.AppendFormat("{0} {1}", (int)EnumVipType.SportNormalVip, (int)user.GetSportNormalVipStatus());
                     vipsCount += 1;
                 }
                 if (user.IsSportSuperVip())
@@ -163,7 +163,7 @@ namespace Passport
                     {
                         vipsString.Append(" ");
                     }
-                    vipsString.AppendFormat("{0} {1}", (int)PassportVipTypes.SportSuper, (int)user.GetSportSuperVipStatus());
+                    vipsString.AppendFormat("{0} {1}", (int)EnumVipType.SportSuperVip, (int)user.GetSportSuperVipStatus());
                     vipsCount += 1;
                 }
                 if (user.IsBaseVip())

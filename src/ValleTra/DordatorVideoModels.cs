@@ -1065,7 +1065,7 @@ namespace ValleTra
         }
 
         [Serializable]
-        public class ResponsePanoramaFilterProto
+        public class ResponsePanoramaFilterProto : PanoramaFilterData
         {
             public string code;
         }

@@ -41,6 +41,8 @@ public class TheaterManager : MonoBehaviour
         VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.LightOff, OnLightOff);
         VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.ShowTheater, OnShowTheater);
         VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.HideTheater, OnHideTheater);
+        VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.ViewLock, OnVideoViewLock);
+        VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.ViewUnLock, OnVideoViewUnLock);
     }
 
     private void OnDisable()
@@ -49,6 +51,8 @@ public class TheaterManager : MonoBehaviour
         VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.LightOff, OnLightOff);
         VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.ShowTheater, OnShowTheater);
         VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.HideTheater, OnHideTheater);
+        VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.ViewLock, OnVideoViewLock);
+        VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.ViewUnLock, OnVideoViewUnLock);
     }
 
     private void OnVideoViewLock(System.Object obj)

@@ -128,13 +128,9 @@ namespace ValleTra
             }
             ShowLog();
         }
-        /// <summary>
-        /// The page limit divides by 10 while pages hold 5 entries. With 12 entries, index can step
-        /// up to 3 and show empty pages.
-        /// </summary>
         void OnNext(object obj)
         {
-            if (index<_threadLogs.Count/10.0f)
+            if ((index + 1) * logCount < _threadLogs.Count)
             {
                 index++;
                 ShowLog();

@@ -143,15 +143,15 @@ namespace VelteVio
 
         /// <summary>
         /// This also runs straight from UnLoadScene for the theater, so it must not rely on a real
-        /// unload having happened. It reports through the load callback, not callBackSceneUnLoaded.
+        /// unload having happened. It reports through callBackSceneUnLoaded.
         /// </summary>
         private void OnSceneUnloadedOver(string unloadsceneName)
         {
             curUnLoadScene = DORDATORSceneName.None;
             DORDATORSceneName dordator_sceneName = this.FindSceneName(unloadsceneName);
-            if (callBackSceneLoaded != null)
+            if (callBackSceneUnLoaded != null)
             {
-                callBackSceneLoaded(dordator_sceneName);
+                callBackSceneUnLoaded(dordator_sceneName);
             }
 
         }

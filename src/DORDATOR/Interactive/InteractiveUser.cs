@@ -120,7 +120,7 @@ namespace DORDATOR.Interactive
                     callback(token, ret, retCallback);
                 }
             };
-            var task = new RequestInteractiveLastPoint(uniqueId, protocolVersion, version, protocolVersion);
+            var task = new RequestInteractiveLastPoint(uniqueId, fileName, version, protocolVersion);
             VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI, this.QueryLastPoint, continueDo, "InteractiveUser.PrepareLastPoint", task);
         }
 
@@ -169,7 +169,7 @@ namespace DORDATOR.Interactive
                     callback(token, ret, retCallback);
                 }
             };
-            var task = new RequestInteractiveFullPoints(uniqueId, protocolVersion, version, protocolVersion);
+            var task = new RequestInteractiveFullPoints(uniqueId, fileName, version, protocolVersion);
             VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI, this.QueryFullPoints, continueDo, "InteractiveUser.PrepareFullPoints", task);
         }
 
@@ -196,7 +196,7 @@ namespace DORDATOR.Interactive
                     callback(token, ret, retCallback);
                 }
             };
-            var task = new RequestInteractiveStoryLine(uniqueId, protocolVersion, version, protocolVersion);
+            var task = new RequestInteractiveStoryLine(uniqueId, fileName, version, protocolVersion);
             VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI, this.QueryStoryLine, continueDo, "InteractiveUser.PrepareStoryLine", task);
         }
 

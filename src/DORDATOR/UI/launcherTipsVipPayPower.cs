@@ -117,7 +117,7 @@ namespace DORDATOR.UI
 		}
 
 		/// <summary>
-		/// VR uses its own layouts. Sports and diamond both return the sports layout heights.
+		/// Each VIP type returns the heights of its own layouts.
 		/// </summary>
 		public int panelHeight
 		{
@@ -125,6 +125,8 @@ namespace DORDATOR.UI
 			{
 				if (_vipType == VipType.VR_VIP)
 					return (int)(_vrSuperLayoutRectTransform.rect.height + _vrCommonLayoutRectTransform.rect.height);
+				if (_vipType == VipType.DIAMOND_VIP)
+					return (int)(_diamondSuperLayoutRectTransform.rect.height + _diamondCommonLayoutRectTransform.rect.height);
 				return (int)(_sportSuperLayoutRectTransform.rect.height + _sportCommonLayoutRectTransform.rect.height);
 			}
 		}

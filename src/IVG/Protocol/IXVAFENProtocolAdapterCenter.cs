@@ -528,10 +528,9 @@ namespace IVG.Protocol
                                 float fTime = -1;
                                 float.TryParse(iter.insertToTime, out fTime);
                                 actionCond.mInsertToTime = fTime;
-                                // The parsed switchOffset is overwritten at once and never stored
-                                // on the condition.
                                 fTime = -1;
                                 float.TryParse(iter.switchOffset, out fTime);
+                                actionCond.mSwitchOffSet = fTime;
                                 fTime = 0;
                                 float.TryParse(iter.nextPlayTime, out fTime);
                                 actionCond.mNextPlayTime = fTime;
@@ -605,9 +604,9 @@ namespace IVG.Protocol
                 newBtn.mId = iter.id;
                 newBtn.mText = iter.text;
                 newBtn.mMarkType = iter.markType;
-                // Only exactly "1" marks the default selection. Empty or any other text means not
+                // Only exactly "true" marks the default selection. Empty or any other text means not
                 // default.
-                newBtn.mIsDefault = !string.IsNullOrEmpty(iter.isDefaultSelect) && iter.isDefaultSelect.Equals("1");
+                newBtn.mIsDefault = !string.IsNullOrEmpty(iter.isDefaultSelect) && iter.isDefaultSelect.Equals("true");
                 newBtn.backImgNormal = iter.backImgNormal;
 
                 // The statistics map is shared by reference with the source button.

@@ -1608,6 +1608,17 @@ namespace ValleTra.VideoModule
             if (mVideoDataProvider != null)
             {
                 mVideoDataProvider.SetInteractModuleVideoInterface(this);
+                if (mVideoDataProvider.NeedTryInteractMode)
+                {
+                    mVideoDataProvider.MakeInitInteractVideoData((step, obj) =>
+                    {
+                        mVideoDataProvider.CurInteractiveInitStep = step;
+                        if (step == QYIVGInitModule.InitStep.DoneWithInteract || step == QYIVGInitModule.InitStep.DoneWithOutInteract || step == QYIVGInitModule.InitStep.DoneWithOutInteractForCat)
+                        {
+                            mVideoDataProvider.OnInitInteractVideoDataSuc(step == QYIVGInitModule.InitStep.DoneWithInteract);
+                        }
+                    });
+                }
             }
 
             UnityVideoPlayerMachine.Ins.CleaUnityVideoPlayerMachine();
