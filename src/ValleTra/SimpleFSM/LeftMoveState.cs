@@ -84,7 +84,7 @@ namespace ValleTra.SimpleFSM
             _tweener0.Kill();
             _tweener1.Kill();
             _isComplete0 = false;
-            _isComplete0 = false;
+            _isComplete1 = false;
             // Snapping back to the start positions makes the scrolling loop seamlessly, because
             // the end layout looks like the start.
             _rectTransform0.anchoredPosition = _rectTransform0DefaultPos;
@@ -93,7 +93,7 @@ namespace ValleTra.SimpleFSM
 
         public override void Reason()
         {
-            if (_isComplete0 && _isComplete0)
+            if (_isComplete0 && _isComplete1)
             {
                 SimpleFsm.SwitchState(SimpleStateID.Idle);
             }
@@ -106,7 +106,7 @@ namespace ValleTra.SimpleFSM
             _tweener0.Kill();
             _tweener1.Kill();
             _isComplete0 = false;
-            _isComplete0 = false;
+            _isComplete1 = false;
             _rectTransform0.anchoredPosition = _rectTransform0DefaultPos;
             _rectTransform1.anchoredPosition = _rectTransform1DefaultPos;
         }
