@@ -23,7 +23,8 @@ namespace brariVio
         }
 
         /// <summary>
-        /// Only Dordator has a case. Any other value returns null.
+        /// Only Dordator has a case, played by the editor's stand-in player in the editor. Any other
+        /// value returns null.
         /// </summary>
         public static PlayerService Create(PlayerServiceType playerSerciceType)
         {

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Menu;
 using DG.Tweening;
-using HVR;
 
 namespace ValleTra.YKUI
 {
@@ -524,6 +523,7 @@ namespace ValleTra.YKUI
             }
             if (data.GetGiftType() == YKGiftType.Knapsack)
             {
+                _DataPool.Remove(YKGiftType.Knapsack);
                 RequestGiftData(YKGiftType.Knapsack);
             }
             YKGiftGiving();
