@@ -267,13 +267,22 @@ namespace ValleTra
         public class LiveInfo
         {
             public long channelId;
-            public string chatRoom;
+            public ChatRoom chatRoom;
             public string dynamicHallId;
             public string movieHallId;
-            public float liveFOV;
+            public string liveFOV;
             public long startPlayTime;
             public long stopPlayTime;
             public int maxPlayBackPeriod;
+        }
+
+        [Serializable]
+        public class ChatRoom
+        {
+            public int roomId;
+            public int isEnable;
+            public int shouldDisplay;
+            public string chatRights;
         }
 
         [Serializable]
@@ -460,30 +469,6 @@ namespace ValleTra
             public int tvsets;
             public int videoType;
             public VrVipBriefInfo vrVip;
-        }
-
-        [Serializable]
-        public class RequestCustomRecommendInfoProto
-        {
-            public string code;
-            public RequestBaseCustomRecommendInfo recommend;
-            public RequestBaseCustomRecommendInfo relatives;
-            public RequestBaseCustomRecommendInfo playList;
-            public RequestBaseCustomRecommendInfo superCategory;
-            public Dictionary<int, RequestBaseCustomRecommendInfo> dict;
-        }
-
-        [Serializable]
-        public class RequestBaseCustomRecommendInfo
-        {
-            public string name;
-            public string area;
-            public string bkt;
-            public string eventId;
-            public int Index;
-            public NextSquareType SquareType;
-            public PsPingback Pingback;
-            public List<RecommendBriefInfo> data;
         }
 
         [Serializable]
