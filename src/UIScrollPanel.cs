@@ -55,6 +55,26 @@ public class UIScrollPanel : MonoBehaviour
             fillFunc(_cells[i], i);
     }
 
+    public void CalVisibleRange(out int start, out int end)
+    {
+        start = LineBegin;
+        end = LineEnd;
+    }
+
+    /// <summary>
+    /// Scrolls so that the given line comes to the top.
+    /// </summary>
+    public void MoveTo(int line)
+    {
+        if (m_scrollRect != null && LineEnd > 0)
+            m_scrollRect.verticalNormalizedPosition = 1f - Mathf.Clamp01((float)line / LineEnd);
+    }
+
+    public void MoveToAnimation(int line)
+    {
+        MoveTo(line);
+    }
+
     public void Clear()
     {
         foreach (GameObject cell in _cells)

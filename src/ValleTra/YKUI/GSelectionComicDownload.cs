@@ -258,12 +258,12 @@ namespace ValleTra.YKUI {
             int show = _detailData.EpisodesNum();
             if (show > 0) {
                 if (total < show) {
-                    txt_titleText.text = LanguageUtil.GetString(LanguageId.Detail_COMIC_OK_TXT_TITLE3, total, show);
+                    txt_titleText.text = LanguageUtil.GetString(31, total, show);
                 } else {
-                    txt_titleText.text = LanguageUtil.GetString(LanguageId.Detail_COMIC_OK_TXT_TITLE2, show);
+                    txt_titleText.text = LanguageUtil.GetString(32, show);
                 }
             } else {
-                txt_titleText.text = LanguageUtil.GetString(LanguageId.Detail_COMIC_OK_TXT_TITLE1, total);
+                txt_titleText.text = LanguageUtil.GetString(33, total);
             }
         }
 
@@ -330,7 +330,7 @@ namespace ValleTra.YKUI {
                 //pageSize
                 item.PageSize = (item.end - item.begin) + 1;
 
-                item.title = LanguageUtil.GetString(LanguageId.Detail_COMIC_OK_PAGE_BTN_TXT_TITLE1, item.begin, item.end);
+                item.title = LanguageUtil.GetString(25, item.begin, item.end);
 
                 _tabLevel1Items.Add(item);
             }
@@ -721,7 +721,7 @@ namespace ValleTra.YKUI {
                 //pageSize
                 item.PageSize = (item.end - item.begin) + 1;
 
-                item.title = LanguageUtil.GetString(LanguageId.Detail_COMIC_OK_PAGE_BTN_TXT_TITLE1, item.begin, item.end);
+                item.title = LanguageUtil.GetString(25, item.begin, item.end);
 
                 _comicTabItem.Add(item);
             }

@@ -301,7 +301,7 @@ namespace ValleTra.YKUI
 
         public void SetTitle()
         {
-            txt_titleText.text = LanguageUtil.GetString(LanguageKey.DownloadRecentlyDate,
+            txt_titleText.text = LanguageUtil.GetString(27,
                 ViewUtil.GetDateMM_DD(_ivrMetaInfo.latesttime));
         }
 

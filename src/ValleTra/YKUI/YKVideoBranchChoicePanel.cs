@@ -461,14 +461,14 @@ namespace ValleTra.YKUI
         /// </summary>
         public void Awake()
         {
-            var gameObjectData = this.gameObject.GetComponent<YkComponent.GameObjectData>();
+            var gameObjectData = this.gameObject.GetComponent<GameObjectData>();
             this.m_progress = gameObjectData.GameObjects[0].gameObject;
             this.txt_title = gameObjectData.GameObjects[1].gameObject;
             this.txt_titleText = this.txt_title.GetComponent<UnityEngine.UI.Text>();
             this.ykbtn_branch = gameObjectData.GameObjects[2].gameObject.AddComponentIfNotExist<ValleTra.YKUI.GBrabchButtonItem>();
             this.m_content = gameObjectData.GameObjects[3].gameObject;
             this.m_progress_root = gameObjectData.GameObjects[4].gameObject;
-            this.ykbtn_branchs0 = gameObjectData.GameObjects[5].gameObject.GetComponent<YkComponent.UIGameObjectList>().objects;
+            this.ykbtn_branchs0 = gameObjectData.GameObjects[5].gameObject.GetComponent<UIGameObjectList>().objects;
             this.ykbtn_branchs0Obj = gameObjectData.GameObjects[5].gameObject;
             // The lists are filled only when empty so a repeated Awake does not add duplicate
             // items.
@@ -480,7 +480,7 @@ namespace ValleTra.YKUI
                 }
             }
 
-            this.ykbtn_branchs1 = gameObjectData.GameObjects[6].gameObject.GetComponent<YkComponent.UIGameObjectList>().objects;
+            this.ykbtn_branchs1 = gameObjectData.GameObjects[6].gameObject.GetComponent<UIGameObjectList>().objects;
             this.ykbtn_branchs1Obj = gameObjectData.GameObjects[6].gameObject;
             if (ykbtn_branchs1list.Count <= 0)
             {

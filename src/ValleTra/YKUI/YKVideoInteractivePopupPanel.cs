@@ -363,7 +363,7 @@ namespace ValleTra.YKUI
 
         public void Awake()
         {
-            var gameObjectData = this.gameObject.GetComponent<YkComponent.GameObjectData>();
+            var gameObjectData = this.gameObject.GetComponent<GameObjectData>();
 
             this.m_empty_logo = gameObjectData.GameObjects[0].gameObject;
             this.m_progress = gameObjectData.GameObjects[1].gameObject;

@@ -134,7 +134,7 @@ namespace ValleTra.YKUI
           
             ViewUtil.SetCornerDownload(_data, _item.m_corner_bg.GetComponent<Image>(), _item.m_corner_icon.GetComponent<Image>(), _item.txt_cornerText);
             //不显示集数
-            _item.txt_subtitleText.text = LanguageUtil.GetString(LanguageTextId.VideoPlayPageEpisodeIssueNumber, new object[] { ViewUtil.GetDateMM_DD(_data.Time()) });
+            _item.txt_subtitleText.text = LanguageUtil.GetString(13, new object[] { ViewUtil.GetDateMM_DD(_data.Time()) });
 
             RefreshDownloadStatus();
         }
