@@ -40,6 +40,7 @@ namespace ValleTra.VideoModule
         protected int mCurPlayPosition;
         protected SaveHistoryType mCurrentSaveHistory = SaveHistoryType.CurrentPosition;
 
+        private bool mDebugCompleteToNext;
         private bool mEventRegistered;
         private Coroutine mPrepareCoroutine;
 
@@ -916,6 +917,19 @@ namespace ValleTra.VideoModule
         #endregion
 
         #region Console
+        public bool GetConsoleStatus
+        {
+            get { return mConsole != null && mConsole.Visible(); }
+        }
+
+        /// <summary>
+        /// The debug panel's switch for ending each video early to go to the next.
+        /// </summary>
+        public void SetDebugCompleteToNext(bool enable)
+        {
+            mDebugCompleteToNext = enable;
+        }
+
         public virtual bool CanShowConsole()
         {
             return true;

@@ -109,22 +109,6 @@ namespace ValleTra.YKUI
 		bool CanOpen();
 	}
 
-	public interface ILanlaRioTaskeSource : ValleTra.VideoModule.IFunctionSource
-	{
-	}
-
-	public interface ILanlaRioVoiceSource : ValleTra.VideoModule.IFunctionSource
-	{
-	}
-
-	public interface ILanlaRioChangeSource : ValleTra.VideoModule.IFunctionSource
-	{
-	}
-
-	public interface ILanlaRioDisplaytSource : ValleTra.VideoModule.IFunctionSource
-	{
-	}
-
 	public interface ILanlaRioStarSource : ValleTra.VideoModule.IFunctionSource
 	{
 		int GetStarCount();
