@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using HVR_SDK_DEFINE;
-using HVR;
 using System.Text;
 
 namespace ValleTra.VideoModule
