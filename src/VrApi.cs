@@ -59,7 +59,7 @@ public class VrApi
     {
         ProxyServer.Inst.PrepareRecordHistory(ProxyServer.Inst.GetToken(), (token, ret) =>
         {
-            VRServiceManager.GetMessageService().SendMessage(MessageService.OnSyncRecordsDone, ret);
+            VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnSyncRecordsDone, ret);
         });
     }
 }

@@ -88,7 +88,7 @@ namespace ValleTra
         {
 
             LOG("callbackType:" + callbackType);
-            if (callbackType == LiveChatDefs.LiveChatMsgCallbackType.PaoPaoMsgCallback)
+            if (callbackType == LiveChatDefs.LiveChatMsgCallbackType.CommonMsgCallback)
             {
                 mMsgCallback = msgCallback;
             }
@@ -209,7 +209,7 @@ namespace ValleTra
             JsonData jsonData = JsonMapper.ToObject(msg);
 
             LiveChatDefs.LiveChatMessageType msgType = MsgTypeDecodeJsonArray(msg,jsonData);
-            if (msgType == LiveChatDefs.LiveChatMessageType.AllMessage)
+            if (msgType == LiveChatDefs.LiveChatMessageType.ChatNone)
             {
                 return;
             }

@@ -1068,6 +1068,8 @@ namespace ValleTra
         public class ResponsePanoramaFilterProto
         {
             public string code;
+            public List<int> cardFilter;
+            public List<string> devicesFilter;
         }
 
         [Serializable]

@@ -360,7 +360,7 @@ namespace ValleTra
                 return GetDefaultTag(chnType);
             }
 
-            string[] tags = StringUtil.GetString(tagPtr).Split(',');
+            string[] tags = tagPtr.Split(',');
             string[] tagsAlbum = GetTagArray(chnType);
             
             string retVal = string.Empty;

@@ -33,4 +33,9 @@ namespace UnityEngine
         public static int AttachCurrentThread() => 0;
         public static int DetachCurrentThread() => 0;
     }
+
+    public class AndroidJavaException : Exception
+    {
+        public AndroidJavaException(string message) : base(message) { }
+    }
 }
