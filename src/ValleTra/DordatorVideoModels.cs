@@ -1068,8 +1068,6 @@ namespace ValleTra
         public class ResponsePanoramaFilterProto : PanoramaFilterData
         {
             public string code;
-            public List<int> cardFilter;
-            public List<string> devicesFilter;
         }
 
         [Serializable]

@@ -313,9 +313,9 @@ namespace ValleTra
             }
             DordatorLog.LogInfo(_logTag, "PreparePanoramaFilterListDoneCallback() called.");
            
-            // If resp is not the filter reply, the lists stay as they were and the callback
+            // If resp is not PanoramaFilterData, the lists stay as they were and the callback
             // still gets status 0.
-            var panoramaFilterData = resp as DordatorVideo.ResponsePanoramaFilterProto;
+            var panoramaFilterData = resp as PanoramaFilterData;
             if (panoramaFilterData != null)
             {
                 _cardFilter = panoramaFilterData.cardFilter;
