@@ -13,5 +13,10 @@ namespace ValleTra
         {
             get { return ScriptManager.GetInstance().ResMgr; }
         }
+
+        protected ScriptManager mScriptMgr
+        {
+            get { return ScriptManager.GetInstance(); }
+        }
     }
 }

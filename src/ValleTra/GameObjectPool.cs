@@ -33,7 +33,7 @@ namespace ValleTra
             }
         }
 
-        public GameObject AllocateItem()
+        public GameObject AllocateItem(bool active = true)
         {
             GameObject item;
             if (_free.Count > 0)
@@ -50,7 +50,7 @@ namespace ValleTra
                 }
                 item = Instantiate(_itemTemplate, transform);
             }
-            item.SetActive(true);
+            item.SetActive(active);
             _inUse.Add(item);
             return item;
         }

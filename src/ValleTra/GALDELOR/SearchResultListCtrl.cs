@@ -424,7 +424,7 @@ namespace ValleTra.GALDELOR
             }
             if (_token == token)
             {
-                if (ret == (int)BaseReply.RET.RET_OK)
+                if (ret == 0)
                 {
                     ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
                     bool isLastPage = false;
@@ -505,7 +505,7 @@ namespace ValleTra.GALDELOR
                         ShowEmptyPage();
                     }
                 }
-                else if (ret == (int)BaseReply.RET.RET_PROXY_NET_ERROR)
+                else if (ret == 11)
                 {
                     ShowNetErrorPage();
                 }
@@ -566,7 +566,7 @@ namespace ValleTra.GALDELOR
                 return;
             }
             _searchView._swiperView._cachedGo.SetActive(false);
-            ErrorInfo errorData = new ErrorInfo((int)BaseReply.RET.RET_PROXY_NET_ERROR, ReloadData);
+            ErrorInfo errorData = new ErrorInfo(11, ReloadData);
             ViewData data = new ViewData(errorData, YKPageType.None, YKViewType.None);
             OpenView(YKViewType.CommonErrorView, data);
 

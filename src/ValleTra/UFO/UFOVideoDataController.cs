@@ -91,14 +91,14 @@ namespace ValleTra.UFO
         }
 
         /// <summary>
-        /// Any status other than Origin, Disconnected or UserLoginConnected causes an immediate
+        /// Any status other than Connected, Disconnected or UserLoginConnected causes an immediate
         /// reconnect with the stored callback. There is no delay or retry limit.
         /// </summary>
         private void LiveChatConnectStatusCallback(LiveChatConnectStatusType connectStatus)
         {
             DordatorLog.LogDebug("UNITY", "UFOVideoDataController.LiveChatMsgReceiveCallback:connectStatus = " + JsonUtility.ToJson(connectStatus));
             mConnectStatus = connectStatus;
-            if (connectStatus == LiveChatConnectStatusType.Origin ||
+            if (connectStatus == LiveChatConnectStatusType.Connected ||
                     connectStatus == LiveChatConnectStatusType.Disconnected ||
                     connectStatus == LiveChatConnectStatusType.UserLoginConnected)
             { 

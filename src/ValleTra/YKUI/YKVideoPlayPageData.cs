@@ -15,7 +15,8 @@ namespace ValleTra.YKUI
             CanNotDownload = 1,
             Downloading = 2,
             CanDownload = 3,
-            DownloadFinish = 4
+            DownloadFinish = 4,
+            MayCanDownload = 5
         }
 
         public PsIvrMeta CurrentVideoDetailData = new PsIvrMeta();
@@ -257,7 +258,7 @@ namespace ValleTra.YKUI
             {
                 var albumType = _detailData.AlbumSourceType();
                 var chnType = _detailData.ChnType();
-                // ALBUM_SOURCE_TYPE_SOURCE means variety. ALBUM_SOURCE_TYPE_COMIC splits on
+                // ALBUM_SOURCE_TYPE_SOURCE means variety. ALBUM_SOURCE_TYPE_EPISODE splits on
                 // channel: Cartoon gives Comic, any other channel gives Teleplay. Every other
                 // source type gets no selection tab.
                 if (albumType == AlbumSourceType.ALBUM_SOURCE_TYPE_SOURCE)
@@ -265,7 +266,7 @@ namespace ValleTra.YKUI
                     //综艺
                     _selectionPage = Variety;
                 }
-                else if (albumType == AlbumSourceType.ALBUM_SOURCE_TYPE_COMIC)
+                else if (albumType == AlbumSourceType.ALBUM_SOURCE_TYPE_EPISODE)
                 {
                     if (chnType == ChannelType.Cartoon)
                     {
@@ -1834,7 +1835,7 @@ namespace ValleTra.YKUI
 
         public uint LanlaRioRoomID => mVideoDataProvider != null ? mVideoDataProvider.LanlaRioRoomId : 0;
 
-        public ulong LanlaRioUserId => mVideoDataProvider != null ? mVideoDataProvider.LanlaRioUserID : 0;
+        public long LanlaRioUserId => mVideoDataProvider != null ? (long)mVideoDataProvider.LanlaRioUserID : 0;
 
         public bool IsLanlaRio3D => mVideoDataProvider != null ? mVideoDataProvider.IsLanlaRio3D : false;
 

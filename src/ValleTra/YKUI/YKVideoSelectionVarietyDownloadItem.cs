@@ -235,8 +235,7 @@ namespace ValleTra.YKUI
             float downloadAngleV = _data.GetData().viewAngleY;
 
             YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ClickDownloadControl(YKVideoPlayStatistic.DownLoadRseat.download);
-            // The VIP-rights check is skipped on this path.
-            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(_data.QipuId(), subTitle, title, episodeSubTitle, episodeTitle, episodePeriods, downloadAngleH, downloadAngleV, isCheckVipRightFunction: false);
+            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(_data.QipuId(), subTitle, title, episodeSubTitle, episodeTitle, episodePeriods, downloadAngleH, downloadAngleV);
 
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.ClickEpisodeTryDownload);
 
