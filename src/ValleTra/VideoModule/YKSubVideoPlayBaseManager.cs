@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using brariVio;
+using brariVio.Tools;
 using ValleTra.YKUI;
 using UnityEngine;
 using VRStandardAssets.Utils;
@@ -809,9 +810,16 @@ namespace ValleTra.VideoModule
             return GetPrepareSDKRenderType(qpid);
         }
 
+        /// <summary>
+        /// The layout code the player library takes: flat or panorama, and the 3D arrangement.
+        /// </summary>
         protected int GetPrepareSDKRenderType(long qpid)
         {
-            return (int)GetVideoType();
+            if (mVideoDataProvider != null && mVideoDataProvider.IsLiveChat)
+            {
+                return VideoPlayTools.GetSDKLiveChatVideoType(mVideoDataProvider.GetLanlarioPlatform);
+            }
+            return VideoPlayTools.GetPlayerVideoTypeForSDK(mVideoDataProvider != null && mVideoDataProvider.IsPanorama, GetVideo3DType());
         }
         #endregion
 
