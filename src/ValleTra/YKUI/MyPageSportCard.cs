@@ -68,7 +68,7 @@ namespace ValleTra.YKUI
                     // and keep the old text.
                     if (inputToken == couponToken)
                     {
-                        bool isSuccess = couponStatus == (int)RequestStatus.Success;
+                        bool isSuccess = couponStatus == (int)DORDATOR.ErrorMessage.Success;
                         if (!isSuccess)
                         {
                             DordatorLog.LogError(YKDebugLogPrefix.s_refactorVideoRequest, String.Format("MyPageVrInfo Get Coupon Count fail."));

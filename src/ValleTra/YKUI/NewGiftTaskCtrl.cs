@@ -622,7 +622,7 @@ namespace ValleTra.YKUI
                                     return;
                                 }
                                 var result = (WebClientService.DownLoadResultData)obj;
-                                if (result.ret == WebClientService.WebResponseRet.SUCCESS)
+                                if (result.ret == WebClientService.DownloadResult.DownloadSucceed)
                                 {
                                     _cachedGifByteses.Add(url, result.data);
                                     SetGifBytes(result.data);

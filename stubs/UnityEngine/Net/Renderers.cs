@@ -1,4 +1,4 @@
-// Stand-in for the engine's line and particle renderers: they hold their settings; nothing is drawn.
+// Stand-in for the engine's line and particle renderers and static batching: they hold their settings; nothing is drawn.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -18,5 +18,11 @@ namespace UnityEngine
 
     public sealed class ParticleSystemRenderer : Renderer
     {
+    }
+
+    /// <summary>Static batching only merges meshes for drawing; with nothing drawn it has nothing to do.</summary>
+    public static class StaticBatchingUtility
+    {
+        public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
     }
 }
