@@ -155,7 +155,7 @@ namespace ValleTra.YKUI
 
             if (mBarrageSource.IsOffline())
             {
-                if (eppyTuple.Item1 == brariVio.VideoInfoStatus.None || eppyTuple.Item1 == brariVio.VideoInfoStatus.Error || eppyTuple.Item1 == brariVio.VideoInfoStatus.Stop)
+                if (eppyTuple.Item1 == brariVio.VideoInfoStatus.BeforeEnterVideoPlay || eppyTuple.Item1 == brariVio.VideoInfoStatus.Error || eppyTuple.Item1 == brariVio.VideoInfoStatus.Stop)
                 {
                     mBarrageDisplayCtrl.HideBarrageDisplay();
                 }

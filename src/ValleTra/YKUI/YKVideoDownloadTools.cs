@@ -87,9 +87,9 @@ namespace ValleTra.YKUI
             // 进度的Go
             GameObject processGO = image.transform.GetChild(0).gameObject;
 
-            // MayCanDownload is treated as CanNotDownload here; the outer caller decides the icon.
+            // A status not yet known (None) is treated as CanNotDownload here; the outer caller decides the icon.
             if (status == YKVideoPlayPageData.YKDownLoadButtonStatus.CanNotDownload ||
-               status == YKVideoPlayPageData.YKDownLoadButtonStatus.MayCanDownload)  //不确定是否能下载的也为不能下载，前置条件为里面的不能下载，外面的控制什么图标
+               status == YKVideoPlayPageData.YKDownLoadButtonStatus.None)  //不确定是否能下载的也为不能下载，前置条件为里面的不能下载，外面的控制什么图标
             {
                 spriteName = "SelectionTeleplayOptionClose";
                 isFillStatus = true;
@@ -172,7 +172,7 @@ namespace ValleTra.YKUI
             image.enabled = false;
             
             if (status == YKVideoPlayPageData.YKDownLoadButtonStatus.CanNotDownload ||
-               status == YKVideoPlayPageData.YKDownLoadButtonStatus.MayCanDownload)
+               status == YKVideoPlayPageData.YKDownLoadButtonStatus.None)
             {
                 spriteName = "SelectionTeleplayOptionClose";
                 isFillStatus = true;

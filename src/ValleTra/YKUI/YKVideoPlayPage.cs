@@ -30,9 +30,9 @@ namespace ValleTra.YKUI
             if (playData != null)
             {
                 OpenView(YKViewType.YKVideoPlay, data);
-                // For any play type other than Normal, the recommend and detail views are closed
+                // For any play type other than Vod, the recommend and detail views are closed
                 // only if they are currently shown.
-                if (playData.GetDordatorPlayType != DordatorPlayType.Normal)
+                if (playData.GetDordatorPlayType != DordatorPlayType.Vod)
                 {
                     IYKView tmpView = YKViewManager.GetInstance().GetYKView(YKViewType.YKVideoRecommend);
                     if (tmpView != null && tmpView.ViewStatus == ViewStatus.Show)
