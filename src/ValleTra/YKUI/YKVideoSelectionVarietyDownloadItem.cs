@@ -134,7 +134,7 @@ namespace ValleTra.YKUI
           
             ViewUtil.SetCornerDownload(_data, _item.m_corner_bg.GetComponent<Image>(), _item.m_corner_icon.GetComponent<Image>(), _item.txt_cornerText);
             //不显示集数
-            _item.txt_subtitleText.text = LanguageUtil.GetString(LanguageTextId.VideoPlayPageEpisodeIssueNumber, new object[] { ViewUtil.GetDateMM_DD(_data.Time()) });
+            _item.txt_subtitleText.text = LanguageUtil.GetString(13, new object[] { ViewUtil.GetDateMM_DD(_data.Time()) });
 
             RefreshDownloadStatus();
         }
@@ -235,8 +235,7 @@ namespace ValleTra.YKUI
             float downloadAngleV = _data.GetData().viewAngleY;
 
             YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ClickDownloadControl(YKVideoPlayStatistic.DownLoadRseat.download);
-            // The VIP-rights check is skipped on this path.
-            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(_data.QipuId(), subTitle, title, episodeSubTitle, episodeTitle, episodePeriods, downloadAngleH, downloadAngleV, isCheckVipRightFunction: false);
+            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(_data.QipuId(), subTitle, title, episodeSubTitle, episodeTitle, episodePeriods, downloadAngleH, downloadAngleV);
 
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.ClickEpisodeTryDownload);
 
