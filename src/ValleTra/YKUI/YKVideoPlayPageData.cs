@@ -15,8 +15,7 @@ namespace ValleTra.YKUI
             CanNotDownload = 1,
             Downloading = 2,
             CanDownload = 3,
-            DownloadFinish = 4,
-            MayCanDownload = 5
+            DownloadFinish = 4
         }
 
         public PsIvrMeta CurrentVideoDetailData = new PsIvrMeta();
