@@ -304,9 +304,11 @@ namespace ValleTra.VideoModule
 
         protected virtual void OnBeforeEnterVideoPlay(bool tryRestart)
         {
+            // The data provider may already hold the next video here, so the history of the one
+            // still playing is left to the paths that end it.
             if (!tryRestart && m_lab != null && mStatusOn)
             {
-                StopPlay(mCurrentSaveHistory, false);
+                StopPlay(SaveHistoryType.None, false);
             }
             mCurrentSaveHistory = SaveHistoryType.CurrentPosition;
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.DORDATORVideoInfoChanged,
