@@ -19,10 +19,4 @@ namespace UnityEngine
     public sealed class ParticleSystemRenderer : Renderer
     {
     }
-
-    /// <summary>Static batching only merges meshes for drawing; with nothing drawn it has nothing to do.</summary>
-    public static class StaticBatchingUtility
-    {
-        public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
-    }
 }
