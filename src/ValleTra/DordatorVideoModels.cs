@@ -755,9 +755,9 @@ namespace ValleTra
             public string id;
             public string type;
             public string desc;
-            public string mark;
+            public int mark;
             public string playBlockId;
-            public string tvid;
+            public long tvid;
         }
 
         [Serializable]
@@ -1177,8 +1177,8 @@ namespace ValleTra
             {
                 public string liveContent;
                 public string normalContent;
-                public string livePrice;
-                public string normalPrice;
+                public int livePrice;
+                public int normalPrice;
             }
         }
     }

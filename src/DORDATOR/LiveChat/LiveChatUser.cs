@@ -71,7 +71,7 @@ namespace DORDATOR.LiveChat
 
             // The platform id and device id are read here, on the caller's thread, before the task
             // is queued.
-            var task = new RequestLiveChatLatestMsgInfo(agentType, PlatformManager.GetPTID(), VRServiceManager.GetSystemInfoService().DeviceId, roomid.ToString());
+            var task = new RequestLiveChatLatestMsgInfo(agentType, PlatformManager.GetPTID(), VRServiceManager.GetSystemInfoService().DeviceId, roomid);
             VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI, this.QueryPrepareLatestMsgInfoInfo, continueDo, "LanlaRioUser.PrepareLatestMsgInfo", task);
         }
 
