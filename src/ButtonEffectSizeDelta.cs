@@ -2,7 +2,7 @@ using DG.Tweening;
 using System;
 using UnityEngine;
 /// <summary>
-/// Resizes Element's RectTransform per state; always animated through DoSizeDelta, with no instant
+/// Resizes Element's RectTransform per state; always animated through DOSizeDelta, with no instant
 /// branch.
 /// </summary>
 [Serializable]
@@ -34,30 +34,30 @@ public class ButtonEffectSizeDelta : ButtonEffectBase
     }
     public override void OnNormal()
     {
-        GraphicElement.DoSizeDelta(Normal,Duration);
+        GraphicElement.DOSizeDelta(Normal,Duration);
     }
 
     public override void OnFocusNormal()
     {
-        GraphicElement.DoSizeDelta(FocusNormal, Duration);
+        GraphicElement.DOSizeDelta(FocusNormal, Duration);
     }
 
     public override void OnFocusSelect()
     {
-        GraphicElement.DoSizeDelta(FocusSelect, Duration);
+        GraphicElement.DOSizeDelta(FocusSelect, Duration);
     }
 
     public override void OnSelect()
     {
-        GraphicElement.DoSizeDelta(Select, Duration);
+        GraphicElement.DOSizeDelta(Select, Duration);
     }
 
     public override void OnDisabled()
     {
-        GraphicElement.DoSizeDelta(Disable, Duration);
+        GraphicElement.DOSizeDelta(Disable, Duration);
     }
     public void Resert()
     {
-        GraphicElement.DoSizeDelta(Disable, Duration);
+        GraphicElement.DOSizeDelta(Disable, Duration);
     }
 }

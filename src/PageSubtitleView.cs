@@ -105,14 +105,14 @@ public abstract class PageSubtitleView
 		_onOver = (bool)obj;
 		if (_onOver)
 		{
-			DislikeBg.rectTransform.DoSizeDelta(DislikeBgFocusWidth, DislikeAnimDuration);
+			DislikeBg.rectTransform.DOSizeDelta(DislikeBgFocusWidth, DislikeAnimDuration);
 			DislikeIcon.rectTransform.DOLocalMoveX(_dislikeIconXDefault + DislikeIconXDelta, DislikeAnimDuration);
 			DislikeText.DOFade(DislikeTextAlphaFocus, DislikeAnimDuration);
 			SetDislikeCollider(DislikeBgFocusWidth, DislikeBgFocusCollider);
 		}
 		else
 		{
-			DislikeBg.rectTransform.DoSizeDelta(DislikeBgDefaultWidth, DislikeAnimDuration);
+			DislikeBg.rectTransform.DOSizeDelta(DislikeBgDefaultWidth, DislikeAnimDuration);
 			DislikeIcon.rectTransform.DOLocalMoveX(_dislikeIconXDefault, DislikeAnimDuration);
 			DislikeText.DOFade(DislikeTextAlphaDefault, DislikeAnimDuration);
 			SetDislikeCollider(DislikeBgDefaultWidth, DislikeBgDefaultWidth);

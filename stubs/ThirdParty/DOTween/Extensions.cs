@@ -110,6 +110,11 @@ namespace DG.Tweening
             }, 1f, duration, Lerp.Float) { target = target, ease = Ease.Linear };
         }
 
+        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        {
+            return Make(target, () => target.sizeDelta, v => target.sizeDelta = Snap(v, snapping), endValue, duration, Lerp.Vector2);
+        }
+
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return Make(target, () => target.anchoredPosition, v => target.anchoredPosition = Snap(v, snapping), endValue, duration, Lerp.Vector2);
