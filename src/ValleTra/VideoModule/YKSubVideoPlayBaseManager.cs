@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using brariVio;
+using brariVio.Tools;
 using ValleTra.YKUI;
 using UnityEngine;
 using VRStandardAssets.Utils;
@@ -303,9 +304,11 @@ namespace ValleTra.VideoModule
 
         protected virtual void OnBeforeEnterVideoPlay(bool tryRestart)
         {
+            // The data provider may already hold the next video here, so the history of the one
+            // still playing is left to the paths that end it.
             if (!tryRestart && m_lab != null && mStatusOn)
             {
-                StopPlay(mCurrentSaveHistory, false);
+                StopPlay(SaveHistoryType.None, false);
             }
             mCurrentSaveHistory = SaveHistoryType.CurrentPosition;
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.DORDATORVideoInfoChanged,
@@ -809,9 +812,16 @@ namespace ValleTra.VideoModule
             return GetPrepareSDKRenderType(qpid);
         }
 
+        /// <summary>
+        /// The layout code the player library takes: flat or panorama, and the 3D arrangement.
+        /// </summary>
         protected int GetPrepareSDKRenderType(long qpid)
         {
-            return (int)GetVideoType();
+            if (mVideoDataProvider != null && mVideoDataProvider.IsLiveChat)
+            {
+                return VideoPlayTools.GetSDKLiveChatVideoType(mVideoDataProvider.GetLanlarioPlatform);
+            }
+            return VideoPlayTools.GetPlayerVideoTypeForSDK(mVideoDataProvider != null && mVideoDataProvider.IsPanorama, GetVideo3DType());
         }
         #endregion
 
