@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -43,14 +42,6 @@ public static class Extensions
     {
         Vector3 pos = trans.localPosition;
         trans.localPosition = new Vector3(x, pos.y, pos.z);
-    }
-
-    /// <summary>
-    /// Tweens the size of the rect; the tween's target is the rect, so DOTween.Kill(rect) stops it.
-    /// </summary>
-    public static Tweener DoSizeDelta(this RectTransform rect, Vector2 size, float duration)
-    {
-        return rect.DOSizeDelta(size, duration);
     }
 
     /// <summary>
