@@ -83,7 +83,9 @@ namespace Player
             var splash = new GameObject("StartUpLOGO");
             splash.SetActive(false);
             var logo = splash.AddComponent(Script(Splash));
-            Set(logo, "m_videoPlayer", splash.AddComponent<VideoPlayer>());
+            var splashVideo = splash.AddComponent<VideoPlayer>();
+            splashVideo.clip = new VideoClip(); // the scene's splash clip is art: a blank one
+            Set(logo, "m_videoPlayer", splashVideo);
 
             var entry = new GameObject("Entry");
             entry.SetActive(false);
