@@ -753,10 +753,10 @@ namespace ValleTra
 
         public class RequestLiveChatLatestMsgInfo : ProtocolRequest<RequestLiveChatLatestMsgInfoProto>
         {
-            public RequestLiveChatLatestMsgInfo(string agentType, string ptid, string deviceId, string roomId)
+            public RequestLiveChatLatestMsgInfo(string agentType, string ptid, string deviceId, long roomId)
             {
                 _url = DomainUtils.LanlaRioServerUrl + "/livechat/latest_msg";
-                _payload = string.Format("agentType={0}&ptid={1}&deviceId={2}&roomId={3}", agentType, ptid, Escape(deviceId), Escape(roomId));
+                _payload = string.Format("agentType={0}&ptid={1}&deviceId={2}&roomId={3}", agentType, ptid, Escape(deviceId), roomId);
             }
 
             public new object Response()

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's renderers, mesh filter and light: plain components holding their state (nothing is drawn).
+// Stand-in for the Unity engine's renderers, mesh filter, light and static batching: plain components holding their state (nothing is drawn).
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -33,6 +33,12 @@ namespace UnityEngine
     {
         public Mesh sharedMesh { get; set; }
     }
+    /// <summary>Nothing is drawn, so combining meshes for batching leaves the objects as they are.</summary>
+    public static class StaticBatchingUtility
+    {
+        public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
+    }
+
     public class MeshFilter : Component
     {
         public Mesh mesh { get; set; }
