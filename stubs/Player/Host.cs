@@ -31,7 +31,7 @@ namespace Player
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STANDIN_SERVER_URL")))
             {
                 server = new Standin.StandinServer();
-                Environment.SetEnvironmentVariable("STANDIN_SERVER_URL", server.Url);
+                SetSetting("STANDIN_SERVER_URL", server.Url);
             }
             Say("server stand-in at " + Environment.GetEnvironmentVariable("STANDIN_SERVER_URL"));
 
@@ -74,7 +74,9 @@ namespace Player
             Set(root, "mUIWidgetLayer", Child(worldspace, "UIWidgetLayer"));
             Set(root, "popLayer", Child(worldspace, "PopLayer"));
             Set(root, "dialogLayer", Child(worldspace, "DialogLayer"));
-            Set(root, "layerMask", Child(worldspace, "LayerMask").gameObject.AddComponent(Script(LayerMaskScript)));
+            var layerMask = Child(worldspace, "LayerMask");
+            Child(layerMask, "MaskImage").gameObject.AddComponent<UnityEngine.UI.Image>();
+            Set(root, "layerMask", layerMask.gameObject.AddComponent(Script(LayerMaskScript)));
             var disable = Child(part.transform, "DisableLayer");
             disable.gameObject.SetActive(false);
             Set(root, "disableLayer", disable);
@@ -101,6 +103,16 @@ namespace Player
         const string LayerMaskScript = "ValleTra.Utils.UILayerMask";
         const string Splash = "ValleTra.StartUpLOGO";
         const string EntryScript = "ValleTra.Entry";
+
+        /// <summary>Sets an environment variable for this process and for the native stand-ins, which read the C environment.</summary>
+        public static void SetSetting(string name, string value)
+        {
+            Environment.SetEnvironmentVariable(name, value);
+            setenv(name, value, 1);
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        static extern int setenv(string name, string value, int overwrite);
 
         static Type Script(string name)
         {

@@ -53,7 +53,7 @@ namespace UnityEngine
             {
                 var file = FindText(path);
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = name };
-                if (type == typeof(TextAsset)) return null;
+                if (type == typeof(TextAsset)) return new TextAsset(new byte[0]) { name = name };
             }
             if (type == typeof(Object) || type == typeof(GameObject)) return PlaceholderObjects.CreatePrefab(name);
             if (typeof(Component).IsAssignableFrom(type)) return PlaceholderObjects.CreatePrefab(name).GetComponent(type);
