@@ -1,0 +1,67 @@
+// The running program that job tests go through: the server stand-in, the launch scene built the way the host builds it, and frames run until the home page is up.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using ValleTra;
+using ValleTra.YKUI;
+using Xunit;
+using Xunit.Abstractions;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("ProgramRunsLast", "Tests")]
+
+[CollectionDefinition("Program")]
+public class ProgramCollection : ICollectionFixture<StartedProgram> { }
+
+/// <summary>
+/// Started once for all tests of the "Program" collection, which run after the engine tests (those
+/// reset the engine between tests). Each test reaches the program's own objects and services.
+/// </summary>
+public class StartedProgram : IDisposable
+{
+    public Standin.StandinServer Server { get; }
+
+    public StartedProgram()
+    {
+        EngineLoop.Reset();
+        string data = Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("ENGINE_DATA_DIR", data);
+        Server = new Standin.StandinServer();
+        Player.Host.SetSetting("STANDIN_SERVER_URL", Server.Url);
+        Assert.True(Player.Host.BuildLaunchScene());
+        Assert.True(RunUntil(() => GameObject.Find("StartUpLOGO") == null
+            && YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 60), "the home page did not come up");
+    }
+
+    /// <summary>Runs frames (about 60 a second of real time, so worker threads and the server keep pace) until done or the time is up.</summary>
+    public static bool RunUntil(Func<bool> done, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            EngineLoop.Frame();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Quit();
+        Server.Dispose();
+    }
+}
+
+/// <summary>Runs the "Program" collection after all others, so that no engine reset falls on the running program.</summary>
+public class ProgramRunsLast : ITestCollectionOrderer
+{
+    public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+    {
+        return collections.OrderBy(c => c.DisplayName.EndsWith("Program") ? 1 : 0);
+    }
+}
