@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValleTra;
 using brariVio.EditorPlayer;
+using LibDordatorPlayerTypes;
 
 namespace brariVio
 {
@@ -237,9 +238,25 @@ namespace brariVio
             return true;
         }
 
+        /// <summary>
+        /// Switches at once: the change is reported as the native player reports it, with the
+        /// streams now playing.
+        /// </summary>
         public void SwitchBitStream(int definition, int codecType, int hdrType, int audioType, int audioChannel, string lid)
         {
+            string msg = BitStreamMsg(definition, codecType, hdrType, audioType, audioChannel, lid);
+            OnPlayerEvent("EventKeyOnBitStreamChanging", msg);
+            OnPlayerEvent("EventKeyOnBitStreamChanged", msg);
+        }
 
+        /// <summary>The streams playing, in the shape the native player reports them.</summary>
+        private static string BitStreamMsg(int definition, int codecType, int hdrType, int audioType, int audioChannel, string lid)
+        {
+            return JsonUtility.ToJson(new IBitStream
+            {
+                videoStream = new IVideoStream { definition = definition, codecType = codecType, hdrType = hdrType },
+                audioStream = new IAudioStream { languageId = lid, audioType = audioType, channelType = audioChannel },
+            });
         }
 
         public void ManualSetDefinitionForNextPrepare(
@@ -348,9 +365,12 @@ namespace brariVio
             int mIndex = 0;
 
             // Stream and track lists are raised before Started.
-            OnPlayerEvent("EventKeyOnVideoStreamListUpdated", mDataCenter.VideoStream());
-            OnPlayerEvent("EventKeyOnAudioStreamListUpdated", mDataCenter.AudioStream());
+            // A clip without its own simulated streams gets the default stream lists.
+            OnPlayerEvent("EventKeyOnVideoStreamListUpdated", string.IsNullOrEmpty(mDataCenter.VideoStream()) ? mVideoStreamStr : mDataCenter.VideoStream());
+            OnPlayerEvent("EventKeyOnAudioStreamListUpdated", string.IsNullOrEmpty(mDataCenter.AudioStream()) ? mAudioStreamStr : mDataCenter.AudioStream());
 
+            // The first listed streams play: 720P with the default common audio.
+            OnPlayerEvent("EventKeyOnOnBitStreamSelected", BitStreamMsg(4, 1, 0, 0, 1, "1"));
             OnPlayerEvent("EventKeyOnAudioTrackLanguageListUpdated", audiosLanguage[mIndex]);
             OnPlayerEvent("EventKeyOnAudioTrackLanguageSelected", audios[mIndex]);
             OnPlayerEvent("EventKeyOnHeaderTailerInfoReady", "15000,30000");
@@ -474,7 +494,8 @@ namespace brariVio
                 return;
             }
 
-            OnPlayerEvent(VideoPlayer.EventKeyOnSeekComplete, null);
+            // A step is a seek relative to the current position.
+            SeekTo(this.GetCurrentPosition() + stepLength);
         }
 
         public override int GetDuration()
@@ -528,9 +549,13 @@ namespace brariVio
             }
         }
 
+        /// <summary>
+        /// Nothing native is held, so the release is reported at once, as the native player
+        /// reports it when done; only then may the next video be prepared.
+        /// </summary>
         public void ReleaseNativePlayer()
         {
-            //UNUSED
+            OnPlayerEvent(VideoPlayer.EventKeyOnReleased, null);
         }
     }
 }

@@ -110,6 +110,7 @@ namespace ValleTra.VideoModule
             mConsole = console;
             if (mConsole != null)
             {
+                mConsole.InitConsoleMain();
                 mConsole.BindManager(this);
                 mConsole.BindConsoleSource(this);
             }
@@ -283,6 +284,12 @@ namespace ValleTra.VideoModule
 
         protected void CleanStatusWhenPrepareVideo(bool restart)
         {
+            // The player's state of the last video (a stop still pending among it) must not
+            // stop the next one.
+            if (m_lab != null && m_lab.Status.IsInited)
+            {
+                m_lab.Reset();
+            }
             mInExceptionError = false;
             MCurVideoError = null;
             mCompleteFromPreview = false;
@@ -682,11 +689,19 @@ namespace ValleTra.VideoModule
 
         public void OnBitStreamChanging(string strMsg)
         {
+            if (mVideoDataProvider != null)
+            {
+                mVideoDataProvider.GetBitStreamDataProvider.OnBitStreamChanging(strMsg);
+            }
             ShowLoading(true);
         }
 
         public void OnBitStreamChanged(string strMsg)
         {
+            if (mVideoDataProvider != null)
+            {
+                mVideoDataProvider.GetBitStreamDataProvider.OnBitStreamChanged(strMsg);
+            }
             ShowLoading(false);
             OnStreamChanged();
         }

@@ -222,10 +222,10 @@ namespace brariVio.EditorPlayer {
 		public string OnStartedMsg() {
 			StringBuilder sb = new StringBuilder ();
 			if (mCurVideoData != null) {
-				// Fields 4 through 6 are fixed values: "1", -2 and 60. The url fills the slot that
-				// the format above names taskid.
+				// Fields 4 and 5 are fixed values: "1" and -2; field 6 is the duration in ms, which
+				// the play managers read. The url fills the slot that the format above names taskid.
 				sb.AppendFormat ("{0};{1};{2};{3};{4};{5};{6}", mCurVideoData.albumId, mCurVideoData.tvId,
-					mCurVideoData.CurStartPosition,mCurVideoData.url,"1",-2,60);
+					mCurVideoData.CurStartPosition,mCurVideoData.url,"1",-2,mCurVideoData.totalDuration);
 			}
 			return sb.ToString ();
 		}

@@ -8,7 +8,8 @@ namespace UnityEngine
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public int sortingOrder { get; set; }
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        /// <summary>A renderer of a placeholder prefab has no material: it gets a blank one, as art is blank.</summary>
+        public Material material { get { if (sharedMaterial == null) sharedMaterial = new Material((Shader)null); return sharedMaterial; } set => sharedMaterial = value; }
         public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
         public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
         public void UpdateGIMaterials() { }
