@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using brariVio;
 using UnityEngine;
@@ -18,6 +19,7 @@ using Xunit;
 public class VideoTests
 {
     const long SingleVideo = 1000100;
+    const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
 
     static YKPageType CurrentPage => YKPageManager.GetInstance().GetCurrentPageType();
 
@@ -50,22 +52,6 @@ public class VideoTests
     }
 
     static readonly Action PlaySingle = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
-
-    [Fact]
-    public void AnOnDemandVideoPlaysToItsEnd()
-    {
-        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
-        {
-            var progress = (IProgressSource)manager;
-            Assert.Equal(60000, progress.GetVideoDuration());
-            progress.OnSelectProgress(0.97f);
-            // A single video has no next one: its end shows the end tips over the screen.
-            var tips = UnityEngine.Object.FindObjectOfType<YKVideoScreenTipsPanel>();
-            Assert.False(tips.IsShowErrorTips());
-            Assert.True(StartedProgram.RunUntil(() => tips.IsShowErrorTips(), 5), "the video did not end");
-            Assert.Equal(YKPageType.YKVideoPlayPage, CurrentPage);
-        });
-    }
 
     [Fact]
     public void PauseResumeSeekAndStep()
@@ -169,6 +155,60 @@ public class VideoTests
             Assert.Equal(0.25f, manager.GetZoomFactor(), 3);
             manager.SetBrightness(0.5f);
             Assert.Equal(0.6f, manager.GetBrightness(), 2);
+        });
+    }
+
+    static readonly Action PlayAlbum = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Album, 0, "");
+
+    /// <summary>The album starts from its first episode, as it does when nothing of it was seen (the history page's delete).</summary>
+    static void ForgetAlbum()
+    {
+        var seen = ProxyServer.Inst.GetRecordHistoryById(Album);
+        if (seen == null) return;
+        bool done = false;
+        ProxyServer.Inst.PrepareDeleteHistory(ProxyServer.Inst.GetToken(), (token, status) => done = true, new List<PsHistorySquare> { seen });
+        Assert.True(StartedProgram.RunUntil(() => done, 5));
+    }
+
+    static bool PlaysEpisode(YKSubTheaterPlayManager manager, long tvId)
+    {
+        return StartedProgram.RunUntil(() => manager.CurPlayTvId() == tvId && manager.IsPlaying()
+            && ((IProgressSource)manager).GetVideoDuration() > 0, 10);
+    }
+
+    /// <summary>
+    /// An album plays its first episode; at its end the next episode follows; the last episode's
+    /// end finds no next video and shows the end tips.
+    /// </summary>
+    [Fact]
+    public void AnAlbumPlaysEpisodeAfterEpisodeToItsEnd()
+    {
+        ForgetAlbum();
+        WithVideo<YKSubTheaterPlayManager>(PlayAlbum, manager =>
+        {
+            Assert.True(PlaysEpisode(manager, Episode1));
+            ((IProgressSource)manager).OnSelectProgress(0.97f);
+            Assert.True(PlaysEpisode(manager, Episode2), "the next episode did not play");
+            Assert.True(StartedProgram.RunUntil(() => manager.NextVideoSquareStatus() == VideoDataProvider.GetNextVideoStatus.NoNextVideo, 5));
+            var tips = UnityEngine.Object.FindObjectOfType<YKVideoScreenTipsPanel>();
+            Assert.False(tips.IsShowErrorTips());
+            ((IProgressSource)manager).OnSelectProgress(0.97f);
+            Assert.True(StartedProgram.RunUntil(() => tips.IsShowErrorTips(), 5), "the album's end was not shown");
+            Assert.Equal(Episode2, manager.CurPlayTvId());
+        });
+    }
+
+    [Fact]
+    public void TheConsolesNextButtonPlaysTheNextEpisode()
+    {
+        ForgetAlbum();
+        WithVideo<YKSubTheaterPlayManager>(PlayAlbum, manager =>
+        {
+            Assert.True(PlaysEpisode(manager, Episode1));
+            Assert.True(StartedProgram.RunUntil(() => manager.NextVideoSquareStatus() == VideoDataProvider.GetNextVideoStatus.Success, 5));
+            var next = UnityEngine.Object.FindObjectOfType<YK2d3dVideoConsoleUIData>().mNextBtn;
+            next.onBtnClick(next, null);
+            Assert.True(PlaysEpisode(manager, Episode2), "the next episode did not play");
         });
     }
 }

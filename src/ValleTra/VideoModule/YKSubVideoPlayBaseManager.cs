@@ -199,6 +199,8 @@ namespace ValleTra.VideoModule
                 m_prepareInfo = CreatePrepareInfo();
                 OnChangeStreamPrepareInfo();
                 SdkPrepareMovie();
+                // The data answers whether it was all acquired (purchase and next video follow).
+                OnDealWithAcquireSuccess(param is bool && (bool)param);
             });
         }
 
@@ -477,11 +479,13 @@ namespace ValleTra.VideoModule
         }
 
         /// <summary>
-        /// A video that played to its end starts from the beginning next time.
+        /// A video that played to its end starts from the beginning next time; its player is
+        /// stopped and released, so that the next video can be prepared.
         /// </summary>
         protected virtual void OnCompleteToNextVideo()
         {
-            SaveHistory(SaveHistoryType.Reset);
+            mCurrentSaveHistory = SaveHistoryType.Reset;
+            OnShutDownCurrentPlayToNextOrQuit();
         }
 
         protected virtual void OnCompleteForIVG()
