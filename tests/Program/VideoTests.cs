@@ -20,6 +20,7 @@ public class VideoTests
 {
     const long SingleVideo = 1000100;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
+    const long Panorama = 1000400, Live = 1000323;
 
     static YKPageType CurrentPage => YKPageManager.GetInstance().GetCurrentPageType();
 
@@ -30,8 +31,9 @@ public class VideoTests
         start();
         T manager = null;
         Assert.True(StartedProgram.RunUntil(() => CurrentPage == YKPageType.YKVideoPlayPage
-            && (manager = UnityEngine.Object.FindObjectOfType<T>()) != null
-            && ((IVideoPlayPauseSource)manager).IsPlaying() && ((IProgressSource)manager).GetVideoDuration() > 0, 15), "the video did not start");
+            && (manager = (YKViewManager.GetInstance().GetYKView(YKViewType.YKVideoPlay) as YKVideoPlayView)?.CurVideoPlayManager as T) != null
+            && ((IVideoPlayPauseSource)manager).IsPlaying()
+            && (((IProgressSource)manager).GetVideoDuration() > 0 || ((IProgressSource)manager).GetProgressType() == VideoLiveType.LiveNormal), 15), "the video did not start");
         return manager;
     }
 
@@ -209,6 +211,33 @@ public class VideoTests
             var next = UnityEngine.Object.FindObjectOfType<YK2d3dVideoConsoleUIData>().mNextBtn;
             next.onBtnClick(next, null);
             Assert.True(PlaysEpisode(manager, Episode2), "the next episode did not play");
+        });
+    }
+
+    [Fact]
+    public void APanoramaVideoPlaysOnThePanoramaManager()
+    {
+        WithVideo<YKSubPanoramaVideoPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Panorama, 0, ""), manager =>
+        {
+            Assert.Equal(VideoRenderType.Panorama360, manager.GetVideoType());
+            var progress = (IProgressSource)manager;
+            progress.OnSelectProgress(0.5f);
+            Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 30000, 2));
+        });
+    }
+
+    /// <summary>A live program plays on the live timeline; a live stream cannot be paused.</summary>
+    [Fact]
+    public void ALiveProgramPlaysAndCannotBePaused()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Live, 0, ""), manager =>
+        {
+            Assert.True(manager.IsLive());
+            Assert.Equal(VideoLiveType.LiveNormal, manager.GetProgressType());
+            manager.Pause();
+            StartedProgram.RunUntil(() => false, 0.3);
+            Assert.False(manager.GetCurPausedStatus());
+            Assert.True(manager.IsPlaying());
         });
     }
 }

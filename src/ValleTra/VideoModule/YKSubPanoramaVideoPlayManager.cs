@@ -8,7 +8,8 @@ using ValleTra.GALDELOR;
 
 namespace ValleTra.VideoModule
 {
-    public class YKSubPanoramaVideoPlayManager : YKSubTheaterPlayManager, PanoramaVideoPlaneHandler.IPanoramaVideoDataProvider
+    public class YKSubPanoramaVideoPlayManager : YKSubTheaterPlayManager, PanoramaVideoPlaneHandler.IPanoramaVideoDataProvider,
+        PanoramaVideoPlaneHandler.IPanoramaPlaneDataProvider
     {
         private YKVideoPlayPageData mPageData;
         public YKSubPanoramaVideoPlayManager()
