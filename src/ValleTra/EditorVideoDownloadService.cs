@@ -329,6 +329,11 @@ namespace ValleTra
             // instead of waiting for a native callback.
             item.definition = 4;             // 限忙 的清晰度
             bitStreamData.videoStreamList.Add(item);
+            // With the one common audio stream, as the native result lists the audio too.
+            bitStreamData.audioStreamList = new List<LibDordatorPlayerTypes.IAudioStream>
+            {
+                new LibDordatorPlayerTypes.IAudioStream { languageId = "1", audioType = 0, channelType = 1, isDefault = true },
+            };
             VRServiceManager.GetMessageService().SendMessage(NativeMessageKeyOnBitStreamResult, JsonUtility.ToJson(bitStreamData));
         }
     }

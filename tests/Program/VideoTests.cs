@@ -20,7 +20,7 @@ public class VideoTests
 {
     const long SingleVideo = 1000100;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
-    const long Panorama = 1000400, Live = 1000323;
+    const long Panorama = 1000400, Live = 1000323, ToDownload = 1000500;
 
     static YKPageType CurrentPage => YKPageManager.GetInstance().GetCurrentPageType();
 
@@ -31,7 +31,7 @@ public class VideoTests
         start();
         T manager = null;
         Assert.True(StartedProgram.RunUntil(() => CurrentPage == YKPageType.YKVideoPlayPage
-            && (manager = (YKViewManager.GetInstance().GetYKView(YKViewType.YKVideoPlay) as YKVideoPlayView)?.CurVideoPlayManager as T) != null
+            && (manager = CurrentManager as T) != null
             && ((IVideoPlayPauseSource)manager).IsPlaying()
             && (((IProgressSource)manager).GetVideoDuration() > 0 || ((IProgressSource)manager).GetProgressType() == VideoLiveType.LiveNormal), 15), "the video did not start");
         return manager;
@@ -44,14 +44,23 @@ public class VideoTests
         finally { Quit(); }
     }
 
-    /// <summary>Back to the page the video was started from (the quit button's path).</summary>
+    /// <summary>
+    /// Back to the page the video was started from (the quit button's path); each back press
+    /// first closes what is open over the video (a panel), as a user presses back again.
+    /// </summary>
     static void Quit()
     {
-        if (CurrentPage != YKPageType.YKVideoPlayPage) return;
-        StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKSubVideoPlayBaseManager>()?.InVideoPrepareRoad != true, 5);
-        YKPageManager.GetInstance().SwitchToPreviousPage();
-        Assert.True(StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 10));
+        for (int press = 0; press < 3 && CurrentPage == YKPageType.YKVideoPlayPage; press++)
+        {
+            StartedProgram.RunUntil(() => CurrentManager?.InVideoPrepareRoad != true, 5);
+            YKPageManager.GetInstance().SwitchToPreviousPage();
+            StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 2);
+        }
+        Assert.NotEqual(YKPageType.YKVideoPlayPage, CurrentPage);
     }
+
+    static YKSubVideoPlayBaseManager CurrentManager =>
+        (YKViewManager.GetInstance().GetYKView(YKViewType.YKVideoPlay) as YKVideoPlayView)?.CurVideoPlayManager;
 
     static readonly Action PlaySingle = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
 
@@ -239,5 +248,53 @@ public class VideoTests
             Assert.False(manager.GetCurPausedStatus());
             Assert.True(manager.IsPlaying());
         });
+    }
+
+    /// <summary>The program's download service, as VRServiceManager (internal to the program) hands it out.</summary>
+    static VideoDownloadService Downloads => (VideoDownloadService)typeof(YKVideoPlayBoot).Assembly
+        .GetType("ValleTra.VRServiceManager").GetMethod("GetVideoDownloadService").Invoke(null, null);
+
+    static VideoDownloadService.VideoDownloadTask[] DownloadTasks()
+    {
+        VideoDownloadService.VideoDownloadTask[] tasks = null;
+        Downloads.GetTasks((list, data) => tasks = list, null);
+        Assert.True(StartedProgram.RunUntil(() => tasks != null, 5));
+        return tasks;
+    }
+
+    /// <summary>
+    /// A video is downloaded from its play page, paused and started again from the download
+    /// list until it is complete, played offline, then removed.
+    /// </summary>
+    [Fact]
+    public void AVideoIsDownloadedManagedAndPlayedOffline()
+    {
+        var downloads = Downloads;
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(ToDownload, 0, ""), manager =>
+        {
+            YKVideoDownloadManager.Ins.SetCurSelectedStreamItemData(new VideoStreamData { mDefinition = 4 });
+            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(ToDownload, "", "", "", "", "", 0, 0);
+            Assert.True(StartedProgram.RunUntil(() => downloads.IsTaskDownloading(ToDownload, ToDownload), 5), "the download did not start");
+        });
+        var task = DownloadTasks().Single(t => t.GetTaskInfo().episodeId == ToDownload);
+        try
+        {
+            task.Pause();
+            Assert.True(StartedProgram.RunUntil(() => task.GetTaskInfo().DataStatus == DownloadState.DownloadState_PAUSED, 3));
+            task.Start();
+            Assert.True(StartedProgram.RunUntil(() => downloads.IsTaskPlayable(ToDownload, ToDownload, out _), 10), "the download did not complete");
+
+            WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(ToDownload, 0, ""), manager =>
+            {
+                Assert.True(manager.IsOffline());
+                Assert.Equal(ToDownload, manager.CurPlayTvId());
+            });
+        }
+        finally
+        {
+            downloads.RemoveTask(task);
+        }
+        Assert.True(StartedProgram.RunUntil(() => DownloadTasks().All(t => t.GetTaskInfo().episodeId != ToDownload), 5));
+        Assert.False(downloads.IsTaskPlayable(ToDownload, ToDownload, out _));
     }
 }
