@@ -134,8 +134,11 @@ public abstract class StatisticWorker : TimerService.Timer
 
     protected abstract string Tag();
 
+    /// <summary>Called from the main thread and the sending thread, which share the one builder.</summary>
     protected void PrintLog(string format, params object[] args)
     {
+        lock (mLogLock)
+        {
         if (this.mLogSB == null)
         {
             this.mLogSB = new StringBuilder();
@@ -149,8 +152,10 @@ public abstract class StatisticWorker : TimerService.Timer
         {
             DordatorLog.LogDebug(string.Format("StatisticWorker_{0}", Tag()), this.mLogSB.AppendFormat(format, args).ToString());
         }
-        
+        }
     }
+
+    private readonly object mLogLock = new object();
 
     public void CheckSendStatistic()
     {

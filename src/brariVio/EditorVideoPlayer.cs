@@ -218,6 +218,8 @@ namespace brariVio
 
         public bool PrepareOffLine(string filePath, int videoType, long startPosition, string tvId, bool isVip, bool enableSubtitle, bool enableSkipHeaderAndTailer, string statisticStr, bool enableDolby = true, string isdm = "")
         {
+            // The downloaded file plays as its video, with no album.
+            mDataCenter.Prepare(string.Empty, tvId, startPosition);
             OnPlayerEvent(VideoPlayer.EventKeyOnPrepared, null);
             OnPlayerEvent("EventKeyOnPreviewInfoReady", new KeyValuePair<bool, int>(this.mIsPreview, this.mIsPreview ? mPreviewDuration : -1));
             return true;

@@ -263,19 +263,24 @@ public class VideoTests
     }
 
     /// <summary>
-    /// A video is downloaded from its play page, paused and started again from the download
-    /// list until it is complete, played offline, then removed.
+    /// A video is downloaded as its download item queues it (the download task manager), paused
+    /// and started again from the download list until it is complete, played offline, then removed.
     /// </summary>
     [Fact]
     public void AVideoIsDownloadedManagedAndPlayedOffline()
     {
         var downloads = Downloads;
-        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(ToDownload, 0, ""), manager =>
-        {
-            YKVideoDownloadManager.Ins.SetCurSelectedStreamItemData(new VideoStreamData { mDefinition = 4 });
-            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(ToDownload, "", "", "", "", "", 0, 0);
-            Assert.True(StartedProgram.RunUntil(() => downloads.IsTaskDownloading(ToDownload, ToDownload), 5), "the download did not start");
-        });
+        bool metaReady = false;
+        uint token = ProxyServer.Inst.GetToken();
+        ProxyServer.Inst.PrepareIvrMeta(token, (t, status) => metaReady = status == 0, ToDownload, true);
+        Assert.True(StartedProgram.RunUntil(() => metaReady, 5));
+        var meta = ProxyServer.Inst.GetIvrMeta(ToDownload);
+        var input = new TryDownloadItemInputData { mAlbumMeta = meta, mEpisodeMeta = meta, albumShortName = meta.Name(), videoShortName = meta.Name() };
+        input.mUserRealDownloadStreamData.mDefinition = 4;
+        input.mUserRealDownloadAudioData.mLanguageId = "1";
+        VideoDownloadService.VideoDownloadTask added = null;
+        YKDownloadTaskManager.GetInstance.AddDownloadTask(input, null, (t, data) => added = t, null);
+        Assert.True(StartedProgram.RunUntil(() => added != null && downloads.IsTaskDownloading(ToDownload, ToDownload), 5), "the download did not start");
         var task = DownloadTasks().Single(t => t.GetTaskInfo().episodeId == ToDownload);
         try
         {
