@@ -21,6 +21,14 @@ public class VideoTests
     const long SingleVideo = 1000100;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
     const long Panorama = 1000400, Live = 1000323, ToDownload = 1000500;
+    const long Topic = 1000602, TopicFirst = 1000600;
+
+    readonly StartedProgram program;
+
+    public VideoTests(StartedProgram program)
+    {
+        this.program = program;
+    }
 
     static YKPageType CurrentPage => YKPageManager.GetInstance().GetCurrentPageType();
 
@@ -301,5 +309,40 @@ public class VideoTests
         }
         Assert.True(StartedProgram.RunUntil(() => DownloadTasks().All(t => t.GetTaskInfo().episodeId != ToDownload), 5));
         Assert.False(downloads.IsTaskPlayable(ToDownload, ToDownload, out _));
+    }
+
+    /// <summary>
+    /// A card's preview clip plays on hover as the card asks (once, with sound); leaving the card
+    /// pauses it; hovering again plays it from its start to its end.
+    /// </summary>
+    [Fact]
+    public void ACardsHoverPreviewClipPlaysToItsEnd()
+    {
+        string clip = program.Server.Url + "/img/clip.mp4";
+        bool prepared = false, started = false, completed = false;
+        var machine = galriLia.UnityVideoPlayerMachine.Ins;
+        machine.TryPlayURL(clip, () => prepared = true, () => { }, () => started = true, () => { }, () => completed = true, true, false);
+        Assert.True(StartedProgram.RunUntil(() => started, 3), "the clip did not start");
+        Assert.True(prepared);
+        Assert.True(machine.MVideoPlayer.isPlaying);
+        machine.TryPlayPauseURL(clip);
+        Assert.False(machine.MVideoPlayer.isPlaying);
+
+        started = false;
+        machine.TryPlayURL(clip, () => prepared = true, () => { }, () => started = true, () => { }, () => completed = true, true, false);
+        Assert.True(started);
+        Assert.True(machine.MVideoPlayer.isPlaying);
+        Assert.True(machine.MVideoPlayer.time < 0.5);
+        Assert.True(StartedProgram.RunUntil(() => completed, 5), "the clip did not end");
+    }
+
+    [Fact]
+    public void ATopicPlaysItsFirstVideo()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Topic, 0, ""), manager =>
+        {
+            Assert.Equal(TopicFirst, manager.CurVideoQpId());
+            Assert.Equal(TopicFirst, manager.CurPlayTvId());
+        });
     }
 }
