@@ -11,8 +11,9 @@ namespace HVRCORE
     }
 
     /// <summary>
-    /// A hand controller. The trigger is the engine's "Fire1" button and the app button is the
-    /// Escape key (the host presses both); the touchpad is not touched; the battery is full.
+    /// A hand controller. The app button is the Escape key (the host presses it); the trigger is not
+    /// pressed (the engine's "Fire1" button, which the host presses, is already the gaze click that
+    /// the program reads as the editor's mouse); the touchpad is not touched; the battery is full.
     /// </summary>
     public interface IController
     {
@@ -33,17 +34,17 @@ namespace HVRCORE
 
         public bool IsButtonDown(ButtonType button)
         {
-            return button == ButtonType.BUTTON_APP ? Input.GetKeyDown(KeyCode.Escape) : button == ButtonType.BUTTON_TRIGGER && Input.GetButtonDown("Fire1");
+            return button == ButtonType.BUTTON_APP ? Input.GetKeyDown(KeyCode.Escape) : false;
         }
 
         public bool IsButtonPressed(ButtonType button)
         {
-            return button == ButtonType.BUTTON_APP ? Input.GetKey(KeyCode.Escape) : button == ButtonType.BUTTON_TRIGGER && Input.GetButton("Fire1");
+            return button == ButtonType.BUTTON_APP ? Input.GetKey(KeyCode.Escape) : false;
         }
 
         public bool IsButtonUp(ButtonType button)
         {
-            return button == ButtonType.BUTTON_APP ? Input.GetKeyUp(KeyCode.Escape) : button == ButtonType.BUTTON_TRIGGER && Input.GetButtonUp("Fire1");
+            return button == ButtonType.BUTTON_APP ? Input.GetKeyUp(KeyCode.Escape) : false;
         }
 
         public bool IsTouchpadTouchDown() { return false; }

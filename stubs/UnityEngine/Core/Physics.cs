@@ -84,7 +84,8 @@ namespace UnityEngine
             Collider col = null;
             for (var t = target.transform; t != null && col == null; t = t.parent)
             {
-                var c = (Collider)t.gameObject.Find(typeof(Collider));
+                // A placeholder (a prefab not on disk) has the collider its button would have, made on first use.
+                var c = (Collider)(t == target.transform && target.m_Placeholder ? target.GetComponent(typeof(Collider)) : t.gameObject.Find(typeof(Collider)));
                 if (c != null && c.enabled) col = c;
             }
             if (col == null || (layerMask & (1 << col.gameObject.layer)) == 0) return false;

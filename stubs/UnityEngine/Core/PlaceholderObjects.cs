@@ -59,6 +59,7 @@ namespace UnityEngine
         internal static Component MakeComponent(GameObject go, Type type)
         {
             if (type == typeof(Transform)) return go.transform;
+            if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
             return go.AddComponent(type);
         }
@@ -89,11 +90,17 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || LinksBack(f.FieldType, t)) continue;
                     var v = Blank(f.FieldType, f.Name, go, !IsEngine(t));
                     if (v != null) f.SetValue(c, v);
                 }
         }
+
+        // A component type that holds a field of the declaring type is a peer the code links at run time (each pointing
+        // at the other), not a part the prefab holds: it stays null, as an unset reference loads.
+        static bool LinksBack(Type fieldType, Type declaring) =>
+            typeof(Component).IsAssignableFrom(fieldType) && !IsEngine(fieldType)
+            && fieldType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(g => g.FieldType.IsAssignableFrom(declaring) && g.FieldType != typeof(object) && !IsEngine(g.FieldType));
 
         static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 

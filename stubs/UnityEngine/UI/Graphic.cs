@@ -428,7 +428,7 @@ namespace UnityEngine.UI
         {
             get
             {
-                if (m_Graphic == null) TryGetComponent(out m_Graphic);
+                if (m_Graphic == null) m_Graphic = GetComponent<Graphic>();
                 return m_Graphic;
             }
         }
@@ -508,7 +508,7 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
         public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { if (m_ShowMaskGraphic == value) return; m_ShowMaskGraphic = value; if (graphic != null) graphic.SetMaterialDirty(); } }
-        public Graphic graphic { get { if (m_Graphic == null) TryGetComponent(out m_Graphic); return m_Graphic; } }
+        public Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
 
         public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
 
