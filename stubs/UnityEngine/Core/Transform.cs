@@ -135,7 +135,7 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                if (next == null) return makePlaceholders ? PlaceholderObjects.MakePath(this, n) : null;
+                if (next == null) return makePlaceholders || t.gameObject.m_Placeholder ? PlaceholderObjects.MakePath(this, n) : null; // the rest of the path lies in a prefab not on disk
                 t = next;
             }
             return t;

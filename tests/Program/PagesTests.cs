@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using ValleTra;
+using ValleTra.YKUI;
+using VRStandardAssets.Utils;
+using Xunit;
+using static ValleTra.DordatorVideo;
+
+/// <summary>Pages, views, pop-ups, dialogs, toasts, the spinner and gaze input, driven as a person does (gaze, trigger, back key).</summary>
+[Collection("Program")]
+public class PagesTests
+{
+    const string WidgetLayer = "3DPart/WorldspaceUIAlignCanvas/WorldspaceUI/UIWidgetLayer/";
+
+    public PagesTests()
+    {
+        // The home page's views finish loading after the page itself is up.
+        Assert.True(StartedProgram.RunUntil(() => Status(YKViewType.ScrollView) == ViewStatus.Show && Status(YKViewType.PageTitle) == ViewStatus.Show));
+    }
+
+    static YKPageManager Pages => YKPageManager.GetInstance();
+    static YKPageType Current => Pages.GetCurrentPageType();
+    static ViewStatus Status(YKViewType view) => YKViewManager.GetInstance().GetYKView(view).ViewStatus;
+
+    /// <summary>Switches as the program's buttons do and waits until the page's views have loaded.</summary>
+    static void Open(YKPageType page, ViewData data = null)
+    {
+        Pages.SwitchToPage(page, data);
+        Assert.True(StartedProgram.RunUntil(() => System.Enum.GetValues(typeof(YKViewType)).Cast<YKViewType>()
+            .All(v => YKViewManager.GetInstance().GetYKView(v)?.ViewStatus != ViewStatus.Creating), 10));
+    }
+
+    static void Frames(double seconds) => StartedProgram.RunUntil(() => false, seconds);
+
+    static void Press(System.Action down, System.Action up)
+    {
+        down();
+        EngineLoop.Frame();
+        up();
+        EngineLoop.Frame();
+    }
+
+    static void Back() => Press(() => Input.SetKey(KeyCode.Escape, true), () => Input.SetKey(KeyCode.Escape, false));
+
+    static void GazeClick(GameObject target)
+    {
+        Physics.aimTarget = target;
+        Frames(0.1);
+        Press(() => Input.SetButton("Fire1", true), () => Input.SetButton("Fire1", false));
+        Physics.aimTarget = null;
+    }
+
+    static GameObject Find(string path) => Player.Host.FindPath(path);
+
+    static List<PsPage> NavList()
+    {
+        bool done = false;
+        ProxyServer.Inst.PrepareNavList(ProxyServer.Inst.GetToken(), (token, error) => done = true);
+        Assert.True(StartedProgram.RunUntil(() => done, 10));
+        return ProxyServer.Inst.GetNavList();
+    }
+
+    static string ToastText => GameObject.Find("toast").GetComponentInChildren<ToastView>()._toastText.text;
+
+    [Fact]
+    public void BackClosesTheTopPageAndOnTheHomePageAsksOnceMoreBeforeQuitting()
+    {
+        var channels = new ViewData(NavList());
+        Open(YKPageType.HistoryPage);
+        Open(YKPageType.HallSelectPage, channels);
+        Assert.Equal(YKPageType.HallSelectPage, Current);
+        Assert.Equal(ViewStatus.Hide, Status(YKViewType.ScrollView));
+        Assert.Equal(ViewStatus.Hide, Status(YKViewType.NoHistoryView));
+
+        Back();
+        Assert.Equal(YKPageType.HistoryPage, Current);
+        Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
+        Assert.Equal(ViewStatus.Show, Status(YKViewType.NoHistoryView));
+
+        // Switching to a page already on the stack closes every page above it.
+        Open(YKPageType.HallSelectPage, channels);
+        Open(YKPageType.MainPage);
+        Assert.Equal(YKPageType.MainPage, Current);
+        Assert.Equal(ViewStatus.Show, Status(YKViewType.ScrollView));
+        Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
+        Assert.Equal(ViewStatus.Destroy, Status(YKViewType.NoHistoryView));
+
+        Back();
+        Frames(0.7);
+        Assert.Equal(YKPageType.MainPage, Current);
+        Assert.False(EngineLoop.HasQuit);
+        Assert.Equal("再按一次退出", ToastText);
+
+        // Once the 4 s window has passed, the next back asks again instead of quitting.
+        Frames(4.3);
+        Back();
+        Frames(0.2);
+        Assert.False(EngineLoop.HasQuit);
+        Frames(4.3);
+    }
+
+    [Fact]
+    public void GazeAndTriggerOnTheTitleBarOpenHistory()
+    {
+        var history = Find(WidgetLayer + "PageTitle/launcherTitleTextures/launcherBtnHistoryBg");
+        Physics.aimTarget = history;
+        Frames(0.1);
+        Assert.True(history.GetComponent<VRInteractiveItem>().IsOver);
+
+        GazeClick(history);
+        Assert.Equal(YKPageType.HistoryPage, Current);
+        Open(YKPageType.HistoryPage);
+        Assert.False(history.GetComponent<VRInteractiveItem>().IsOver);
+
+        Back();
+        Assert.Equal(YKPageType.MainPage, Current);
+    }
+
+    [Fact]
+    public void PopUpsShowOneAtATimeAndBackOrTheirButtonClosesThem()
+    {
+        Open(YKPageType.HistoryPage);
+        var answers = new List<object>();
+        YKViewHelper.ShowCommonAlert(o => answers.Add(o), "Delete all?", "Delete", "Cancel");
+        YKViewHelper.ShowCommonAlert(o => answers.Add(o), "Really?", "Yes", "No");
+        CommonDialogAlertBox Shown() => YKRootReference.Ins.popLayer.GetComponentsInChildren<CommonDialogAlertBox>().LastOrDefault(b => b.IsOpen && b.mDialogTips.text != "");
+        Assert.True(StartedProgram.RunUntil(() => Shown() != null, 5));
+        Assert.Equal("Delete all?", Shown().mDialogTips.text);
+        Assert.True(YKRootReference.Ins.layerMask.enabled);
+
+        // Back closes the pop-up (answering no), keeps the page and brings the queued one.
+        Back();
+        Assert.Equal(YKPageType.HistoryPage, Current);
+        Assert.Equal(new object[] { false }, answers);
+        Assert.Equal("Really?", Shown().mDialogTips.text);
+
+        GazeClick(Shown().mDialogFirstButton);
+        Assert.Equal(new object[] { false, true }, answers);
+        Assert.False(Pages.GetCurrentBasePage().HasViewPop());
+        Assert.False(YKRootReference.Ins.layerMask.enabled);
+
+        Back();
+        Assert.Equal(YKPageType.MainPage, Current);
+    }
+
+    [Fact]
+    public void TheDialogShowsItsTextAndBackClosesItWithoutLeavingThePage()
+    {
+        Open(YKPageType.HistoryPage);
+        bool ok = false;
+        var dialogs = ScriptManager.GetInstance().DialogBoxController;
+        dialogs.ShowNewAlertBox(true, "A new version is out", "Later", () => ok = true, string.Empty, null);
+        var box = YKRootReference.Ins.dialogLayer.GetComponentsInChildren<CommonDialogAlertBox>().Single();
+        Assert.True(dialogs.AlertVisiable);
+        Assert.Equal("A new version is out", box.mDialogTips.text);
+        Assert.Equal("Later", box.mDialogFirstText.text);
+        Assert.False(box.mDialogSecondButton.activeSelf);
+
+        Back();
+        Assert.False(dialogs.AlertVisiable);
+        Assert.False(box.gameObject.activeInHierarchy);
+        Assert.Equal(YKPageType.HistoryPage, Current);
+
+        dialogs.ShowNewAlertBox(true, "A new version is out", "Later", () => ok = true, string.Empty, null);
+        GazeClick(box.mDialogFirstButton);
+        Assert.True(ok);
+
+        dialogs.ShowNewAlertBox(false);
+        Back();
+        Assert.Equal(YKPageType.MainPage, Current);
+    }
+
+    [Fact]
+    public void TheLoadingSpinnerShowsAfterItsDelayAndHoldsGazeInputMeanwhile()
+    {
+        var opening = ScriptManager.GetInstance().OpeningController;
+        var spinner = Find("HVRLayoutCore/CamCtr/LeftCamera/VRCameraUI").transform.Find("loading").gameObject;
+        var gaze = ScriptManager.GetInstance().MainCameraVrEyeRaycaster;
+
+        opening.StartLoadingAnimation(false);
+        Assert.False(spinner.activeSelf);
+        Assert.False(gaze.EnableInput);
+        Assert.True(StartedProgram.RunUntil(() => spinner.activeSelf, 2));
+
+        opening.StopLoadingAnimation();
+        Assert.False(spinner.activeSelf);
+        Assert.True(gaze.EnableInput);
+    }
+
+    [Fact]
+    public void AllChannelsListsTheServersPagesAndItsExitButtonGoesBack()
+    {
+        var pages = NavList();
+        Assert.True(pages.Count >= 2);
+        Open(YKPageType.HallSelectPage, new ViewData(pages));
+
+        var items = Find(WidgetLayer + "HallAllSelect").GetComponentsInChildren<HallPrefabItem>();
+        Assert.Equal(16, items.Length);
+        Assert.Equal(pages.Select(p => p.Name()), items.Take(pages.Count).Select(i => i.mName.text));
+        Assert.All(items.Skip(pages.Count), i => Assert.Equal("", i.mName.text));
+
+        GazeClick(Find(WidgetLayer + "HallAllSelect/exitButton"));
+        Assert.Equal(YKPageType.MainPage, Current);
+        Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
+    }
+}
