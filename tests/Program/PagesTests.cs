@@ -102,6 +102,17 @@ public class PagesTests
     }
 
     [Fact]
+    public void TheHomeTitleBarShowsTheSignedOutStateAndItsButtons()
+    {
+        var title = Find(WidgetLayer + "PageTitle").GetComponent<PageTitleView>();
+        Assert.True(title._signInIcon.gameObject.activeInHierarchy);
+        Assert.False(title._userIcon.gameObject.activeInHierarchy);
+        Assert.False(title._vipIcon.activeInHierarchy);
+        Assert.All(new[] { title._searchButton, title._historyButton, title._downloadButton, title._loginButton },
+            b => Assert.True(b.isActiveAndEnabled));
+    }
+
+    [Fact]
     public void GazeAndTriggerOnTheTitleBarOpenHistory()
     {
         var history = Find(WidgetLayer + "PageTitle/launcherTitleTextures/launcherBtnHistoryBg");
