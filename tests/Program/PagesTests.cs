@@ -216,4 +216,38 @@ public class PagesTests
         Assert.Equal(YKPageType.MainPage, Current);
         Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
     }
+
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void OpeningTheTopPageAgainAddsNoEntryAndAnUnknownPageIsRefused()
+    {
+        Open(YKPageType.HistoryPage);
+        Open(YKPageType.HistoryPage);
+        Assert.Null(Pages.SwitchToPage(YKPageType.None, null));
+        Assert.Equal(YKPageType.HistoryPage, Current);
+        Assert.Equal(ViewStatus.Show, Status(YKViewType.NoHistoryView));
+
+        Back();
+        Assert.Equal(YKPageType.MainPage, Current);
+        Assert.Equal(ViewStatus.Show, Status(YKViewType.PageTitle));
+    }
+
+    [Fact]
+    public void ToastsWaitTheirTurnAndAToastForAnotherPageIsDropped()
+    {
+        var view = GameObject.Find("toast").GetComponentInChildren<ToastView>();
+        Assert.True(StartedProgram.RunUntil(() => view._backgroundCanvasGroup.alpha == 0f, 12));
+
+        new Toast().Show("Saved");
+        new Toast().Show("Deleted");
+        new Toast(YKPageType.MyPage).Show("Signed in");
+        Frames(0.7);
+        Assert.Equal("Saved", view._toastText.text);
+        Assert.Equal(1f, view._backgroundCanvasGroup.alpha);
+
+        // The first closes itself after its 4 s, then the queued one shows; the other page's never does.
+        Assert.True(StartedProgram.RunUntil(() => view._toastText.text != "Saved", 8));
+        Assert.Equal("Deleted", view._toastText.text);
+    }
 }
