@@ -32,6 +32,11 @@ public class PagesTests
             .All(v => YKViewManager.GetInstance().GetYKView(v)?.ViewStatus != ViewStatus.Creating), 10));
     }
 
+    static void GameSeconds(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 1f / 60f) EngineLoop.Frame();
+    }
+
     static void Frames(double seconds) => StartedProgram.RunUntil(() => false, seconds);
 
     static void Press(System.Action down, System.Action up)
@@ -62,7 +67,10 @@ public class PagesTests
         return ProxyServer.Inst.GetNavList();
     }
 
-    static string ToastText => GameObject.Find("toast").GetComponentInChildren<ToastView>()._toastText.text;
+    static ToastView Toasts => GameObject.Find("toast").GetComponentInChildren<ToastView>();
+
+    /// <summary>Waits until no toast shows (a showing one would queue the next).</summary>
+    static void NoToast() => Assert.True(StartedProgram.RunUntil(() => Toasts._backgroundCanvasGroup.alpha == 0f, 12));
 
     [Fact]
     public void BackClosesTheTopPageAndOnTheHomePageAsksOnceMoreBeforeQuitting()
@@ -87,11 +95,12 @@ public class PagesTests
         Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
         Assert.Equal(ViewStatus.Destroy, Status(YKViewType.NoHistoryView));
 
+        NoToast();
         Back();
         Frames(0.7);
         Assert.Equal(YKPageType.MainPage, Current);
         Assert.False(EngineLoop.HasQuit);
-        Assert.Equal("再按一次退出", ToastText);
+        Assert.Equal("再按一次退出", Toasts._toastText.text);
 
         // Once the 4 s window has passed, the next back asks again instead of quitting.
         Frames(4.3);
@@ -236,13 +245,13 @@ public class PagesTests
     [Fact]
     public void ToastsWaitTheirTurnAndAToastForAnotherPageIsDropped()
     {
-        var view = GameObject.Find("toast").GetComponentInChildren<ToastView>();
-        Assert.True(StartedProgram.RunUntil(() => view._backgroundCanvasGroup.alpha == 0f, 12));
+        var view = Toasts;
+        NoToast();
 
         new Toast().Show("Saved");
         new Toast().Show("Deleted");
         new Toast(YKPageType.MyPage).Show("Signed in");
-        Frames(0.7);
+        GameSeconds(1);
         Assert.Equal("Saved", view._toastText.text);
         Assert.Equal(1f, view._backgroundCanvasGroup.alpha);
 
