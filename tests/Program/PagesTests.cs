@@ -166,6 +166,27 @@ public class PagesTests
     }
 
     [Fact]
+    public void ThePromoPopUpShowsTheServersCardAndItsCloseButtonClosesIt()
+    {
+        // The home carousel opens it with this list once its cards are in.
+        bool done = false;
+        ProxyServer.Inst.PrepareHuDongYingXiaoWeiYunYingTanChuang(ProxyServer.Inst.GetToken(), (token, error) => done = true);
+        Assert.True(StartedProgram.RunUntil(() => done, 10));
+        Assert.True(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out var promos));
+        Pages.GetCurrentBasePage().ShowPopView(YKPopViewType.YKOperation, new PopViewData(null, promos));
+
+        RawImage Card() => YKRootReference.Ins.popLayer.GetComponentsInChildren<OperateDecorateCtrl>()
+            .Select(c => c.transform.Find("mCardImage").GetComponent<RawImage>()).FirstOrDefault(i => i.texture != null);
+        Assert.True(StartedProgram.RunUntil(() => Card() != null, 10));
+        Assert.Equal(64, Card().texture.width); // the server's card picture
+
+        GazeClick(YKRootReference.Ins.popLayer.GetComponentInChildren<OperationView>().closeButton.gameObject);
+        Assert.False(Pages.GetCurrentBasePage().HasViewPop());
+        Assert.Empty(YKRootReference.Ins.popLayer.GetComponentsInChildren<OperationView>());
+        Assert.Equal(YKPageType.MainPage, Current);
+    }
+
+    [Fact]
     public void TheDialogShowsItsTextAndBackClosesItWithoutLeavingThePage()
     {
         Open(YKPageType.HistoryPage);
