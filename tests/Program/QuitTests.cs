@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using Xunit;
+
+/// <summary>
+/// Quitting ends the program, so this job runs the host in a process of its own, driven from its
+/// standard input as a person at a terminal does, and reads what it prints.
+/// </summary>
+public class QuitTests
+{
+    [Fact]
+    public void BackTwiceOnTheHomePageQuits()
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+            StandardOutputEncoding = Encoding.UTF8,
+        };
+        start.Environment["ENGINE_DATA_DIR"] = Path.Combine(Path.GetTempPath(), "quit-test-" + Guid.NewGuid().ToString("N"));
+        start.Environment.Remove("STANDIN_SERVER_URL"); // the host starts a server stand-in of its own
+        var output = new StringBuilder();
+        using var host = Process.Start(start);
+        host.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); };
+        host.BeginOutputReadLine();
+        // "dump StartUpLOGO" prints a marker line (the splash is gone by then).
+        foreach (var command in new[] { "wait 6", "key Escape", "wait 1", "dump StartUpLOGO", "key Escape", "wait 1", "dump StartUpLOGO", "quit" })
+            host.StandardInput.WriteLine(command);
+        Assert.True(host.WaitForExit(60000));
+        host.WaitForExit();
+
+        string text;
+        lock (output) text = output.ToString();
+        int first = text.IndexOf("[host] no active object StartUpLOGO");
+        int second = text.IndexOf("[host] no active object StartUpLOGO", first + 1);
+        Assert.True(first > 0 && second > first, text.Length > 2000 ? text.Substring(text.Length - 2000) : text);
+        Assert.Contains("再按一次退出", text.Substring(0, first));
+        Assert.DoesNotContain("OnApplicationQuit", text.Substring(0, first));
+        Assert.Contains("OnApplicationQuit", text.Substring(first, second - first));
+    }
+}
