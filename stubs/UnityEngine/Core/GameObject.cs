@@ -151,7 +151,7 @@ namespace UnityEngine
                 foreach (var go in s_All.ToArray())
                 {
                     if (go.m_Destroyed || go.transform.parent != null || go.name != rootName) continue;
-                    var t = slash < 0 ? go.transform : go.transform.Find(path.Substring(slash + 1), false);
+                    var t = slash < 0 ? go.transform : go.transform.Find(path.Substring(slash + 1));
                     if (t != null && t.gameObject.m_ActiveInHierarchy) return t.gameObject;
                 }
                 return null;

@@ -26,6 +26,7 @@ namespace UnityEngine
         /// <summary>A blank asset of the given type (texture, sprite, material, shader, font, clip...): made with its smallest constructor, sizes 1.</summary>
         internal static Object BlankAsset(Type type, string name)
         {
+            if (type == typeof(Texture)) type = typeof(Texture2D); // an image asset asked for by its base type
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             Object o;
             if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
@@ -45,7 +46,7 @@ namespace UnityEngine
         static object BlankArgument(Type t) =>
             t == typeof(int) ? 1 : t == typeof(string) ? "" : typeof(Object).IsAssignableFrom(t) ? null : t.IsValueType ? Activator.CreateInstance(t) : null;
 
-        static GameObject CreateChild(GameObject parent, string name)
+        internal static GameObject CreateChild(GameObject parent, string name)
         {
             var go = new GameObject(name, false);
             if (parent.m_Asset) { GameObject.s_All.Remove(go); go.m_Asset = true; }
@@ -60,7 +61,9 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return go.transform;
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-            return go.AddComponent(type);
+            var c = go.AddComponent(type);
+            if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
+            return c;
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)
@@ -95,6 +98,16 @@ namespace UnityEngine
                 }
         }
 
+        // A field of the program's own component type refers back to one the placeholder already holds on the way up (as a
+        // scroll bar's view is the view that holds the bar), so references that go round end.
+        static Component Above(GameObject go, Type type)
+        {
+            if (IsEngine(type)) return null;
+            for (var t = go.transform; t != null && t.gameObject.m_Placeholder; t = t.parent)
+                if (t.gameObject.Find(type) is Component c) return c;
+            return null;
+        }
+
         static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 
         static object Blank(Type type, string name, GameObject go, bool assets, int depth = 0)
@@ -106,7 +119,7 @@ namespace UnityEngine
             {
                 if (go.m_PlaceholderDepth >= MaxDepth) return null;
                 if (type == typeof(GameObject)) return CreateChild(go, name);
-                if (typeof(Component).IsAssignableFrom(type)) return MakeComponent(CreateChild(go, name), type);
+                if (typeof(Component).IsAssignableFrom(type)) return Above(go, type) ?? MakeComponent(CreateChild(go, name), type);
                 return assets ? BlankAsset(type, name) : null;
             }
             if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)

@@ -92,7 +92,11 @@ namespace UnityEngine
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
+        public Transform GetChild(int index)
+        {
+            while (gameObject.m_Placeholder && index >= m_Children.Count) PlaceholderObjects.CreateChild(gameObject, "Child" + m_Children.Count);
+            return m_Children[index];
+        }
         public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.m_Parent) if (t == parent) return true; return false; }
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
@@ -127,15 +131,15 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public Transform Find(string n) => Find(n, gameObject.m_Placeholder);
-        internal Transform Find(string n, bool makePlaceholders)
+        // A path that leaves the objects there are at a placeholder goes on in placeholder children made on the way.
+        public Transform Find(string n)
         {
             var t = this;
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                if (next == null) return makePlaceholders ? PlaceholderObjects.MakePath(this, n) : null;
+                if (next == null) return t.gameObject.m_Placeholder ? PlaceholderObjects.MakePath(this, n) : null;
                 t = next;
             }
             return t;

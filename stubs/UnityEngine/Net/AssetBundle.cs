@@ -1,4 +1,4 @@
-// Stand-in for the engine's asset bundles (AssetBundle, its load requests, AssetBundleManifest) and Caching.
+// Stand-in for the engine's asset bundles (AssetBundle, its load requests, AssetBundleManifest) and Caching: assets are blank placeholders, text assets read from disk as Resources does.
 using System;
 
 namespace UnityEngine
@@ -17,6 +17,7 @@ namespace UnityEngine
             Object asset;
             if (type == typeof(Object) || type == typeof(GameObject)) asset = PlaceholderObjects.CreatePrefab(name);
             else if (typeof(Component).IsAssignableFrom(type)) asset = PlaceholderObjects.CreatePrefab(name).GetComponent(type);
+            else if (type == typeof(TextAsset)) asset = Resources.Load<TextAsset>(name); // the text assets on disk, as Resources reads them
             else asset = PlaceholderObjects.BlankAsset(type, name);
             return new AssetBundleRequest(asset);
         }
