@@ -61,6 +61,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return go.transform;
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            if (typeof(UI.BaseMeshEffect).IsAssignableFrom(type) && go.Find(typeof(UI.Graphic)) == null) go.AddComponent(typeof(UI.Image)); // a mesh effect sits on a graphic
             var c = go.AddComponent(type);
             if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
             return c;
@@ -92,7 +93,7 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || DeclaredNull(f)) continue;
                     var v = Blank(f.FieldType, f.Name, go, !IsEngine(t));
                     if (v != null) f.SetValue(c, v);
                 }
@@ -106,6 +107,26 @@ namespace UnityEngine
             for (var t = go.transform; t != null && t.gameObject.m_Placeholder; t = t.parent)
                 if (t.gameObject.Find(type) is Component c) return c;
             return null;
+        }
+
+        // A reference its declaration sets to null (`= null`: ldnull, stfld in a constructor) is one no prefab links.
+        static readonly Dictionary<FieldInfo, bool> s_DeclaredNull = new Dictionary<FieldInfo, bool>();
+        static bool DeclaredNull(FieldInfo f)
+        {
+            if (!typeof(Object).IsAssignableFrom(f.FieldType)) return false;
+            lock (s_DeclaredNull)
+            {
+                if (s_DeclaredNull.TryGetValue(f, out var known)) return known;
+                var token = BitConverter.GetBytes(f.MetadataToken);
+                bool found = f.DeclaringType.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(ctor =>
+                {
+                    var il = ctor.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                    for (int i = 0; i + 5 < il.Length; i++)
+                        if (il[i] == 0x14 && il[i + 1] == 0x7D && il[i + 2] == token[0] && il[i + 3] == token[1] && il[i + 4] == token[2] && il[i + 5] == token[3]) return true;
+                    return false;
+                });
+                return s_DeclaredNull[f] = found;
+            }
         }
 
         static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
