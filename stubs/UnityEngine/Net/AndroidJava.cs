@@ -3,16 +3,17 @@ using System;
 
 namespace UnityEngine
 {
-    /// <summary>Constructors do nothing; Call/CallStatic/GetStatic return default(T) (null for reference types).</summary>
+    /// <summary>Constructors do nothing; Call/CallStatic/GetStatic return default(T) (null for other reference types), a Java object as a blank one whose calls answer the same way.</summary>
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
 
+        static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default;
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default;
+        public T Call<T>(string methodName, params object[] args) => Answer<T>();
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => default;
-        public T GetStatic<T>(string fieldName) => default;
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
+        public T GetStatic<T>(string fieldName) => Answer<T>();
         public IntPtr GetRawObject() => IntPtr.Zero;
         public void Dispose() { }
     }
