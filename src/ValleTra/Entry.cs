@@ -151,6 +151,7 @@ namespace ValleTra
             Input.multiTouchEnabled = false;
             ScriptManager.GetInstance().EntryController = this;
             DordatorConfig.Init();
+            DomainUtils.ReSetUrl();
             CleanCache();
 
             AddManagers();

@@ -11,7 +11,8 @@ namespace Standin
     /// <summary>
     /// Answers GET and POST for a path /a/b/c with data/a/b/c when that file exists, else with
     /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
-    /// 404 when none. "{{server}}" in a json answer becomes this server's address, so the URLs in
+    /// 404 when none. A file data/a/b/c.k=v.json answers first when the query holds k=v (a later
+    /// page of a list, say). "{{server}}" in a json answer becomes this server's address, so the URLs in
     /// the data point back here, and "{{now}}" the current time in Unix seconds.
     /// </summary>
     public class StandinServer : IDisposable
@@ -52,7 +53,7 @@ namespace Standin
             try
             {
                 using (var body = new StreamReader(ctx.Request.InputStream)) body.ReadToEnd();
-                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath));
+                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath), ctx.Request.QueryString);
                 var resp = ctx.Response;
                 if (file == null)
                 {
@@ -79,10 +80,15 @@ namespace Standin
             }
         }
 
-        string Find(string path)
+        string Find(string path, System.Collections.Specialized.NameValueCollection query)
         {
             string rel = path.Trim('/', ' ');
             if (rel.Contains("..")) return null;
+            foreach (string key in query.AllKeys)
+            {
+                string byQuery = Path.Combine(_dataDir, rel + "." + key + "=" + query[key] + ".json");
+                if (key != null && !byQuery.Contains("..") && File.Exists(byQuery)) return byQuery;
+            }
             string exact = Path.Combine(_dataDir, rel);
             if (rel.Length > 0 && File.Exists(exact)) return exact;
             while (rel.Length > 0)

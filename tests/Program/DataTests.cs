@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ValleTra;
+using static ValleTra.DordatorVideo;
+using ValleTra.YKUI;
+using Xunit;
+
+/// <summary>The data layer's jobs: ProxyServer's Prepare* calls against the server stand-in, read back with its Get* calls.</summary>
+[Collection("Program")]
+public class DataTests
+{
+    readonly StartedProgram _program;
+
+    public DataTests(StartedProgram program)
+    {
+        _program = program;
+    }
+
+    /// <summary>Calls a Prepare* the way the program does (fresh token, callback) and runs frames until its callback comes.</summary>
+    static int Prepare(Action<uint, ProxyServer.PrepareDoneCallback> prepare)
+    {
+        uint token = ProxyServer.Inst.GetToken();
+        int? status = null;
+        prepare(token, (t, s) => { if (t == token) status = s; });
+        Assert.True(StartedProgram.RunUntil(() => status != null, 10), "no callback");
+        return status.Value;
+    }
+
+    [Fact]
+    public void HomeNavListAndAPagesCards()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        List<PsPage> pages = ProxyServer.Inst.GetNavList();
+        Assert.Equal(new[] { 100, 101 }, pages.Select(p => p.Id()));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavPage(t, cb, 100)));
+        CardItem card = ProxyServer.Inst.GetNavPage(100).GetCardItemList()[0];
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavCard(t, cb, card.cardID, 0, 2)));
+        List<PsSquare> squares = ProxyServer.Inst.GetCardSquare(card.cardID, 0, 2);
+        Assert.Equal(new[] { "Panda Valley", "Ocean Deep" }, squares.Select(s => s.Name()));
+    }
+
+    /// <summary>Calls a Prepare* that answers through an OnPostRequest and runs frames until the answer comes.</summary>
+    static T Post<T>(Action<uint, ProxyServer.OnPostRequest<T>> prepare)
+    {
+        uint token = ProxyServer.Inst.GetToken();
+        bool done = false;
+        T result = default;
+        prepare(token, (t, r) => { if (t == token) { result = r; done = true; } });
+        Assert.True(StartedProgram.RunUntil(() => done, 10), "no answer");
+        return result;
+    }
+
+    [Fact]
+    public void SecondLevelPagesTopicPlaylistEntranceAndFeed()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PreparePlaylist(t, cb, 1000002, 0, 20)));
+        Assert.Equal(new[] { 1000100L, 1000101L }, ProxyServer.Inst.GetPlayListSquareList(1000002, 0, 20).Select(s => s.QipuId()));
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareEntrancePage(t, cb, 100)));
+        int cardId = ProxyServer.Inst.GetEntrancePage(100).GetCardItemList()[1].cardID;
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareEntranceCard(t, cb, cardId, 0, 6)));
+        Assert.Equal("Ocean Deep", ProxyServer.Inst.GetEntranceCardSquare(cardId, 0, 6)[1].Name());
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareFeedRecommend(t, cb, 7, "abc")));
+        Assert.Equal(1000101, ProxyServer.Inst.GetFeedRecommend(7, "abc").data[0].qipuId);
+    }
+
+    [Fact]
+    public void SearchPagesThroughTheResults()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, "Panda", 0, 1, SearchType.All)));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, "Panda", 1, 1, SearchType.All)));
+        PsSearchResult result = ProxyServer.Inst.GetSearchResult("Panda", SearchType.All);
+        Assert.Equal(new[] { "Panda Valley", "Ocean Deep" }, result.Data().Select(s => s.Name()));
+        Assert.Equal(5, Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, "Panda", 2, 1, SearchType.All)));
+    }
+
+    [Fact]
+    public void HotWordsAndSearchHistoryKeptInTheStorageFile()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareHotWords(t, cb)));
+        Assert.Equal(new[] { "Panda", "Ocean" }, ProxyServer.Inst.GetHotWords().Select(w => w.content));
+
+        ProxyServer.Inst.ClearSearchHistory();
+        Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, "Whale", 0, 20, SearchType.All));
+        Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, "Lion", 0, 20, SearchType.All));
+        string file = StorageFileUtils.GetPath("SEARCH_HISTORY.DAT");
+        Assert.Contains("Whale", File.ReadAllText(file));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb)));
+        Assert.Equal(new[] { "Lion", "Whale" }, ProxyServer.Inst.GetSearchHistory().Select(h => h.keyword).OrderBy(k => k));
+
+        ProxyServer.Inst.DeleteSearchHistory("Lion");
+        Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb));
+        Assert.Equal(new[] { "Whale" }, ProxyServer.Inst.GetSearchHistory().Select(h => h.keyword));
+        ProxyServer.Inst.ClearSearchHistory();
+        Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb));
+        Assert.Empty(ProxyServer.Inst.GetSearchHistory());
+        Assert.False(File.Exists(file));
+    }
+
+    [Fact]
+    public void WatchHistoryIsKeptLocallyWhenLoggedOut()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 60000)));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
+        PsHistorySquare record = ProxyServer.Inst.GetAllRecordHistory().Single();
+        Assert.Equal(("Ocean Deep", 60, 1000101L), (record.Name(), record.PlayTime(), record.RawAlbumId()));
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareDeleteHistory(t, cb, new List<PsHistorySquare> { record })));
+        Assert.Empty(ProxyServer.Inst.GetAllRecordHistory());
+    }
+
+    [Fact]
+    public void MetadataEpisodesAlbumByDatePersonsAndLike()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareIvrMeta(t, cb, 1000100)));
+        PsIvrMeta meta = ProxyServer.Inst.GetIvrMeta(1000100);
+        Assert.Equal("Panda Valley", meta.Name());
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareEpisodesByOrder(t, cb, 1000101, 1, 2)));
+        Assert.Equal(new[] { 1000100L, 1000200L }, ProxyServer.Inst.GetEpisodesByOrder(1000101, 1, 2).Select(e => e.QipuId()));
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareAlbumByDate(t, cb, 1000101, "2020", "05")));
+        Assert.Equal(2, ProxyServer.Inst.GetAlbumByDate(1000101, "2020", "05").Count);
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PreparePersonInfo(t, cb, new[] { "2001" })));
+        Assert.Equal("A. Director", ProxyServer.Inst.GetPersons(new[] { "2001" })[0].Name());
+
+        Assert.Equal((int)API_RESULT.SUCCESS, Post<int>((t, cb) => ProxyServer.Inst.PrepareLike(t, cb, 1000100, 1000101)));
+    }
+
+    [Fact]
+    public void NextVideoAndWhatToPlayForAnId()
+    {
+        PsNextSquare next = Post<PsNextSquare>((t, cb) => ProxyServer.Inst.ReqeustNextSquare(t, cb,
+            new ProxyServer.NextParam { qpId = 1000100, albumId = 1000101 }));
+        Assert.Equal(1000200, next.QipuId());
+
+        PsPlayable album = Post<PsPlayable>((t, cb) => ProxyServer.Inst.RequestPlayalbe(t, 1000101, cb));
+        Assert.Equal((1000100L, 1000101L), (album.qpId, album.albumId));
+        PsPlayable topic = Post<PsPlayable>((t, cb) => ProxyServer.Inst.RequestPlayalbe(t, 1000002, cb));
+        Assert.Equal((1000100L, 1000002L), (topic.qpId, topic.topicId));
+    }
+
+    [Fact]
+    public void SportsTagsStartedAndPreviews()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSportTags(t, cb)));
+        Assert.Equal("Football", ProxyServer.Inst.GetSportTags()[0].name);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSportStarted(t, cb, "", 1, 18)));
+        Assert.Equal(1000123, ProxyServer.Inst.GetSportStarted("", 1, 18).Single().QipuId());
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSportPreview(t, cb, "", 1, 18)));
+        Assert.Equal(1000223, ProxyServer.Inst.GetSportPreview("", 1, 18).Single().QipuId());
+    }
+
+    [Fact]
+    public void MarketingSlots()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareHuDongYingXiaoWeiYunYingTanChuang(t, cb)));
+        Assert.True(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out List<HuDongYingXiaoWeiProto> slots));
+        Assert.Equal("s1", slots.Single().strategyCode);
+    }
+}
