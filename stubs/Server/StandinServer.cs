@@ -1,5 +1,6 @@
 // Stand-in for the servers the program calls: answers each path with a data file, on 127.0.0.1.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -20,6 +21,8 @@ namespace Standin
         readonly HttpListener _listener = new HttpListener();
         readonly string _dataDir;
         public string Url { get; }
+        /// <summary>Each request received: its path and query, and its body.</summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>> Received = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>>();
 
         public StandinServer(int port = 0, string dataDir = null)
         {
@@ -52,7 +55,8 @@ namespace Standin
         {
             try
             {
-                using (var body = new StreamReader(ctx.Request.InputStream)) body.ReadToEnd();
+                using (var body = new StreamReader(ctx.Request.InputStream))
+                    Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, body.ReadToEnd()));
                 string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath), ctx.Request.QueryString);
                 var resp = ctx.Response;
                 if (file == null)

@@ -163,4 +163,113 @@ public class DataTests
         Assert.True(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out List<HuDongYingXiaoWeiProto> slots));
         Assert.Equal("s1", slots.Single().strategyCode);
     }
+
+    /// <summary>A service as the program reaches it: VRServiceManager.Get*Service() (the manager is internal to the program).</summary>
+    static T Service<T>(string getter)
+    {
+        return (T)typeof(ProxyServer).Assembly.GetType("ValleTra.VRServiceManager").GetMethod(getter).Invoke(null, null);
+    }
+
+    bool ServerGot(string pathPart, string bodyPart)
+    {
+        return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
+    }
+
+    [Fact]
+    public void StatisticsQueuedSavedOnPauseAndSent()
+    {
+        string rseat = "rseat" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Service<StatisticService>("GetStatisticService").OnRseatClick("vr_home", "card", rseat);
+        string saved = Path.Combine(Service<SystemInfoService>("GetSystemInfoService").GetLocalStoragePathByModuleType(SystemInfoService.LocalStorageType.Others), "Act.txt");
+        bool wasSaved = false;
+        UnityEngine.EngineLoop.Pause(true);
+        try
+        {
+            Assert.True(StartedProgram.RunUntil(() =>
+            {
+                wasSaved |= File.Exists(saved) && File.ReadAllText(saved).Contains(rseat);
+                return wasSaved && ServerGot("/v5/", rseat);
+            }, 10));
+        }
+        finally
+        {
+            UnityEngine.EngineLoop.Pause(false);
+        }
+    }
+
+    [Fact]
+    public void PosterImageFetchedCachedOnDiskAndReused()
+    {
+        string name = "data_poster_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
+        string url = _program.Server.Url + "/img/a_480_270.jpg";
+        var flags = new List<PosterImageFlag>();
+        ImageRef image = null;
+        ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => { image = r; flags.Add(f); };
+
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && File.Exists(ImageUtils.GetLocalImagePath(name)), 10));
+        Assert.Equal(PosterImageFlag.ImageFromUrl, flags[0]);
+        Assert.NotNull(image.Ref());
+        Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "ServerData", "img", "a_480_270.jpg")), File.ReadAllBytes(ImageUtils.GetLocalImagePath(name)));
+
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
+        Assert.Equal(PosterImageFlag.ImageFromCache, flags[1]);
+
+        ImageMgrMono.Inst.UnRef(name, true);
+        int requests = _program.Server.Received.Count(r => r.Key.Contains("a_480_270"));
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 3, 10));
+        Assert.Equal(PosterImageFlag.ImageFromLocal, flags[2]);
+        Assert.Equal(requests, _program.Server.Received.Count(r => r.Key.Contains("a_480_270")));
+    }
+
+    [Fact]
+    public void OfflineMetadataWrittenForADownloadAndReadBack()
+    {
+        ProxyServer.Inst.DeleteMetaData(1000100);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, new CloudParam(1000100, "", "", ""), true)));
+        Assert.True(File.Exists(StorageFileUtils.GetPath("OFFLINEMETA1000100")));
+        Assert.True(ProxyServer.Inst.CheckMetaDataExisted(1000100, out bool due));
+        Assert.False(due);
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareOfflineMeta(t, cb, 1000100, 1000101)));
+        Assert.Equal("Panda Valley", ProxyServer.Inst.GetMetaOffline(1000100).Name());
+        Assert.Equal("Ocean Deep", ProxyServer.Inst.GetAlbumMetaOffline(1000101).Name());
+        Assert.Equal(1000200, ProxyServer.Inst.GetNextSquareOffline(1000100).QipuId());
+        Assert.Equal(new[] { 1000100L, 1000200L }, ProxyServer.Inst.GetEpisodesByOrderOffline(1000101, 1, 2).Select(e => e.QipuId()));
+    }
+
+    class Answer : LoginService.IRequestCallback
+    {
+        public bool Done;
+        public void OnSuccess(object param) { Done = true; }
+        public void OnFailed(int ret, string msg) { Done = true; }
+        public void OnNetworkError() { Done = true; }
+    }
+
+    [Fact]
+    public void WatchHistoryWithTheServerWhenLoggedIn()
+    {
+        LoginService login = Service<LoginService>("GetLoginService");
+        var answer = new Answer();
+        login.LoginByPhone("86", "13800000000", "123456", answer);
+        Assert.True(StartedProgram.RunUntil(() => answer.Done, 10));
+        Assert.True(login.IsLogin());
+        try
+        {
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 30000)));
+            Assert.True(ServerGot("/history/upload", "1000100"));
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
+            Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
+            Assert.True(ServerGot("/history/delete", "empty=1"));
+            Assert.Empty(ProxyServer.Inst.GetAllRecordHistory());
+        }
+        finally
+        {
+            answer = new Answer();
+            login.Logout(answer);
+            StartedProgram.RunUntil(() => answer.Done, 10);
+        }
+    }
 }
