@@ -1,5 +1,6 @@
 // Stand-in for the servers the program calls: answers each path with a data file, on 127.0.0.1.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -19,6 +20,8 @@ namespace Standin
         readonly HttpListener _listener = new HttpListener();
         readonly string _dataDir;
         public string Url { get; }
+        /// <summary>Each request received, as "METHOD /path?query body".</summary>
+        public ConcurrentQueue<string> Received { get; } = new ConcurrentQueue<string>();
 
         public StandinServer(int port = 0, string dataDir = null)
         {
@@ -51,7 +54,8 @@ namespace Standin
         {
             try
             {
-                using (var body = new StreamReader(ctx.Request.InputStream)) body.ReadToEnd();
+                using (var body = new StreamReader(ctx.Request.InputStream))
+                    Received.Enqueue(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " " + body.ReadToEnd());
                 string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath));
                 var resp = ctx.Response;
                 if (file == null)
