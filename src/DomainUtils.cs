@@ -69,10 +69,14 @@ public class DomainUtils
     /// <summary>
     /// The server setting: the environment variable STANDIN_SERVER_URL names the server that
     /// stands in for every host; an address keeps its path and query and goes there. Without it
-    /// no address is reachable.
+    /// no address is reachable. A file address stays on the disk.
     /// </summary>
     public static System.Uri StandIn(System.Uri address)
     {
+        if (address.IsFile)
+        {
+            return address;
+        }
         string server = System.Environment.GetEnvironmentVariable("STANDIN_SERVER_URL");
         if (string.IsNullOrEmpty(server))
         {
