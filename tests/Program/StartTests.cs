@@ -1,6 +1,9 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using ValleTra;
 using ValleTra.YKUI;
+using VRStandardAssets.Utils;
 using Xunit;
 
 [Collection("Program")]
@@ -11,5 +14,41 @@ public class StartTests
     {
         Assert.Null(GameObject.Find("StartUpLOGO"));
         Assert.Equal(YKPageType.MainPage, YKPageManager.GetInstance().GetCurrentPageType());
+        // The splash's done message reached the camera: gaze input is on again, and the gaze has its emitter.
+        var view = ScriptManager.GetInstance().CameraController.CameraView;
+        Assert.True(view.MainCamera.GetComponent<VREyeRaycaster>().enabled);
+        Assert.True(view.MainCamera.GetComponent<VRInput>().enabled);
+        Assert.NotNull(view.RayEmitterTf);
+    }
+
+    [Fact]
+    public void EveryServiceTheManagerMakesComesUp()
+    {
+        foreach (var get in typeof(VRServiceManager).GetMethods(BindingFlags.Public | BindingFlags.Static).Where(m => m.Name.StartsWith("Get") && m.Name.EndsWith("Service")))
+        {
+            var args = get.GetParameters().Select(p => p.ParameterType.GetEnumValues().GetValue(0)).ToArray();
+            Assert.True(get.Invoke(null, args) != null, get.Name);
+        }
+    }
+
+    [Fact]
+    public void GazeAndTriggerOpenAPageFromTheHomePageAndBackReturns()
+    {
+        const string path = "3DPart/WorldspaceUIAlignCanvas/WorldspaceUI/UIWidgetLayer/PageTitle/launcherTitleTextures/launcherBtnHistoryBg";
+        Assert.True(StartedProgram.RunUntil(() => Player.Host.FindPath(path) != null, 10), "no history button on the home page");
+        var history = Player.Host.FindPath(path);
+        Physics.aimTarget = history;
+        Assert.True(StartedProgram.RunUntil(() => history.GetComponent<VRInteractiveItem>().IsOver, 5), "the gaze is not over the button");
+        Player.Host.Do("press", "Fire1");
+        Physics.aimTarget = null;
+        Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.HistoryPage, 5));
+        // A page goes back only once its views are built: the key is pressed again until it does.
+        int frames = 0;
+        Assert.True(StartedProgram.RunUntil(() =>
+        {
+            bool home = YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage;
+            if (!home && frames++ % 30 == 0) Player.Host.Do("key", "Escape");
+            return home;
+        }, 10));
     }
 }
