@@ -89,7 +89,7 @@ public class DataTests
         string file = StorageFileUtils.GetPath("SEARCH_HISTORY.DAT");
         Assert.Contains("Whale", File.ReadAllText(file));
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb)));
-        Assert.Equal(new[] { "Lion", "Whale" }, ProxyServer.Inst.GetSearchHistory().Select(h => h.keyword).OrderBy(k => k));
+        Assert.Equal(new[] { "Lion", "Whale" }, ProxyServer.Inst.GetSearchHistory().Select(h => h.keyword));
 
         ProxyServer.Inst.DeleteSearchHistory("Lion");
         Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb));
@@ -162,6 +162,7 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareHuDongYingXiaoWeiYunYingTanChuang(t, cb)));
         Assert.True(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out List<HuDongYingXiaoWeiProto> slots));
         Assert.Equal("s1", slots.Single().strategyCode);
+        Assert.False(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out slots));
     }
 
     /// <summary>A service as the program reaches it: VRServiceManager.Get*Service() (the manager is internal to the program).</summary>
@@ -188,7 +189,7 @@ public class DataTests
             Assert.True(StartedProgram.RunUntil(() =>
             {
                 wasSaved |= File.Exists(saved) && File.ReadAllText(saved).Contains(rseat);
-                return wasSaved && ServerGot("/v5/", rseat);
+                return wasSaved && ServerGot("/v5/alt/act", rseat);
             }, 10));
         }
         finally
@@ -251,15 +252,18 @@ public class DataTests
     public void WatchHistoryWithTheServerWhenLoggedIn()
     {
         LoginService login = Service<LoginService>("GetLoginService");
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000400, 30000)));
+        Assert.False(ServerGot("/history/upload", "1000400"));
         var answer = new Answer();
         login.LoginByPhone("86", "13800000000", "123456", answer);
         Assert.True(StartedProgram.RunUntil(() => answer.Done, 10));
         Assert.True(login.IsLogin());
         try
         {
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
+            Assert.True(ServerGot("/history/upload", "1000400"));
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 30000)));
             Assert.True(ServerGot("/history/upload", "1000100"));
-            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
             Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
             Assert.True(ServerGot("/history/delete", "empty=1"));
@@ -271,5 +275,55 @@ public class DataTests
             login.Logout(answer);
             StartedProgram.RunUntil(() => answer.Done, 10);
         }
+    }
+
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void SearchKeepsAKeywordOnceNewestFirstAndCachesTenSearches()
+    {
+        ProxyServer.Inst.ClearSearchHistory();
+        foreach (string keyword in new[] { "k0", "k1", "k2", "k3", "k4", "k5", "k6", "k7", "k8", "k9", "k10", "k1" })
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, keyword, 0, 20, SearchType.All)));
+        Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb));
+        Assert.Equal(new[] { "k1", "k10", "k9" }, ProxyServer.Inst.GetSearchHistory().Take(3).Select(h => h.keyword));
+        Assert.Equal(11, ProxyServer.Inst.GetSearchHistory().Count);
+        Assert.Null(ProxyServer.Inst.GetSearchResult("k0", SearchType.All));
+        Assert.NotNull(ProxyServer.Inst.GetSearchResult("k10", SearchType.All));
+        ProxyServer.Inst.ClearSearchHistory();
+    }
+
+    [Fact]
+    public void HistoryKeepsVideosOnlyAndWhatToPlayResumesFromIt()
+    {
+        Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000101, 5000)));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000500, 42000)));
+        PsPlayable resumed = Post<PsPlayable>((t, cb) => ProxyServer.Inst.RequestPlayalbe(t, 1000500, cb));
+        Assert.Equal((1000500L, 42000), (resumed.qpId, resumed.playTime));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
+    }
+
+    [Fact]
+    public void EpisodeOrderOfAVideoInItsAlbum()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareEpisodeOrder(t, cb, 1000101, 1000200)));
+        Assert.Equal(2, ProxyServer.Inst.GetEpisodeOrder(1000101, 1000200));
+    }
+
+    [Fact]
+    public void SportsRefuseAZeroPageOrSize()
+    {
+        int requests = _program.Server.Received.Count;
+        Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareSportStarted(t, cb, "", 0, 18)));
+        Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareSportPreview(t, cb, "", 1, 0)));
+        Assert.Equal(requests, _program.Server.Received.Count);
+    }
+
+    [Fact]
+    public void DislikeSendsTheIdsJoinedAndRefusesAnEmptyArea()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.RequestBiDislike(t, cb, "rec", 0, new long[] { 12, 34 })));
+        Assert.True(ServerGot("/bi/feedback", "entityIds=12_34"));
+        Assert.Equal(1, Prepare((t, cb) => ProxyServer.Inst.RequestBiDislike(t, cb, "", 0, new long[] { 12 })));
     }
 }
