@@ -201,8 +201,9 @@ public class DataTests
     [Fact]
     public void PosterImageFetchedCachedOnDiskAndReused()
     {
-        string name = "data_poster_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
-        string url = _program.Server.Url + "/img/a_480_270.jpg";
+        string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+        string name = "data_poster_" + id + ".jpg";
+        string url = _program.Server.Url + "/img/a_480_270.jpg?v=" + id;
         var flags = new List<PosterImageFlag>();
         ImageRef image = null;
         ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => { image = r; flags.Add(f); };
@@ -217,11 +218,11 @@ public class DataTests
         Assert.Equal(PosterImageFlag.ImageFromCache, flags[1]);
 
         ImageMgrMono.Inst.UnRef(name, true);
-        int requests = _program.Server.Received.Count(r => r.Key.Contains("a_480_270"));
+
         ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
         Assert.True(StartedProgram.RunUntil(() => flags.Count == 3, 10));
         Assert.Equal(PosterImageFlag.ImageFromLocal, flags[2]);
-        Assert.Equal(requests, _program.Server.Received.Count(r => r.Key.Contains("a_480_270")));
+        Assert.Single(_program.Server.Received, r => r.Key.Contains(id));
     }
 
     [Fact]
@@ -313,10 +314,10 @@ public class DataTests
     [Fact]
     public void SportsRefuseAZeroPageOrSize()
     {
-        int requests = _program.Server.Received.Count;
+        int requests = _program.Server.Received.Count(r => r.Key.StartsWith("/sport/list"));
         Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareSportStarted(t, cb, "", 0, 18)));
         Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareSportPreview(t, cb, "", 1, 0)));
-        Assert.Equal(requests, _program.Server.Received.Count);
+        Assert.Equal(requests, _program.Server.Received.Count(r => r.Key.StartsWith("/sport/list")));
     }
 
     [Fact]
@@ -325,5 +326,12 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.RequestBiDislike(t, cb, "rec", 0, new long[] { 12, 34 })));
         Assert.True(ServerGot("/bi/feedback", "entityIds=12_34"));
         Assert.Equal(1, Prepare((t, cb) => ProxyServer.Inst.RequestBiDislike(t, cb, "", 0, new long[] { 12 })));
+    }
+
+    [Fact]
+    public void NextVideoOutsideAnAlbumComesFromTheRecommendations()
+    {
+        PsNextSquare next = Post<PsNextSquare>((t, cb) => ProxyServer.Inst.ReqeustNextSquare(t, cb, new ProxyServer.NextParam { qpId = 1000100 }));
+        Assert.Equal(1000101, next.QipuId());
     }
 }
