@@ -334,4 +334,20 @@ public class DataTests
         PsNextSquare next = Post<PsNextSquare>((t, cb) => ProxyServer.Inst.ReqeustNextSquare(t, cb, new ProxyServer.NextParam { qpId = 1000100 }));
         Assert.Equal(1000101, next.QipuId());
     }
+
+    [Fact]
+    public void NavListComesFromTheCacheUntilAPageOutlivesItsCacheTime()
+    {
+        Func<int> requests = () => _program.Server.Received.Count(r => r.Key.StartsWith("/ivr/navlist"));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        int before = requests();
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        Assert.Equal(before, requests());
+
+        PsPage page = ProxyServer.Inst.GetNavList()[0];
+        page._cachedTime = DateTime.Now.AddSeconds(-page.GetCacheDuration() - 1);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        Assert.Equal(before + 1, requests());
+        Assert.Equal(new[] { 100, 101 }, ProxyServer.Inst.GetNavList().Select(p => p.Id()));
+    }
 }
