@@ -28,6 +28,36 @@ public class DataTests
         return status.Value;
     }
 
+    /// <summary>Calls a Prepare* that answers through an OnPostRequest and runs frames until the answer comes.</summary>
+    static T Post<T>(Action<uint, ProxyServer.OnPostRequest<T>> prepare)
+    {
+        uint token = ProxyServer.Inst.GetToken();
+        bool done = false;
+        T result = default;
+        prepare(token, (t, r) => { if (t == token) { result = r; done = true; } });
+        Assert.True(StartedProgram.RunUntil(() => done, 10), "no answer");
+        return result;
+    }
+
+    /// <summary>A service as the program reaches it: VRServiceManager.Get*Service() (the manager is internal to the program).</summary>
+    static T Service<T>(string getter)
+    {
+        return (T)typeof(ProxyServer).Assembly.GetType("ValleTra.VRServiceManager").GetMethod(getter).Invoke(null, null);
+    }
+
+    bool ServerGot(string pathPart, string bodyPart)
+    {
+        return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
+    }
+
+    class Answer : LoginService.IRequestCallback
+    {
+        public bool Done;
+        public void OnSuccess(object param) { Done = true; }
+        public void OnFailed(int ret, string msg) { Done = true; }
+        public void OnNetworkError() { Done = true; }
+    }
+
     [Fact]
     public void HomeNavListAndAPagesCards()
     {
@@ -39,17 +69,6 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavCard(t, cb, card.cardID, 0, 2)));
         List<PsSquare> squares = ProxyServer.Inst.GetCardSquare(card.cardID, 0, 2);
         Assert.Equal(new[] { "Panda Valley", "Ocean Deep" }, squares.Select(s => s.Name()));
-    }
-
-    /// <summary>Calls a Prepare* that answers through an OnPostRequest and runs frames until the answer comes.</summary>
-    static T Post<T>(Action<uint, ProxyServer.OnPostRequest<T>> prepare)
-    {
-        uint token = ProxyServer.Inst.GetToken();
-        bool done = false;
-        T result = default;
-        prepare(token, (t, r) => { if (t == token) { result = r; done = true; } });
-        Assert.True(StartedProgram.RunUntil(() => done, 10), "no answer");
-        return result;
     }
 
     [Fact]
@@ -165,17 +184,6 @@ public class DataTests
         Assert.False(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out slots));
     }
 
-    /// <summary>A service as the program reaches it: VRServiceManager.Get*Service() (the manager is internal to the program).</summary>
-    static T Service<T>(string getter)
-    {
-        return (T)typeof(ProxyServer).Assembly.GetType("ValleTra.VRServiceManager").GetMethod(getter).Invoke(null, null);
-    }
-
-    bool ServerGot(string pathPart, string bodyPart)
-    {
-        return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
-    }
-
     [Fact]
     public void StatisticsQueuedSavedOnPauseAndSent()
     {
@@ -241,18 +249,12 @@ public class DataTests
         Assert.Equal(new[] { 1000100L, 1000200L }, ProxyServer.Inst.GetEpisodesByOrderOffline(1000101, 1, 2).Select(e => e.QipuId()));
     }
 
-    class Answer : LoginService.IRequestCallback
-    {
-        public bool Done;
-        public void OnSuccess(object param) { Done = true; }
-        public void OnFailed(int ret, string msg) { Done = true; }
-        public void OnNetworkError() { Done = true; }
-    }
-
     [Fact]
     public void WatchHistoryWithTheServerWhenLoggedIn()
     {
         LoginService login = Service<LoginService>("GetLoginService");
+        // Records newer than the last sync (whole seconds) are the ones kept for upload.
+        StartedProgram.RunUntil(() => DateUtil.TimeSecondsFrom1970() > WatchHistoryStorage.Inst.GetLastSyncTime(), 2);
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000400, 30000)));
         Assert.False(ServerGot("/history/upload", "1000400"));
         var answer = new Answer();
