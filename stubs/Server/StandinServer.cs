@@ -19,6 +19,8 @@ namespace Standin
         readonly HttpListener _listener = new HttpListener();
         readonly string _dataDir;
         public string Url { get; }
+        /// <summary>Path and query of each request answered, in the order they came.</summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<string> Requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
         public StandinServer(int port = 0, string dataDir = null)
         {
@@ -52,6 +54,7 @@ namespace Standin
             try
             {
                 using (var body = new StreamReader(ctx.Request.InputStream)) body.ReadToEnd();
+                Requests.Enqueue(ctx.Request.Url.PathAndQuery);
                 string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath));
                 var resp = ctx.Response;
                 if (file == null)

@@ -45,7 +45,7 @@ namespace UnityEngine
         static object BlankArgument(Type t) =>
             t == typeof(int) ? 1 : t == typeof(string) ? "" : typeof(Object).IsAssignableFrom(t) ? null : t.IsValueType ? Activator.CreateInstance(t) : null;
 
-        static GameObject CreateChild(GameObject parent, string name)
+        internal static GameObject CreateChild(GameObject parent, string name)
         {
             var go = new GameObject(name, false);
             if (parent.m_Asset) { GameObject.s_All.Remove(go); go.m_Asset = true; }
@@ -60,7 +60,10 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return go.transform;
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-            return go.AddComponent(type);
+            var c = go.AddComponent(type);
+            // A prefab's renderer comes with its (blank) material.
+            if (c is Renderer r && r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null);
+            return c;
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)

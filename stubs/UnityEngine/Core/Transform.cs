@@ -92,7 +92,12 @@ namespace UnityEngine
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
+        public Transform GetChild(int index)
+        {
+            // A placeholder prefab answers with blank children made on first use.
+            while (gameObject.m_Placeholder && index >= m_Children.Count) PlaceholderObjects.CreateChild(gameObject, "Child" + m_Children.Count);
+            return m_Children[index];
+        }
         public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.m_Parent) if (t == parent) return true; return false; }
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
