@@ -8,6 +8,7 @@ using ValleTra;
 using ValleTra.YKUI;
 using VRStandardAssets.Menu;
 using Xunit;
+using DORDATOR.UI;
 
 [Collection("Program")]
 public class ViewsTests
@@ -17,6 +18,7 @@ public class ViewsTests
     public ViewsTests(StartedProgram program)
     {
         this.program = program;
+        if (Environment.GetEnvironmentVariable("VIEWS_LOG") != null) Console.SetOut(new System.IO.StreamWriter(Environment.GetEnvironmentVariable("VIEWS_LOG")) { AutoFlush = true });
     }
 
     static YKPageManager Pages => YKPageManager.GetInstance();
@@ -47,6 +49,40 @@ public class ViewsTests
         var onResult = asr.GetType().GetField("OnResult");
         Assert.True(StartedProgram.RunUntil(() => onResult.GetValue(asr) != null, 5), "nobody listens");
         ((Delegate)onResult.GetValue(asr)).DynamicInvoke(result);
+    }
+
+    static LoginService Login => (LoginService)typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetLoginService").Invoke(null, null);
+
+    class Reply : LoginService.IRequestCallback
+    {
+        public string Result;
+        public void OnSuccess(object param) { Result = "ok"; }
+        public void OnFailed(int ret, string msg) { Result = "failed " + ret; }
+        public void OnNetworkError() { Result = "network"; }
+    }
+
+    /// <summary>Signs in through the login service (the login views' own path is a job of its own).</summary>
+    static void SignIn()
+    {
+        var reply = new Reply();
+        Login.LoginByPassword("user01", "secret", "", reply);
+        Assert.True(StartedProgram.RunUntil(() => reply.Result != null, 10) && Login.IsLogin(), "not signed in: " + reply.Result);
+    }
+
+    static void SignOut()
+    {
+        if (!Login.IsLogin()) return;
+        var reply = new Reply();
+        Login.Logout(reply);
+        StartedProgram.RunUntil(() => reply.Result != null, 10);
+    }
+
+    /// <summary>The alert dialog that is up.</summary>
+    static CommonDialogAlertBox Alert()
+    {
+        CommonDialogAlertBox alert = null;
+        Assert.True(StartedProgram.RunUntil(() => (alert = UnityEngine.Object.FindObjectsOfType<CommonDialogAlertBox>().FirstOrDefault(a => a.IsOpen && a.gameObject.activeInHierarchy)) != null, 10), "no alert");
+        return alert;
     }
 
     static void Home()
@@ -81,5 +117,50 @@ public class ViewsTests
             Assert.Empty(SearchHistoryStorage.Inst.FindAll());
         }
         finally { Home(); }
+    }
+
+    [Fact]
+    public void MyPageShowsTheUserItsCardsLeadOnAndItSignsOut()
+    {
+        try
+        {
+            SignIn();
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null
+                && page.transform.Find("userName")?.GetComponent<Text>().text == "Viewer", 10), "no user on the page");
+            Assert.Equal("UID：10001", page.transform.Find("userUID").GetComponent<Text>().text);
+
+            // The activation code needs a bound phone: the user is asked to bind one first.
+            Press(page.mVrBaseCard.firstButton);
+            var alert = Alert();
+            Assert.Equal("绑定手机号后获取激活码兑换短信", alert.mDialogTips.text);
+            Press(alert.mDialogSecondButton.GetComponent<MenuButton>());
+            Assert.False(alert.gameObject.activeInHierarchy);
+
+            // Opening the VR membership leads to the cashier, which asks an unbound user to bind a phone.
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayUser user = null;
+            Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            Assert.True(user.launcherTipsVipPayUserName2GameObject.activeSelf);
+            Assert.False(user.launcherTipsVipPayUserName3GameObject.activeSelf);
+            var frame = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy);
+            Press(frame.launcherTipsVipPayFramePayBtnBg1MenuButton);
+            Assert.False(user.gameObject.activeInHierarchy);
+            alert = Alert();
+            Assert.Equal("放弃优惠", alert.mDialogSecondText.text);
+            Press(alert.mDialogSecondButton.GetComponent<MenuButton>());
+            Assert.False(Pages.GetCurrentBasePage().HasViewPop());
+
+            // Sign out: the confirmation pop-up, then the request.
+            Press(page.loginOutButton);
+            YKLoginoutView confirm = null;
+            Assert.True(StartedProgram.RunUntil(() => (confirm = UnityEngine.Object.FindObjectsOfType<YKLoginoutView>().FirstOrDefault(v => v.gameObject.activeInHierarchy)) != null, 10), "no sign-out pop-up");
+            Press(confirm.mConfirmButton);
+            Assert.True(StartedProgram.RunUntil(() => !Login.IsLogin(), 10), "still signed in");
+            Assert.True(Requested("/apis/user/logout"));
+            Assert.True(StartedProgram.RunUntil(() => !confirm.gameObject.activeInHierarchy, 5));
+        }
+        finally { SignOut(); Home(); }
     }
 }
