@@ -59,8 +59,25 @@ namespace UnityEngine
         internal static Component MakeComponent(GameObject go, Type type)
         {
             if (type == typeof(Transform)) return go.transform;
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            if (type.IsAbstract) type = OnlyConcrete(type);
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
             return go.AddComponent(type);
+        }
+
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+
+        // A prefab holds concrete components: an abstract type stands for its one concrete subclass in its own assembly (none when it has several).
+        static Type OnlyConcrete(Type type)
+        {
+            lock (s_Concrete)
+            {
+                if (!s_Concrete.TryGetValue(type, out var found))
+                {
+                    var all = type.Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)).Take(2).ToArray();
+                    s_Concrete[type] = found = all.Length == 1 ? all[0] : null;
+                }
+                return found;
+            }
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)
