@@ -61,11 +61,28 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return go.transform;
             if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            if (type.IsAbstract) type = OnlyConcrete(type);
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
             if (typeof(UI.BaseMeshEffect).IsAssignableFrom(type) && go.Find(typeof(UI.Graphic)) == null) go.AddComponent(typeof(UI.Image)); // a mesh effect sits on a graphic
             var c = go.AddComponent(type);
             if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
             return c;
+        }
+
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+
+        // A prefab holds concrete components: an abstract type stands for its one concrete subclass in its own assembly (none when it has several).
+        static Type OnlyConcrete(Type type)
+        {
+            lock (s_Concrete)
+            {
+                if (!s_Concrete.TryGetValue(type, out var found))
+                {
+                    var all = type.Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)).Take(2).ToArray();
+                    s_Concrete[type] = found = all.Length == 1 ? all[0] : null;
+                }
+                return found;
+            }
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)
