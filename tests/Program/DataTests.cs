@@ -28,6 +28,36 @@ public class DataTests
         return status.Value;
     }
 
+    /// <summary>Calls a Prepare* that answers through an OnPostRequest and runs frames until the answer comes.</summary>
+    static T Post<T>(Action<uint, ProxyServer.OnPostRequest<T>> prepare)
+    {
+        uint token = ProxyServer.Inst.GetToken();
+        bool done = false;
+        T result = default;
+        prepare(token, (t, r) => { if (t == token) { result = r; done = true; } });
+        Assert.True(StartedProgram.RunUntil(() => done, 10), "no answer");
+        return result;
+    }
+
+    /// <summary>A service as the program reaches it: VRServiceManager.Get*Service() (the manager is internal to the program).</summary>
+    static T Service<T>(string getter)
+    {
+        return (T)typeof(ProxyServer).Assembly.GetType("ValleTra.VRServiceManager").GetMethod(getter).Invoke(null, null);
+    }
+
+    bool ServerGot(string pathPart, string bodyPart)
+    {
+        return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
+    }
+
+    class Answer : LoginService.IRequestCallback
+    {
+        public bool Done;
+        public void OnSuccess(object param) { Done = true; }
+        public void OnFailed(int ret, string msg) { Done = true; }
+        public void OnNetworkError() { Done = true; }
+    }
+
     [Fact]
     public void HomeNavListAndAPagesCards()
     {
@@ -39,17 +69,6 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavCard(t, cb, card.cardID, 0, 2)));
         List<PsSquare> squares = ProxyServer.Inst.GetCardSquare(card.cardID, 0, 2);
         Assert.Equal(new[] { "Panda Valley", "Ocean Deep" }, squares.Select(s => s.Name()));
-    }
-
-    /// <summary>Calls a Prepare* that answers through an OnPostRequest and runs frames until the answer comes.</summary>
-    static T Post<T>(Action<uint, ProxyServer.OnPostRequest<T>> prepare)
-    {
-        uint token = ProxyServer.Inst.GetToken();
-        bool done = false;
-        T result = default;
-        prepare(token, (t, r) => { if (t == token) { result = r; done = true; } });
-        Assert.True(StartedProgram.RunUntil(() => done, 10), "no answer");
-        return result;
     }
 
     [Fact]
@@ -89,7 +108,7 @@ public class DataTests
         string file = StorageFileUtils.GetPath("SEARCH_HISTORY.DAT");
         Assert.Contains("Whale", File.ReadAllText(file));
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb)));
-        Assert.Equal(new[] { "Lion", "Whale" }, ProxyServer.Inst.GetSearchHistory().Select(h => h.keyword).OrderBy(k => k));
+        Assert.Equal(new[] { "Lion", "Whale" }, ProxyServer.Inst.GetSearchHistory().Select(h => h.keyword));
 
         ProxyServer.Inst.DeleteSearchHistory("Lion");
         Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb));
@@ -162,17 +181,7 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareHuDongYingXiaoWeiYunYingTanChuang(t, cb)));
         Assert.True(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out List<HuDongYingXiaoWeiProto> slots));
         Assert.Equal("s1", slots.Single().strategyCode);
-    }
-
-    /// <summary>A service as the program reaches it: VRServiceManager.Get*Service() (the manager is internal to the program).</summary>
-    static T Service<T>(string getter)
-    {
-        return (T)typeof(ProxyServer).Assembly.GetType("ValleTra.VRServiceManager").GetMethod(getter).Invoke(null, null);
-    }
-
-    bool ServerGot(string pathPart, string bodyPart)
-    {
-        return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
+        Assert.False(ProxyServer.Inst.GetHuDongYingXiaoWeiYunYingTanChuang(out slots));
     }
 
     [Fact]
@@ -188,7 +197,7 @@ public class DataTests
             Assert.True(StartedProgram.RunUntil(() =>
             {
                 wasSaved |= File.Exists(saved) && File.ReadAllText(saved).Contains(rseat);
-                return wasSaved && ServerGot("/v5/", rseat);
+                return wasSaved && ServerGot("/v5/alt/act", rseat);
             }, 10));
         }
         finally
@@ -200,8 +209,9 @@ public class DataTests
     [Fact]
     public void PosterImageFetchedCachedOnDiskAndReused()
     {
-        string name = "data_poster_" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".jpg";
-        string url = _program.Server.Url + "/img/a_480_270.jpg";
+        string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+        string name = "data_poster_" + id + ".jpg";
+        string url = _program.Server.Url + "/img/a_480_270.jpg?v=" + id;
         var flags = new List<PosterImageFlag>();
         ImageRef image = null;
         ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => { image = r; flags.Add(f); };
@@ -216,11 +226,11 @@ public class DataTests
         Assert.Equal(PosterImageFlag.ImageFromCache, flags[1]);
 
         ImageMgrMono.Inst.UnRef(name, true);
-        int requests = _program.Server.Received.Count(r => r.Key.Contains("a_480_270"));
+
         ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
         Assert.True(StartedProgram.RunUntil(() => flags.Count == 3, 10));
         Assert.Equal(PosterImageFlag.ImageFromLocal, flags[2]);
-        Assert.Equal(requests, _program.Server.Received.Count(r => r.Key.Contains("a_480_270")));
+        Assert.Single(_program.Server.Received, r => r.Key.Contains(id));
     }
 
     [Fact]
@@ -239,27 +249,24 @@ public class DataTests
         Assert.Equal(new[] { 1000100L, 1000200L }, ProxyServer.Inst.GetEpisodesByOrderOffline(1000101, 1, 2).Select(e => e.QipuId()));
     }
 
-    class Answer : LoginService.IRequestCallback
-    {
-        public bool Done;
-        public void OnSuccess(object param) { Done = true; }
-        public void OnFailed(int ret, string msg) { Done = true; }
-        public void OnNetworkError() { Done = true; }
-    }
-
     [Fact]
     public void WatchHistoryWithTheServerWhenLoggedIn()
     {
         LoginService login = Service<LoginService>("GetLoginService");
+        // Records newer than the last sync (whole seconds) are the ones kept for upload.
+        StartedProgram.RunUntil(() => DateUtil.TimeSecondsFrom1970() > WatchHistoryStorage.Inst.GetLastSyncTime(), 2);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000400, 30000)));
+        Assert.False(ServerGot("/history/upload", "1000400"));
         var answer = new Answer();
         login.LoginByPhone("86", "13800000000", "123456", answer);
         Assert.True(StartedProgram.RunUntil(() => answer.Done, 10));
         Assert.True(login.IsLogin());
         try
         {
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
+            Assert.True(ServerGot("/history/upload", "1000400"));
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 30000)));
             Assert.True(ServerGot("/history/upload", "1000100"));
-            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
             Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
             Assert.True(ServerGot("/history/delete", "empty=1"));
@@ -271,5 +278,78 @@ public class DataTests
             login.Logout(answer);
             StartedProgram.RunUntil(() => answer.Done, 10);
         }
+    }
+
+    // Rules the jobs rest on.
+
+    [Fact]
+    public void SearchKeepsAKeywordOnceNewestFirstAndCachesTenSearches()
+    {
+        ProxyServer.Inst.ClearSearchHistory();
+        foreach (string keyword in new[] { "k0", "k1", "k2", "k3", "k4", "k5", "k6", "k7", "k8", "k9", "k10", "k1" })
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSearch(t, cb, keyword, 0, 20, SearchType.All)));
+        Prepare((t, cb) => ProxyServer.Inst.PrepareSearchHistory(t, cb));
+        Assert.Equal(new[] { "k1", "k10", "k9" }, ProxyServer.Inst.GetSearchHistory().Take(3).Select(h => h.keyword));
+        Assert.Equal(11, ProxyServer.Inst.GetSearchHistory().Count);
+        Assert.Null(ProxyServer.Inst.GetSearchResult("k0", SearchType.All));
+        Assert.NotNull(ProxyServer.Inst.GetSearchResult("k10", SearchType.All));
+        ProxyServer.Inst.ClearSearchHistory();
+    }
+
+    [Fact]
+    public void HistoryKeepsVideosOnlyAndWhatToPlayResumesFromIt()
+    {
+        Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000101, 5000)));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000500, 42000)));
+        PsPlayable resumed = Post<PsPlayable>((t, cb) => ProxyServer.Inst.RequestPlayalbe(t, 1000500, cb));
+        Assert.Equal((1000500L, 42000), (resumed.qpId, resumed.playTime));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
+    }
+
+    [Fact]
+    public void EpisodeOrderOfAVideoInItsAlbum()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareEpisodeOrder(t, cb, 1000101, 1000200)));
+        Assert.Equal(2, ProxyServer.Inst.GetEpisodeOrder(1000101, 1000200));
+    }
+
+    [Fact]
+    public void SportsRefuseAZeroPageOrSize()
+    {
+        int requests = _program.Server.Received.Count(r => r.Key.StartsWith("/sport/list"));
+        Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareSportStarted(t, cb, "", 0, 18)));
+        Assert.Equal(3, Prepare((t, cb) => ProxyServer.Inst.PrepareSportPreview(t, cb, "", 1, 0)));
+        Assert.Equal(requests, _program.Server.Received.Count(r => r.Key.StartsWith("/sport/list")));
+    }
+
+    [Fact]
+    public void DislikeSendsTheIdsJoinedAndRefusesAnEmptyArea()
+    {
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.RequestBiDislike(t, cb, "rec", 0, new long[] { 12, 34 })));
+        Assert.True(ServerGot("/bi/feedback", "entityIds=12_34"));
+        Assert.Equal(1, Prepare((t, cb) => ProxyServer.Inst.RequestBiDislike(t, cb, "", 0, new long[] { 12 })));
+    }
+
+    [Fact]
+    public void NextVideoOutsideAnAlbumComesFromTheRecommendations()
+    {
+        PsNextSquare next = Post<PsNextSquare>((t, cb) => ProxyServer.Inst.ReqeustNextSquare(t, cb, new ProxyServer.NextParam { qpId = 1000100 }));
+        Assert.Equal(1000101, next.QipuId());
+    }
+
+    [Fact]
+    public void NavListComesFromTheCacheUntilAPageOutlivesItsCacheTime()
+    {
+        Func<int> requests = () => _program.Server.Received.Count(r => r.Key.StartsWith("/ivr/navlist"));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        int before = requests();
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        Assert.Equal(before, requests());
+
+        PsPage page = ProxyServer.Inst.GetNavList()[0];
+        page._cachedTime = DateTime.Now.AddSeconds(-page.GetCacheDuration() - 1);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
+        Assert.Equal(before + 1, requests());
+        Assert.Equal(new[] { 100, 101 }, ProxyServer.Inst.GetNavList().Select(p => p.Id()));
     }
 }

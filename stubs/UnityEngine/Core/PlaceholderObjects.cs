@@ -60,11 +60,29 @@ namespace UnityEngine
         internal static Component MakeComponent(GameObject go, Type type)
         {
             if (type == typeof(Transform)) return go.transform;
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
+            if (type.IsAbstract) type = OnlyConcrete(type);
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
             if (typeof(UI.BaseMeshEffect).IsAssignableFrom(type) && go.Find(typeof(UI.Graphic)) == null) go.AddComponent(typeof(UI.Image)); // a mesh effect sits on a graphic
             var c = go.AddComponent(type);
             if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
             return c;
+        }
+
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+
+        // A prefab holds concrete components: an abstract type stands for its one concrete subclass in its own assembly (none when it has several).
+        static Type OnlyConcrete(Type type)
+        {
+            lock (s_Concrete)
+            {
+                if (!s_Concrete.TryGetValue(type, out var found))
+                {
+                    var all = type.Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)).Take(2).ToArray();
+                    s_Concrete[type] = found = all.Length == 1 ? all[0] : null;
+                }
+                return found;
+            }
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)
@@ -93,7 +111,7 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || DeclaredNull(f)) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || DeclaredNull(f) || LinksBack(f.FieldType, t)) continue;
                     var v = Blank(f.FieldType, f.Name, go, !IsEngine(t));
                     if (v != null) f.SetValue(c, v);
                 }
@@ -128,6 +146,12 @@ namespace UnityEngine
                 return s_DeclaredNull[f] = found;
             }
         }
+
+        // A component type that holds a field of the declaring type is a peer the code links at run time (each pointing
+        // at the other), not a part the prefab holds: it stays null, as an unset reference loads.
+        static bool LinksBack(Type fieldType, Type declaring) =>
+            typeof(Component).IsAssignableFrom(fieldType) && !IsEngine(fieldType)
+            && fieldType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(g => g.FieldType.IsAssignableFrom(declaring) && g.FieldType != typeof(object) && !IsEngine(g.FieldType));
 
         static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 
