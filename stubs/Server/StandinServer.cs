@@ -55,9 +55,13 @@ namespace Standin
         {
             try
             {
-                using (var body = new StreamReader(ctx.Request.InputStream))
-                    Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, body.ReadToEnd()));
-                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath), ctx.Request.QueryString);
+                string posted;
+                using (var body = new StreamReader(ctx.Request.InputStream)) posted = body.ReadToEnd();
+                Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, posted));
+                // A form posted in the body picks an answer by its fields as a query does.
+                var fields = System.Web.HttpUtility.ParseQueryString(posted);
+                fields.Add(ctx.Request.QueryString);
+                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath), fields);
                 var resp = ctx.Response;
                 if (file == null)
                 {
