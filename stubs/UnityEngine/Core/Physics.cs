@@ -88,7 +88,6 @@ namespace UnityEngine
                 var c = (Collider)(t == target.transform && target.m_Placeholder ? target.GetComponent(typeof(Collider)) : t.gameObject.Find(typeof(Collider)));
                 if (c != null && c.enabled) col = c;
             }
-            if (col == null && target.m_Placeholder) col = (Collider)target.GetComponent(typeof(BoxCollider)); // a placeholder's collider is made on first use
             if (col == null || (layerMask & (1 << col.gameObject.layer)) == 0) return false;
             var pos = target.transform.position;
             float d = Math.Max(0f, Vector3.Dot(pos - ray.origin, ray.direction));

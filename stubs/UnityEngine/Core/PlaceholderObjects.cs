@@ -63,7 +63,6 @@ namespace UnityEngine
             if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
             if (type.IsAbstract) type = OnlyConcrete(type);
             if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
-            if (typeof(UI.BaseMeshEffect).IsAssignableFrom(type) && go.Find(typeof(UI.Graphic)) == null) go.AddComponent(typeof(UI.Image)); // a mesh effect sits on a graphic
             var c = go.AddComponent(type);
             if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
             return c;
