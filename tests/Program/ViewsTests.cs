@@ -1,0 +1,166 @@
+// Jobs of the view pages (search, history, downloads, my page, login, cashier, sport) run through the started program.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using ValleTra;
+using ValleTra.YKUI;
+using VRStandardAssets.Menu;
+using Xunit;
+using DORDATOR.UI;
+
+[Collection("Program")]
+public class ViewsTests
+{
+    readonly StartedProgram program;
+
+    public ViewsTests(StartedProgram program)
+    {
+        this.program = program;
+        if (Environment.GetEnvironmentVariable("VIEWS_LOG") != null) Console.SetOut(new System.IO.StreamWriter(Environment.GetEnvironmentVariable("VIEWS_LOG")) { AutoFlush = true });
+    }
+
+    static YKPageManager Pages => YKPageManager.GetInstance();
+
+    /// <summary>The active object of that name (a view root is named after its view type).</summary>
+    static GameObject Active(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+
+    static T Part<T>(string view, string path) where T : Component => Active(view)?.transform.Find(path)?.GetComponent<T>();
+
+    /// <summary>The gaze click a menu button gets from its interactive item.</summary>
+    static void Press(MenuButton button)
+    {
+        typeof(MenuButton).GetMethod("HandleSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+        StartedProgram.RunUntil(() => false, 0.3);
+    }
+
+    bool Requested(string path) => program.Server.Received.Any(r => r.Key.StartsWith(path));
+
+    /// <summary>What the speech recognizer hands the program for a spoken phrase.</summary>
+    static void Say(string phrase)
+    {
+        var asr = typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetASRService").Invoke(null, null);
+        var type = asr.GetType().Assembly.GetType("ValleTra.ASRService+ASRResult");
+        object result = Activator.CreateInstance(type);
+        type.GetField("ResultType").SetValue(result, Enum.Parse(type.GetField("ResultType").FieldType, "ResultNormal"));
+        type.GetField("ResultString").SetValue(result, phrase);
+        var onResult = asr.GetType().GetField("OnResult");
+        Assert.True(StartedProgram.RunUntil(() => onResult.GetValue(asr) != null, 5), "nobody listens");
+        ((Delegate)onResult.GetValue(asr)).DynamicInvoke(result);
+    }
+
+    static LoginService Login => (LoginService)typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetLoginService").Invoke(null, null);
+
+    class Reply : LoginService.IRequestCallback
+    {
+        public string Result;
+        public void OnSuccess(object param) { Result = "ok"; }
+        public void OnFailed(int ret, string msg) { Result = "failed " + ret; }
+        public void OnNetworkError() { Result = "network"; }
+    }
+
+    /// <summary>Signs in through the login service (the login views' own path is a job of its own).</summary>
+    static void SignIn()
+    {
+        var reply = new Reply();
+        Login.LoginByPassword("user01", "secret", "", reply);
+        Assert.True(StartedProgram.RunUntil(() => reply.Result != null, 10) && Login.IsLogin(), "not signed in: " + reply.Result);
+    }
+
+    static void SignOut()
+    {
+        if (!Login.IsLogin()) return;
+        var reply = new Reply();
+        Login.Logout(reply);
+        StartedProgram.RunUntil(() => reply.Result != null, 10);
+    }
+
+    /// <summary>The alert dialog that is up.</summary>
+    static CommonDialogAlertBox Alert()
+    {
+        CommonDialogAlertBox alert = null;
+        Assert.True(StartedProgram.RunUntil(() => (alert = UnityEngine.Object.FindObjectsOfType<CommonDialogAlertBox>().FirstOrDefault(a => a.IsOpen && a.gameObject.activeInHierarchy)) != null, 10), "no alert");
+        return alert;
+    }
+
+    static void Home()
+    {
+        Pages.SwitchToPage(YKPageType.MainPage, null);
+        StartedProgram.RunUntil(() => false, 0.5);
+    }
+
+    [Fact]
+    public void SearchShowsHotWordsTakesAVoiceResultAndKeepsItInHistory()
+    {
+        try
+        {
+            Pages.SwitchToPage(YKPageType.SearchPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Part<Text>("SearchingView", "textPart/keywordHotText/keywordHotListText2")?.text == "Ocean", 10), "no hot words");
+            Assert.Equal("Panda", Part<Text>("SearchingView", "textPart/keywordHotText/keywordHotListText1").text);
+            Assert.False(Part<Text>("SearchingView", "textPart/keywordHotText/keywordHotListText3").gameObject.activeSelf);
+
+            Say("Ocean Deep");
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchResultView") != null && Requested("/ivr/search"), 10), "the voice result opened no search");
+            Assert.Null(Active("SearchingView"));
+            Assert.Equal("Ocean Deep", Part<Text>("SearchResultView", "searchTexts/searchResultText").text);
+
+            Home();
+            Pages.SwitchToPage(YKPageType.SearchPage, null);
+            var view = Active("SearchingView")?.GetComponent<SearchingView>();
+            Assert.True(StartedProgram.RunUntil(() => (view = Active("SearchingView")?.GetComponent<SearchingView>()) != null
+                && view._historyTextList[0].text == "Ocean Deep" && view._historyText.enabled, 10), "the search is not in the history");
+
+            Press(view._delectHistoryBtn);
+            Assert.False(view._historyText.enabled);
+            Assert.Empty(SearchHistoryStorage.Inst.FindAll());
+        }
+        finally { Home(); }
+    }
+
+    [Fact]
+    public void MyPageShowsTheUserItsCardsLeadOnAndItSignsOut()
+    {
+        try
+        {
+            SignIn();
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null
+                && page.transform.Find("userName")?.GetComponent<Text>().text == "Viewer", 10), "no user on the page");
+            Assert.Equal("UID：10001", page.transform.Find("userUID").GetComponent<Text>().text);
+
+            // The activation code needs a bound phone: the user is asked to bind one first.
+            Press(page.mVrBaseCard.firstButton);
+            var alert = Alert();
+            Assert.Equal("绑定手机号后获取激活码兑换短信", alert.mDialogTips.text);
+            Press(alert.mDialogSecondButton.GetComponent<MenuButton>());
+            Assert.False(alert.gameObject.activeInHierarchy);
+
+            // Opening the VR membership leads to the cashier, which asks an unbound user to bind a phone.
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayUser user = null;
+            Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            Assert.True(user.launcherTipsVipPayUserName2GameObject.activeSelf);
+            Assert.False(user.launcherTipsVipPayUserName3GameObject.activeSelf);
+            var frame = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy);
+            Press(frame.launcherTipsVipPayFramePayBtnBg1MenuButton);
+            Assert.False(user.gameObject.activeInHierarchy);
+            alert = Alert();
+            Assert.Equal("放弃优惠", alert.mDialogSecondText.text);
+            Press(alert.mDialogSecondButton.GetComponent<MenuButton>());
+            Assert.False(Pages.GetCurrentBasePage().HasViewPop());
+
+            // Sign out: the confirmation pop-up, then the request.
+            Press(page.loginOutButton);
+            YKLoginoutView confirm = null;
+            Assert.True(StartedProgram.RunUntil(() => (confirm = UnityEngine.Object.FindObjectsOfType<YKLoginoutView>().FirstOrDefault(v => v.gameObject.activeInHierarchy)) != null, 10), "no sign-out pop-up");
+            Press(confirm.mConfirmButton);
+            Assert.True(StartedProgram.RunUntil(() => !Login.IsLogin(), 10), "still signed in");
+            Assert.True(Requested("/apis/user/logout"));
+            Assert.True(StartedProgram.RunUntil(() => !confirm.gameObject.activeInHierarchy, 5));
+        }
+        finally { SignOut(); Home(); }
+    }
+}
