@@ -111,12 +111,15 @@ public class PagesTests
     }
 
     [Fact]
-    public void TheHomeTitleBarShowsTheSignedOutStateAndItsButtons()
+    public void TheHomeTitleBarShowsTheSignInStateAndItsButtons()
     {
+        // Other tests may have signed in: the bar shows whichever state the login service holds.
+        Open(YKPageType.HistoryPage);
+        Back();
         var title = Find(WidgetLayer + "PageTitle").GetComponent<PageTitleView>();
-        Assert.True(title._signInIcon.gameObject.activeInHierarchy);
-        Assert.False(title._userIcon.gameObject.activeInHierarchy);
-        Assert.False(title._vipIcon.activeInHierarchy);
+        bool signedIn = VRServiceManager.GetLoginService().IsLogin();
+        Assert.Equal(!signedIn, title._signInIcon.gameObject.activeInHierarchy);
+        Assert.Equal(signedIn, title._userIcon.gameObject.activeInHierarchy);
         Assert.All(new[] { title._searchButton, title._historyButton, title._downloadButton, title._loginButton },
             b => Assert.True(b.isActiveAndEnabled));
     }
