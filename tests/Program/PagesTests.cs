@@ -250,6 +250,27 @@ public class PagesTests
         Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
     }
 
+    [Fact]
+    public void TheSandTableHoldsATilePerChannelAndItsMenuButtonOpensAllChannels()
+    {
+        // The home page's data hands the nav list to the sand table when it arrives.
+        var pages = NavList();
+        SandBoxManager.GetInstance.InitSandMenus(pages);
+        Assert.True(pages.Count >= 2); // a channel whose model is missing would leave the list
+        var floor = Find("DiMian(Clone)");
+        var tiles = floor.transform.Find("m_Transparent").GetComponentsInChildren<SandBoxMenuEx>();
+        Assert.Equal(pages.Select(p => p.Id()), tiles.Select(t => t.pageId));
+        Assert.Equal(Enumerable.Range(0, pages.Count), tiles.Select(t => t.menuIndex));
+
+        GazeClick(floor.transform.Find("mMenuButton").gameObject);
+        Assert.Equal(YKPageType.HallSelectPage, Current);
+        Assert.True(StartedProgram.RunUntil(() => Status(YKViewType.HallAllSelect) == ViewStatus.Show, 10));
+        Assert.Equal(pages.Select(p => p.Name()), Find(WidgetLayer + "HallAllSelect").GetComponentsInChildren<HallPrefabItem>().Take(pages.Count).Select(i => i.mName.text));
+
+        Back();
+        Assert.Equal(YKPageType.MainPage, Current);
+    }
+
     // Rules the jobs rest on.
 
     [Fact]
