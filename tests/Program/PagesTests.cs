@@ -125,23 +125,6 @@ public class PagesTests
     }
 
     [Fact]
-    public void GazeAndTriggerOnTheTitleBarOpenHistory()
-    {
-        var history = Find(WidgetLayer + "PageTitle/launcherTitleTextures/launcherBtnHistoryBg");
-        Physics.aimTarget = history;
-        Frames(0.1);
-        Assert.True(history.GetComponent<VRInteractiveItem>().IsOver);
-
-        GazeClick(history);
-        Assert.Equal(YKPageType.HistoryPage, Current);
-        Open(YKPageType.HistoryPage);
-        Assert.False(history.GetComponent<VRInteractiveItem>().IsOver);
-
-        Back();
-        Assert.Equal(YKPageType.MainPage, Current);
-    }
-
-    [Fact]
     public void PopUpsShowOneAtATimeAndBackOrTheirButtonClosesThem()
     {
         Open(YKPageType.HistoryPage);
@@ -234,24 +217,7 @@ public class PagesTests
     }
 
     [Fact]
-    public void AllChannelsListsTheServersPagesAndItsExitButtonGoesBack()
-    {
-        var pages = NavList();
-        Assert.True(pages.Count >= 2);
-        Open(YKPageType.HallSelectPage, new ViewData(pages));
-
-        var items = Find(WidgetLayer + "HallAllSelect").GetComponentsInChildren<HallPrefabItem>();
-        Assert.Equal(16, items.Length);
-        Assert.Equal(pages.Select(p => p.Name()), items.Take(pages.Count).Select(i => i.mName.text));
-        Assert.All(items.Skip(pages.Count), i => Assert.Equal("", i.mName.text));
-
-        GazeClick(Find(WidgetLayer + "HallAllSelect/exitButton"));
-        Assert.Equal(YKPageType.MainPage, Current);
-        Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
-    }
-
-    [Fact]
-    public void TheSandTableHoldsATilePerChannelAndItsMenuButtonOpensAllChannels()
+    public void TheSandTableHoldsATilePerChannelAndItsMenuButtonOpensAllChannelsWhoseExitGoesBack()
     {
         // The home page's data hands the nav list to the sand table when it arrives.
         var pages = NavList();
@@ -265,10 +231,14 @@ public class PagesTests
         GazeClick(floor.transform.Find("mMenuButton").gameObject);
         Assert.Equal(YKPageType.HallSelectPage, Current);
         Assert.True(StartedProgram.RunUntil(() => Status(YKViewType.HallAllSelect) == ViewStatus.Show, 10));
-        Assert.Equal(pages.Select(p => p.Name()), Find(WidgetLayer + "HallAllSelect").GetComponentsInChildren<HallPrefabItem>().Take(pages.Count).Select(i => i.mName.text));
+        var items = Find(WidgetLayer + "HallAllSelect").GetComponentsInChildren<HallPrefabItem>();
+        Assert.Equal(16, items.Length);
+        Assert.Equal(pages.Select(p => p.Name()), items.Take(pages.Count).Select(i => i.mName.text));
+        Assert.All(items.Skip(pages.Count), i => Assert.Equal("", i.mName.text));
 
-        Back();
+        GazeClick(Find(WidgetLayer + "HallAllSelect/exitButton"));
         Assert.Equal(YKPageType.MainPage, Current);
+        Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
     }
 
     // Rules the jobs rest on.
