@@ -352,4 +352,25 @@ public class DataTests
         Assert.Equal(before + 1, requests());
         Assert.Equal(new[] { 100, 101 }, ProxyServer.Inst.GetNavList().Select(p => p.Id()));
     }
+
+    [Fact]
+    public void OfflineMetadataIsWrittenOncePerIntervalUnlessForcedAndDeleted()
+    {
+        var cloud = new CloudParam(1000100, "", "", "");
+        string file = StorageFileUtils.GetPath("OFFLINEMETA1000100");
+        ProxyServer.Inst.DeleteMetaData(1000100);
+        Assert.False(ProxyServer.Inst.CheckMetaDataExisted(1000100, out bool due));
+        Assert.True(due);
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, cloud)));
+        string written = File.ReadAllText(file);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, cloud)));
+        Assert.Equal(written, File.ReadAllText(file));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, cloud, true)));
+        Assert.NotEqual(written, File.ReadAllText(file));
+
+        ProxyServer.Inst.DeleteMetaData(1000100);
+        Assert.False(File.Exists(file));
+        Assert.Equal(4, Prepare((t, cb) => ProxyServer.Inst.PrepareOfflineMeta(t, cb, 1000100, 1000101)));
+    }
 }
