@@ -125,7 +125,8 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 60000)));
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
-        PsHistorySquare record = ProxyServer.Inst.GetAllRecordHistory().Single();
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareHistorySquareRange(t, cb, 0, 9)));
+        PsHistorySquare record = ProxyServer.Inst.GetHistorySquareRange(0, 9).Single();
         Assert.Equal(("Ocean Deep", 60, 1000101L), (record.Name(), record.PlayTime(), record.RawAlbumId()));
 
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareDeleteHistory(t, cb, new List<PsHistorySquare> { record })));
