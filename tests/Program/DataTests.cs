@@ -254,21 +254,26 @@ public class DataTests
     public void WatchHistoryWithTheServerWhenLoggedIn()
     {
         LoginService login = Service<LoginService>("GetLoginService");
+        MessageService messages = Service<MessageService>("GetMessageService");
+        int syncs = 0;
+        MessageService.MessageReceiver onSynced = msg => syncs++;
+        messages.RegisterMessageReceiver(MessageServiceKeys.OnSyncRecordsDone, onSynced);
         // Records newer than the last sync (whole seconds) are the ones kept for upload.
         StartedProgram.RunUntil(() => DateUtil.TimeSecondsFrom1970() > WatchHistoryStorage.Inst.GetLastSyncTime(), 2);
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000400, 30000)));
         Assert.False(ServerGot("/history/upload", "1000400"));
         var answer = new Answer();
         login.LoginByPhone("86", "13800000000", "123456", answer);
-        Assert.True(StartedProgram.RunUntil(() => answer.Done, 10));
-        Assert.True(login.IsLogin());
         try
         {
-            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
+            // Login syncs the history by itself: the logged-out record goes up, the server's list comes down.
+            Assert.True(StartedProgram.RunUntil(() => answer.Done && syncs > 0, 10));
+            Assert.True(login.IsLogin());
             Assert.True(ServerGot("/history/upload", "1000400"));
+            Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
+
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 30000)));
             Assert.True(ServerGot("/history/upload", "1000100"));
-            Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
             Assert.True(ServerGot("/history/delete", "empty=1"));
             Assert.Empty(ProxyServer.Inst.GetAllRecordHistory());
@@ -276,8 +281,10 @@ public class DataTests
         finally
         {
             answer = new Answer();
+            syncs = 0;
             login.Logout(answer);
-            StartedProgram.RunUntil(() => answer.Done, 10);
+            StartedProgram.RunUntil(() => answer.Done && syncs > 0, 10);
+            messages.UnregisterMessageReceiver(MessageServiceKeys.OnSyncRecordsDone, onSynced);
         }
     }
 
@@ -373,5 +380,33 @@ public class DataTests
         ProxyServer.Inst.DeleteMetaData(1000100);
         Assert.False(File.Exists(file));
         Assert.Equal(4, Prepare((t, cb) => ProxyServer.Inst.PrepareOfflineMeta(t, cb, 1000100, 1000101)));
+    }
+
+    [Fact]
+    public void PostersNotInUseAreDroppedFromMemoryOncePastTheLimit()
+    {
+        string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+        var flags = new Dictionary<string, PosterImageFlag>();
+        ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => flags[(string)p] = f;
+        Action<int> load = i =>
+        {
+            string name = "data_many_" + id + "_" + i + ".png";
+            ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, _program.Server.Url + "/img/tag_1.png?v=" + id + i, callback, name);
+        };
+        string first = "data_many_" + id + "_0.png", last = "data_many_" + id + "_64.png";
+        load(0);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && File.Exists(ImageUtils.GetLocalImagePath(first)), 10));
+        UnityEngine.EngineLoop.Run(0.1f);
+        for (int i = 1; i < 65; i++)
+            load(i);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 65, 10));
+        UnityEngine.EngineLoop.Frame();
+
+        flags.Clear();
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), last, "", callback, last);
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), first, "", callback, first);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 2, 10));
+        Assert.Equal(PosterImageFlag.ImageFromCache, flags[last]);
+        Assert.Equal(PosterImageFlag.ImageFromLocal, flags[first]);
     }
 }
