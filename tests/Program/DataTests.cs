@@ -50,6 +50,13 @@ public class DataTests
         return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
     }
 
+    /// <summary>A file the program writes on another thread, read while it may still be written or deleted.</summary>
+    static byte[] ReadNow(string path)
+    {
+        try { return File.ReadAllBytes(path); }
+        catch (IOException) { return new byte[0]; }
+    }
+
     class Answer : LoginService.IRequestCallback
     {
         public bool Done;
@@ -197,7 +204,7 @@ public class DataTests
         {
             Assert.True(StartedProgram.RunUntil(() =>
             {
-                wasSaved |= File.Exists(saved) && File.ReadAllText(saved).Contains(rseat);
+                wasSaved |= System.Text.Encoding.UTF8.GetString(ReadNow(saved)).Contains(rseat);
                 return wasSaved && ServerGot("/v5/alt/act", rseat);
             }, 10));
         }
@@ -218,10 +225,10 @@ public class DataTests
         ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => { image = r; flags.Add(f); };
 
         ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
-        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && File.Exists(ImageUtils.GetLocalImagePath(name)), 10));
+        byte[] served = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "ServerData", "img", "a_480_270.jpg"));
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && ReadNow(ImageUtils.GetLocalImagePath(name)).SequenceEqual(served), 10));
         Assert.Equal(PosterImageFlag.ImageFromUrl, flags[0]);
         Assert.NotNull(image.Ref());
-        Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "ServerData", "img", "a_480_270.jpg")), File.ReadAllBytes(ImageUtils.GetLocalImagePath(name)));
 
         ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
         Assert.Equal(PosterImageFlag.ImageFromCache, flags[1]);
