@@ -416,4 +416,12 @@ public class DataTests
         Assert.Equal(PosterImageFlag.ImageFromCache, flags[last]);
         Assert.Equal(PosterImageFlag.ImageFromLocal, flags[first]);
     }
+
+    [Fact]
+    public void AnIdTheServerDoesNotKnowGivesNoMetaAndNothingToPlay()
+    {
+        Prepare((t, cb) => ProxyServer.Inst.PrepareIvrMeta(t, cb, 1000901));
+        Assert.Null(ProxyServer.Inst.GetIvrMeta(1000901));
+        Assert.Null(Post<PsPlayable>((t, cb) => ProxyServer.Inst.RequestPlayalbe(t, 1000901, cb)));
+    }
 }
