@@ -14,7 +14,7 @@ namespace Standin
     /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
     /// 404 when none. A file data/a/b/c.k=v.json answers first when the query holds k=v (a later
     /// page of a list, say). "{{server}}" in a json answer becomes this server's address, so the URLs in
-    /// the data point back here, and "{{now}}" the current time in Unix seconds.
+    /// the data point back here, "{{now}}" the current time in Unix seconds and "{{today}}" the date (yyyy-MM-dd).
     /// </summary>
     public class StandinServer : IDisposable
     {
@@ -75,7 +75,8 @@ namespace Standin
                     {
                         resp.ContentType = "application/json; charset=utf-8";
                         data = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(data).Replace("{{server}}", Url)
-                            .Replace("{{now}}", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()));
+                            .Replace("{{now}}", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString())
+                            .Replace("{{today}}", DateTime.Now.ToString("yyyy-MM-dd")));
                     }
                     resp.ContentLength64 = data.Length;
                     resp.OutputStream.Write(data, 0, data.Length);
