@@ -145,4 +145,54 @@ public class LiveShowTests
             BackHome();
         }
     }
+
+    [Fact]
+    public void StarsAreShownAndSent()
+    {
+        try
+        {
+            PlayRoom();
+            Login();
+            Console().mStarBtn.onBtnClick(Console().mStarBtn, null);
+            var stars = OpenedView<YKStarModeCtrl>(YKViewType.LanlarioSendLight);
+            Text count = stars.viewGameobject.GetComponent<ShowStarLingView>().StartText;
+            Assert.True(StartedProgram.RunUntil(() => count.text == "3"), "the user's stars are not shown");
+            // The trigger sends in the star mode, which needs the controller model's stick (none here): sent as the trigger sends it.
+            Assert.Equal(2, Wait(r => User.PrepareSendStar(1, 1001, 2002, r)).Data);
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void TasksAreListedAndTheirRewardClaimed()
+    {
+        try
+        {
+            PlayRoom();
+            Login();
+            var console = Console();
+            console.mTaskBtn.onBtnHover(console.mTaskBtn, null);
+            Assert.True(StartedProgram.RunUntil(() => console.mTaskTip.text == "点击领奖励"), "the console does not offer the finished task's reward");
+            console.mTaskBtn.onBtnClick(console.mTaskBtn, null);
+            var tasks = OpenedView<TaskCtrl>(YKViewType.LanlarioGiftBg);
+            Text gold = tasks.viewGameobject.GetComponent<ValleTra.GALDELOR.ShowTaskBagView>().ShowTaskBag_showTaskBagText_showTaskBagBeautyliveTaskDiamondsText.GetComponent<Text>();
+            Assert.True(StartedProgram.RunUntil(() => gold.text == "1200"), "the balance is not shown");
+
+            var list = (List<LanlarioTaskListInfo>)Wait(r => User.PrepareTaskList(r)).Data;
+            bool? claimed = null;
+            tasks.OnGotTask(list.Single(t => t.rewardStatus == 1), ok => claimed = ok);
+            Assert.True(StartedProgram.RunUntil(() => claimed != null));
+            Assert.True(claimed.Value);
+            Assert.True(StartedProgram.RunUntil(() => Shown("领取成功")));
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
 }
