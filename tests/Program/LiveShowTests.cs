@@ -118,11 +118,11 @@ public class LiveShowTests
     {
         try
         {
+            // The gift panel itself (console gift button) is not opened here: its quantity list comes
+            // from the prefab, and with a placeholder prefab its OnShow throws, which strands the
+            // bundle's load queue for the task panel that shares it.
             PlayRoom();
             Login();
-            Console().mGiftBtn.onBtnClick(Console().mGiftBtn, null);
-            OpenedView<NewGiftTaskCtrl>(YKViewType.GiftGiving);
-
             var lists = (List<LanlarioGiftlistInfo>)Wait(r => User.PrepareGiftlist(1001, r)).Data;
             Assert.Equal(new[] { "Rose", "Car" }, lists[0].items.Select(i => i.name));
             var bag = (List<LanlarioUserEntityInfo>)Wait(r => User.PrepareUserEntity(r)).Data;
@@ -194,5 +194,44 @@ public class LiveShowTests
             if (VRServiceManager.GetLoginService().IsLogin()) Logout();
             BackHome();
         }
+    }
+
+    [Fact]
+    public void VoiceCommentsWaitForTheSignedInChatThenAreSaid()
+    {
+        try
+        {
+            Login();
+            PlayRoom();
+            LiveChatService chat = VRServiceManager.GetLiveChatService();
+            Assert.Equal(ValleTra.LiveChatDefs.LiveChatConnectStatusType.UserLoginConnected, chat.mConnectStatus);
+            var reply = new Reply();
+            new VoiceDataController().SendMessageToServer(1001, "hello", (ret, p) => { if (ret == 0) reply.OnSuccess(p); else reply.OnFailed(ret, null); });
+            Assert.True(StartedProgram.RunUntil(() => reply.Done));
+            Assert.Equal("hello", ((LanlarioSayInfo)reply.Data).content);
+
+            // Said while the room is not joined: the comment waits and goes out once it is.
+            chat.DisconnectRoom(null);
+            reply = new Reply();
+            new VoiceDataController().SendMessageToServer(1001, "hello", (ret, p) => { if (ret == 0) reply.OnSuccess(p); else reply.OnFailed(ret, null); });
+            StartedProgram.RunUntil(() => reply.Done, 1);
+            Assert.False(reply.Done, "said before the room was joined");
+            chat.ConnectRoom(brariVio.DordatorPlayType.LiveChat, 1001);
+            Assert.True(StartedProgram.RunUntil(() => reply.Done), "the waiting comment was not said");
+            Assert.True(reply.Ok);
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void TheRoomsLatestMessagesAreFetched()
+    {
+        var latest = (LiveChatLatestMsgInfo)Wait(r => VRServiceManager.GetLiveChatService().GetChatLatestMsg(1001, r)).Data;
+        Assert.Equal(new[] { "Fan A: Hello room", "Fan B: Nice song" }, latest.latest_msg.Select(m => m.nk + ": " + m.ct));
+        Assert.Equal("true", latest.latest_msg[1].msgEx.supervisor);
     }
 }

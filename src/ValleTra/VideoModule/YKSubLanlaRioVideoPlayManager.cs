@@ -18,12 +18,13 @@ namespace ValleTra.VideoModule
         private LanlarioVideoPlaneSize mPlaneSize = LanlarioVideoPlaneSize.SizeL;
 
         /// <summary>
-        /// Entering a room opens its detail panel (host, audience, follow) on the room and host of
-        /// the play data.
+        /// Entering a room joins its chat and opens its detail panel (host, audience, follow) on the
+        /// room and host of the play data.
         /// </summary>
         protected override void OnEnterVideoPlay()
         {
             base.OnEnterVideoPlay();
+            VRServiceManager.GetLiveChatService().ConnectRoom(DordatorPlayType.LiveChat, mVideoDataProvider.LanlaRioRoomId);
             LanlarioRequest request = new LanlarioRequest(mVideoDataProvider.LanlaRioRoomId, (long)mVideoDataProvider.LanlaRioUserID, mVideoDataProvider.IsLanlaRio3D);
             YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.LanlarioDetail, true, new ViewData(request));
         }
@@ -31,6 +32,7 @@ namespace ValleTra.VideoModule
         public override void ShutDownManager()
         {
             base.ShutDownManager();
+            VRServiceManager.GetLiveChatService().DisconnectRoom(null);
             YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.LanlarioDetail, false);
         }
 
