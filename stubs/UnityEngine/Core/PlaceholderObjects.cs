@@ -93,7 +93,13 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                t = next ?? CreateChild(t.gameObject, part).transform;
+                if (next == null)
+                {
+                    // A path the program names is not field recursion: its nodes keep their parent's depth.
+                    next = CreateChild(t.gameObject, part).transform;
+                    next.gameObject.m_PlaceholderDepth = t.gameObject.m_PlaceholderDepth;
+                }
+                t = next;
             }
             return t;
         }

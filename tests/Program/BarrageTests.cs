@@ -1,0 +1,46 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using ValleTra;
+using ValleTra.VideoModule;
+using ValleTra.YKUI;
+using Xunit;
+
+/// <summary>Barrage over an on-demand video: the section zip the server holds, shown at its seconds, and sending.</summary>
+[Collection("Program")]
+public class BarrageTests
+{
+    const long Video = 1000100;
+
+    static bool Shown(string text) => Object.FindObjectsOfType<Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
+
+    static void Quit()
+    {
+        if (YKPageManager.GetInstance().GetCurrentPageType() != YKPageType.YKVideoPlayPage) return;
+        StartedProgram.RunUntil(() => Object.FindObjectOfType<YKSubVideoPlayBaseManager>()?.InVideoPrepareRoad != true, 5);
+        YKPageManager.GetInstance().SwitchToPreviousPage();
+        StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() != YKPageType.YKVideoPlayPage, 10);
+    }
+
+    [Fact]
+    public void CommentsFromTheServerShowAtTheirSecond()
+    {
+        try
+        {
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
+            YKSubTheaterPlayManager manager = null;
+            Assert.True(StartedProgram.RunUntil(() => (manager = Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null
+                && ((IVideoPlayPauseSource)manager).IsPlaying(), 15), "the video did not start");
+            var progress = (IProgressSource)manager;
+            Assert.True(StartedProgram.RunUntil(() => Shown("First comment"), 5), "the first comment was not shown");
+            Assert.True(progress.GetCurrentPosition() < 5000);
+            Assert.False(Shown("Later comment"), "a comment came before its second");
+            Assert.True(StartedProgram.RunUntil(() => Shown("Later comment"), 8), "the later comment was not shown");
+            Assert.True(progress.GetCurrentPosition() >= 5000);
+        }
+        finally
+        {
+            Quit();
+        }
+    }
+}
