@@ -43,4 +43,49 @@ public class BarrageTests
             Quit();
         }
     }
+
+    class Reply : LoginService.IRequestCallback
+    {
+        public bool Done;
+        public void OnSuccess(object p) { Done = true; }
+        public void OnFailed(int ret, string msg) { Done = true; }
+        public void OnNetworkError() { Done = true; }
+    }
+
+    static void Call(System.Action<Reply> call)
+    {
+        var reply = new Reply();
+        call(reply);
+        Assert.True(StartedProgram.RunUntil(() => reply.Done, 10));
+    }
+
+    [Fact]
+    public void ASpokenCommentIsPublishedAndShownAtOnce()
+    {
+        try
+        {
+            Call(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
+            Assert.True(VRServiceManager.GetLoginService().IsLogin());
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
+            YKSubTheaterPlayManager manager = null;
+            Assert.True(StartedProgram.RunUntil(() => (manager = Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null
+                && ((IVideoPlayPauseSource)manager).IsPlaying(), 15), "the video did not start");
+
+            manager.TryOpenSendBarrageView();
+            BarrageSendCtrl send = null;
+            Assert.True(StartedProgram.RunUntil(() => (send = YKViewManager.GetInstance().GetYKView(YKViewType.BarrageSend) as BarrageSendCtrl) != null
+                && send.ViewStatus == ViewStatus.Show), "the send panel did not open");
+            var view = send.viewGameobject.GetComponent<BarrageSendView>();
+            view.voiceText.text = "So good";  // what the speech recogniser heard
+            VRStandardAssets.Utils.VRInteractiveItem item = view.sendMenuButton.InteractiveItem;
+            item.m_relyArea = null;  // the placeholder prefab's blank gaze area (see LiveShowTests.Click)
+            Assert.True(item.Click());
+            Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.YKVideoPlayPage && Shown("So good")), "the sent comment is not shown");
+        }
+        finally
+        {
+            Quit();
+            if (VRServiceManager.GetLoginService().IsLogin()) Call(r => VRServiceManager.GetLoginService().Logout(r));
+        }
+    }
 }
