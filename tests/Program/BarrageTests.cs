@@ -88,4 +88,23 @@ public class BarrageTests
             if (VRServiceManager.GetLoginService().IsLogin()) Call(r => VRServiceManager.GetLoginService().Logout(r));
         }
     }
+
+    [Fact]
+    public void SectionsAreKeptPerVideoAndSecond()
+    {
+        var danmu = VRServiceManager.GetDeCompressDanmuService();
+        int answered = 0;
+        danmu.PrepareBarrageList(Video, 1, (q, t) => answered++);
+        Assert.True(StartedProgram.RunUntil(() => answered == 1, 10));
+        Assert.Equal("First comment", danmu.GetBarrageItemDataList(1).Single().content);
+        Assert.Null(danmu.GetBarrageItemDataList(2));
+        Assert.Equal("Later comment", danmu.GetBarrageItemDataList(5).Single().content);
+
+        // The same section answers from memory; a video without comments on the server leaves nothing from the previous one.
+        danmu.PrepareBarrageList(Video, 5, (q, t) => answered++);
+        Assert.Equal(2, answered);
+        danmu.PrepareBarrageList(Video + 4, 1, (q, t) => answered++);
+        StartedProgram.RunUntil(() => false, 1);
+        Assert.Null(danmu.GetBarrageItemDataList(1));
+    }
 }

@@ -234,4 +234,15 @@ public class LiveShowTests
         Assert.Equal(new[] { "Fan A: Hello room", "Fan B: Nice song" }, latest.latest_msg.Select(m => m.nk + ": " + m.ct));
         Assert.Equal("true", latest.latest_msg[1].msgEx.supervisor);
     }
+
+    [Fact]
+    public void BuyingAGiftWithoutCoinsFailsWithTheServersMessage()
+    {
+        // Buying needs coins the account lacks: the server's refusal reaches the gift panel as a failure with its message.
+        Reply bought = Wait(r => User.PrepareBuySend(2002, "12", 1, 1001, r));
+        Assert.False(bought.Ok);
+        Assert.Equal(1, bought.Code);
+        Assert.Equal("balance not enough", bought.Data);
+
+    }
 }
