@@ -1,5 +1,6 @@
 // Stand-in for the servers the program calls: answers each path with a data file, on 127.0.0.1.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -11,7 +12,8 @@ namespace Standin
     /// <summary>
     /// Answers GET and POST for a path /a/b/c with data/a/b/c when that file exists, else with
     /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
-    /// 404 when none. "{{server}}" in a json answer becomes this server's address, so the URLs in
+    /// 404 when none. A file data/a/b/c.k=v.json answers first when the query holds k=v (a later
+    /// page of a list, say). "{{server}}" in a json answer becomes this server's address, so the URLs in
     /// the data point back here, and "{{now}}" the current time in Unix seconds.
     /// </summary>
     public class StandinServer : IDisposable
@@ -19,6 +21,8 @@ namespace Standin
         readonly HttpListener _listener = new HttpListener();
         readonly string _dataDir;
         public string Url { get; }
+        /// <summary>Each request received: its path and query, and its body.</summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>> Received = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>>();
 
         public StandinServer(int port = 0, string dataDir = null)
         {
@@ -51,8 +55,13 @@ namespace Standin
         {
             try
             {
-                using (var body = new StreamReader(ctx.Request.InputStream)) body.ReadToEnd();
-                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath));
+                string posted;
+                using (var body = new StreamReader(ctx.Request.InputStream)) posted = body.ReadToEnd();
+                Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, posted));
+                // A form posted in the body picks an answer by its fields as a query does.
+                var fields = System.Web.HttpUtility.ParseQueryString(posted);
+                fields.Add(ctx.Request.QueryString);
+                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath), fields);
                 var resp = ctx.Response;
                 if (file == null)
                 {
@@ -79,10 +88,15 @@ namespace Standin
             }
         }
 
-        string Find(string path)
+        string Find(string path, System.Collections.Specialized.NameValueCollection query)
         {
             string rel = path.Trim('/', ' ');
             if (rel.Contains("..")) return null;
+            foreach (string key in query.AllKeys)
+            {
+                string byQuery = Path.Combine(_dataDir, rel + "." + key + "=" + query[key] + ".json");
+                if (key != null && !byQuery.Contains("..") && File.Exists(byQuery)) return byQuery;
+            }
             string exact = Path.Combine(_dataDir, rel);
             if (rel.Length > 0 && File.Exists(exact)) return exact;
             while (rel.Length > 0)
