@@ -37,19 +37,19 @@ public class LiveShowTests
 
     static bool Shown(string text) => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
 
-    /// <summary>Plays the first recommended room and waits for its detail panel.</summary>
-    static ShowDetailsView PlayRoom()
+    /// <summary>Plays a recommended room (the first by default) and waits for its host's name on the detail panel.</summary>
+    static ShowDetailsView PlayRoom(int index = 0, string host = "Anchor A")
     {
         var rooms = (LanlarioRecommendInfo)Wait(r => User.PrepareRecommend(r)).Data;
         var square = new LanlaRioChangeController.LanlarioVideoInfo();
-        square.SetLanlarioRecliveData(rooms.items[0]);
+        square.SetLanlarioRecliveData(rooms.items[index]);
         YKVideoPlayBoot.Ins.TryPlayVideo(square);
         ShowDetailsCtrl detail = null;
         Assert.True(StartedProgram.RunUntil(() =>
         {
             detail = YKViewManager.GetInstance().GetYKView(YKViewType.LanlarioDetail) as ShowDetailsCtrl;
-            return detail != null && detail.ViewStatus == ViewStatus.Show && !string.IsNullOrEmpty(detail.MShowDetailsView.MNickName.text);
-        }), "the room's detail panel did not come up");
+            return detail != null && detail.ViewStatus == ViewStatus.Show && detail.MShowDetailsView.MNickName.text == host;
+        }), "the room's detail panel did not show its host");
         return detail.MShowDetailsView;
     }
 
@@ -85,7 +85,6 @@ public class LiveShowTests
         try
         {
             ShowDetailsView view = PlayRoom();
-            Assert.Equal("Anchor A", view.MNickName.text);
             Assert.Equal("12.3万关注", view.MFollowNum.text);
             Assert.True(StartedProgram.RunUntil(() => view.MTotalNum.enabled && view.MTotalNum.text == "42"), "no audience");
             Assert.True(view.Game_showDetailsInformationPersonalNormal.activeSelf, "the follow button is not offered");
@@ -94,7 +93,14 @@ public class LiveShowTests
             StartedProgram.RunUntil(() => false, 0.5);
             Assert.True(Click(view.Game_showDetailsInformationPersonalNormal));
             Assert.True(StartedProgram.RunUntil(() => Shown("关注成功")), "follow not confirmed");
-            Assert.True(Wait(r => User.PrepareFollowOffInfo(2002, (ret, p) => r.OnFailed(ret, null))).Code == 0, "unfollow failed");
+
+            // The next room's host is followed already: the panel offers to unfollow.
+            view = PlayRoom(1, "Anchor B");
+            Assert.Equal("980关注", view.MFollowNum.text);
+            Assert.True(StartedProgram.RunUntil(() => view.Game_showDetailsInformationPersonalDisabled.activeSelf), "unfollow not offered");
+            StartedProgram.RunUntil(() => false, 0.3);
+            Assert.True(Click(view.Game_showDetailsInformationPersonalDisabled));
+            Assert.True(StartedProgram.RunUntil(() => Shown("取消关注成功")), "unfollow not confirmed");
         }
         finally
         {
@@ -244,5 +250,28 @@ public class LiveShowTests
         Assert.Equal(1, bought.Code);
         Assert.Equal("balance not enough", bought.Data);
 
+    }
+
+    [Fact]
+    public void AnUnfinishedTasksRewardIsRefusedWithTheServersMessage()
+    {
+        try
+        {
+            PlayRoom();
+            Login();
+            Console().mTaskBtn.onBtnClick(Console().mTaskBtn, null);
+            var tasks = OpenedView<TaskCtrl>(YKViewType.LanlarioGiftBg);
+            var list = (List<LanlarioTaskListInfo>)Wait(r => User.PrepareTaskList(r)).Data;
+            bool? claimed = null;
+            tasks.OnGotTask(list.Single(t => t.taskId == "8"), ok => claimed = ok);
+            Assert.True(StartedProgram.RunUntil(() => claimed != null));
+            Assert.False(claimed.Value);
+            Assert.True(StartedProgram.RunUntil(() => Shown("task not finished")));
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
     }
 }
