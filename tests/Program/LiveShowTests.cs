@@ -274,4 +274,35 @@ public class LiveShowTests
             BackHome();
         }
     }
+
+    [Fact]
+    public void TheChangeButtonPlaysARecommendedRoom()
+    {
+        try
+        {
+            PlayRoom();
+            var console = Console();
+            bool? played = null;
+            MessageService.MessageReceiver onPlayed = o => played = (bool)o;
+            VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.MessageBootPrepareVideoDataOver, onPlayed);
+            try
+            {
+                console.mChangeVideoBtn.onBtnHover(console.mChangeVideoBtn, null);
+                Assert.True(StartedProgram.RunUntil(() => console.mChangeImage.texture != null && console.mChangeImage.texture.name == "person_2001.jpg"), "no room to change to");
+                console.mChangeVideoBtn.onBtnClick(console.mChangeVideoBtn, null);
+                Assert.True(StartedProgram.RunUntil(() => played != null), "no room was played");
+                Assert.True(played.Value);
+            }
+            finally
+            {
+                VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.MessageBootPrepareVideoDataOver, onPlayed);
+            }
+            var detail = (ShowDetailsCtrl)YKViewManager.GetInstance().GetYKView(YKViewType.LanlarioDetail);
+            Assert.True(StartedProgram.RunUntil(() => detail.MShowDetailsView.MNickName.text == "Anchor A" || detail.MShowDetailsView.MNickName.text == "Anchor B"));
+        }
+        finally
+        {
+            BackHome();
+        }
+    }
 }

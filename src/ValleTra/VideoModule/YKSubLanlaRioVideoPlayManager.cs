@@ -18,8 +18,8 @@ namespace ValleTra.VideoModule
         private LanlarioVideoPlaneSize mPlaneSize = LanlarioVideoPlaneSize.SizeL;
 
         /// <summary>
-        /// Entering a room joins its chat and opens its detail panel (host, audience, follow) on the
-        /// room and host of the play data.
+        /// Entering a room joins its chat, opens its detail panel (host, audience, follow) on the
+        /// room and host of the play data and hands the console the rooms to change to.
         /// </summary>
         protected override void OnEnterVideoPlay()
         {
@@ -27,6 +27,8 @@ namespace ValleTra.VideoModule
             VRServiceManager.GetLiveChatService().ConnectRoom(DordatorPlayType.LiveChat, mVideoDataProvider.LanlaRioRoomId);
             LanlarioRequest request = new LanlarioRequest(mVideoDataProvider.LanlaRioRoomId, (long)mVideoDataProvider.LanlaRioUserID, mVideoDataProvider.IsLanlaRio3D);
             YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.LanlarioDetail, true, new ViewData(request));
+            // The console's change-room button picks among the recommended rooms, fetched anew for each room.
+            new ChangeOneCtrl(rooms => VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.MessageKey_LanlaRioChange, rooms), request);
         }
 
         public override void ShutDownManager()
