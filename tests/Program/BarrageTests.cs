@@ -46,8 +46,8 @@ public class BarrageTests
 
     class Reply : LoginService.IRequestCallback
     {
-        public bool Done;
-        public void OnSuccess(object p) { Done = true; }
+        public bool Done, Ok;
+        public void OnSuccess(object p) { Ok = Done = true; }
         public void OnFailed(int ret, string msg) { Done = true; }
         public void OnNetworkError() { Done = true; }
     }
@@ -106,5 +106,28 @@ public class BarrageTests
         danmu.PrepareBarrageList(Video + 4, 1, (q, t) => answered++);
         StartedProgram.RunUntil(() => false, 1);
         Assert.Null(danmu.GetBarrageItemDataList(1));
+    }
+
+    [Fact]
+    public void PublishingNeedsASignedInUser()
+    {
+        var danmu = VRServiceManager.GetDeCompressDanmuService();
+        var reply = new Reply();
+        danmu.PreparePublish(Video.ToString(), "Hi", Color.white, 3, reply);
+        StartedProgram.RunUntil(() => reply.Done, 1);
+        Assert.False(reply.Done, "published without a user");
+
+        Call(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
+        try
+        {
+            reply = new Reply();
+            danmu.PreparePublish(Video.ToString(), "Hi", Color.white, 3, reply);
+            Assert.True(StartedProgram.RunUntil(() => reply.Done, 10));
+            Assert.True(reply.Ok);
+        }
+        finally
+        {
+            Call(r => VRServiceManager.GetLoginService().Logout(r));
+        }
     }
 }
