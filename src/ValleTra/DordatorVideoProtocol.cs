@@ -242,6 +242,13 @@ namespace ValleTra
                     Escape(envToken), Escape(authCookie), Escape(cellphoneNumber), Escape(areaCode), Escape(deviceId), ptid, qc005,
                     requestType, Escape(fingerPrint), appVersion, agentType, serviceId, Escape(sessionId));
             }
+
+            /// <summary>0 only when the phone was changed ("A00000"); a refusal (e.g. verify first) is 1, its reply kept.</summary>
+            public override int Request()
+            {
+                int res = base.Request();
+                return res == 0 && !"A00000".Equals(m_data.code) ? 1 : res;
+            }
         }
 
         /// <summary>The environment check and its recheck send the same fields; only the path differs.</summary>

@@ -134,4 +134,35 @@ public class PassportTests
             page.CloseCurrentAndShowNext(false);
         });
     }
+
+    [Fact]
+    public void BindingAPhoneSetsUpTheCryptoAndSendsTheSmsThenTheServerAsksToVerify()
+    {
+        SignedIn(() =>
+        {
+            BindPhone.VerifyType? env = null;
+            TestLogin.Instance.Is_NeeedEmail((vt, info, toast) => env = vt);
+            Assert.True(StartedProgram.RunUntil(() => env != null, 10), "no env check answer");
+            Assert.Equal(BindPhone.VerifyType.NONE, env);
+
+            object[] sms = null;
+            TestLogin.Instance.OnGetBindPhone("13900000000", "86", (ok, msg, toast) => sms = new object[] { ok, msg });
+            Assert.True(StartedProgram.RunUntil(() => sms != null, 10), "no SMS answer");
+            Assert.Equal(new object[] { true, string.Empty }, sms);
+            // The device's white box gives no secure value or crypt version here, so the requests go without them.
+            Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/secure/init_sbox.action secure=&"));
+            Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/secure/send_sms.action cellphoneNumber=13900000000&") && r.Contains("&token=standin-sms-token&"));
+
+            object[] verified = null;
+            TestLogin.Instance.OnVerifyPhoneCodeSen("123456", (ok, msg, toast) => verified = new object[] { ok, msg });
+            Assert.True(StartedProgram.RunUntil(() => verified != null, 10), "no verify answer");
+            Assert.Equal(new object[] { true, string.Empty }, verified);
+
+            object[] bound = null;
+            TestLogin.Instance.OnBindPhone((ok, msg, toast) => bound = new object[] { ok, msg });
+            Assert.True(StartedProgram.RunUntil(() => bound != null, 10), "no bind answer");
+            Assert.Equal(new object[] { false, "verify the new phone" }, bound);
+            Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/user/chphone.action ") && r.EndsWith("&session_id=standin-session"));
+        });
+    }
 }
