@@ -14,7 +14,20 @@ namespace ValleTra
             }
         }
 
-        public class RequestSupportAreaCode : ProtoRequest<SupportAreaCode>
+        /// <summary>
+        /// The passport requests: Request() is 0 only when the reply's code is "A00000"; a refusal
+        /// (wrong password, wrong SMS code, expired cookie...) is 1, its reply (code, msg) kept.
+        /// </summary>
+        public class PassportRequest<T> : ProtoRequest<T> where T : class
+        {
+            public override int Request()
+            {
+                int res = base.Request();
+                return res == 0 && !"A00000".Equals(typeof(T).GetField("code").GetValue(m_data)) ? 1 : res;
+            }
+        }
+
+        public class RequestSupportAreaCode : PassportRequest<SupportAreaCode>
         {
             public RequestSupportAreaCode()
             {
@@ -22,7 +35,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPhoneNumUsedOrNot : ProtocolRequest<ResponsePhoneNumUsedOrNotProto>
+        public class RequestPhoneNumUsedOrNot : PassportRequest<ResponsePhoneNumUsedOrNotProto>
         {
             public RequestPhoneNumUsedOrNot(string phoneNumber, string areaCode, string agentType, string ptid, string deviceId, string fingerPrint)
             {
@@ -32,7 +45,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestSecureSendCellphoneAuthcodeEx : ProtocolRequest<SecureSendCellphoneAuthcode>
+        public class RequestSecureSendCellphoneAuthcodeEx : PassportRequest<SecureSendCellphoneAuthcode>
         {
             public RequestSecureSendCellphoneAuthcodeEx(string areaCode, string cellphoneNumber, string requestType)
             {
@@ -44,7 +57,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestCellphoneAuthcodeLoginEx : ProtocolRequest<CellphoneAuthcodeLogin>
+        public class RequestCellphoneAuthcodeLoginEx : PassportRequest<CellphoneAuthcodeLogin>
         {
             public RequestCellphoneAuthcodeLoginEx(string areaCode, string cellphoneNumber, string requestType, string authCode)
             {
@@ -56,7 +69,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPassportUserLogin : ProtocolRequest<UserInfoProto>
+        public class RequestPassportUserLogin : PassportRequest<UserInfoProto>
         {
             public RequestPassportUserLogin(string agentType, string deviceId, string dfp, string email, string passwd, string qc005, string vcode)
             {
@@ -67,7 +80,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPassportUserAuthcookieRenew : ProtoRequest<UserAuthcookieRenewProto>
+        public class RequestPassportUserAuthcookieRenew : PassportRequest<UserAuthcookieRenewProto>
         {
             public RequestPassportUserAuthcookieRenew(string agentType, string authCookie, string deviceId, string dfp, string envInfo, string ptid)
             {
@@ -78,7 +91,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPassportUserLogout : ProtoRequest<UserLogoutProto>
+        public class RequestPassportUserLogout : PassportRequest<UserLogoutProto>
         {
             public RequestPassportUserLogout(string agentType, string authCookie)
             {

@@ -22,6 +22,14 @@ namespace Standin
         public string Url { get; }
         /// <summary>Each request received, as "METHOD /path?query body".</summary>
         public ConcurrentQueue<string> Received { get; } = new ConcurrentQueue<string>();
+        readonly ConcurrentDictionary<string, string> _answers = new ConcurrentDictionary<string, string>();
+
+        /// <summary>Answers the path with this json instead of its data file (e.g. a refusal, for a test); null goes back to the file.</summary>
+        public void SetAnswer(string path, string json)
+        {
+            if (json == null) _answers.TryRemove(path, out _);
+            else _answers[path] = json;
+        }
 
         public StandinServer(int port = 0, string dataDir = null)
         {
@@ -56,9 +64,17 @@ namespace Standin
             {
                 using (var body = new StreamReader(ctx.Request.InputStream))
                     Received.Enqueue(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " " + body.ReadToEnd());
-                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath));
+                string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
+                string file = Find(path);
                 var resp = ctx.Response;
-                if (file == null)
+                if (_answers.TryGetValue(path, out string answer))
+                {
+                    byte[] data = Encoding.UTF8.GetBytes(answer);
+                    resp.ContentType = "application/json; charset=utf-8";
+                    resp.ContentLength64 = data.Length;
+                    resp.OutputStream.Write(data, 0, data.Length);
+                }
+                else if (file == null)
                 {
                     resp.StatusCode = 404;
                     resp.ContentLength64 = 0;

@@ -17,8 +17,8 @@ typedef struct {
     char *respPtr;
 } qv_request_param;
 
-/* Error codes as the request library reports them (0 ok). */
-enum { QV_OK = 0, QV_BAD_URL = 3, QV_NO_HOST = 6, QV_NO_CONNECT = 7, QV_SEND = 55, QV_RECV = 56, QV_TIMEOUT = 28 };
+/* Error codes as the program's callers read them (0 ok, 11 network unreachable, 13 request timed out). */
+enum { QV_OK = 0, QV_BAD_URL = 3, QV_NO_HOST = 11, QV_NO_CONNECT = 11, QV_SEND = 11, QV_RECV = 11, QV_TIMEOUT = 13 };
 
 int qvInit(void) { return 0; }
 int qvSetEnv(const char *certPath) { (void)certPath; return 0; }

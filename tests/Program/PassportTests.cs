@@ -165,4 +165,73 @@ public class PassportTests
             Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/user/chphone.action ") && r.EndsWith("&session_id=standin-session"));
         });
     }
+
+    [Fact]
+    public void TheCaptchaImageLoadsAndGoesWithThePasswordLogin()
+    {
+        var image = Wait(cb => Login.UpdateVCode(cb));
+        Assert.Equal(0, image.Code);
+        Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString((byte[])image.Param, 0, 4));
+        Assert.Equal(0, Wait(cb => Login.LoginByPassword("viewer", "secret", "x7kq", cb)).Code);
+        try { Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/reglogin/login.action ") && r.EndsWith("&vcode=x7kq")); }
+        finally { LogOut(); }
+    }
+
+    [Fact]
+    public void RefusedOrUnreachableSignInsReachTheCallbackAndLeaveTheUserSignedOut()
+    {
+        try
+        {
+            Server.SetAnswer("/apis/reglogin/login.action", "{\"code\":\"P00117\",\"msg\":\"wrong password\"}");
+            var login = Wait(cb => Login.LoginByPassword("viewer", "wrong", string.Empty, cb));
+            Assert.Equal(new object[] { 1, "wrong password" }, new[] { login.Code, login.Param });
+
+            Server.SetAnswer("/apis/phone/secure_send_cellphone_authcode.action", "{\"code\":\"P00159\",\"msg\":\"too often\"}");
+            var sms = Wait(cb => Login.GetPhoneVerifyCodei("86", "13800000000", cb));
+            Assert.Equal(new object[] { 1, "too often" }, new[] { sms.Code, sms.Param });
+
+            Server.SetAnswer("/apis/reglogin/cellphone_authcode_login.action", "{\"code\":\"P00180\",\"msg\":\"wrong code\"}");
+            var phone = Wait(cb => Login.LoginByPhone("86", "13800000000", "000000", cb));
+            Assert.Equal(new object[] { 1, "wrong code" }, new[] { phone.Code, phone.Param });
+            Assert.False(Login.IsLogin());
+
+            // Nothing answers on the server's address: a network error, not a refusal.
+            Player.Host.SetSetting("STANDIN_SERVER_URL", "http://127.0.0.1:9");
+            Assert.Equal(-2, Wait(cb => Login.LoginByPassword("viewer", "secret", string.Empty, cb)).Code);
+            Assert.False(Login.IsLogin());
+        }
+        finally
+        {
+            Player.Host.SetSetting("STANDIN_SERVER_URL", Server.Url);
+            Server.SetAnswer("/apis/reglogin/login.action", null);
+            Server.SetAnswer("/apis/phone/secure_send_cellphone_authcode.action", null);
+            Server.SetAnswer("/apis/reglogin/cellphone_authcode_login.action", null);
+        }
+    }
+
+    [Fact]
+    public void AFailedRefreshKeepsTheSessionButAnExpiredCookieEndsIt()
+    {
+        SignedIn(() =>
+        {
+            string cookie = Login.GetAuthCookie();
+            try
+            {
+                Server.SetAnswer("/apis/user/info.action", "{\"code\":\"P00001\",\"msg\":\"busy\"}");
+                Assert.Equal(1, Wait(cb => Login.UpdateUserInfo(cookie, cb)).Code);
+                Assert.True(Login.IsLogin());
+
+                Server.SetAnswer("/apis/user/authcookie_renew.action", "{\"code\":\"P00001\",\"msg\":\"cookie expired\"}");
+                Wait(cb => User.PrepareAuthcookieRenew(PlatformManager.GetAgentType(), cookie,
+                    VRServiceManager.GetSystemInfoService().DeviceId, string.Empty, string.Empty, PlatformManager.GetPTID(), cb));
+                Assert.False(Login.IsLogin());
+                Assert.Equal(string.Empty, Login.GetAuthCookie());
+            }
+            finally
+            {
+                Server.SetAnswer("/apis/user/info.action", null);
+                Server.SetAnswer("/apis/user/authcookie_renew.action", null);
+            }
+        });
+    }
 }
