@@ -136,12 +136,13 @@ namespace ValleTra
                 string vipResponse;
                 if (qvGet(_vipUrl, null, _vipPayload, out vipResponse) == 0)
                 {
+                    // The engine's JsonUtility, as the model is written for: its deadline is a ulong.
                     VipInfoProto vip = null;
                     try
                     {
-                        vip = LitJson.JsonMapper.ToObject<VipInfoProto>(vipResponse);
+                        vip = UnityEngine.JsonUtility.FromJson<VipInfoProto>(vipResponse);
                     }
-                    catch (LitJson.JsonException)
+                    catch (ArgumentException)
                     {
                     }
                     if (vip != null && vip.data != null)
