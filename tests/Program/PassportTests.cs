@@ -83,6 +83,10 @@ public class PassportTests
     [Fact]
     public void PhoneSmsLoginSignsIn()
     {
+        var areas = (DordatorVideo.SupportAreaCode)Wait(cb => Login.GetPhoneArea(cb)).Param;
+        Assert.Equal(86, areas.data.hotareas[0].acode);
+        Assert.Equal("Terms of use", ((DordatorVideo.DynamicqAgreement)Wait(cb => Login.RegisterProtocol(cb)).Param).data.content);
+        Assert.Equal(false, Wait(cb => Login.CheckPhoneRegisted("86", "13800000000", cb)).Param);
         Assert.Equal(0, Wait(cb => Login.GetPhoneVerifyCodei("86", "13800000000", cb)).Code);
         Assert.Equal(0, Wait(cb => Login.LoginByPhone("86", "13800000000", "123456", cb)).Code);
         try { Assert.True(Login.IsLogin()); }
