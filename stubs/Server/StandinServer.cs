@@ -1,6 +1,6 @@
 // Stand-in for the servers the program calls: answers each path with a data file, on 127.0.0.1.
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -12,7 +12,8 @@ namespace Standin
     /// <summary>
     /// Answers GET and POST for a path /a/b/c with data/a/b/c when that file exists, else with
     /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
-    /// 404 when none. "{{server}}" in a json answer becomes this server's address, so the URLs in
+    /// 404 when none. A file data/a/b/c.k=v.json answers first when the query holds k=v (a later
+    /// page of a list, say). "{{server}}" in a json answer becomes this server's address, so the URLs in
     /// the data point back here, and "{{now}}" the current time in Unix seconds.
     /// </summary>
     public class StandinServer : IDisposable
@@ -20,9 +21,9 @@ namespace Standin
         readonly HttpListener _listener = new HttpListener();
         readonly string _dataDir;
         public string Url { get; }
-        /// <summary>Each request received, as "METHOD /path?query body".</summary>
-        public ConcurrentQueue<string> Received { get; } = new ConcurrentQueue<string>();
-        readonly ConcurrentDictionary<string, string> _answers = new ConcurrentDictionary<string, string>();
+        /// <summary>Each request received: its path and query, and its body.</summary>
+        public readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>> Received = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>>();
+        readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> _answers = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
 
         /// <summary>Answers the path with this json instead of its data file (e.g. a refusal, for a test); null goes back to the file.</summary>
         public void SetAnswer(string path, string json)
@@ -63,9 +64,9 @@ namespace Standin
             try
             {
                 using (var body = new StreamReader(ctx.Request.InputStream))
-                    Received.Enqueue(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " " + body.ReadToEnd());
+                    Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, body.ReadToEnd()));
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
-                string file = Find(path);
+                string file = Find(path, ctx.Request.QueryString);
                 var resp = ctx.Response;
                 if (_answers.TryGetValue(path, out string answer))
                 {
@@ -99,10 +100,15 @@ namespace Standin
             }
         }
 
-        string Find(string path)
+        string Find(string path, System.Collections.Specialized.NameValueCollection query)
         {
             string rel = path.Trim('/', ' ');
             if (rel.Contains("..")) return null;
+            foreach (string key in query.AllKeys)
+            {
+                string byQuery = Path.Combine(_dataDir, rel + "." + key + "=" + query[key] + ".json");
+                if (key != null && !byQuery.Contains("..") && File.Exists(byQuery)) return byQuery;
+            }
             string exact = Path.Combine(_dataDir, rel);
             if (rel.Length > 0 && File.Exists(exact)) return exact;
             while (rel.Length > 0)

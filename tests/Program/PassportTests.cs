@@ -77,7 +77,7 @@ public class PassportTests
             Assert.False(User.IsVRVip());
         });
         Assert.Equal(string.Empty, Login.GetAuthCookie());
-        Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/user/logout.action ") && r.Contains("authcookie=standin-cookie"));
+        Assert.Contains(Server.Received, r => r.Key.StartsWith("/apis/user/logout.action") && r.Value.Contains("authcookie=standin-cookie"));
     }
 
     [Fact]
@@ -144,7 +144,7 @@ public class PassportTests
             CashierAgent.instance.PrepareSendSmsForOpenVrVip(21, CashierSMSPara.GetFC(CashierSMSPara.FC_Type.VIP_PERSONAL_INFO), (t, ret) => sent = new[] { (int)t, ret });
             Assert.True(StartedProgram.RunUntil(() => sent != null, 10), "no SMS answer");
             Assert.Equal(new[] { 21, 0 }, sent);
-            Assert.Contains(Server.Received, r => r.StartsWith("POST /ivr/getPayUrlBySms ") && r.Contains(" type=3&fc=9a70af51ff8758ec&"));
+            Assert.Contains(Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=3&fc=9a70af51ff8758ec&"));
             Assert.False(User.IsVRVip());
             page.CloseCurrentAndShowNext(false);
         });
@@ -165,8 +165,8 @@ public class PassportTests
             Assert.True(StartedProgram.RunUntil(() => sms != null, 10), "no SMS answer");
             Assert.Equal(new object[] { true, string.Empty }, sms);
             // The device's white box gives no secure value or crypt version here, so the requests go without them.
-            Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/secure/init_sbox.action secure=&"));
-            Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/secure/send_sms.action cellphoneNumber=13900000000&") && r.Contains("&token=standin-sms-token&"));
+            Assert.Contains(Server.Received, r => r.Key == "/apis/secure/init_sbox.action" && r.Value.StartsWith("secure=&"));
+            Assert.Contains(Server.Received, r => r.Key == "/apis/secure/send_sms.action" && r.Value.StartsWith("cellphoneNumber=13900000000&") && r.Value.Contains("&token=standin-sms-token&"));
 
             object[] verified = null;
             TestLogin.Instance.OnVerifyPhoneCodeSen("123456", (ok, msg, toast) => verified = new object[] { ok, msg });
@@ -177,7 +177,7 @@ public class PassportTests
             TestLogin.Instance.OnBindPhone((ok, msg, toast) => bound = new object[] { ok, msg });
             Assert.True(StartedProgram.RunUntil(() => bound != null, 10), "no bind answer");
             Assert.Equal(new object[] { false, "verify the new phone" }, bound);
-            Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/user/chphone.action ") && r.EndsWith("&session_id=standin-session"));
+            Assert.Contains(Server.Received, r => r.Key == "/apis/user/chphone.action" && r.Value.EndsWith("&session_id=standin-session"));
         });
     }
 
@@ -188,7 +188,7 @@ public class PassportTests
         Assert.Equal(0, image.Code);
         Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString((byte[])image.Param, 0, 4));
         Assert.Equal(0, Wait(cb => Login.LoginByPassword("viewer", "secret", "x7kq", cb)).Code);
-        try { Assert.Contains(Server.Received, r => r.StartsWith("POST /apis/reglogin/login.action ") && r.EndsWith("&vcode=x7kq")); }
+        try { Assert.Contains(Server.Received, r => r.Key == "/apis/reglogin/login.action" && r.Value.EndsWith("&vcode=x7kq")); }
         finally { LogOut(); }
     }
 
