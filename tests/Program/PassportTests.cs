@@ -131,22 +131,46 @@ public class PassportTests
         });
     }
 
+    /// <summary>Waits until a gaze button whose name holds the text is shown.</summary>
+    static MenuButton Shown(string name)
+    {
+        MenuButton button = null;
+        Assert.True(StartedProgram.RunUntil(() => (button = UnityEngine.Object.FindObjectsOfType<MenuButton>().FirstOrDefault(b => b.name.Contains(name) && b.isActiveAndEnabled)) != null, 10), name + " is not shown");
+        return button;
+    }
+
+    /// <summary>Aims at the shown button and presses the trigger.</summary>
+    static void Click(string name)
+    {
+        Physics.aimTarget = Shown(name).gameObject;
+        Input.SetButton("Fire1", true);
+        EngineLoop.Frame();
+        Input.SetButton("Fire1", false);
+    }
+
     [Fact]
     public void TheVipCashierSendsThePaymentSmsAndTheUserStaysUnpaid()
     {
         SignedIn(() =>
         {
-            var page = YKPageManager.GetInstance().GetCurrentBasePage();
-            CashierAgent.instance.OpenVipCashier(CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_PERSONAL_INFO, step => { });
-            Assert.True(StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MenuButton>().Any(b => b.name.Contains("PayBtnBg2") && b.isActiveAndEnabled), 10), "the cashier did not open");
-            // The cashier's pay button asks the agent for the purchase SMS.
-            int[] sent = null;
-            CashierAgent.instance.PrepareSendSmsForOpenVrVip(21, CashierSMSPara.GetFC(CashierSMSPara.FC_Type.VIP_PERSONAL_INFO), (t, ret) => sent = new[] { (int)t, ret });
-            Assert.True(StartedProgram.RunUntil(() => sent != null, 10), "no SMS answer");
-            Assert.Equal(new[] { 21, 0 }, sent);
+            var steps = new List<object>();
+            CashierAgent.instance.OpenVipCashier(CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_PERSONAL_INFO, step => steps.Add(step));
+            Click("PayBtnBg2");
+            Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms")), 10), "no SMS request");
             Assert.Contains(Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=3&fc=9a70af51ff8758ec&"));
+
+            // "I have paid" in the SMS dialog reloads the user, who is still unpaid: no outcome.
+            int infoRequests = Server.Received.Count(r => r.Key.StartsWith("/apis/user/info.action"));
+            Click("_payFinishBtn");
+            Assert.True(StartedProgram.RunUntil(() => Server.Received.Count(r => r.Key.StartsWith("/apis/user/info.action")) > infoRequests, 10), "no user check");
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.Empty(steps);
             Assert.False(User.IsVRVip());
-            page.CloseCurrentAndShowNext(false);
+
+            // Cancelling the SMS dialog goes back to the cashier, which is then closed.
+            Click("_cancelBtn");
+            Shown("PayBtnBg2");
+            YKPageManager.GetInstance().GetCurrentBasePage().CloseCurrentAndShowNext(false);
         });
     }
 
