@@ -103,13 +103,15 @@ namespace ValleTra
 
         /// <summary>
         /// The user's account and VIP state: the passport user info, then the VIP info of the VIP
-        /// server. Returns 0 when the user info came back with code "A00000"; userFi then holds
-        /// both (the VIP parts stay null when the VIP reply fails).
+        /// server and the sport rights cards of the sport server. Returns 0 when the user info came
+        /// back with code "A00000"; userFi then holds all three (the VIP and sport parts stay null
+        /// when their reply fails).
         /// </summary>
         public class RequestPassportUserInfo : ProtocolRequest<UserInfoProto>
         {
             private readonly string _vipUrl;
             private readonly string _vipPayload;
+            private readonly string _sportUrl;
             public UserFullInfo userFi;
 
             public RequestPassportUserInfo(string agentType, string authCookie, string deviceId, string ptid)
@@ -118,6 +120,7 @@ namespace ValleTra
                 _payload = string.Format("agenttype={0}&authcookie={1}&device_id={2}&ptid={3}", agentType, Escape(authCookie), Escape(deviceId), ptid);
                 _vipUrl = DomainUtils.BossVipServerUrl + "/external/vip_users.action";
                 _vipPayload = string.Format("P00001={0}&platform={1}", Escape(authCookie), ptid);
+                _sportUrl = DomainUtils.SportServerUrl + "/sport/card/list";
             }
 
             public override int Request()
@@ -151,6 +154,22 @@ namespace ValleTra
                         userFi.vip_vr_vinfo = vip.data.vip_vr_vinfo;
                         userFi.sport_vip = vip.data.sport_vip;
                         userFi.ad_sport_vip = vip.data.ad_sport_vip;
+                    }
+                }
+                string sportResponse;
+                if (qvGet(_sportUrl, null, _vipPayload, out sportResponse) == 0)
+                {
+                    ResponseSportCardListProto cards = null;
+                    try
+                    {
+                        cards = UnityEngine.JsonUtility.FromJson<ResponseSportCardListProto>(sportResponse);
+                    }
+                    catch (ArgumentException)
+                    {
+                    }
+                    if (cards != null && "200".Equals(cards.resCode))
+                    {
+                        userFi.sportResData = cards.resData;
                     }
                 }
                 return res;

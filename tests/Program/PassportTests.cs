@@ -62,6 +62,7 @@ public class PassportTests
             Assert.True(Login.IsLogin());
             Assert.Equal("10001", User.GetUserUid());
             Assert.Equal("Viewer", User.GetUserNickname());
+            Assert.Empty(User.GetSportCardList());
             Assert.False(User.IsVRVip());
             // The VIP server answers unpaid unless this test's own call sets a paid VR VIP.
             Server.SetAnswer("/external/vip_users.action", "{\"code\":\"A00000\",\"data\":{\"vip_vr_vinfo\":{\"type\":\"1\",\"status\":\"1\",\"deadline\":{\"t\":1798761600000,\"date\":\"2027-01-01\"}}}}");
