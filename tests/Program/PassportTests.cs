@@ -140,13 +140,13 @@ public class PassportTests
         return button;
     }
 
-    /// <summary>Aims at the shown button and presses the trigger.</summary>
+    /// <summary>Aims at the shown button and clicks it once, as the gaze raycaster does on a click.</summary>
     static void Click(string name)
     {
-        Physics.aimTarget = Shown(name).gameObject;
-        Input.SetButton("Fire1", true);
+        var button = Shown(name);
+        Physics.aimTarget = button.gameObject;
         EngineLoop.Frame();
-        Input.SetButton("Fire1", false);
+        Assert.True(button.GetComponent<VRStandardAssets.Utils.VRInteractiveItem>().Click(), name + " took no click");
     }
 
     [Fact]
@@ -171,6 +171,29 @@ public class PassportTests
             // Cancelling the SMS dialog goes back to the cashier, which is then closed.
             Click("_cancelBtn");
             Shown("PayBtnBg2");
+            YKPageManager.GetInstance().GetCurrentBasePage().CloseCurrentAndShowNext(false);
+        });
+    }
+
+    [Fact]
+    public void TheSingleTitleCashierSendsThePaymentSmsForThePricedTitle()
+    {
+        SignedIn(() =>
+        {
+            // As the download page does: the title's price, then the single-title cashier.
+            var price = (DordatorVideo.VideoPurchaseProto)Answer<object[]>(a => User.PrepareVideoPrice(31, "1000101", (t, ret, data) => a(new object[] { t, ret, data })))[2];
+            var data = new CashierData(step => { }, null)
+            {
+                tp = CashierType.VIDEO_CASHIER, validTime = galriLia.UtilityTools.GetValidTime(price), commonPrice = price.price, vipPrice = price.vipPrice, userPrice = price.userPrice,
+                videoname = "Panda Valley", title = "Panda Valley", aid = "1000101", pid = price.productCode,
+                fc = CashierSMSPara.FC_Type.VIDEO_DOWNLOAD_SINGLE_BUY,
+            };
+            CashierAgent.instance.OpenVideoCashier(data);
+            Click("sendButton");
+            Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=2&")), 10), "no SMS request");
+            Assert.Contains(Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value == "type=2&fc=af2b5eb49359e451&aid=1000101&pid=P1&title=Panda Valley");
+            Click("_cancelBtn");
+            Shown("sendButton");
             YKPageManager.GetInstance().GetCurrentBasePage().CloseCurrentAndShowNext(false);
         });
     }
