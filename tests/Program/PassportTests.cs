@@ -157,8 +157,7 @@ public class PassportTests
             var steps = new List<object>();
             CashierAgent.instance.OpenVipCashier(CashierType.VIP_CASHIER, CashierSMSPara.FC_Type.VIP_PERSONAL_INFO, step => steps.Add(step));
             Click("PayBtnBg2");
-            Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms")), 10), "no SMS request");
-            Assert.Contains(Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=3&fc=9a70af51ff8758ec&"));
+            Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=3&fc=9a70af51ff8758ec&")), 10), "no SMS request");
 
             // "I have paid" in the SMS dialog reloads the user, who is still unpaid: no outcome.
             int infoRequests = Server.Received.Count(r => r.Key.StartsWith("/apis/user/info.action"));
@@ -190,8 +189,7 @@ public class PassportTests
             };
             CashierAgent.instance.OpenVideoCashier(data);
             Click("sendButton");
-            Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=2&")), 10), "no SMS request");
-            Assert.Contains(Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value == "type=2&fc=af2b5eb49359e451&aid=1000101&pid=P1&title=Panda Valley");
+            Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value == "type=2&fc=af2b5eb49359e451&aid=1000101&pid=P1&title=Panda Valley"), 10), "no SMS request");
             Click("_cancelBtn");
             Shown("sendButton");
             YKPageManager.GetInstance().GetCurrentBasePage().CloseCurrentAndShowNext(false);
