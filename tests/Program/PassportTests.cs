@@ -57,6 +57,7 @@ public class PassportTests
     [Fact]
     public void PasswordLoginLoadsTheUserAndVipStateAndLogoutEndsIt()
     {
+        int before = Server.Received.Count;
         SignedIn(() =>
         {
             Assert.True(Login.IsLogin());
@@ -78,7 +79,7 @@ public class PassportTests
             Assert.False(User.IsVRVip());
         });
         Assert.Equal(string.Empty, Login.GetAuthCookie());
-        Assert.Contains(Server.Received, r => r.Key.StartsWith("/apis/user/logout.action") && r.Value.Contains("authcookie=standin-cookie"));
+        Assert.Contains(Server.Received.Skip(before), r => r.Key.StartsWith("/apis/user/logout.action") && r.Value.Contains("authcookie=standin-cookie"));
     }
 
     [Fact]
