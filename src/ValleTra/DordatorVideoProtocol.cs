@@ -342,9 +342,9 @@ namespace ValleTra
         public partial class RequestBossBatchAuth
         {
             /// <summary>
-            /// Posts the form body. Returns 0 when the reply parses with code "A00000", 1 otherwise,
-            /// or the transport code; Response() then maps each aid to whether it is subscribed
-            /// ("1").
+            /// Posts the form body. Returns 0 when the reply has code "A00000" and every aid it lists
+            /// is subscribed ("1"), as the callers read 0 as allowed to play; 1 otherwise (a title
+            /// not bought), or the transport code. Response() maps each aid to whether it is subscribed.
             /// </summary>
             public int Request()
             {
@@ -366,6 +366,10 @@ namespace ValleTra
                             {
                                 _respDict[item.aid] = "1".Equals(item.subscribe);
                             }
+                        }
+                        if (_respDict.Count == 0 || _respDict.ContainsValue(false))
+                        {
+                            res = 1;
                         }
                     }
                 }

@@ -129,7 +129,11 @@ public class PassportTests
             object[] price = Answer<object[]>(a => User.PrepareVideoPrice(12, "1000100", (t, ret, data) => a(new object[] { t, ret, data })));
             Assert.Equal(0, price[1]);
             Assert.Equal(600, ((DordatorVideo.VideoPurchaseProto)price[2]).price);
-            Assert.Equal(new[] { 13, 0 }, Answer<int[]>(a => User.PrepareBatchAuth(13, "1000100", (t, ret) => a(new[] { (int)t, ret }))));
+            // The billing server answers not bought, unless this test's own call says the title is bought.
+            Assert.Equal(new[] { 13, 1 }, Answer<int[]>(a => User.PrepareBatchAuth(13, "1000100", (t, ret) => a(new[] { (int)t, ret }))));
+            Server.SetAnswer("/services/batchAuth.action", "{\"code\":\"A00000\",\"data\":[{\"aid\":\"1000100\",\"subscribe\":\"1\"}]}");
+            try { Assert.Equal(new[] { 14, 0 }, Answer<int[]>(a => User.PrepareBatchAuth(14, "1000100", (t, ret) => a(new[] { (int)t, ret })))); }
+            finally { Server.SetAnswer("/services/batchAuth.action", null); }
         });
     }
 
@@ -182,7 +186,8 @@ public class PassportTests
         {
             // As the download page does: the title's price, then the single-title cashier.
             var price = (DordatorVideo.VideoPurchaseProto)Answer<object[]>(a => User.PrepareVideoPrice(31, "1000101", (t, ret, data) => a(new object[] { t, ret, data })))[2];
-            var data = new CashierData(step => { }, null)
+            var steps = new List<object>();
+            var data = new CashierData(step => steps.Add(step), null)
             {
                 tp = CashierType.VIDEO_CASHIER, validTime = galriLia.UtilityTools.GetValidTime(price), commonPrice = price.price, vipPrice = price.vipPrice, userPrice = price.userPrice,
                 videoname = "Panda Valley", title = "Panda Valley", aid = "1000101", pid = price.productCode,
@@ -191,6 +196,12 @@ public class PassportTests
             CashierAgent.instance.OpenVideoCashier(data);
             Click("sendButton");
             Assert.True(StartedProgram.RunUntil(() => Server.Received.Any(r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value == "type=2&fc=af2b5eb49359e451&aid=1000101&pid=P1&title=Panda Valley"), 10), "no SMS request");
+            // "I have paid" asks the billing server, which answers not bought: no outcome.
+            int auths = Server.Received.Count(r => r.Key.StartsWith("/services/batchAuth.action"));
+            Click("_payFinishBtn");
+            Assert.True(StartedProgram.RunUntil(() => Server.Received.Count(r => r.Key.StartsWith("/services/batchAuth.action")) > auths, 10), "no buy check");
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.Empty(steps);
             Click("_cancelBtn");
             Shown("sendButton");
             YKPageManager.GetInstance().GetCurrentBasePage().CloseCurrentAndShowNext(false);
