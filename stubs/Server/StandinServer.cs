@@ -14,7 +14,7 @@ namespace Standin
     /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
     /// 404 when none. A file data/a/b/c.k=v.json answers first when the query holds k=v (a later
     /// page of a list, say). "{{server}}" in a json answer becomes this server's address, so the URLs in
-    /// the data point back here, and "{{now}}" the current time in Unix seconds.
+    /// the data point back here, "{{now}}" the current time in Unix seconds and "{{today}}" the date (yyyy-MM-dd).
     /// </summary>
     public class StandinServer : IDisposable
     {
@@ -63,10 +63,14 @@ namespace Standin
         {
             try
             {
-                using (var body = new StreamReader(ctx.Request.InputStream))
-                    Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, body.ReadToEnd()));
+                string posted;
+                using (var body = new StreamReader(ctx.Request.InputStream)) posted = body.ReadToEnd();
+                Received.Enqueue(new KeyValuePair<string, string>(ctx.Request.Url.PathAndQuery, posted));
+                // A form posted in the body picks an answer by its fields as a query does.
+                var fields = System.Web.HttpUtility.ParseQueryString(posted);
+                fields.Add(ctx.Request.QueryString);
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
-                string file = Find(path, ctx.Request.QueryString);
+                string file = Find(path, fields);
                 var resp = ctx.Response;
                 if (_answers.TryGetValue(path, out string answer))
                 {
@@ -87,7 +91,8 @@ namespace Standin
                     {
                         resp.ContentType = "application/json; charset=utf-8";
                         data = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(data).Replace("{{server}}", Url)
-                            .Replace("{{now}}", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()));
+                            .Replace("{{now}}", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString())
+                            .Replace("{{today}}", DateTime.Now.ToString("yyyy-MM-dd")));
                     }
                     resp.ContentLength64 = data.Length;
                     resp.OutputStream.Write(data, 0, data.Length);
