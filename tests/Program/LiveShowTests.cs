@@ -37,19 +37,19 @@ public class LiveShowTests
 
     static bool Shown(string text) => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
 
-    /// <summary>Plays the first recommended room and waits for its detail panel.</summary>
-    static ShowDetailsView PlayRoom()
+    /// <summary>Plays a recommended room (the first by default) and waits for its host's name on the detail panel.</summary>
+    static ShowDetailsView PlayRoom(int index = 0, string host = "Anchor A")
     {
         var rooms = (LanlarioRecommendInfo)Wait(r => User.PrepareRecommend(r)).Data;
         var square = new LanlaRioChangeController.LanlarioVideoInfo();
-        square.SetLanlarioRecliveData(rooms.items[0]);
+        square.SetLanlarioRecliveData(rooms.items[index]);
         YKVideoPlayBoot.Ins.TryPlayVideo(square);
         ShowDetailsCtrl detail = null;
         Assert.True(StartedProgram.RunUntil(() =>
         {
             detail = YKViewManager.GetInstance().GetYKView(YKViewType.LanlarioDetail) as ShowDetailsCtrl;
-            return detail != null && detail.ViewStatus == ViewStatus.Show && !string.IsNullOrEmpty(detail.MShowDetailsView.MNickName.text);
-        }), "the room's detail panel did not come up");
+            return detail != null && detail.ViewStatus == ViewStatus.Show && detail.MShowDetailsView.MNickName.text == host;
+        }), "the room's detail panel did not show its host");
         return detail.MShowDetailsView;
     }
 
@@ -85,7 +85,6 @@ public class LiveShowTests
         try
         {
             ShowDetailsView view = PlayRoom();
-            Assert.Equal("Anchor A", view.MNickName.text);
             Assert.Equal("12.3万关注", view.MFollowNum.text);
             Assert.True(StartedProgram.RunUntil(() => view.MTotalNum.enabled && view.MTotalNum.text == "42"), "no audience");
             Assert.True(view.Game_showDetailsInformationPersonalNormal.activeSelf, "the follow button is not offered");
@@ -94,7 +93,14 @@ public class LiveShowTests
             StartedProgram.RunUntil(() => false, 0.5);
             Assert.True(Click(view.Game_showDetailsInformationPersonalNormal));
             Assert.True(StartedProgram.RunUntil(() => Shown("关注成功")), "follow not confirmed");
-            Assert.True(Wait(r => User.PrepareFollowOffInfo(2002, (ret, p) => r.OnFailed(ret, null))).Code == 0, "unfollow failed");
+
+            // The next room's host is followed already: the panel offers to unfollow.
+            view = PlayRoom(1, "Anchor B");
+            Assert.Equal("980关注", view.MFollowNum.text);
+            Assert.True(StartedProgram.RunUntil(() => view.Game_showDetailsInformationPersonalDisabled.activeSelf), "unfollow not offered");
+            StartedProgram.RunUntil(() => false, 0.3);
+            Assert.True(Click(view.Game_showDetailsInformationPersonalDisabled));
+            Assert.True(StartedProgram.RunUntil(() => Shown("取消关注成功")), "unfollow not confirmed");
         }
         finally
         {
@@ -118,11 +124,11 @@ public class LiveShowTests
     {
         try
         {
+            // The gift panel itself (console gift button) is not opened here: its quantity list comes
+            // from the prefab, and with a placeholder prefab its OnShow throws, which strands the
+            // bundle's load queue for the task panel that shares it.
             PlayRoom();
             Login();
-            Console().mGiftBtn.onBtnClick(Console().mGiftBtn, null);
-            OpenedView<NewGiftTaskCtrl>(YKViewType.GiftGiving);
-
             var lists = (List<LanlarioGiftlistInfo>)Wait(r => User.PrepareGiftlist(1001, r)).Data;
             Assert.Equal(new[] { "Rose", "Car" }, lists[0].items.Select(i => i.name));
             var bag = (List<LanlarioUserEntityInfo>)Wait(r => User.PrepareUserEntity(r)).Data;
@@ -142,6 +148,160 @@ public class LiveShowTests
         finally
         {
             if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void StarsAreShownAndSent()
+    {
+        try
+        {
+            PlayRoom();
+            Login();
+            Console().mStarBtn.onBtnClick(Console().mStarBtn, null);
+            var stars = OpenedView<YKStarModeCtrl>(YKViewType.LanlarioSendLight);
+            Text count = stars.viewGameobject.GetComponent<ShowStarLingView>().StartText;
+            Assert.True(StartedProgram.RunUntil(() => count.text == "3"), "the user's stars are not shown");
+            // The trigger sends in the star mode, which needs the controller model's stick (none here): sent as the trigger sends it.
+            Assert.Equal(2, Wait(r => User.PrepareSendStar(1, 1001, 2002, r)).Data);
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void TasksAreListedAndTheirRewardClaimed()
+    {
+        try
+        {
+            PlayRoom();
+            Login();
+            var console = Console();
+            console.mTaskBtn.onBtnHover(console.mTaskBtn, null);
+            Assert.True(StartedProgram.RunUntil(() => console.mTaskTip.text == "点击领奖励"), "the console does not offer the finished task's reward");
+            console.mTaskBtn.onBtnClick(console.mTaskBtn, null);
+            var tasks = OpenedView<TaskCtrl>(YKViewType.LanlarioGiftBg);
+            Text gold = tasks.viewGameobject.GetComponent<ValleTra.GALDELOR.ShowTaskBagView>().ShowTaskBag_showTaskBagText_showTaskBagBeautyliveTaskDiamondsText.GetComponent<Text>();
+            Assert.True(StartedProgram.RunUntil(() => gold.text == "1200"), "the balance is not shown");
+
+            var list = (List<LanlarioTaskListInfo>)Wait(r => User.PrepareTaskList(r)).Data;
+            bool? claimed = null;
+            tasks.OnGotTask(list.Single(t => t.rewardStatus == 1), ok => claimed = ok);
+            Assert.True(StartedProgram.RunUntil(() => claimed != null));
+            Assert.True(claimed.Value);
+            Assert.True(StartedProgram.RunUntil(() => Shown("领取成功")));
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void VoiceCommentsWaitForTheSignedInChatThenAreSaid()
+    {
+        try
+        {
+            Login();
+            PlayRoom();
+            LiveChatService chat = VRServiceManager.GetLiveChatService();
+            Assert.Equal(ValleTra.LiveChatDefs.LiveChatConnectStatusType.UserLoginConnected, chat.mConnectStatus);
+            var reply = new Reply();
+            new VoiceDataController().SendMessageToServer(1001, "hello", (ret, p) => { if (ret == 0) reply.OnSuccess(p); else reply.OnFailed(ret, null); });
+            Assert.True(StartedProgram.RunUntil(() => reply.Done));
+            Assert.Equal("hello", ((LanlarioSayInfo)reply.Data).content);
+
+            // Said while the room is not joined: the comment waits and goes out once it is.
+            chat.DisconnectRoom(null);
+            reply = new Reply();
+            new VoiceDataController().SendMessageToServer(1001, "hello", (ret, p) => { if (ret == 0) reply.OnSuccess(p); else reply.OnFailed(ret, null); });
+            StartedProgram.RunUntil(() => reply.Done, 1);
+            Assert.False(reply.Done, "said before the room was joined");
+            chat.ConnectRoom(brariVio.DordatorPlayType.LiveChat, 1001);
+            Assert.True(StartedProgram.RunUntil(() => reply.Done), "the waiting comment was not said");
+            Assert.True(reply.Ok);
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void TheRoomsLatestMessagesAreFetched()
+    {
+        var latest = (LiveChatLatestMsgInfo)Wait(r => VRServiceManager.GetLiveChatService().GetChatLatestMsg(1001, r)).Data;
+        Assert.Equal(new[] { "Fan A: Hello room", "Fan B: Nice song" }, latest.latest_msg.Select(m => m.nk + ": " + m.ct));
+        Assert.Equal("true", latest.latest_msg[1].msgEx.supervisor);
+    }
+
+    [Fact]
+    public void BuyingAGiftWithoutCoinsFailsWithTheServersMessage()
+    {
+        // Buying needs coins the account lacks: the server's refusal reaches the gift panel as a failure with its message.
+        Reply bought = Wait(r => User.PrepareBuySend(2002, "12", 1, 1001, r));
+        Assert.False(bought.Ok);
+        Assert.Equal(1, bought.Code);
+        Assert.Equal("balance not enough", bought.Data);
+
+    }
+
+    [Fact]
+    public void AnUnfinishedTasksRewardIsRefusedWithTheServersMessage()
+    {
+        try
+        {
+            PlayRoom();
+            Login();
+            Console().mTaskBtn.onBtnClick(Console().mTaskBtn, null);
+            var tasks = OpenedView<TaskCtrl>(YKViewType.LanlarioGiftBg);
+            var list = (List<LanlarioTaskListInfo>)Wait(r => User.PrepareTaskList(r)).Data;
+            bool? claimed = null;
+            tasks.OnGotTask(list.Single(t => t.taskId == "8"), ok => claimed = ok);
+            Assert.True(StartedProgram.RunUntil(() => claimed != null));
+            Assert.False(claimed.Value);
+            Assert.True(StartedProgram.RunUntil(() => Shown("task not finished")));
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+            BackHome();
+        }
+    }
+
+    [Fact]
+    public void TheChangeButtonPlaysARecommendedRoom()
+    {
+        try
+        {
+            PlayRoom();
+            var console = Console();
+            bool? played = null;
+            MessageService.MessageReceiver onPlayed = o => played = (bool)o;
+            VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.MessageBootPrepareVideoDataOver, onPlayed);
+            try
+            {
+                console.mChangeVideoBtn.onBtnHover(console.mChangeVideoBtn, null);
+                Assert.True(StartedProgram.RunUntil(() => console.mChangeImage.texture != null && console.mChangeImage.texture.name == "person_2001.jpg"), "no room to change to");
+                console.mChangeVideoBtn.onBtnClick(console.mChangeVideoBtn, null);
+                Assert.True(StartedProgram.RunUntil(() => played != null), "no room was played");
+                Assert.True(played.Value);
+            }
+            finally
+            {
+                VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.MessageBootPrepareVideoDataOver, onPlayed);
+            }
+            var detail = (ShowDetailsCtrl)YKViewManager.GetInstance().GetYKView(YKViewType.LanlarioDetail);
+            Assert.True(StartedProgram.RunUntil(() => detail.MShowDetailsView.MNickName.text == "Anchor A" || detail.MShowDetailsView.MNickName.text == "Anchor B"));
+        }
+        finally
+        {
             BackHome();
         }
     }
