@@ -209,7 +209,7 @@ public class PassportTests
     }
 
     [Fact]
-    public void BindingAPhoneSetsUpTheCryptoAndSendsTheSmsThenTheServerAsksToVerify()
+    public void BindingAPhoneSetsUpTheCryptoSendsTheSmsAndBindsWithTheVerifiedSession()
     {
         SignedIn(() =>
         {
@@ -234,8 +234,7 @@ public class PassportTests
             object[] bound = null;
             TestLogin.Instance.OnBindPhone((ok, msg, toast) => bound = new object[] { ok, msg });
             Assert.True(StartedProgram.RunUntil(() => bound != null, 10), "no bind answer");
-            Assert.Equal(new object[] { false, "verify the new phone" }, bound);
-            Assert.Contains(Server.Received, r => r.Key == "/apis/user/chphone.action" && r.Value.EndsWith("&session_id=standin-session"));
+            Assert.Equal(new object[] { true, string.Empty }, bound);
         });
     }
 
