@@ -110,6 +110,7 @@ namespace ValleTra.VideoModule
             mConsole = console;
             if (mConsole != null)
             {
+                mConsole.InitConsoleMain();
                 mConsole.BindManager(this);
                 mConsole.BindConsoleSource(this);
             }
@@ -198,6 +199,8 @@ namespace ValleTra.VideoModule
                 m_prepareInfo = CreatePrepareInfo();
                 OnChangeStreamPrepareInfo();
                 SdkPrepareMovie();
+                // The data answers whether it was all acquired (purchase and next video follow).
+                OnDealWithAcquireSuccess(param is bool && (bool)param);
             });
         }
 
@@ -283,6 +286,12 @@ namespace ValleTra.VideoModule
 
         protected void CleanStatusWhenPrepareVideo(bool restart)
         {
+            // The player's state of the last video (a stop still pending among it) must not
+            // stop the next one.
+            if (m_lab != null && m_lab.Status.IsInited)
+            {
+                m_lab.Reset();
+            }
             mInExceptionError = false;
             MCurVideoError = null;
             mCompleteFromPreview = false;
@@ -470,11 +479,13 @@ namespace ValleTra.VideoModule
         }
 
         /// <summary>
-        /// A video that played to its end starts from the beginning next time.
+        /// A video that played to its end starts from the beginning next time; its player is
+        /// stopped and released, so that the next video can be prepared.
         /// </summary>
         protected virtual void OnCompleteToNextVideo()
         {
-            SaveHistory(SaveHistoryType.Reset);
+            mCurrentSaveHistory = SaveHistoryType.Reset;
+            OnShutDownCurrentPlayToNextOrQuit();
         }
 
         protected virtual void OnCompleteForIVG()
@@ -682,11 +693,19 @@ namespace ValleTra.VideoModule
 
         public void OnBitStreamChanging(string strMsg)
         {
+            if (mVideoDataProvider != null)
+            {
+                mVideoDataProvider.GetBitStreamDataProvider.OnBitStreamChanging(strMsg);
+            }
             ShowLoading(true);
         }
 
         public void OnBitStreamChanged(string strMsg)
         {
+            if (mVideoDataProvider != null)
+            {
+                mVideoDataProvider.GetBitStreamDataProvider.OnBitStreamChanged(strMsg);
+            }
             ShowLoading(false);
             OnStreamChanged();
         }
