@@ -36,6 +36,75 @@ public class InteractiveVideoTests
     int Uploads => UploadBodies.Count;
 
     [Fact]
+    public void InteractiveVideoPlaysItsStory()
+    {
+        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(DebugPackage));
+        File.Copy(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ivg", "vr-2000100.zip"), DebugPackage, true);
+        try
+        {
+            int before = Uploads;
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, string.Empty);
+
+            // Prepared: interact info, script package unzipped, index read, last point asked, X values set.
+            Assert.True(StartedProgram.RunUntil(() => Provider != null && Provider.IsInteractModeVideo && Center.GetPlayBlock != null && Manager.GetCurrentPosition() > 0, 20), "the interactive video did not start");
+            Assert.Equal(IXVAFENInteractMode.AlbumMode, Center.GetMode);
+            Assert.Equal(new[] { "p1", "p2", "p3" }, Center.GetCurIndexFileData.mPlayBlock.Select(b => b.mBlockId));
+            Assert.Equal(new[] { "b1" }, Center.GetCurIndexFileData.mInteractBlock.Select(b => b.mBlockId));
+            Assert.Equal("p1", Center.GetPlayBlock.mBlockId);
+            Assert.Contains("\na:1\nb:3", Center.GetXValuesString());
+            Assert.Contains(Requests, r => r.StartsWith("/lazy_cat/2.0/interact_info?uniqueId=2000100"));
+            Assert.Contains(Requests, r => r.StartsWith("/lazy_cat/2.0/last_point?uniqueId=2000100&fileName=2000100&version=3"));
+            Assert.True(StartedProgram.RunUntil(() => Uploads == before + 1, 5), "the start of play was not uploaded");
+            Assert.Equal("p1:6", Path);
+
+            // A seek past the choice at 6 s lands 5 s before it.
+            Assert.True(StartedProgram.RunUntil(() => Manager.GetCurrentPosition() >= 2000, 5));
+            Manager.OnSelectProgress(0.5f);
+            Assert.True(StartedProgram.RunUntil(() => Manager.GetCurrentPosition() < 2000, 3), "the seek was not pulled back");
+
+            // At 6 s the choices show and the video pauses; the third choice needs b>3, and b is 3.
+            Assert.True(StartedProgram.RunUntil(() => YkVideoInteractiveVideo.IsShow(), 10), "no choices shown");
+            Assert.Equal("b1", YkVideoInteractiveVideo.GetCurrentInteractBlock().mBlockId);
+            var panel = YkVideoInteractiveVideo.Ins.VideoBranchChoicePanel;
+            Assert.Equal("Which way?", panel.txt_titleText.text.Replace("\u00a0", " "));
+            var shown = (List<IXVAFENInteractButton>)typeof(YKVideoBranchChoicePanel).GetField("_buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+            Assert.Equal(new[] { "Left", "Right" }, shown.Select(b => b.mText));
+            Assert.True(StartedProgram.RunUntil(() => Manager.IsPaused() && Uploads == before + 2, 5), "the video did not pause at the choice");
+            Assert.Equal("p1:6,b1:1", Path);
+
+            // Choosing "Left" (what the panel's button does) runs a=a*(3+4), queues its branch, removes the choices.
+            ((IVGInteractExecuter)Center).ExecuteAction(shown[0], false);
+            Assert.Contains("\na:7\n", Center.GetXValuesString() + "\n");
+            Assert.False(YkVideoInteractiveVideo.IsShow());
+            Assert.Equal(2000104L, NextQueuedTvId());
+            Assert.True(StartedProgram.RunUntil(() => !Manager.IsPaused() && Uploads == before + 3, 5), "the choice was not uploaded");
+            Assert.Equal("p1:6,b1:1,b1:2", Path);
+            string upload = UploadBodies.Last();
+            Assert.Contains("\"status\":2,", upload);
+            Assert.Contains("\"global_a\":\"7\"", upload);
+            Assert.Contains("{\"blockId\":\"b1\",\"status\":\"2\"}]", upload);
+
+            // Back to the choice from the story line map (what its confirmed node sends): the path is cut back to it.
+            var node = new QYIVGUIMessageDefine.StoryGraphNodeUIMsg { type = "BLOCK", id = "b1", playBlockId = "p1" };
+            YKPageManager.GetInstance().GetYKPage<YKVideoPlayPage>(YKPageType.YKVideoPlayPage).SendMessageToCacheView(new UIMessageData(MessageKey.InteractiveBackToPast, node));
+            Assert.True(StartedProgram.RunUntil(() => Uploads == before + 4, 5), "the jump back was not uploaded");
+            Assert.Equal("p1:6,b1:0", Path);
+        }
+        finally
+        {
+            File.Delete(DebugPackage);
+            YKPageManager.GetInstance().SwitchToPage(YKPageType.MainPage, null);
+            StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 5);
+        }
+    }
+
+    static long NextQueuedTvId()
+    {
+        object status = typeof(QYIVGInteractCenterModule).GetField("mCurStatus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Center);
+        return ((QYIVGInteractCenterModule.PlayStatus)status).mNextPlayStatus.mTvId;
+    }
+
+    [Fact]
     public void ServerScriptPackageWithoutItsKeyLeavesThePlainVideo()
     {
         // Another video with the same server script url, so that no local package stands for it.
