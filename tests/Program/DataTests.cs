@@ -50,6 +50,13 @@ public class DataTests
         return _program.Server.Received.Any(r => r.Key.Contains(pathPart) && r.Value.Contains(bodyPart));
     }
 
+    /// <summary>A file the program writes on another thread, read while it may still be written or deleted.</summary>
+    static byte[] ReadNow(string path)
+    {
+        try { return File.ReadAllBytes(path); }
+        catch (IOException) { return new byte[0]; }
+    }
+
     class Answer : LoginService.IRequestCallback
     {
         public bool Done;
@@ -125,7 +132,8 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 60000)));
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
-        PsHistorySquare record = ProxyServer.Inst.GetAllRecordHistory().Single();
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareHistorySquareRange(t, cb, 0, 9)));
+        PsHistorySquare record = ProxyServer.Inst.GetHistorySquareRange(0, 9).Single();
         Assert.Equal(("Ocean Deep", 60, 1000101L), (record.Name(), record.PlayTime(), record.RawAlbumId()));
 
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareDeleteHistory(t, cb, new List<PsHistorySquare> { record })));
@@ -196,7 +204,7 @@ public class DataTests
         {
             Assert.True(StartedProgram.RunUntil(() =>
             {
-                wasSaved |= File.Exists(saved) && File.ReadAllText(saved).Contains(rseat);
+                wasSaved |= System.Text.Encoding.UTF8.GetString(ReadNow(saved)).Contains(rseat);
                 return wasSaved && ServerGot("/v5/alt/act", rseat);
             }, 10));
         }
@@ -217,10 +225,10 @@ public class DataTests
         ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => { image = r; flags.Add(f); };
 
         ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
-        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && File.Exists(ImageUtils.GetLocalImagePath(name)), 10));
+        byte[] served = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "ServerData", "img", "a_480_270.jpg"));
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && ReadNow(ImageUtils.GetLocalImagePath(name)).SequenceEqual(served), 10));
         Assert.Equal(PosterImageFlag.ImageFromUrl, flags[0]);
         Assert.NotNull(image.Ref());
-        Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "ServerData", "img", "a_480_270.jpg")), File.ReadAllBytes(ImageUtils.GetLocalImagePath(name)));
 
         ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, url, callback);
         Assert.Equal(PosterImageFlag.ImageFromCache, flags[1]);
@@ -253,21 +261,26 @@ public class DataTests
     public void WatchHistoryWithTheServerWhenLoggedIn()
     {
         LoginService login = Service<LoginService>("GetLoginService");
+        MessageService messages = Service<MessageService>("GetMessageService");
+        int syncs = 0;
+        MessageService.MessageReceiver onSynced = msg => syncs++;
+        messages.RegisterMessageReceiver(MessageServiceKeys.OnSyncRecordsDone, onSynced);
         // Records newer than the last sync (whole seconds) are the ones kept for upload.
         StartedProgram.RunUntil(() => DateUtil.TimeSecondsFrom1970() > WatchHistoryStorage.Inst.GetLastSyncTime(), 2);
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000400, 30000)));
         Assert.False(ServerGot("/history/upload", "1000400"));
         var answer = new Answer();
         login.LoginByPhone("86", "13800000000", "123456", answer);
-        Assert.True(StartedProgram.RunUntil(() => answer.Done, 10));
-        Assert.True(login.IsLogin());
         try
         {
-            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareRecordHistory(t, cb)));
+            // Login syncs the history by itself: the logged-out record goes up, the server's list comes down.
+            Assert.True(StartedProgram.RunUntil(() => answer.Done && syncs > 0, 10));
+            Assert.True(login.IsLogin());
             Assert.True(ServerGot("/history/upload", "1000400"));
+            Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
+
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareUploadHistory(t, cb, 1000100, 30000)));
             Assert.True(ServerGot("/history/upload", "1000100"));
-            Assert.Equal("Panda Valley", ProxyServer.Inst.GetAllRecordHistory().Single().Name());
             Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareClearHistory(t, cb)));
             Assert.True(ServerGot("/history/delete", "empty=1"));
             Assert.Empty(ProxyServer.Inst.GetAllRecordHistory());
@@ -275,8 +288,10 @@ public class DataTests
         finally
         {
             answer = new Answer();
+            syncs = 0;
             login.Logout(answer);
-            StartedProgram.RunUntil(() => answer.Done, 10);
+            StartedProgram.RunUntil(() => answer.Done && syncs > 0, 10);
+            messages.UnregisterMessageReceiver(MessageServiceKeys.OnSyncRecordsDone, onSynced);
         }
     }
 
@@ -351,5 +366,62 @@ public class DataTests
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
         Assert.Equal(before + 1, requests());
         Assert.Equal(new[] { 100, 101 }, ProxyServer.Inst.GetNavList().Select(p => p.Id()));
+    }
+
+    [Fact]
+    public void OfflineMetadataIsWrittenOncePerIntervalUnlessForcedAndDeleted()
+    {
+        var cloud = new CloudParam(1000100, "", "", "");
+        string file = StorageFileUtils.GetPath("OFFLINEMETA1000100");
+        ProxyServer.Inst.DeleteMetaData(1000100);
+        Assert.False(ProxyServer.Inst.CheckMetaDataExisted(1000100, out bool due));
+        Assert.True(due);
+
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, cloud)));
+        string written = File.ReadAllText(file);
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, cloud)));
+        Assert.Equal(written, File.ReadAllText(file));
+        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.DownloadMetaData(t, cb, 1000100, 1000101, cloud, true)));
+        Assert.NotEqual(written, File.ReadAllText(file));
+
+        ProxyServer.Inst.DeleteMetaData(1000100);
+        Assert.False(File.Exists(file));
+        Assert.Equal(4, Prepare((t, cb) => ProxyServer.Inst.PrepareOfflineMeta(t, cb, 1000100, 1000101)));
+    }
+
+    [Fact]
+    public void PostersNotInUseAreDroppedFromMemoryOncePastTheLimit()
+    {
+        string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+        var flags = new Dictionary<string, PosterImageFlag>();
+        ImageMgrMono.PrepareTextureCallback callback = (t, r, f, p) => flags[(string)p] = f;
+        Action<int> load = i =>
+        {
+            string name = "data_many_" + id + "_" + i + ".png";
+            ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), name, _program.Server.Url + "/img/tag_1.png?v=" + id + i, callback, name);
+        };
+        string first = "data_many_" + id + "_0.png", last = "data_many_" + id + "_64.png";
+        load(0);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 1 && File.Exists(ImageUtils.GetLocalImagePath(first)), 10));
+        UnityEngine.EngineLoop.Run(0.1f);
+        for (int i = 1; i < 65; i++)
+            load(i);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 65, 10));
+        UnityEngine.EngineLoop.Frame();
+
+        flags.Clear();
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), last, "", callback, last);
+        ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), first, "", callback, first);
+        Assert.True(StartedProgram.RunUntil(() => flags.Count == 2, 10));
+        Assert.Equal(PosterImageFlag.ImageFromCache, flags[last]);
+        Assert.Equal(PosterImageFlag.ImageFromLocal, flags[first]);
+    }
+
+    [Fact]
+    public void AnIdTheServerDoesNotKnowGivesNoMetaAndNothingToPlay()
+    {
+        Prepare((t, cb) => ProxyServer.Inst.PrepareIvrMeta(t, cb, 1000901));
+        Assert.Null(ProxyServer.Inst.GetIvrMeta(1000901));
+        Assert.Null(Post<PsPlayable>((t, cb) => ProxyServer.Inst.RequestPlayalbe(t, 1000901, cb)));
     }
 }
