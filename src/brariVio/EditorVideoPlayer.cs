@@ -426,8 +426,8 @@ namespace brariVio
             }
 
             // Resuming at or past the end does nothing, so Completed is never followed by a
-            // Started.
-            if (this.GetCurrentPosition() < this.GetDuration())
+            // Started; nor does resuming while playing, which would drop the running time.
+            if (!this.mIsPlaying && this.GetCurrentPosition() < this.GetDuration())
             {
                 // New run base. The time played so far stays in mLastPausePosition.
                 this.mLastPlayTimestamp = TimerService.GetTimeStamp();

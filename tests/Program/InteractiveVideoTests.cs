@@ -76,7 +76,7 @@ public class InteractiveVideoTests
             ((IVGInteractExecuter)Center).ExecuteAction(shown[0], false);
             Assert.Contains("\na:7\n", Center.GetXValuesString() + "\n");
             Assert.False(YkVideoInteractiveVideo.IsShow());
-            Assert.Equal(2000104L, NextQueuedTvId());
+            Assert.Equal(2000104L, NextQueued().mTvId);
             Assert.True(StartedProgram.RunUntil(() => !Manager.IsPaused() && Uploads == before + 3, 5), "the choice was not uploaded");
             Assert.Equal("p1:6,b1:1,b1:2", Path);
             string upload = UploadBodies.Last();
@@ -98,10 +98,47 @@ public class InteractiveVideoTests
         }
     }
 
-    static long NextQueuedTvId()
+    [Fact]
+    public void ExploreVideoFetchesItsCutSceneAndOpensItsChoiceForAWhile()
+    {
+        const string package = "/sdcard/qiyivrdebug/vr-2000300.zip";
+        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(package));
+        File.Copy(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ivg", "vr-2000300.zip"), package, true);
+        try
+        {
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(2000300, 0, string.Empty);
+            Assert.True(StartedProgram.RunUntil(() => Provider != null && Provider.IsInteractModeVideo && Center.GetPlayBlock != null && Provider.GetMediaTvId == 2000300, 20), "the explore video did not start");
+            Assert.Equal(IXVAFENInteractMode.ExploreMode, Center.GetMode);
+            // Explore mode starts from the index alone (no last point) and fetches the cut scene.
+            Assert.DoesNotContain(Requests, r => r.StartsWith("/lazy_cat/2.0/last_point?uniqueId=2000300"));
+            string cutScene = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Data", "cutscenemp4", "cut.mp4");
+            Assert.True(StartedProgram.RunUntil(() => File.Exists(cutScene) && Center.GetLocalCutSceneMp4FilePath != "", 5), "no cut scene");
+
+            // The choice opens at 1 s without pausing; a branch goes through the cut scene first.
+            Assert.True(StartedProgram.RunUntil(() => YkVideoInteractiveVideo.IsShow(), 5), "no choices shown");
+            Assert.False(Manager.IsPaused());
+            ((IVGInteractExecuter)Center).ExecuteAction(Center.GetCurInteractFileData.mButtons[0], false);
+            Assert.Contains("\nx:1", Center.GetXValuesString());
+            var next = NextQueued();
+            Assert.Equal(QYIVGInteractCenterModule.PlayStatus.TYPE.CutScene, next.mType);
+            Assert.Equal(2000304L, next.mNextPlayStatus.mTvId);
+            Assert.Equal(2000L, next.mNextPlayStatus.mStartPosition);
+
+            // Its window is 3 s: then the choice closes by itself.
+            Assert.True(StartedProgram.RunUntil(() => !YkVideoInteractiveVideo.IsShow(), 6), "the choice stayed open");
+        }
+        finally
+        {
+            File.Delete(package);
+            YKPageManager.GetInstance().SwitchToPage(YKPageType.MainPage, null);
+            StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 5);
+        }
+    }
+
+    static QYIVGInteractCenterModule.PlayStatus NextQueued()
     {
         object status = typeof(QYIVGInteractCenterModule).GetField("mCurStatus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Center);
-        return ((QYIVGInteractCenterModule.PlayStatus)status).mNextPlayStatus.mTvId;
+        return ((QYIVGInteractCenterModule.PlayStatus)status).mNextPlayStatus;
     }
 
     [Fact]
