@@ -84,11 +84,18 @@ public class InteractiveVideoTests
             Assert.Contains("\"global_a\":\"7\"", upload);
             Assert.Contains("{\"blockId\":\"b1\",\"status\":\"2\"}]", upload);
 
-            // Back to the choice from the story line map (what its confirmed node sends): the path is cut back to it.
-            var node = new QYIVGUIMessageDefine.StoryGraphNodeUIMsg { type = "BLOCK", id = "b1", playBlockId = "p1" };
-            YKPageManager.GetInstance().GetYKPage<YKVideoPlayPage>(YKPageType.YKVideoPlayPage).SendMessageToCacheView(new UIMessageData(MessageKey.InteractiveBackToPast, node));
+            // The story line map shows the nodes; choosing the choice's node and confirming goes back to it.
+            Manager.OpenInteractStoryLine();
+            YKStoryLine2_Node node = null;
+            Assert.True(StartedProgram.RunUntil(() => (node = UnityEngine.Object.FindObjectsOfType<YKStoryLine2_Node>().FirstOrDefault(n => n.gameObject.activeInHierarchy && n.mText.text.Replace("\u00a0", " ").Contains("Which way"))) != null, 10), "no story line");
+            Assert.Contains(Requests, r => r.StartsWith("/lazy_cat/2.0/linear_story_line?uniqueId=2000100&fileName=2000100&version=3"));
+            Press(node.mMenuButton);
+            CommonDialogAlertBox alert = null;
+            Assert.True(StartedProgram.RunUntil(() => (alert = UnityEngine.Object.FindObjectsOfType<CommonDialogAlertBox>().FirstOrDefault(a => a.IsOpen && a.gameObject.activeInHierarchy)) != null, 5), "no confirmation");
+            Press(alert.mDialogFirstButton.GetComponent<VRStandardAssets.Menu.MenuButton>());
             Assert.True(StartedProgram.RunUntil(() => Uploads == before + 4, 5), "the jump back was not uploaded");
             Assert.Equal("p1:6,b1:0", Path);
+            Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.YKVideoPlayPage, 5), "the map did not close");
         }
         finally
         {
@@ -133,6 +140,13 @@ public class InteractiveVideoTests
             YKPageManager.GetInstance().SwitchToPage(YKPageType.MainPage, null);
             StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 5);
         }
+    }
+
+    /// <summary>The gaze click a menu button gets from its interactive item.</summary>
+    static void Press(VRStandardAssets.Menu.MenuButton button)
+    {
+        typeof(VRStandardAssets.Menu.MenuButton).GetMethod("HandleSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+        StartedProgram.RunUntil(() => false, 0.3);
     }
 
     static QYIVGInteractCenterModule.PlayStatus NextQueued()
