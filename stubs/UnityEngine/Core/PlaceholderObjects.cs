@@ -26,6 +26,7 @@ namespace UnityEngine
         /// <summary>A blank asset of the given type (texture, sprite, material, shader, font, clip...): made with its smallest constructor, sizes 1.</summary>
         internal static Object BlankAsset(Type type, string name)
         {
+            if (type == typeof(Texture)) type = typeof(Texture2D); // an image asset asked for by its base type
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             Object o;
             if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
@@ -45,7 +46,7 @@ namespace UnityEngine
         static object BlankArgument(Type t) =>
             t == typeof(int) ? 1 : t == typeof(string) ? "" : typeof(Object).IsAssignableFrom(t) ? null : t.IsValueType ? Activator.CreateInstance(t) : null;
 
-        static GameObject CreateChild(GameObject parent, string name)
+        internal static GameObject CreateChild(GameObject parent, string name)
         {
             var go = new GameObject(name, false);
             if (parent.m_Asset) { GameObject.s_All.Remove(go); go.m_Asset = true; }
@@ -59,8 +60,28 @@ namespace UnityEngine
         internal static Component MakeComponent(GameObject go, Type type)
         {
             if (type == typeof(Transform)) return go.transform;
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-            return go.AddComponent(type);
+            if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
+            if (type.IsAbstract) type = OnlyConcrete(type);
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
+            var c = go.AddComponent(type);
+            if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
+            return c;
+        }
+
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+
+        // A prefab holds concrete components: an abstract type stands for its one concrete subclass in its own assembly (none when it has several).
+        static Type OnlyConcrete(Type type)
+        {
+            lock (s_Concrete)
+            {
+                if (!s_Concrete.TryGetValue(type, out var found))
+                {
+                    var all = type.Assembly.GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)).Take(2).ToArray();
+                    s_Concrete[type] = found = all.Length == 1 ? all[0] : null;
+                }
+                return found;
+            }
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)
@@ -76,7 +97,13 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                t = next ?? CreateChild(t.gameObject, part).transform;
+                if (next == null)
+                {
+                    // A path the program names is not field recursion: its nodes keep their parent's depth.
+                    next = CreateChild(t.gameObject, part).transform;
+                    next.gameObject.m_PlaceholderDepth = t.gameObject.m_PlaceholderDepth;
+                }
+                t = next;
             }
             return t;
         }
@@ -89,11 +116,47 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || DeclaredNull(f) || LinksBack(f.FieldType, t)) continue;
                     var v = Blank(f.FieldType, f.Name, go, !IsEngine(t));
                     if (v != null) f.SetValue(c, v);
                 }
         }
+
+        // A field of the program's own component type refers back to one the placeholder already holds on the way up (as a
+        // scroll bar's view is the view that holds the bar), so references that go round end.
+        static Component Above(GameObject go, Type type)
+        {
+            if (IsEngine(type)) return null;
+            for (var t = go.transform; t != null && t.gameObject.m_Placeholder; t = t.parent)
+                if (t.gameObject.Find(type) is Component c) return c;
+            return null;
+        }
+
+        // A reference its declaration sets to null (`= null`: ldnull, stfld in a constructor) is one no prefab links.
+        static readonly Dictionary<FieldInfo, bool> s_DeclaredNull = new Dictionary<FieldInfo, bool>();
+        static bool DeclaredNull(FieldInfo f)
+        {
+            if (!typeof(Object).IsAssignableFrom(f.FieldType)) return false;
+            lock (s_DeclaredNull)
+            {
+                if (s_DeclaredNull.TryGetValue(f, out var known)) return known;
+                var token = BitConverter.GetBytes(f.MetadataToken);
+                bool found = f.DeclaringType.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(ctor =>
+                {
+                    var il = ctor.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                    for (int i = 0; i + 5 < il.Length; i++)
+                        if (il[i] == 0x14 && il[i + 1] == 0x7D && il[i + 2] == token[0] && il[i + 3] == token[1] && il[i + 4] == token[2] && il[i + 5] == token[3]) return true;
+                    return false;
+                });
+                return s_DeclaredNull[f] = found;
+            }
+        }
+
+        // A component type that holds a field of the declaring type is a peer the code links at run time (each pointing
+        // at the other), not a part the prefab holds: it stays null, as an unset reference loads.
+        static bool LinksBack(Type fieldType, Type declaring) =>
+            typeof(Component).IsAssignableFrom(fieldType) && !IsEngine(fieldType)
+            && fieldType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(g => g.FieldType.IsAssignableFrom(declaring) && g.FieldType != typeof(object) && !IsEngine(g.FieldType));
 
         static bool IsEngine(Type t) => t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 
@@ -106,7 +169,7 @@ namespace UnityEngine
             {
                 if (go.m_PlaceholderDepth >= MaxDepth) return null;
                 if (type == typeof(GameObject)) return CreateChild(go, name);
-                if (typeof(Component).IsAssignableFrom(type)) return MakeComponent(CreateChild(go, name), type);
+                if (typeof(Component).IsAssignableFrom(type)) return Above(go, type) ?? MakeComponent(CreateChild(go, name), type);
                 return assets ? BlankAsset(type, name) : null;
             }
             if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)
