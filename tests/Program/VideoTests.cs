@@ -20,7 +20,7 @@ public class VideoTests
 {
     const long SingleVideo = 1000100;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
-    const long Panorama = 1000400, Live = 1000323, ToDownload = 1000500;
+    const long Panorama = 1000700, Live = 1000323, ToDownload = 1000500;
     const long Topic = 1000602, TopicFirst = 1000600;
 
     readonly StartedProgram program;
