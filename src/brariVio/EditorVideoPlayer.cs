@@ -199,6 +199,12 @@ namespace brariVio
         {
             // Only albumId, tvId and startPosition reach the simulated data.
             mDataCenter.Prepare(albumId.ToString(), tvId.ToString(), startPosition);
+            // As the player's rights check answers: a member's title is previewed by a non-member,
+            // a title sold on its own (alone, in a package or for a coupon) by everyone, since
+            // no purchase is known here.
+            PsIvrMeta meta = ProxyServer.Inst.GetIvrMeta((long)tvId);
+            PsVipInfo rights = meta != null ? meta.VipInfo : null;
+            this.mIsPreview = rights != null && ((rights.IsVip() && !isVip) || rights.IsVod() || rights.IsPkg() || rights.IsCoupon());
             OnPlayerEvent(VideoPlayer.EventKeyOnPrepared, mDataCenter.OnPreparedMsg());
             // Payload is (mIsPreview, duration). Duration is mPreviewDuration (360000) when
             // previewing, otherwise -1.

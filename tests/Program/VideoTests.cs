@@ -21,7 +21,7 @@ public class VideoTests
     const long SingleVideo = 1000100;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
     const long Panorama = 1000700, Live = 1000323, ToDownload = 1000500;
-    const long Topic = 1000602, TopicFirst = 1000600;
+    const long Topic = 1000602, TopicFirst = 1000600, MembersTitle = 1000800;
 
     readonly StartedProgram program;
 
@@ -343,6 +343,31 @@ public class VideoTests
         {
             Assert.Equal(TopicFirst, manager.CurVideoQpId());
             Assert.Equal(TopicFirst, manager.CurPlayTvId());
+        });
+    }
+
+    static VideoDataProvider PlayData =>
+        (YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData).CurVideoDataProvider;
+
+    /// <summary>
+    /// A member's title plays for a signed-out user only as a preview (the player's rights
+    /// check, the billing answers unpaid); a free title plays whole.
+    /// </summary>
+    [Fact]
+    public void AMembersTitleIsOnlyAPreviewForANonMember()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(MembersTitle, 0, ""), manager =>
+        {
+            Assert.False(PlayData.IsVRVipUser);
+            Assert.Equal(AuthVideoVipType.Vip, PlayData.GetVideoVipType);
+            Assert.True(StartedProgram.RunUntil(() => PlayData.HasPreview, 3));
+            Assert.Equal(360000, PlayData.GetVideoPreviewDuration);
+            Assert.False(PlayData.IsPreviewOver);
+        });
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
+        {
+            Assert.Equal(AuthVideoVipType.Free, PlayData.GetVideoVipType);
+            Assert.False(PlayData.HasPreview);
         });
     }
 }

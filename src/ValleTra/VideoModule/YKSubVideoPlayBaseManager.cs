@@ -560,6 +560,12 @@ namespace ValleTra.VideoModule
 
         public virtual void OnFirstStart(string msg)
         {
+            // The preview the player answered before the start (the managers' own preview
+            // handlers show its pay bar).
+            if (mVideoDataProvider != null && m_lab != null)
+            {
+                mVideoDataProvider.RefreshPreviewInfo(HasPreview(), m_lab.GetPreviewDuration());
+            }
             ShowLoading(false);
             if (m_curVideoPlaneHandler != null)
             {
