@@ -21,7 +21,7 @@ public class VideoTests
     const long SingleVideo = 1000100;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
     const long Panorama = 1000700, Live = 1000323, ToDownload = 1000500;
-    const long Topic = 1000602, TopicFirst = 1000600, MembersTitle = 1000800;
+    const long Topic = 1000602, TopicFirst = 1000600, TopicSecond = 1000604, MembersTitle = 1000800;
 
     readonly StartedProgram program;
 
@@ -262,6 +262,31 @@ public class VideoTests
     static VideoDownloadService Downloads => (VideoDownloadService)typeof(YKVideoPlayBoot).Assembly
         .GetType("ValleTra.VRServiceManager").GetMethod("GetVideoDownloadService").Invoke(null, null);
 
+    /// <summary>
+    /// Queues a video for download as its download item does, once its details are known. The
+    /// download button is on the play page: the player has been started before.
+    /// </summary>
+    static void QueueDownload(long id)
+    {
+        if (!PlayerStarted)
+        {
+            WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager => { });
+            PlayerStarted = true;
+        }
+        bool metaReady = false;
+        ProxyServer.Inst.PrepareIvrMeta(ProxyServer.Inst.GetToken(), (t, status) => metaReady = status == 0, id, true);
+        Assert.True(StartedProgram.RunUntil(() => metaReady, 5));
+        var meta = ProxyServer.Inst.GetIvrMeta(id);
+        var input = new TryDownloadItemInputData { mAlbumMeta = meta, mEpisodeMeta = meta, albumShortName = meta.Name(), videoShortName = meta.Name() };
+        input.mUserRealDownloadStreamData.mDefinition = 4;
+        input.mUserRealDownloadAudioData.mLanguageId = "1";
+        VideoDownloadService.VideoDownloadTask added = null;
+        YKDownloadTaskManager.GetInstance.AddDownloadTask(input, null, (t, data) => added = t, null);
+        Assert.True(StartedProgram.RunUntil(() => added != null, 5), "the download was not queued");
+    }
+
+    static bool PlayerStarted;
+
     static VideoDownloadService.VideoDownloadTask[] DownloadTasks()
     {
         VideoDownloadService.VideoDownloadTask[] tasks = null;
@@ -278,17 +303,7 @@ public class VideoTests
     public void AVideoIsDownloadedManagedAndPlayedOffline()
     {
         var downloads = Downloads;
-        bool metaReady = false;
-        uint token = ProxyServer.Inst.GetToken();
-        ProxyServer.Inst.PrepareIvrMeta(token, (t, status) => metaReady = status == 0, ToDownload, true);
-        Assert.True(StartedProgram.RunUntil(() => metaReady, 5));
-        var meta = ProxyServer.Inst.GetIvrMeta(ToDownload);
-        var input = new TryDownloadItemInputData { mAlbumMeta = meta, mEpisodeMeta = meta, albumShortName = meta.Name(), videoShortName = meta.Name() };
-        input.mUserRealDownloadStreamData.mDefinition = 4;
-        input.mUserRealDownloadAudioData.mLanguageId = "1";
-        VideoDownloadService.VideoDownloadTask added = null;
-        YKDownloadTaskManager.GetInstance.AddDownloadTask(input, null, (t, data) => added = t, null);
-        Assert.True(StartedProgram.RunUntil(() => added != null && downloads.IsTaskDownloading(ToDownload, ToDownload), 5), "the download did not start");
+        QueueDownload(ToDownload);
         var task = DownloadTasks().Single(t => t.GetTaskInfo().episodeId == ToDownload);
         try
         {
@@ -369,5 +384,27 @@ public class VideoTests
             Assert.Equal(AuthVideoVipType.Free, PlayData.GetVideoVipType);
             Assert.False(PlayData.HasPreview);
         });
+    }
+
+    /// <summary>A non-member downloads one video at a time: a second one waits until the first is done.</summary>
+    [Fact]
+    public void ANonMemberDownloadsOneVideoAtATime()
+    {
+        var downloads = Downloads;
+        QueueDownload(ToDownload);
+        QueueDownload(TopicSecond);
+        var tasks = DownloadTasks().Where(t => t.GetTaskInfo().episodeId == ToDownload || t.GetTaskInfo().episodeId == TopicSecond).ToArray();
+        try
+        {
+            Assert.Equal(2, tasks.Length);
+            Assert.True(StartedProgram.RunUntil(() => tasks.Any(t => t.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED), 5));
+            Assert.Equal(1, tasks.Count(t => t.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED));
+            Assert.True(StartedProgram.RunUntil(() => tasks.All(t => t.GetTaskInfo().DataStatus == DownloadState.DownloadState_COMPLETE), 15), "the second download did not follow the first");
+        }
+        finally
+        {
+            downloads.RemoveTasks(tasks);
+        }
+        Assert.True(StartedProgram.RunUntil(() => DownloadTasks().All(t => t.GetTaskInfo().episodeId != ToDownload && t.GetTaskInfo().episodeId != TopicSecond), 5));
     }
 }
