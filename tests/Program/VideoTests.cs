@@ -407,4 +407,22 @@ public class VideoTests
         }
         Assert.True(StartedProgram.RunUntil(() => DownloadTasks().All(t => t.GetTaskInfo().episodeId != ToDownload && t.GetTaskInfo().episodeId != TopicSecond), 5));
     }
+
+    /// <summary>
+    /// The code a player error shows is the server's when the error carries one, else the
+    /// player's own; a malformed error keeps its whole text as the code.
+    /// </summary>
+    [Fact]
+    public void PlayerErrorCodes()
+    {
+        var error = new VideoError();
+        error.ParseMainCode("201_A00001_200_Q00311_N");
+        Assert.Equal("201", error.module);
+        Assert.Equal("Q00311", error.errorCode);
+        error.ParseMainCode("104_4010_404_N_N");
+        Assert.Equal("4010", error.errorCode);
+        Assert.Equal("N", error.serverCode);
+        error.ParseMainCode("broken");
+        Assert.Equal("broken", error.errorCode);
+    }
 }
