@@ -73,6 +73,19 @@ public class VideoTests
     static readonly Action PlaySingle = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
 
     [Fact]
+    public void AnOnDemandVideoPlaysToItsEnd()
+    {
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
+        {
+            var progress = (IProgressSource)manager;
+            Assert.Equal(60000, progress.GetVideoDuration());
+            progress.OnSelectProgress(0.97f);
+            Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 58000, 3));
+            Assert.True(StartedProgram.RunUntil(() => !manager.IsPlaying(), 5), "the video did not end");
+        });
+    }
+
+    [Fact]
     public void PauseResumeSeekAndStep()
     {
         WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
