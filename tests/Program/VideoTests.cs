@@ -18,7 +18,7 @@ using Xunit;
 [Collection("Program")]
 public class VideoTests
 {
-    const long SingleVideo = 1000100;
+    const long SingleVideo = 1000100, LoneVideo = 1000900;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
     const long Panorama = 1000700, Live = 1000323, ToDownload = 1000500;
     const long Topic = 1000602, TopicFirst = 1000600, TopicSecond = 1000604, MembersTitle = 1000800;
@@ -72,10 +72,11 @@ public class VideoTests
 
     static readonly Action PlaySingle = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
 
+    /// <summary>A video of no album, with no next video, plays to its end and its player stops.</summary>
     [Fact]
     public void AnOnDemandVideoPlaysToItsEnd()
     {
-        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(LoneVideo, 0, ""), manager =>
         {
             var progress = (IProgressSource)manager;
             Assert.Equal(60000, progress.GetVideoDuration());
