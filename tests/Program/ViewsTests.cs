@@ -163,4 +163,28 @@ public class ViewsTests
         }
         finally { SignOut(); Home(); }
     }
+
+    [Fact]
+    public void DownloadsShowTheStorageBarAndSwitchTabs()
+    {
+        try
+        {
+            // The task list is read once the player is up (the first playback starts it).
+            var service = typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetPlayerService").Invoke(null, new object[] { brariVio.PlayerService.PlayerServiceType.Dordator });
+            service.GetType().GetMethod("Initialize").Invoke(service, new object[] { null });
+
+            Pages.SwitchToPage(YKPageType.DownloadPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Active("YKDownload") != null, 10), "the downloads page did not come up");
+            Assert.StartsWith("可用", Part<Text>("YKDownload", "downloadingTabText/downloadingMemorySizeText").text);
+            Assert.Contains("/ 总空间", Part<Text>("YKDownload", "downloadingTabText/downloadingMemorySizeText").text);
+            var behaviour = Active("YKDownload").GetComponent<DownloadListViewBehaviour>();
+            Assert.Equal(DownloadStateType.downloaded, behaviour.selectTab);
+            Assert.Equal("快去下载你喜欢的视频吧", Part<Text>("YKDownload", "downloadEditEmpty/downloadingEditEmptyText").text);
+
+            Press(Part<MenuButton>("YKDownload", "downloadingTabText/downloadingTabDownloadingText"));
+            Assert.True(StartedProgram.RunUntil(() => behaviour.selectTab == DownloadStateType.downloading, 5), "the tab did not switch");
+            Assert.NotEqual("快去下载你喜欢的视频吧", Part<Text>("YKDownload", "downloadEditEmpty/downloadingEditEmptyText").text);
+        }
+        finally { Home(); }
+    }
 }
