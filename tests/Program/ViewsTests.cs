@@ -27,7 +27,13 @@ public class ViewsTests
     static GameObject Active(string name) =>
         UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-    static T Part<T>(string view, string path) where T : Component => Active(view)?.transform.Find(path)?.GetComponent<T>();
+    /// <summary>The component on the object at that path under the view (the last name may lie deeper), without making any.</summary>
+    static T Part<T>(string view, string path) where T : Component
+    {
+        var names = path.Split('/');
+        return Active(view)?.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.name == names[names.Length - 1]
+            && (names.Length == 1 || c.transform.parent.name == names[names.Length - 2]));
+    }
 
     /// <summary>The gaze click a menu button gets from its interactive item.</summary>
     static void Press(MenuButton button)
@@ -184,6 +190,28 @@ public class ViewsTests
             Press(Part<MenuButton>("YKDownload", "downloadingTabText/downloadingTabDownloadingText"));
             Assert.True(StartedProgram.RunUntil(() => behaviour.selectTab == DownloadStateType.downloading, 5), "the tab did not switch");
             Assert.NotEqual("快去下载你喜欢的视频吧", Part<Text>("YKDownload", "downloadEditEmpty/downloadingEditEmptyText").text);
+        }
+        finally { Home(); }
+    }
+
+    [Fact]
+    public void SportPageShowsTagsAndMatchesAndFollowsTheChosenTag()
+    {
+        try
+        {
+            // A sports card opens the page with its tag id (none here: all matches).
+            Pages.SwitchToPage(YKPageType.SportPage, new ViewData(string.Empty));
+            SportTagsItemView tag = null;
+            Assert.True(StartedProgram.RunUntil(() => (tag = UnityEngine.Object.FindObjectsOfType<SportTagsItemView>().FirstOrDefault(t => t.gameObject.activeInHierarchy)) != null, 10), "no sport tags");
+            Assert.Equal("Football", tag.transform.Find("sportsTabSeclectedlText").GetComponent<Text>().text);
+            Assert.True(StartedProgram.RunUntil(() => Part<Text>("SportStarted", "sportTitle")?.text == "全部赛事", 10), "no title for all matches");
+            Assert.True(StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SportPreviewItemView>().Any(v => v.gameObject.activeInHierarchy
+                && v.transform.Find("sportsTrailNoticeCardText2")?.GetComponent<Text>().text == "Home"), 10), "no match on the page");
+
+            int lists = program.Server.Requests.Count(r => r.StartsWith("/sport/list"));
+            Press(tag.ImgButton);
+            Assert.True(StartedProgram.RunUntil(() => Part<Text>("SportStarted", "sportTitle")?.text == "Football赛事", 5), "the chosen tag is not the title");
+            Assert.True(StartedProgram.RunUntil(() => program.Server.Requests.Count(r => r.StartsWith("/sport/list")) > lists, 5), "the tag's matches were not asked for");
         }
         finally { Home(); }
     }
