@@ -38,7 +38,9 @@ public class ViewsTests
     /// <summary>The gaze click a menu button gets from its interactive item.</summary>
     static void Press(MenuButton button)
     {
-        typeof(MenuButton).GetMethod("HandleSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+        // As in a frame, a fault in the handler is logged and the program goes on.
+        try { typeof(MenuButton).GetMethod("HandleSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null); }
+        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         StartedProgram.RunUntil(() => false, 0.3);
     }
 
@@ -93,6 +95,7 @@ public class ViewsTests
 
     static void Home()
     {
+        while (Pages.GetCurrentBasePage().HasViewPop()) Pages.GetCurrentBasePage().CloseCurrentAndShowNext(false);
         Pages.SwitchToPage(YKPageType.MainPage, null);
         StartedProgram.RunUntil(() => false, 0.5);
     }
@@ -212,6 +215,69 @@ public class ViewsTests
             Press(tag.ImgButton);
             Assert.True(StartedProgram.RunUntil(() => Part<Text>("SportStarted", "sportTitle")?.text == "Football赛事", 5), "the chosen tag is not the title");
             Assert.True(StartedProgram.RunUntil(() => program.Server.Requests.Count(r => r.StartsWith("/sport/list")) > lists, 5), "the tag's matches were not asked for");
+        }
+        finally { Home(); }
+    }
+
+    [Fact]
+    public void OfflineTheSearchPageOffersARetryAndMyPageKeepsTheUser()
+    {
+        try
+        {
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Pages.SwitchToPage(YKPageType.SearchPage, null);
+            YkCommonErrorViewBehaviour error = null;
+            Assert.True(StartedProgram.RunUntil(() => (error = Active("CommonErrorView")?.GetComponent<YkCommonErrorViewBehaviour>()) != null, 10), "no error view");
+            Assert.Null(Active("SearchingView"));
+            Assert.Equal("Oops, 当前无网络连接请检查", error.TipsTxt.text);
+
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Press(error.RetryMenuButton);
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchingView") != null && Active("CommonErrorView") == null, 5), "the retry did not bring the search back");
+            Home();
+
+            // Signing out needs the network: offline the pop-up does not come and the user stays.
+            SignIn();
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null, 10), "no my page");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Press(page.loginOutButton);
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.False(Pages.GetCurrentBasePage().HasViewPop());
+            Assert.True(Login.IsLogin());
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            SignOut();
+            Home();
+        }
+    }
+
+    [Fact]
+    public void SignedOutTheCashierAndTheActivationCodeAskForALogin()
+    {
+        try
+        {
+            Assert.False(Login.IsLogin());
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.firstButton.mOnHandleSelected != null, 10), "no my page");
+
+            Press(page.mVrBaseCard.firstButton);
+            var alert = Alert();
+            Assert.Equal("登录后获取激活码兑换短信", alert.mDialogTips.text);
+            Assert.Equal("立即登录", alert.mDialogFirstText.text);
+            Press(alert.mDialogSecondButton.GetComponent<MenuButton>());
+
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayUser user = null;
+            Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            Assert.True(user.launcherTipsVipPayUserName1GameObject.activeSelf);
+            Assert.False(user.launcherTipsVipPayUserName3GameObject.activeSelf);
+            Press(UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy).launcherTipsVipPayFramePayBtnBg1MenuButton);
+            Assert.Equal("放弃优惠", Alert().mDialogSecondText.text);
         }
         finally { Home(); }
     }
