@@ -44,7 +44,7 @@ public class ViewsTests
         StartedProgram.RunUntil(() => false, 0.3);
     }
 
-    bool Requested(string path) => program.Server.Requests.Any(r => r.StartsWith(path));
+    bool Requested(string path) => program.Server.Received.Any(r => r.Key.StartsWith(path));
 
     /// <summary>What the speech recognizer hands the program for a spoken phrase.</summary>
     static void Say(string phrase)

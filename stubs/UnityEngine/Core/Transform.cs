@@ -94,7 +94,6 @@ namespace UnityEngine
         public int childCount => m_Children.Count;
         public Transform GetChild(int index)
         {
-            // A placeholder prefab answers with blank children made on first use.
             while (gameObject.m_Placeholder && index >= m_Children.Count) PlaceholderObjects.CreateChild(gameObject, "Child" + m_Children.Count);
             return m_Children[index];
         }
@@ -132,15 +131,15 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public Transform Find(string n) => Find(n, gameObject.m_Placeholder);
-        internal Transform Find(string n, bool makePlaceholders)
+        // A path that leaves the objects there are at a placeholder goes on in placeholder children made on the way.
+        public Transform Find(string n)
         {
             var t = this;
             foreach (var part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                if (next == null) return makePlaceholders ? PlaceholderObjects.MakePath(this, n) : null;
+                if (next == null) return t.gameObject.m_Placeholder ? PlaceholderObjects.MakePath(this, n) : null;
                 t = next;
             }
             return t;
