@@ -211,10 +211,10 @@ public class ViewsTests
             Assert.True(StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SportPreviewItemView>().Any(v => v.gameObject.activeInHierarchy
                 && v.transform.Find("sportsTrailNoticeCardText2")?.GetComponent<Text>().text == "Home"), 10), "no match on the page");
 
-            int lists = program.Server.Requests.Count(r => r.StartsWith("/sport/list"));
+            int lists = program.Server.Received.Count(r => r.Key.StartsWith("/sport/list"));
             Press(tag.ImgButton);
             Assert.True(StartedProgram.RunUntil(() => Part<Text>("SportStarted", "sportTitle")?.text == "Football赛事", 5), "the chosen tag is not the title");
-            Assert.True(StartedProgram.RunUntil(() => program.Server.Requests.Count(r => r.StartsWith("/sport/list")) > lists, 5), "the tag's matches were not asked for");
+            Assert.True(StartedProgram.RunUntil(() => program.Server.Received.Count(r => r.Key.StartsWith("/sport/list")) > lists, 5), "the tag's matches were not asked for");
         }
         finally { Home(); }
     }
