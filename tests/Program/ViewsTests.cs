@@ -49,17 +49,12 @@ public class ViewsTests
     /// <summary>What the speech recognizer hands the program for a spoken phrase.</summary>
     static void Say(string phrase)
     {
-        var asr = typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetASRService").Invoke(null, null);
-        var type = asr.GetType().Assembly.GetType("ValleTra.ASRService+ASRResult");
-        object result = Activator.CreateInstance(type);
-        type.GetField("ResultType").SetValue(result, Enum.Parse(type.GetField("ResultType").FieldType, "ResultNormal"));
-        type.GetField("ResultString").SetValue(result, phrase);
-        var onResult = asr.GetType().GetField("OnResult");
-        Assert.True(StartedProgram.RunUntil(() => onResult.GetValue(asr) != null, 5), "nobody listens");
-        ((Delegate)onResult.GetValue(asr)).DynamicInvoke(result);
+        var asr = VRServiceManager.GetASRService();
+        Assert.True(StartedProgram.RunUntil(() => asr.OnResult != null, 5), "nobody listens");
+        asr.OnResult(new ASRService.ASRResult { ResultType = ASRService.ASRResultType.ResultNormal, ResultString = phrase });
     }
 
-    static LoginService Login => (LoginService)typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetLoginService").Invoke(null, null);
+    static LoginService Login => VRServiceManager.GetLoginService();
 
     class Reply : LoginService.IRequestCallback
     {
@@ -179,8 +174,7 @@ public class ViewsTests
         try
         {
             // The task list is read once the player is up (the first playback starts it).
-            var service = typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetPlayerService").Invoke(null, new object[] { brariVio.PlayerService.PlayerServiceType.Dordator });
-            service.GetType().GetMethod("Initialize").Invoke(service, new object[] { null });
+            VRServiceManager.GetPlayerService(brariVio.PlayerService.PlayerServiceType.Dordator).Initialize(null);
 
             Pages.SwitchToPage(YKPageType.DownloadPage, null);
             Assert.True(StartedProgram.RunUntil(() => Active("YKDownload") != null, 10), "the downloads page did not come up");
@@ -256,11 +250,19 @@ public class ViewsTests
     }
 
     [Fact]
-    public void SignedOutTheCashierAndTheActivationCodeAskForALogin()
+    public void SignedOutHistoryTheActivationCodeAndTheCashierAskForALogin()
     {
         try
         {
             Assert.False(Login.IsLogin());
+            // A guest's history page is the sign-in invitation, closed back to the home page.
+            Pages.SwitchToPage(YKPageType.HistoryPage, null);
+            NoLoginhistoryView guest = null;
+            Assert.True(StartedProgram.RunUntil(() => (guest = Active("NoHistoryView")?.GetComponent<NoLoginhistoryView>()) != null, 10), "no guest history view");
+            Assert.Null(Active("HistoryView"));
+            Press(guest._closeBtn);
+            Assert.Equal(YKPageType.MainPage, Pages.GetCurrentPageType());
+
             Pages.SwitchToPage(YKPageType.MyPage, null);
             MyPageView page = null;
             Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.firstButton.mOnHandleSelected != null, 10), "no my page");
