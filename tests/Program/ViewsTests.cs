@@ -169,7 +169,7 @@ public class ViewsTests
     }
 
     [Fact]
-    public void DownloadsShowTheStorageBarAndSwitchTabs()
+    public void DownloadsShowTheStorageBarSwitchTabsAndDeleteWhatIsSelected()
     {
         try
         {
@@ -187,6 +187,43 @@ public class ViewsTests
             Press(Part<MenuButton>("YKDownload", "downloadingTabText/downloadingTabDownloadingText"));
             Assert.True(StartedProgram.RunUntil(() => behaviour.selectTab == DownloadStateType.downloading, 5), "the tab did not switch");
             Assert.NotEqual("快去下载你喜欢的视频吧", Part<Text>("YKDownload", "downloadEditEmpty/downloadingEditEmptyText").text);
+            Home();
+
+            // An episode downloading (as the play page's download button adds it) is listed, selected in edit mode and deleted.
+            var input = new TryDownloadItemInputData();
+            foreach (long id in new[] { 1000101L, 1000100L })
+            {
+                int ret = -1;
+                ProxyServer.Inst.PrepareIvrMeta(ProxyServer.Inst.GetToken(), (t, r) => ret = r, id);
+                Assert.True(StartedProgram.RunUntil(() => ret == 0, 10), "no meta for " + id);
+            }
+            input.mAlbumMeta = ProxyServer.Inst.GetIvrMeta(1000101);
+            input.mEpisodeMeta = ProxyServer.Inst.GetIvrMeta(1000100);
+            Assert.NotNull(input.mAlbumMeta);
+            Assert.NotNull(input.mEpisodeMeta);
+            input.mUserRealDownloadStreamData.mDefinition = 4;
+            VideoDownloadService.VideoDownloadTask added = null;
+            YKDownloadTaskManager.GetInstance.AddDownloadTask(input, null, (task, o) => added = task, null);
+            Assert.True(StartedProgram.RunUntil(() => added != null, 10), "no task added");
+
+            Pages.SwitchToPage(YKPageType.DownloadPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Active("YKDownload") != null, 10), "the downloads page did not come up again");
+            behaviour = Active("YKDownload").GetComponent<DownloadListViewBehaviour>();
+            var data = YkDataManager.GetInstance().GetPageData(YKPageType.DownloadPage) as YKDownloadPageData;
+            Assert.Single(data.GetTaskList());
+            Press(behaviour._editButton);
+            Assert.True(data.isEditModel);
+            Press(behaviour._selectAllButton);
+            Press(behaviour._deleteButton);
+            var alert = Alert();
+            Assert.Equal("确认要删除选中的视频吗?", alert.mDialogTips.text);
+            Press(alert.mDialogFirstButton.GetComponent<MenuButton>());
+            Assert.True(StartedProgram.RunUntil(() => data.GetTaskList() == null || data.GetTaskList().Count == 0, 10), "the task was not deleted");
+            VideoDownloadService.VideoDownloadTask[] left = null;
+            VRServiceManager.GetVideoDownloadService().GetTasks((tasks, o) => left = tasks, null);
+            Assert.True(StartedProgram.RunUntil(() => left != null, 10));
+            Assert.Empty(left);
+            Assert.False(data.isEditModel);
         }
         finally { Home(); }
     }
