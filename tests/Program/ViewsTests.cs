@@ -65,10 +65,10 @@ public class ViewsTests
     }
 
     /// <summary>Signs in through the login service (the login views' own path is a job of its own).</summary>
-    static void SignIn()
+    static void SignIn(string account = "user01")
     {
         var reply = new Reply();
-        Login.LoginByPassword("user01", "secret", "", reply);
+        Login.LoginByPassword(account, "secret", "", reply);
         Assert.True(StartedProgram.RunUntil(() => reply.Result != null, 10) && Login.IsLogin(), "not signed in: " + reply.Result);
     }
 
@@ -319,5 +319,36 @@ public class ViewsTests
             Assert.Equal("放弃优惠", Alert().mDialogSecondText.text);
         }
         finally { Home(); }
+    }
+
+    [Fact]
+    public void TheCashierSendsThePurchaseSmsAndAPaymentNotMadeIsNotTakenForOne()
+    {
+        try
+        {
+            SignIn("viewer");
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayUser user = null;
+            Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            Assert.True(user.launcherTipsVipPayUserName3GameObject.activeSelf);
+
+            Press(UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy).launcherTipsVipPayFramePayBtnBg2MenuButton);
+            CashierSendSMSDialog sms = null;
+            Assert.True(StartedProgram.RunUntil(() => (sms = UnityEngine.Object.FindObjectsOfType<CashierSendSMSDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy)) != null, 10), "no SMS dialog");
+            Assert.True(Requested("/ivr/getPayUrlBySms"));
+            Assert.Contains("138****0000", sms._contentText.text);
+
+            // "Paid" asks the server for the user again; the membership is not there, so the dialog stays.
+            int infos = program.Server.Received.Count(r => r.Key.StartsWith("/apis/user/info"));
+            Press(sms._payFinishBtn);
+            Assert.True(StartedProgram.RunUntil(() => program.Server.Received.Count(r => r.Key.StartsWith("/apis/user/info")) > infos, 10), "the payment was not checked");
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.False(Login.GetPassportUser().IsVRVip());
+            Assert.True(sms.gameObject.activeInHierarchy);
+        }
+        finally { Home(); SignOut(); }
     }
 }
