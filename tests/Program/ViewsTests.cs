@@ -326,7 +326,8 @@ public class ViewsTests
     {
         try
         {
-            SignIn("viewer");
+            // A user of their own: purchase SMS go out at most once a minute per user and kind.
+            SignIn("buyer");
             Pages.SwitchToPage(YKPageType.MyPage, null);
             MyPageView page = null;
             Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
@@ -338,8 +339,8 @@ public class ViewsTests
             Press(UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy).launcherTipsVipPayFramePayBtnBg2MenuButton);
             CashierSendSMSDialog sms = null;
             Assert.True(StartedProgram.RunUntil(() => (sms = UnityEngine.Object.FindObjectsOfType<CashierSendSMSDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy)) != null, 10), "no SMS dialog");
-            Assert.True(Requested("/ivr/getPayUrlBySms"));
-            Assert.Contains("138****0000", sms._contentText.text);
+            Assert.Contains(program.Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=3&"));
+            Assert.Contains("139****0000", sms._contentText.text);
 
             // "Paid" asks the server for the user again; the membership is not there, so the dialog stays.
             int infos = program.Server.Received.Count(r => r.Key.StartsWith("/apis/user/info"));
