@@ -19,7 +19,7 @@ using Xunit;
 public class InteractiveVideoTests
 {
     const long Video = 2000100;
-    const string DebugPackage = "/sdcard/qiyivrdebug/vr-2000100.zip";
+    static readonly string DebugPackage = Config._DebugVideoScriptFilepath + "vr-2000100.zip";
     readonly StartedProgram program;
 
     public InteractiveVideoTests(StartedProgram program)
@@ -108,7 +108,7 @@ public class InteractiveVideoTests
     [Fact]
     public void ExploreVideoFetchesItsCutSceneAndOpensItsChoiceForAWhile()
     {
-        const string package = "/sdcard/qiyivrdebug/vr-2000300.zip";
+        string package = Config._DebugVideoScriptFilepath + "vr-2000300.zip";
         Directory.CreateDirectory(System.IO.Path.GetDirectoryName(package));
         File.Copy(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ivg", "vr-2000300.zip"), package, true);
         try
