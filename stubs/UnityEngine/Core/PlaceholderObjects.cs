@@ -63,7 +63,6 @@ namespace UnityEngine
             if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
             if (type.IsAbstract) type = OnlyConcrete(type);
             if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
-            if (typeof(UI.BaseMeshEffect).IsAssignableFrom(type) && go.Find(typeof(UI.Graphic)) == null) go.AddComponent(typeof(UI.Image)); // a mesh effect sits on a graphic
             var c = go.AddComponent(type);
             if (c is Renderer r) r.sharedMaterial = (Material)BlankAsset(typeof(Material), go.name); // a prefab's renderer holds its material
             return c;
@@ -98,7 +97,13 @@ namespace UnityEngine
             {
                 if (part.Length == 0) continue;
                 var next = t.m_Children.Find(c => c.name == part);
-                t = next ?? CreateChild(t.gameObject, part).transform;
+                if (next == null)
+                {
+                    // A path the program names is not field recursion: its nodes keep their parent's depth.
+                    next = CreateChild(t.gameObject, part).transform;
+                    next.gameObject.m_PlaceholderDepth = t.gameObject.m_PlaceholderDepth;
+                }
+                t = next;
             }
             return t;
         }
