@@ -47,11 +47,12 @@ public class ViewsTests
     bool Requested(string path) => program.Server.Received.Any(r => r.Key.StartsWith(path));
 
     /// <summary>What the speech recognizer hands the program for a spoken phrase.</summary>
-    static void Say(string phrase)
+    static void Say(string phrase, ASRService.ASRResultType type = ASRService.ASRResultType.ResultNormal)
     {
         var asr = VRServiceManager.GetASRService();
         Assert.True(StartedProgram.RunUntil(() => asr.OnResult != null, 5), "nobody listens");
-        asr.OnResult(new ASRService.ASRResult { ResultType = ASRService.ASRResultType.ResultNormal, ResultString = phrase });
+        asr.OnResult(new ASRService.ASRResult { ResultType = type, ResultString = phrase });
+        StartedProgram.RunUntil(() => false, 0.2);
     }
 
     static LoginService Login => VRServiceManager.GetLoginService();
@@ -351,5 +352,29 @@ public class ViewsTests
             Assert.True(sms.gameObject.activeInHierarchy);
         }
         finally { Home(); SignOut(); }
+    }
+
+    [Fact]
+    public void LongSpeechIsCutToSixteenCharactersAndTheTitleShortened()
+    {
+        try
+        {
+            Pages.SwitchToPage(YKPageType.SearchPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchingView") != null, 10), "no search page");
+            // Partial results show as they come; once the text passes 16 characters the search runs on the first 16.
+            Say("abcdefghijklmnopqrst", ASRService.ASRResultType.ResultPartial);
+            Assert.Equal("abcdefghijklmnopqrst", Part<Text>("SearchingView", "textPart/recognitionInputText").text);
+            Assert.Null(Active("SearchResultView"));
+            Say("abcdefghijklmnopqrstuv", ASRService.ASRResultType.ResultPartial);
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchResultView") != null, 10), "no search");
+            // A title over 12 characters keeps its first 7 and last 4.
+            Assert.Equal("abcdefg...mnop", Part<Text>("SearchResultView", "searchTexts/searchResultText").text);
+            Assert.Equal("abcdefghijklmnop", SearchHistoryStorage.Inst.FindAll()[0].keyword);
+        }
+        finally
+        {
+            SearchHistoryStorage.Inst.Clear();
+            Home();
+        }
     }
 }
