@@ -18,7 +18,6 @@ public class ViewsTests
     public ViewsTests(StartedProgram program)
     {
         this.program = program;
-        if (Environment.GetEnvironmentVariable("VIEWS_LOG") != null) Console.SetOut(new System.IO.StreamWriter(Environment.GetEnvironmentVariable("VIEWS_LOG")) { AutoFlush = true });
     }
 
     static YKPageManager Pages => YKPageManager.GetInstance();
