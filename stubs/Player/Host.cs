@@ -42,7 +42,7 @@ namespace Player
             }
             new Thread(ReadInput) { IsBackground = true, Name = "stdin" }.Start();
             RunCommands();
-            EngineLoop.Quit();
+            if (!EngineLoop.HasQuit) EngineLoop.Quit();
             server?.Dispose();
             Say("quit");
             return 0;
@@ -164,6 +164,7 @@ namespace Player
                 // A slow frame is not made up with many short ones: the program sees the real gap.
                 EngineLoop.Frame((float)Math.Min(now - last, 0.25));
                 last = now;
+                if (EngineLoop.HasQuit) return; // the program quit (Application.Quit)
             }
         }
 

@@ -27,7 +27,8 @@ public class QuitTests
         host.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); };
         host.BeginOutputReadLine();
         // "dump StartUpLOGO" prints a marker line (the splash is gone by then).
-        foreach (var command in new[] { "wait 6", "key Escape", "wait 1", "dump StartUpLOGO", "key Escape", "wait 1", "dump StartUpLOGO", "quit" })
+        // No "quit" command: the host stops when the program quits.
+        foreach (var command in new[] { "wait 6", "key Escape", "wait 1", "dump StartUpLOGO", "key Escape" })
             host.StandardInput.WriteLine(command);
         Assert.True(host.WaitForExit(60000));
         host.WaitForExit();
@@ -35,10 +36,9 @@ public class QuitTests
         string text;
         lock (output) text = output.ToString();
         int first = text.IndexOf("[host] no active object StartUpLOGO");
-        int second = text.IndexOf("[host] no active object StartUpLOGO", first + 1);
-        Assert.True(first > 0 && second > first, text.Length > 2000 ? text.Substring(text.Length - 2000) : text);
+        Assert.True(first > 0, text.Length > 2000 ? text.Substring(text.Length - 2000) : text);
         Assert.Contains("再按一次退出", text.Substring(0, first));
         Assert.DoesNotContain("OnApplicationQuit", text.Substring(0, first));
-        Assert.Contains("OnApplicationQuit", text.Substring(first, second - first));
+        Assert.Contains("OnApplicationQuit", text.Substring(first));
     }
 }
