@@ -1111,11 +1111,13 @@ namespace ValleTra.VideoModule
         protected virtual void RegisterBaseManagerEvent()
         {
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.PageSwitchedTo, OnPageSwitchedTo);
+            VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.OnBeforeManualTryPlayVideo, OnBeforeManualTryPlayVideo);
         }
 
         protected virtual void UnRegisterBaseManagerEvent()
         {
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.PageSwitchedTo, OnPageSwitchedTo);
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.OnBeforeManualTryPlayVideo, OnBeforeManualTryPlayVideo);
         }
 
         protected virtual void OnPageSwitchedTo(object obj)

@@ -1,0 +1,59 @@
+using System;
+using brariVio;
+using ValleTra;
+using ValleTra.VideoModule;
+using ValleTra.YKUI;
+using Xunit;
+
+/// <summary>
+/// Joins between parts that the compiler cannot see: a message sent under a key that a part
+/// must receive, an event raised where a part listens. Each test goes through the running
+/// program and leaves it on the page it found.
+/// </summary>
+[Collection("Program")]
+public class WiringTests
+{
+    const long SingleVideo = 1000100;
+
+    static YKPageType CurrentPage => YKPageManager.GetInstance().GetCurrentPageType();
+
+    static YKSubTheaterPlayManager PlayingManager()
+    {
+        var manager = UnityEngine.Object.FindObjectOfType<YKSubTheaterPlayManager>();
+        return manager != null && CurrentPage == YKPageType.YKVideoPlayPage && ((IVideoPlayPauseSource)manager).IsPlaying()
+            && ((IProgressSource)manager).GetVideoDuration() > 0 && !manager.InVideoPrepareRoad ? manager : null;
+    }
+
+    /// <summary>
+    /// Starting another video from the play page (the boot's "before manual play" message) saves
+    /// where the one left was.
+    /// </summary>
+    [Fact]
+    public void PlayingAnotherVideoSavesThePositionOfTheOneLeft()
+    {
+        YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
+        try
+        {
+            YKSubTheaterPlayManager manager = null;
+            Assert.True(StartedProgram.RunUntil(() => (manager = PlayingManager()) != null, 15), "the video did not start");
+            var progress = (IProgressSource)manager;
+            progress.OnSelectProgress(0.3f);
+            Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 18000, 2));
+
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
+            var history = ProxyServer.Inst.GetRecordHistoryById(SingleVideo);
+            Assert.NotNull(history);
+            Assert.InRange(history.PlayTimeMs(), 18000, 20000);
+            StartedProgram.RunUntil(() => PlayingManager() != null, 15);
+        }
+        finally
+        {
+            if (CurrentPage == YKPageType.YKVideoPlayPage)
+            {
+                StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKSubVideoPlayBaseManager>()?.InVideoPrepareRoad != true, 5);
+                YKPageManager.GetInstance().SwitchToPreviousPage();
+                Assert.True(StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 10));
+            }
+        }
+    }
+}
