@@ -14,7 +14,20 @@ namespace ValleTra
             }
         }
 
-        public class RequestSupportAreaCode : ProtoRequest<SupportAreaCode>
+        /// <summary>
+        /// The passport requests: Request() is 0 only when the reply's code is "A00000"; a refusal
+        /// (wrong password, wrong SMS code, expired cookie...) is 1, its reply (code, msg) kept.
+        /// </summary>
+        public class PassportRequest<T> : ProtoRequest<T> where T : class
+        {
+            public override int Request()
+            {
+                int res = base.Request();
+                return res == 0 && !"A00000".Equals(typeof(T).GetField("code").GetValue(m_data)) ? 1 : res;
+            }
+        }
+
+        public class RequestSupportAreaCode : PassportRequest<SupportAreaCode>
         {
             public RequestSupportAreaCode()
             {
@@ -22,7 +35,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPhoneNumUsedOrNot : ProtocolRequest<ResponsePhoneNumUsedOrNotProto>
+        public class RequestPhoneNumUsedOrNot : PassportRequest<ResponsePhoneNumUsedOrNotProto>
         {
             public RequestPhoneNumUsedOrNot(string phoneNumber, string areaCode, string agentType, string ptid, string deviceId, string fingerPrint)
             {
@@ -32,7 +45,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestSecureSendCellphoneAuthcodeEx : ProtocolRequest<SecureSendCellphoneAuthcode>
+        public class RequestSecureSendCellphoneAuthcodeEx : PassportRequest<SecureSendCellphoneAuthcode>
         {
             public RequestSecureSendCellphoneAuthcodeEx(string areaCode, string cellphoneNumber, string requestType)
             {
@@ -44,7 +57,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestCellphoneAuthcodeLoginEx : ProtocolRequest<CellphoneAuthcodeLogin>
+        public class RequestCellphoneAuthcodeLoginEx : PassportRequest<CellphoneAuthcodeLogin>
         {
             public RequestCellphoneAuthcodeLoginEx(string areaCode, string cellphoneNumber, string requestType, string authCode)
             {
@@ -56,7 +69,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPassportUserLogin : ProtocolRequest<UserInfoProto>
+        public class RequestPassportUserLogin : PassportRequest<UserInfoProto>
         {
             public RequestPassportUserLogin(string agentType, string deviceId, string dfp, string email, string passwd, string qc005, string vcode)
             {
@@ -67,7 +80,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPassportUserAuthcookieRenew : ProtoRequest<UserAuthcookieRenewProto>
+        public class RequestPassportUserAuthcookieRenew : PassportRequest<UserAuthcookieRenewProto>
         {
             public RequestPassportUserAuthcookieRenew(string agentType, string authCookie, string deviceId, string dfp, string envInfo, string ptid)
             {
@@ -78,7 +91,7 @@ namespace ValleTra
             }
         }
 
-        public class RequestPassportUserLogout : ProtoRequest<UserLogoutProto>
+        public class RequestPassportUserLogout : PassportRequest<UserLogoutProto>
         {
             public RequestPassportUserLogout(string agentType, string authCookie)
             {
@@ -90,13 +103,15 @@ namespace ValleTra
 
         /// <summary>
         /// The user's account and VIP state: the passport user info, then the VIP info of the VIP
-        /// server. Returns 0 when the user info came back with code "A00000"; userFi then holds
-        /// both (the VIP parts stay null when the VIP reply fails).
+        /// server and the sport rights cards of the sport server. Returns 0 when the user info came
+        /// back with code "A00000"; userFi then holds all three (the VIP and sport parts stay null
+        /// when their reply fails).
         /// </summary>
         public class RequestPassportUserInfo : ProtocolRequest<UserInfoProto>
         {
             private readonly string _vipUrl;
             private readonly string _vipPayload;
+            private readonly string _sportUrl;
             public UserFullInfo userFi;
 
             public RequestPassportUserInfo(string agentType, string authCookie, string deviceId, string ptid)
@@ -105,6 +120,7 @@ namespace ValleTra
                 _payload = string.Format("agenttype={0}&authcookie={1}&device_id={2}&ptid={3}", agentType, Escape(authCookie), Escape(deviceId), ptid);
                 _vipUrl = DomainUtils.BossVipServerUrl + "/external/vip_users.action";
                 _vipPayload = string.Format("P00001={0}&platform={1}", Escape(authCookie), ptid);
+                _sportUrl = DomainUtils.SportServerUrl + "/sport/card/list";
             }
 
             public override int Request()
@@ -123,12 +139,13 @@ namespace ValleTra
                 string vipResponse;
                 if (qvGet(_vipUrl, null, _vipPayload, out vipResponse) == 0)
                 {
+                    // The engine's JsonUtility, as the model is written for: its deadline is a ulong.
                     VipInfoProto vip = null;
                     try
                     {
-                        vip = LitJson.JsonMapper.ToObject<VipInfoProto>(vipResponse);
+                        vip = UnityEngine.JsonUtility.FromJson<VipInfoProto>(vipResponse);
                     }
-                    catch (LitJson.JsonException)
+                    catch (ArgumentException)
                     {
                     }
                     if (vip != null && vip.data != null)
@@ -137,6 +154,22 @@ namespace ValleTra
                         userFi.vip_vr_vinfo = vip.data.vip_vr_vinfo;
                         userFi.sport_vip = vip.data.sport_vip;
                         userFi.ad_sport_vip = vip.data.ad_sport_vip;
+                    }
+                }
+                string sportResponse;
+                if (qvGet(_sportUrl, null, _vipPayload, out sportResponse) == 0)
+                {
+                    ResponseSportCardListProto cards = null;
+                    try
+                    {
+                        cards = UnityEngine.JsonUtility.FromJson<ResponseSportCardListProto>(sportResponse);
+                    }
+                    catch (ArgumentException)
+                    {
+                    }
+                    if (cards != null && "200".Equals(cards.resCode))
+                    {
+                        userFi.sportResData = cards.resData;
                     }
                 }
                 return res;

@@ -23,6 +23,14 @@ namespace Standin
         public string Url { get; }
         /// <summary>Each request received: its path and query, and its body.</summary>
         public readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>> Received = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<string, string>>();
+        readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> _answers = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+
+        /// <summary>Answers the path with this json instead of its data file (e.g. a refusal, for a test); null goes back to the file.</summary>
+        public void SetAnswer(string path, string json)
+        {
+            if (json == null) _answers.TryRemove(path, out _);
+            else _answers[path] = json;
+        }
 
         public StandinServer(int port = 0, string dataDir = null)
         {
@@ -61,9 +69,17 @@ namespace Standin
                 // A form posted in the body picks an answer by its fields as a query does.
                 var fields = System.Web.HttpUtility.ParseQueryString(posted);
                 fields.Add(ctx.Request.QueryString);
-                string file = Find(Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath), fields);
+                string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
+                string file = Find(path, fields);
                 var resp = ctx.Response;
-                if (file == null)
+                if (_answers.TryGetValue(path, out string answer))
+                {
+                    byte[] data = Encoding.UTF8.GetBytes(answer);
+                    resp.ContentType = "application/json; charset=utf-8";
+                    resp.ContentLength64 = data.Length;
+                    resp.OutputStream.Write(data, 0, data.Length);
+                }
+                else if (file == null)
                 {
                     resp.StatusCode = 404;
                     resp.ContentLength64 = 0;
