@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ValleTra
 {
     /// <summary>
-    /// Base class with empty operations, used as is in the editor. Create returns the Android implementation on a device.
+    /// Base class with empty operations. Create always returns the Android implementation.
     /// </summary>
     class ASRService : AsrCtrl
     {
@@ -41,7 +41,7 @@ namespace ValleTra
 
         public static ASRService Create()
         {
-            return Application.isEditor ? new ASRService() : new AndroidASRService();
+            return new AndroidASRService();
         }
 
         public virtual void Initialize()

@@ -1,32 +1,55 @@
-// Stand-in for the engine's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJNI): there is no Java here, so every call answers with defaults.
+// Stand-in for the engine's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJNI): there is no Java here, so a call answers with defaults unless the Java class has a stand-in (a class of namespace JavaSide in the Sdk assembly, named by the Java class's simple name), which takes the call.
 using System;
+using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>Constructors do nothing; Call/CallStatic/GetStatic return default(T) (null for other reference types), a Java object as a blank one whose calls answer the same way.</summary>
+    /// <summary>Constructors do nothing; Call/CallStatic/GetStatic return default(T) (null for other reference types), a Java object as a blank one whose calls answer the same way; on a class or object with a stand-in, Call/CallStatic run its method of that name.</summary>
     public class AndroidJavaObject : IDisposable
     {
+        /// <summary>The Java side's stand-in: its object, or for a class its type; null where there is none.</summary>
+        private protected object m_javaSide;
+
         public AndroidJavaObject(string className, params object[] args) { }
 
-        static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default;
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => Answer<T>();
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
-        public T GetStatic<T>(string fieldName) => Answer<T>();
+        static T Answer<T>(object value) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") { m_javaSide = value } : value is T t ? t : default;
+
+        object Send(string methodName, object[] args)
+        {
+            if (m_javaSide == null)
+                return null;
+            Type type = m_javaSide as Type ?? m_javaSide.GetType();
+            MethodInfo method = type.GetMethod(methodName, BindingFlags.Public | (m_javaSide is Type ? BindingFlags.Static : BindingFlags.Instance));
+            return method?.Invoke(m_javaSide is Type ? null : m_javaSide, args);
+        }
+
+        public void Call(string methodName, params object[] args) => Send(methodName, args);
+        public T Call<T>(string methodName, params object[] args) => Answer<T>(Send(methodName, args));
+        public void CallStatic(string methodName, params object[] args) => Send(methodName, args);
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(Send(methodName, args));
+        public T GetStatic<T>(string fieldName) => Answer<T>(null);
         public IntPtr GetRawObject() => IntPtr.Zero;
         public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(className) { }
+        public AndroidJavaClass(string className) : base(className)
+        {
+            m_javaSide = Type.GetType("JavaSide." + className.Substring(className.LastIndexOf('.') + 1) + ", Sdk");
+        }
     }
 
-    /// <summary>A C# object a Java interface would call into; nothing calls it here.</summary>
+    /// <summary>A C# object a Java interface calls into: a Java stand-in calls its methods by name through Invoke.</summary>
     public class AndroidJavaProxy
     {
         public AndroidJavaProxy(string javaInterface) { }
+
+        public virtual AndroidJavaObject Invoke(string methodName, object[] args)
+        {
+            GetType().GetMethod(methodName).Invoke(this, args);
+            return null;
+        }
     }
 
     public static class AndroidJNI
