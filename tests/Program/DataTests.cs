@@ -177,10 +177,17 @@ public class DataTests
     {
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSportTags(t, cb)));
         Assert.Equal("Football", ProxyServer.Inst.GetSportTags()[0].name);
-        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSportStarted(t, cb, "", 1, 18)));
+        // An expired cache entry answers 700002 once; the sport views then load again.
+        Assert.Equal(0, PrepareAgainIfExpired((t, cb) => ProxyServer.Inst.PrepareSportStarted(t, cb, "", 1, 18)));
         Assert.Equal(1000123, ProxyServer.Inst.GetSportStarted("", 1, 18).Single().QipuId());
-        Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareSportPreview(t, cb, "", 1, 18)));
+        Assert.Equal(0, PrepareAgainIfExpired((t, cb) => ProxyServer.Inst.PrepareSportPreview(t, cb, "", 1, 18)));
         Assert.Equal(1000223, ProxyServer.Inst.GetSportPreview("", 1, 18).Single().QipuId());
+    }
+
+    static int PrepareAgainIfExpired(Action<uint, ProxyServer.PrepareDoneCallback> call)
+    {
+        int ret = Prepare(call);
+        return ret == 700002 ? Prepare(call) : ret;
     }
 
     [Fact]
