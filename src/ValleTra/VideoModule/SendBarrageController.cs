@@ -7,10 +7,10 @@ namespace ValleTra.VideoModule
     /// </summary>
     public class SendBarrageController : IFunctionController
     {
-        private ISendBarrageSource mSource;
+        protected IFunctionSource mSource;
         private YK_BtnConsoleWidget mBtn;
 
-        public void BindSource(IFunctionSource source)
+        public virtual void BindSource(IFunctionSource source)
         {
             mSource = source as ISendBarrageSource;
         }
@@ -24,17 +24,23 @@ namespace ValleTra.VideoModule
 
         public bool IfShowSendBarrageButton()
         {
-            return mSource != null && mSource.IfShowSendBarrageButton();
+            return mSource != null && IfShowButton();
         }
+
+        protected virtual bool IfShowButton() { return ((ISendBarrageSource)mSource).IfShowSendBarrageButton(); }
+
+        protected virtual bool IfEnableSend() { return ((ISendBarrageSource)mSource).IfEnableSendControl(); }
+
+        protected virtual void TryOpenView() { ((ISendBarrageSource)mSource).TryOpenSendBarrageView(); }
 
         public void ShutDown()
         {
-            BindSource(null);
+            mSource = null;
         }
 
         public void Refresh()
         {
-            bool enable = mSource != null && mSource.IfEnableSendControl();
+            bool enable = mSource != null && IfEnableSend();
             EnableButton(enable);
             if (enable)
             {
@@ -58,9 +64,9 @@ namespace ValleTra.VideoModule
 
         private void OnBtnClick(YK_BtnConsoleWidget widget, object obj)
         {
-            if (mSource != null && mSource.IfEnableSendControl())
+            if (mSource != null && IfEnableSend())
             {
-                mSource.TryOpenSendBarrageView();
+                TryOpenView();
             }
         }
     }

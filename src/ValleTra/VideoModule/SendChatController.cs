@@ -1,70 +1,21 @@
-using UnityEngine;
-
 namespace ValleTra.VideoModule
 {
     /// <summary>
-    /// Controller for the send-chat button: a click opens the send-chat view.
+    /// Controller for the send-chat button: the send-barrage button's controller over the chat
+    /// source; a click opens the send-chat view. Its show test keeps the barrage button's name,
+    /// which the consoles call on both.
     /// </summary>
-    public class SendChatController : IFunctionController
+    public class SendChatController : SendBarrageController
     {
-        private ISendChatSource mSource;
-        private YK_BtnConsoleWidget mBtn;
-
-        public void BindSource(IFunctionSource source)
+        public override void BindSource(IFunctionSource source)
         {
             mSource = source as ISendChatSource;
         }
 
-        public void BindUI(YK_BaseConsoleWidget uiWidget)
-        {
-            this.mBtn = uiWidget as YK_BtnConsoleWidget;
-            mBtn.InitWidget(0, 0, true);
-            this.mBtn.onBtnClick = OnBtnClick;
-        }
+        protected override bool IfShowButton() { return ((ISendChatSource)mSource).IfShowSendChatButton(); }
 
-        /// <summary>
-        /// Named like the barrage button's test, which the consoles call on both.
-        /// </summary>
-        public bool IfShowSendBarrageButton()
-        {
-            return mSource != null && mSource.IfShowSendChatButton();
-        }
+        protected override bool IfEnableSend() { return ((ISendChatSource)mSource).IfEnableSendChatControl(); }
 
-        public void ShutDown()
-        {
-            BindSource(null);
-        }
-
-        public void Refresh()
-        {
-            bool enable = mSource != null && mSource.IfEnableSendChatControl();
-            EnableButton(enable);
-            if (enable)
-            {
-                mBtn.m_icon.color = new Color(1, 1, 1, 0.6f);
-            }
-            else
-            {
-                UpdateIconDisable();
-            }
-        }
-
-        public void EnableButton(bool enable)
-        {
-            this.mBtn.EnableBtn(enable);
-        }
-
-        public void UpdateIconDisable()
-        {
-            mBtn.m_icon.color = new Color(1, 1, 1, 0.15f);
-        }
-
-        private void OnBtnClick(YK_BtnConsoleWidget widget, object obj)
-        {
-            if (mSource != null && mSource.IfEnableSendChatControl())
-            {
-                mSource.TryOpenSendChatView();
-            }
-        }
+        protected override void TryOpenView() { ((ISendChatSource)mSource).TryOpenSendChatView(); }
     }
 }
