@@ -83,7 +83,7 @@ namespace ValleTra
 		}
 
 		/// <summary>
-		/// The returned instance is always the Android variant, whatever platform is running.
+		/// The editor variant when running in the editor, else the Android variant.
 		/// </summary>
 		public static DeviceAdaptService Create()
 		{

@@ -242,7 +242,7 @@ namespace DORDATOR.UI
             // OverFlowText is passed to RefreshText, so it must be a Text subclass.
             RefreshText(launcherTipsMyVipPayNameText3Text);
 
-            // The title text is picked from the same Movie-or-not test as the colours, so it
+            // The title text is picked from the same VR_VIP-or-not test as the colours, so it
             // always matches them.
             contentTitle.text = _vipType == CashierCtrl.VipType.VR_VIP ? "购买影片": "体育内容购买";
         }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public static string dataPath => Dir(Path.Combine(DataRoot, "Assets"));
         public static string streamingAssetsPath => Dir(Path.Combine(DataRoot, "Assets", "StreamingAssets"));
         public static string persistentDataPath => Dir(Path.Combine(DataRoot, "persistent"));
-        public static string temporaryCachePath => Dir(Path.Combine(DataRoot, "cache"));
 
         public static bool isEditor => true;
         public static bool isMobilePlatform => false;
@@ -38,8 +37,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
         public static string identifier => "com.standin.player";
         public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         /// <summary>What the network looks like to the program; the host or a test may change it.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 

@@ -67,7 +67,6 @@ namespace UnityEngine
         public bool isDone { get { if (!m_IsDone) Poll(); return m_IsDone; } }
         public float progress { get { if (!m_IsDone) Poll(); return m_IsDone ? 1f : m_Progress; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
             add { if (isDone) value(this); else m_Completed += value; }

@@ -21,12 +21,10 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled { get; set; } = true;
         public static string inputString => s_Typed;
-        public static bool anyKey => s_Held.Count > 0;
 
         public static bool GetKey(KeyCode key) => s_Held.Contains("key:" + key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains("key:" + key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains("key:" + key);
-        public static bool GetButton(string buttonName) => s_Held.Contains("button:" + buttonName);
         public static bool GetButtonDown(string buttonName) => s_Down.Contains("button:" + buttonName);
         public static bool GetButtonUp(string buttonName) => s_Up.Contains("button:" + buttonName);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);

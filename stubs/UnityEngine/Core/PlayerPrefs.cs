@@ -42,8 +42,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, 's') ?? defaultValue;
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
         public static bool HasKey(string key) { lock (typeof(PlayerPrefs)) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (typeof(PlayerPrefs)) { Values.Remove(key); Save(); } }
-        public static void DeleteAll() { lock (typeof(PlayerPrefs)) { Values.Clear(); Save(); } }
         public static void Save() { lock (typeof(PlayerPrefs)) File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 
         internal static void Reload() { lock (typeof(PlayerPrefs)) s_Values = null; }

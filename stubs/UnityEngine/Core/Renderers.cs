@@ -10,7 +10,6 @@ namespace UnityEngine
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
         /// <summary>A renderer of a placeholder prefab has no material: it gets a blank one, as art is blank.</summary>
         public Material material { get { if (sharedMaterial == null) sharedMaterial = new Material((Shader)null); return sharedMaterial; } set => sharedMaterial = value; }
-        public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
         public Material[] materials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
         public void UpdateGIMaterials() { }
 
@@ -48,6 +47,5 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
     }
 }

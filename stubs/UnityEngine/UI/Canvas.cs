@@ -25,15 +25,11 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
-        public bool pixelPerfect { get; set; }
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public float referencePixelsPerUnit { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
 
         public bool isRootCanvas { get { return ParentCanvas() == null; } }
 
@@ -59,7 +55,6 @@ namespace UnityEngine
 
         public static event Action willRenderCanvases;
         public static void ForceUpdateCanvases() { if (willRenderCanvases != null) willRenderCanvases(); }
-        public static Material GetDefaultCanvasMaterial() { return UI.Graphic.defaultGraphicMaterial; }
     }
 
     /// <summary>Alpha, interactable and raycast blocking for its children; Graphic and Selectable read it.</summary>
@@ -81,15 +76,11 @@ namespace UnityEngine
         Texture m_Texture;
 
         public bool cull { get; set; }
-        public bool hasMoved { get { return false; } }
-        public bool cullTransparentMesh { get; set; }
         public int materialCount { get { return m_Materials.Count; } set { while (m_Materials.Count < value) m_Materials.Add(null); if (m_Materials.Count > value) m_Materials.RemoveRange(value, m_Materials.Count - value); } }
-        public int absoluteDepth { get { return 0; } }
 
         public void SetColor(Color color) { m_Color = color; }
         public Color GetColor() { return m_Color; }
         public void SetAlpha(float alpha) { m_Color.a = alpha; }
-        public float GetAlpha() { return m_Color.a; }
         public void SetMaterial(Material material, int index) { if (materialCount <= index) materialCount = index + 1; m_Materials[index] = material; }
         public void SetMaterial(Material material, Texture texture) { SetMaterial(material, 0); m_Texture = texture; }
         public Material GetMaterial() { return GetMaterial(0); }
@@ -170,7 +161,6 @@ namespace UnityEngine
         }
 
         public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas) { return point; }
-        public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas) { return rectTransform.rect; }
     }
 
     public struct TextGenerationSettings
@@ -192,7 +182,6 @@ namespace UnityEngine
         public HorizontalWrapMode horizontalOverflow;
         public Vector2 generationExtents;
         public Vector2 pivot;
-        public bool generateOutOfBounds;
     }
 
     /// <summary>
@@ -212,12 +201,10 @@ namespace UnityEngine
         public Rect rectExtents { get; private set; }
         public int vertexCount { get { return m_Verts.Count; } }
         public int characterCount { get { return m_Verts.Count / 4; } }
-        public int characterCountVisible { get { return characterCount; } }
         public int lineCount { get; private set; }
         public int fontSizeUsedForBestFit { get; private set; }
 
         public void Dispose() { }
-        public void Invalidate() { m_Verts.Clear(); lineCount = 0; }
 
         static float Scale(TextGenerationSettings s) { return s.scaleFactor > 0f ? s.scaleFactor : 1f; }
         static float Advance(char c, int fontSize) { return c < 0x80 ? fontSize * 0.5f : fontSize; }

@@ -70,7 +70,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         public List<GameObject> hovered = new List<GameObject>();
         GameObject m_PointerPress;
@@ -107,10 +106,7 @@ namespace UnityEngine.EventSystems
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public Camera enterEventCamera { get { return pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera; } }
         public Camera pressEventCamera { get { return pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera; } }
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0.0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0.0f; }
 
         public GameObject pointerPress
         {
@@ -166,9 +162,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
-        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
         static List<T> GetHandlers<T>(GameObject go) where T : IEventSystemHandler
         {
@@ -239,8 +232,6 @@ namespace UnityEngine.EventSystems
         [NonSerialized] bool m_SelectionGuard;
         [NonSerialized] BaseEventData m_DummyData;
 
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents = true;
         public int pixelDragThreshold = 10;
         public BaseInputModule currentInputModule { get; private set; }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
@@ -425,8 +416,6 @@ namespace UnityEngine.EventSystems
     public abstract class PointerInputModule : BaseInputModule
     {
         public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
 
         [NonSerialized] protected Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
 
@@ -441,7 +430,6 @@ namespace UnityEngine.EventSystems
             return false;
         }
 
-        protected void RemovePointerData(PointerEventData data) { m_PointerData.Remove(data.pointerId); }
 
         protected PointerEventData GetLastPointerEventData(int id)
         {
@@ -513,13 +501,7 @@ namespace UnityEngine.EventSystems
     /// <summary>Mouse input: reads the host-set Input's mouse position and left button each frame.</summary>
     public class StandaloneInputModule : PointerInputModule
     {
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
-        public string submitButton = "Submit";
         public string cancelButton = "Cancel";
-        public float inputActionsPerSecond = 10;
-        public float repeatDelay = 0.5f;
-        public bool forceModuleActive;
 
         public override void Process()
         {
@@ -630,7 +612,6 @@ namespace UnityEngine.EventSystems
 
         public virtual int depth { get { return eventCamera != null ? (int)eventCamera.depth : 0xFFFFFF; } }
         public int finalEventMask { get { return eventCamera != null ? eventCamera.cullingMask & m_EventMask : kNoEventMaskSet; } }
-        public LayerMask eventMask { get { return m_EventMask; } set { m_EventMask = value; } }
 
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {

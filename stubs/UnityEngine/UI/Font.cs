@@ -16,7 +16,6 @@ namespace UnityEngine
         public Font(string name) { this.name = name; }
 
         public Material material { get; set; }
-        public string[] fontNames { get; set; }
         public bool dynamic { get { return true; } }
         public int fontSize { get; private set; } = 16;
         public int lineHeight { get { return fontSize; } }
@@ -25,7 +24,6 @@ namespace UnityEngine
         public void RequestCharactersInTexture(string characters, int size) { RequestCharactersInTexture(characters, size, FontStyle.Normal); }
         public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
 
-        public bool HasCharacter(char c) { return true; }
 
         public bool GetCharacterInfo(char ch, out CharacterInfo info) { return GetCharacterInfo(ch, out info, 0, FontStyle.Normal); }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) { return GetCharacterInfo(ch, out info, size, FontStyle.Normal); }

@@ -161,8 +161,6 @@ namespace UnityEngine.UI
         public void UnregisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback -= action; }
         public void RegisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback += action; }
         public void UnregisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback -= action; }
-        public void RegisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback += action; }
-        public void UnregisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback -= action; }
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
         protected override void OnDisable() { CanvasUpdateRegistry.UnRegisterCanvasElementForRebuild(this); base.OnDisable(); }
@@ -289,10 +287,7 @@ namespace UnityEngine.UI
         bool m_Maskable = true;
         CullStateChangedEvent m_OnCullStateChanged = new CullStateChangedEvent();
         protected bool m_ShouldRecalculateStencil = true;
-        protected int m_StencilValue;
 
-        public bool maskable { get { return m_Maskable; } set { if (value == m_Maskable) return; m_Maskable = value; SetMaterialDirty(); } }
-        public CullStateChangedEvent onCullStateChanged { get { return m_OnCullStateChanged; } set { m_OnCullStateChanged = value; } }
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
 
@@ -333,7 +328,6 @@ namespace UnityEngine.UI
 
         public void Dispose() { Clear(); }
         public int currentVertCount { get { return m_Positions.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
         {
@@ -448,7 +442,6 @@ namespace UnityEngine.UI
 
         public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; if (graphic != null) graphic.SetVerticesDirty(); } }
         public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; if (graphic != null) graphic.SetVerticesDirty(); } }
-        public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; if (graphic != null) graphic.SetVerticesDirty(); } }
 
         protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {
@@ -507,10 +500,8 @@ namespace UnityEngine.UI
         [NonSerialized] Graphic m_Graphic;
 
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
-        public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { if (m_ShowMaskGraphic == value) return; m_ShowMaskGraphic = value; if (graphic != null) graphic.SetMaterialDirty(); } }
         public Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
 
-        public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
@@ -540,8 +531,6 @@ namespace UnityEngine.UI
                 c.SetClipRect(canvasRect, true);
         }
 
-        public void AddClippable(IClippable clippable) { if (clippable != null) clippable.RecalculateClipping(); }
-        public void RemoveClippable(IClippable clippable) { if (clippable != null) clippable.SetClipRect(new Rect(), false); }
     }
 
     /// <summary>Sets its canvas's scale factor from the chosen scale mode and the screen size.</summary>
@@ -558,10 +547,6 @@ namespace UnityEngine.UI
         public Vector2 referenceResolution = new Vector2(800, 600);
         public ScreenMatchMode screenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
         public float matchWidthOrHeight;
-        public Unit physicalUnit = Unit.Points;
-        public float fallbackScreenDPI = 96;
-        public float defaultSpriteDPI = 96;
-        public float dynamicPixelsPerUnit = 1;
 
         [NonSerialized] Canvas m_Canvas;
 
@@ -600,7 +585,6 @@ namespace UnityEngine.UI
         public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
 
         public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
         [NonSerialized] Canvas m_Canvas;
 
         Canvas canvas { get { if (m_Canvas == null) TryGetComponent(out m_Canvas); return m_Canvas; } }

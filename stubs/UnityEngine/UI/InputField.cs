@@ -33,22 +33,12 @@ namespace UnityEngine.UI
         [NonSerialized] bool m_AllowInput;
         [NonSerialized] bool m_WasCanceled;
 
-        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-        public float caretBlinkRate { get; set; } = 0.85f;
-        public int caretWidth { get; set; } = 1;
-        public Color caretColor { get; set; } = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
-        public bool customCaretColor { get; set; }
-        public Color selectionColor { get; set; } = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
-        public bool shouldHideMobileInput { get; set; }
         public bool readOnly { get; set; }
         public char asteriskChar { get; set; } = '*';
-        public bool wasCanceled { get { return m_WasCanceled; } }
         public bool isFocused { get { return m_AllowInput; } }
-        public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public OnValidateInput onValidateInput { get { return m_OnValidateInput; } set { m_OnValidateInput = value; } }
 
         public ContentType contentType
         {
@@ -72,8 +62,6 @@ namespace UnityEngine.UI
         }
 
         public InputType inputType { get { return m_InputType; } set { m_InputType = value; m_ContentType = ContentType.Custom; } }
-        public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; m_ContentType = ContentType.Custom; } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
 
         public int characterLimit
         {
@@ -91,7 +79,6 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
         /// <summary>Keeps the valid characters within the limit, moves the caret inside and updates the label.</summary>
         void SetText(string value, bool sendCallback)
@@ -147,7 +134,6 @@ namespace UnityEngine.UI
             if (!shift) m_CaretPosition = 0;
         }
 
-        public void ForceLabelUpdate() { UpdateLabel(); }
 
         protected void UpdateLabel()
         {
