@@ -19,11 +19,6 @@ public partial class ProxyServer
 
     private readonly object _sportLocker = new object();
 
-    private const int LIKE_COUNT_TYPE_ALBUM = LIKE_TYPE_ALBUM;
-    private const int LIKE_COUNT_TYPE_VIDEO = LIKE_TYPE_VIDEO;
-    private const int LIKE_ACTION_TYPE_UP = LIKE_ACTION_LIKE;
-    private const int LIKE_ACTION_TYPE_DOWN = LIKE_ACTION_UNLIKE;
-
     /// <summary>
     /// Every episode of an album, page by page, until the server's total is reached or a page fails.
     /// </summary>

@@ -20,9 +20,6 @@ typedef struct {
 /* Error codes as the request library reports them (0 ok). */
 enum { QV_OK = 0, QV_BAD_URL = 3, QV_NO_HOST = 6, QV_NO_CONNECT = 7, QV_SEND = 55, QV_RECV = 56, QV_TIMEOUT = 28 };
 
-int qvInit(void) { return 0; }
-int qvSetEnv(const char *certPath) { (void)certPath; return 0; }
-int qvUninit(void) { return 0; }
 void *qvReleaseCStr(char *p) { free(p); return NULL; }
 
 /* The keys are hidden values of the real library: none here. */

@@ -41,11 +41,5 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) => Array.IndexOf(s_Names, layerName);
         public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 }

@@ -7,9 +7,6 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    [Flags]
-    public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
-
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum HorizontalWrapMode { Wrap, Overflow }
@@ -200,7 +197,6 @@ namespace UnityEngine
         public IList<UIVertex> verts { get { return m_Verts; } }
         public Rect rectExtents { get; private set; }
         public int vertexCount { get { return m_Verts.Count; } }
-        public int characterCount { get { return m_Verts.Count / 4; } }
         public int lineCount { get; private set; }
         public int fontSizeUsedForBestFit { get; private set; }
 

@@ -323,7 +323,6 @@ namespace UnityEngine.EventSystems
     {
         protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         [NonSerialized] EventSystem m_EventSystem;
-        [NonSerialized] AxisEventData m_AxisEventData;
         [NonSerialized] BaseEventData m_BaseEventData;
 
         protected EventSystem eventSystem { get { return m_EventSystem; } }
@@ -343,27 +342,11 @@ namespace UnityEngine.EventSystems
             return new RaycastResult();
         }
 
-        protected virtual AxisEventData GetAxisEventData(float x, float y, float moveDeadZone)
-        {
-            if (m_AxisEventData == null) m_AxisEventData = new AxisEventData(eventSystem);
-            m_AxisEventData.Reset();
-            m_AxisEventData.moveVector = new Vector2(x, y);
-            m_AxisEventData.moveDir = DetermineMoveDirection(x, y, moveDeadZone);
-            return m_AxisEventData;
-        }
-
         protected virtual BaseEventData GetBaseEventData()
         {
             if (m_BaseEventData == null) m_BaseEventData = new BaseEventData(eventSystem);
             m_BaseEventData.Reset();
             return m_BaseEventData;
-        }
-
-        protected static MoveDirection DetermineMoveDirection(float x, float y, float deadZone)
-        {
-            if (new Vector2(x, y).sqrMagnitude < deadZone * deadZone) return MoveDirection.None;
-            if (Mathf.Abs(x) > Mathf.Abs(y)) return x > 0 ? MoveDirection.Right : MoveDirection.Left;
-            return y > 0 ? MoveDirection.Up : MoveDirection.Down;
         }
 
         protected static GameObject FindCommonRoot(GameObject g1, GameObject g2)
@@ -429,7 +412,6 @@ namespace UnityEngine.EventSystems
             }
             return false;
         }
-
 
         protected PointerEventData GetLastPointerEventData(int id)
         {

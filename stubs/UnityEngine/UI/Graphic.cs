@@ -284,10 +284,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class CullStateChangedEvent : UnityEvent<bool> { }
 
-        bool m_Maskable = true;
         CullStateChangedEvent m_OnCullStateChanged = new CullStateChangedEvent();
         protected bool m_ShouldRecalculateStencil = true;
-
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
 
@@ -385,12 +383,6 @@ namespace UnityEngine.UI
             for (int i = 0; i < 4; i++) AddVert(verts[i]);
             AddTriangle(startIndex, startIndex + 1, startIndex + 2);
             AddTriangle(startIndex + 2, startIndex + 3, startIndex);
-        }
-
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-        {
-            if (verts != null) foreach (var v in verts) AddVert(v);
-            if (indices != null) m_Indices.AddRange(indices);
         }
 
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
@@ -496,12 +488,10 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour, ICanvasRaycastFilter, IMaterialModifier
     {
-        bool m_ShowMaskGraphic = true;
         [NonSerialized] Graphic m_Graphic;
 
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
         public Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
-
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
@@ -517,20 +507,12 @@ namespace UnityEngine.UI
     public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
     {
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
-        public Rect canvasRect { get { return rectTransform.rect; } }
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
             if (!isActiveAndEnabled) return true;
             return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
         }
-
-        public virtual void PerformClipping()
-        {
-            foreach (var c in GetComponentsInChildren<MaskableGraphic>())
-                c.SetClipRect(canvasRect, true);
-        }
-
     }
 
     /// <summary>Sets its canvas's scale factor from the chosen scale mode and the screen size.</summary>
@@ -539,7 +521,6 @@ namespace UnityEngine.UI
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
-        public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
 
         public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
         public float referencePixelsPerUnit = 100;
@@ -582,8 +563,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
         public bool ignoreReversedGraphics = true;
         [NonSerialized] Canvas m_Canvas;
 

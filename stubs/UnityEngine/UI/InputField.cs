@@ -79,7 +79,6 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
-
         /// <summary>Keeps the valid characters within the limit, moves the caret inside and updates the label.</summary>
         void SetText(string value, bool sendCallback)
         {
@@ -127,13 +126,6 @@ namespace UnityEngine.UI
             m_CaretSelectPosition = m_Text.Length;
             if (!shift) m_CaretPosition = m_CaretSelectPosition;
         }
-
-        public void MoveTextStart(bool shift)
-        {
-            m_CaretSelectPosition = 0;
-            if (!shift) m_CaretPosition = 0;
-        }
-
 
         protected void UpdateLabel()
         {

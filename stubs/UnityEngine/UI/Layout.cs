@@ -47,7 +47,6 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         protected RectOffset m_Padding = new RectOffset();
-        protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
         protected RectTransform rectTransform { get { return UIRect.Of(this); } }
@@ -82,15 +81,11 @@ namespace UnityEngine.UI
         public virtual int layoutPriority { get { return 0; } }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
-
-        protected void SetDirty() { if (IsActive()) LayoutRebuilder.MarkLayoutForRebuild(rectTransform); }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         protected float m_Spacing;
-        protected bool m_ChildForceExpandWidth = true;
-        protected bool m_ChildForceExpandHeight = true;
         protected bool m_ChildControlWidth = true;
         protected bool m_ChildControlHeight = true;
 
@@ -134,8 +129,6 @@ namespace UnityEngine.UI
         public enum Axis { Horizontal = 0, Vertical = 1 }
         public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
 
-        Corner m_StartCorner = Corner.UpperLeft;
-        Axis m_StartAxis = Axis.Horizontal;
         Vector2 m_CellSize = new Vector2(100, 100);
         Vector2 m_Spacing = Vector2.zero;
         Constraint m_Constraint = Constraint.Flexible;
@@ -175,7 +168,6 @@ namespace UnityEngine.UI
         FitMode m_HorizontalFit = FitMode.Unconstrained;
         FitMode m_VerticalFit = FitMode.Unconstrained;
 
-
         void HandleSelfFittingAlongAxis(int axis)
         {
             FitMode fitting = axis == 0 ? m_HorizontalFit : m_VerticalFit;
@@ -189,8 +181,6 @@ namespace UnityEngine.UI
 
         public virtual void SetLayoutHorizontal() { HandleSelfFittingAlongAxis(0); }
         public virtual void SetLayoutVertical() { HandleSelfFittingAlongAxis(1); }
-
-        protected void SetDirty() { if (IsActive()) LayoutRebuilder.MarkLayoutForRebuild(UIRect.Of(this)); }
     }
 
     /// <summary>Runs the layout controllers of a rect's subtree, children before parents, so fitters take their content's size.</summary>
@@ -214,8 +204,6 @@ namespace UnityEngine.UI
                 c.SetLayoutVertical();
             }
         }
-
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
     public static class LayoutUtility
@@ -225,10 +213,8 @@ namespace UnityEngine.UI
 
         public static float GetMinWidth(RectTransform rect) { return GetLayoutProperty(rect, e => e.minWidth, 0); }
         public static float GetPreferredWidth(RectTransform rect) { return Mathf.Max(GetLayoutProperty(rect, e => e.minWidth, 0), GetLayoutProperty(rect, e => e.preferredWidth, 0)); }
-        public static float GetFlexibleWidth(RectTransform rect) { return GetLayoutProperty(rect, e => e.flexibleWidth, 0); }
         public static float GetMinHeight(RectTransform rect) { return GetLayoutProperty(rect, e => e.minHeight, 0); }
         public static float GetPreferredHeight(RectTransform rect) { return Mathf.Max(GetLayoutProperty(rect, e => e.minHeight, 0), GetLayoutProperty(rect, e => e.preferredHeight, 0)); }
-        public static float GetFlexibleHeight(RectTransform rect) { return GetLayoutProperty(rect, e => e.flexibleHeight, 0); }
 
         public static float GetLayoutProperty(RectTransform rect, Func<ILayoutElement, float> property, float defaultValue)
         {

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         bool m_Horizontal = true;
         bool m_Vertical = true;
         MovementType m_MovementType = MovementType.Elastic;
-        float m_Elasticity = 0.1f;
         bool m_Inertia = true;
         float m_DecelerationRate = 0.135f;
         float m_ScrollSensitivity = 1.0f;

@@ -166,18 +166,12 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic, ICanvasRaycastFilter, ILayoutElement
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         [SerializeField] Sprite m_Sprite;
         [NonSerialized] Sprite m_OverrideSprite;
         Type m_Type = Type.Simple;
         bool m_PreserveAspect;
-        bool m_FillCenter = true;
-        FillMethod m_FillMethod = FillMethod.Radial360;
         float m_FillAmount = 1.0f;
-        bool m_FillClockwise = true;
-        int m_FillOrigin;
-        float m_AlphaHitTestMinimumThreshold;
 
 
         public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
