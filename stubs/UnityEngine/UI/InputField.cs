@@ -103,18 +103,6 @@ namespace UnityEngine.UI
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
 
-        public int caretPosition
-        {
-            get { return m_CaretSelectPosition; }
-            set { selectionAnchorPosition = value; selectionFocusPosition = value; }
-        }
-
-        public int selectionAnchorPosition
-        {
-            get { return m_CaretPosition; }
-            set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-        }
-
         public int selectionFocusPosition
         {
             get { return m_CaretSelectPosition; }
