@@ -519,7 +519,7 @@ namespace brariVio.Tools
             }
 
             // Only the large size is side-by-side. Example: platform 100 or 7 gives Horizontal, so
-            // the SDK type is 5. Platform 1 gives Normal, so the SDK type is 1.
+            // the SDK type is 5. Platform 1 gives None, so the SDK type is 1.
             Video3DType video3DType = playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.None;
             return video3DType;
         }
