@@ -29,10 +29,6 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
     /// <summary>Nothing is drawn, so combining meshes for batching leaves the objects as they are.</summary>
     public static class StaticBatchingUtility
     {

@@ -36,7 +36,6 @@ namespace UnityEngine.EventSystems
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
     public enum MoveDirection { Left, Up, Right, Down, None }
 
@@ -130,7 +129,6 @@ namespace UnityEngine.EventSystems
         public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
 
         public GameObject gameObject { get { return m_GameObject; } set { m_GameObject = value; } }
@@ -574,91 +572,5 @@ namespace UnityEngine.EventSystems
 
         protected override void OnEnable() { base.OnEnable(); EventSystem.RegisterRaycaster(this); }
         protected override void OnDisable() { EventSystem.UnregisterRaycaster(this); base.OnDisable(); }
-    }
-
-    /// <summary>Hits colliders along the camera's ray through the pointer position.</summary>
-    public class PhysicsRaycaster : BaseRaycaster
-    {
-        protected const int kNoEventMaskSet = -1;
-        protected LayerMask m_EventMask = kNoEventMaskSet;
-        [NonSerialized] Camera m_EventCamera;
-
-        public override Camera eventCamera
-        {
-            get
-            {
-                if (m_EventCamera == null) TryGetComponent(out m_EventCamera);
-                return m_EventCamera != null ? m_EventCamera : Camera.main;
-            }
-        }
-
-        public virtual int depth { get { return eventCamera != null ? (int)eventCamera.depth : 0xFFFFFF; } }
-        public int finalEventMask { get { return eventCamera != null ? eventCamera.cullingMask & m_EventMask : kNoEventMaskSet; } }
-
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
-        {
-            var cam = eventCamera;
-            if (cam == null) return;
-            Ray ray = cam.ScreenPointToRay(eventData.position);
-            float distance = cam.farClipPlane - cam.nearClipPlane;
-            RaycastHit hit;
-            if (!Physics.Raycast(ray, out hit, distance, finalEventMask)) return;
-            resultAppendList.Add(new RaycastResult
-            {
-                gameObject = hit.collider.gameObject,
-                module = this,
-                distance = hit.distance,
-                worldPosition = hit.point,
-                worldNormal = hit.normal,
-                screenPosition = eventData.position,
-                index = resultAppendList.Count,
-            });
-        }
-    }
-
-    /// <summary>Runs the listeners of each entry whose event type arrives on this object.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IDragHandler, IDropHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler, IScrollHandler, IMoveHandler, IUpdateSelectedHandler, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, ISubmitHandler, ICancelHandler
-    {
-        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        List<Entry> m_Delegates;
-        public List<Entry> triggers { get { return m_Delegates ?? (m_Delegates = new List<Entry>()); } set { m_Delegates = value; } }
-
-        void Run(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (var e in triggers.ToArray())
-                if (e.eventID == id && e.callback != null) e.callback.Invoke(eventData);
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { Run(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Run(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnDrag(PointerEventData eventData) { Run(EventTriggerType.Drag, eventData); }
-        public virtual void OnDrop(PointerEventData eventData) { Run(EventTriggerType.Drop, eventData); }
-        public virtual void OnPointerDown(PointerEventData eventData) { Run(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Run(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Run(EventTriggerType.PointerClick, eventData); }
-        public virtual void OnSelect(BaseEventData eventData) { Run(EventTriggerType.Select, eventData); }
-        public virtual void OnDeselect(BaseEventData eventData) { Run(EventTriggerType.Deselect, eventData); }
-        public virtual void OnScroll(PointerEventData eventData) { Run(EventTriggerType.Scroll, eventData); }
-        public virtual void OnMove(AxisEventData eventData) { Run(EventTriggerType.Move, eventData); }
-        public virtual void OnUpdateSelected(BaseEventData eventData) { Run(EventTriggerType.UpdateSelected, eventData); }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { Run(EventTriggerType.InitializePotentialDrag, eventData); }
-        public virtual void OnBeginDrag(PointerEventData eventData) { Run(EventTriggerType.BeginDrag, eventData); }
-        public virtual void OnEndDrag(PointerEventData eventData) { Run(EventTriggerType.EndDrag, eventData); }
-        public virtual void OnSubmit(BaseEventData eventData) { Run(EventTriggerType.Submit, eventData); }
-        public virtual void OnCancel(BaseEventData eventData) { Run(EventTriggerType.Cancel, eventData); }
-    }
-
-    public enum EventTriggerType
-    {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
-        UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
     }
 }

@@ -134,7 +134,7 @@ namespace UnityEngine.UI
 
         public virtual Texture mainTexture { get { return null; } }
 
-        [NonSerialized] UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback, m_OnDirtyMaterialCallback;
+        [NonSerialized] UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback;
 
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
 
@@ -154,7 +154,6 @@ namespace UnityEngine.UI
         {
             m_MaterialDirty = true;
             CanvasUpdateRegistry.RegisterCanvasElementForGraphicRebuild(this);
-            if (m_OnDirtyMaterialCallback != null) m_OnDirtyMaterialCallback();
         }
 
         public void RegisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback += action; }
@@ -384,26 +383,6 @@ namespace UnityEngine.UI
             AddTriangle(startIndex, startIndex + 1, startIndex + 2);
             AddTriangle(startIndex + 2, startIndex + 3, startIndex);
         }
-
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
-        {
-            if (verts == null) return;
-            int start = currentVertCount;
-            foreach (var v in verts) AddVert(v);
-            for (int i = 0; i < verts.Count; i++) m_Indices.Add(start + i);
-        }
-
-        /// <summary>The mesh as a triangle list: three vertices per triangle.</summary>
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            stream.Clear();
-            foreach (int index in m_Indices)
-            {
-                var v = new UIVertex();
-                PopulateUIVertex(ref v, index);
-                stream.Add(v);
-            }
-        }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
@@ -425,65 +404,6 @@ namespace UnityEngine.UI
         public abstract void ModifyMesh(VertexHelper vh);
     }
 
-    /// <summary>Adds a copy of the mesh, moved by effectDistance and tinted effectColor, under the original.</summary>
-    public class Shadow : BaseMeshEffect
-    {
-        Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        bool m_UseGraphicAlpha = true;
-
-        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; if (graphic != null) graphic.SetVerticesDirty(); } }
-        public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; if (graphic != null) graphic.SetVerticesDirty(); } }
-
-        protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
-        {
-            for (int i = start; i < end; ++i)
-            {
-                var vt = verts[i];
-                verts.Add(vt);
-                vt.position = new Vector3(vt.position.x + x, vt.position.y + y, vt.position.z);
-                var newColor = color;
-                if (m_UseGraphicAlpha) newColor.a = (byte)((newColor.a * verts[i].color.a) / 255);
-                vt.color = newColor;
-                verts[i] = vt;
-            }
-        }
-
-        protected void ModifyStream(VertexHelper vh, Action<List<UIVertex>> apply)
-        {
-            if (!IsActive()) return;
-            var output = new List<UIVertex>();
-            vh.GetUIVertexStream(output);
-            apply(output);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(output);
-        }
-
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            ModifyStream(vh, verts => ApplyShadow(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y));
-        }
-    }
-
-    /// <summary>Four shadow copies, one at each diagonal of effectDistance.</summary>
-    public class Outline : Shadow
-    {
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            ModifyStream(vh, verts =>
-            {
-                int start = 0, end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, effectDistance.x, effectDistance.y);
-                start = end; end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, effectDistance.x, -effectDistance.y);
-                start = end; end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, -effectDistance.x, effectDistance.y);
-                start = end; end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, -effectDistance.x, -effectDistance.y);
-            });
-        }
-    }
-
     /// <summary>Limits raycasts on its children to its own rect; the mask graphic's visibility is kept as a setting.</summary>
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour, ICanvasRaycastFilter, IMaterialModifier
@@ -500,19 +420,6 @@ namespace UnityEngine.UI
         }
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
-    }
-
-    /// <summary>Culls its clippable children that lie wholly outside its rect and limits raycasts to it.</summary>
-    [RequireComponent(typeof(RectTransform))]
-    public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
-    {
-        public RectTransform rectTransform { get { return UIRect.Of(this); } }
-
-        public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
-        {
-            if (!isActiveAndEnabled) return true;
-            return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
-        }
     }
 
     /// <summary>Sets its canvas's scale factor from the chosen scale mode and the screen size.</summary>

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
         public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
@@ -26,12 +25,10 @@ namespace UnityEngine.UI
         int m_CharacterLimit;
         SubmitEvent m_OnEndEdit = new SubmitEvent();
         OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        OnValidateInput m_OnValidateInput;
         protected string m_Text = string.Empty;
         protected int m_CaretPosition;
         protected int m_CaretSelectPosition;
         [NonSerialized] bool m_AllowInput;
-        [NonSerialized] bool m_WasCanceled;
 
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
         public bool readOnly { get; set; }
@@ -86,7 +83,7 @@ namespace UnityEngine.UI
             if (value == null) value = string.Empty;
             value = value.Replace("\0", string.Empty);
             if (m_LineType == LineType.SingleLine) value = value.Replace("\n", "").Replace("\t", "");
-            if (m_CharacterValidation != CharacterValidation.None || m_OnValidateInput != null)
+            if (m_CharacterValidation != CharacterValidation.None)
             {
                 m_Text = string.Empty;
                 foreach (char c in value)
@@ -124,7 +121,6 @@ namespace UnityEngine.UI
 
         protected char Validate(string text, int pos, char ch)
         {
-            if (m_OnValidateInput != null) return m_OnValidateInput(text, pos, ch);
             switch (m_CharacterValidation)
             {
                 case CharacterValidation.Integer:
@@ -178,7 +174,6 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             if (m_AllowInput) return;
             m_AllowInput = true;
-            m_WasCanceled = false;
             m_CaretPosition = 0;
             m_CaretSelectPosition = m_Text.Length;
         }
@@ -234,7 +229,7 @@ namespace UnityEngine.UI
             foreach (char c in typed)
             {
                 if (c == '\b') Backspace();
-                else if (c == 27) { m_WasCanceled = true; DeactivateInputField(); return; }
+                else if (c == 27) { DeactivateInputField(); return; }
                 else if (c == '\n' || c == '\r')
                 {
                     if (m_LineType != LineType.MultiLineNewline) { DeactivateInputField(); return; }
