@@ -24,7 +24,7 @@ namespace UnityEngine.UI
         protected int directionSign;
         /// <summary>How far the content may reach past the view before edge cells are recycled; grows with the cell size.</summary>
         protected float threshold;
-        /// <summary>True while RefillWithCoroutine adds cells; UpdateItems then leaves the cells alone.</summary>
+        /// <summary>True while a refill adds cells; UpdateItems then leaves the cells alone.</summary>
         protected bool m_isCoroutine;
         /// <summary>Data index of the first and one past the last cell shown.</summary>
         protected int itemTypeStart;
@@ -68,15 +68,8 @@ namespace UnityEngine.UI
             StopRefill();
             ClearCells();
             itemTypeStart = itemTypeEnd = StartIndex(offset);
-            float viewSize = Math.Abs(GetDimension(viewRect.rect.size));
-            float filled = 0;
-            while (filled < viewSize)
-            {
-                float size = NewItemAtEnd();
-                if (size <= 0)
-                    break;
-                filled += size;
-            }
+            // The same fill as the coroutine's, all in this frame.
+            for (IEnumerator fill = Refill(); fill.MoveNext();) { }
         }
 
         /// <summary>Like RefillCells, but adds one row a frame, run by the LoopScrollViewCoroutineManager.</summary>
