@@ -18,8 +18,17 @@ using Xunit;
 [Collection("Program")]
 public class VideoTests
 {
-    const long SingleVideo = 1000100;
+    const long SingleVideo = 1000100, LoneVideo = 1000900;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
+    const long Panorama = 1000700, Live = 1000323, ToDownload = 1000500;
+    const long Topic = 1000602, TopicFirst = 1000600, TopicSecond = 1000604, MembersTitle = 1000800;
+
+    readonly StartedProgram program;
+
+    public VideoTests(StartedProgram program)
+    {
+        this.program = program;
+    }
 
     static YKPageType CurrentPage => YKPageManager.GetInstance().GetCurrentPageType();
 
@@ -30,8 +39,9 @@ public class VideoTests
         start();
         T manager = null;
         Assert.True(StartedProgram.RunUntil(() => CurrentPage == YKPageType.YKVideoPlayPage
-            && (manager = UnityEngine.Object.FindObjectOfType<T>()) != null
-            && ((IVideoPlayPauseSource)manager).IsPlaying() && ((IProgressSource)manager).GetVideoDuration() > 0, 15), "the video did not start");
+            && (manager = CurrentManager as T) != null
+            && ((IVideoPlayPauseSource)manager).IsPlaying()
+            && (((IProgressSource)manager).GetVideoDuration() > 0 || ((IProgressSource)manager).GetProgressType() == VideoLiveType.LiveNormal), 15), "the video did not start");
         return manager;
     }
 
@@ -42,16 +52,39 @@ public class VideoTests
         finally { Quit(); }
     }
 
-    /// <summary>Back to the page the video was started from (the quit button's path).</summary>
+    /// <summary>
+    /// Back to the page the video was started from (the quit button's path); each back press
+    /// first closes what is open over the video (a panel), as a user presses back again.
+    /// </summary>
     static void Quit()
     {
-        if (CurrentPage != YKPageType.YKVideoPlayPage) return;
-        StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKSubVideoPlayBaseManager>()?.InVideoPrepareRoad != true, 5);
-        YKPageManager.GetInstance().SwitchToPreviousPage();
-        Assert.True(StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 10));
+        for (int press = 0; press < 3 && CurrentPage == YKPageType.YKVideoPlayPage; press++)
+        {
+            StartedProgram.RunUntil(() => CurrentManager?.InVideoPrepareRoad != true, 5);
+            YKPageManager.GetInstance().SwitchToPreviousPage();
+            StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 2);
+        }
+        Assert.NotEqual(YKPageType.YKVideoPlayPage, CurrentPage);
     }
 
+    static YKSubVideoPlayBaseManager CurrentManager =>
+        (YKViewManager.GetInstance().GetYKView(YKViewType.YKVideoPlay) as YKVideoPlayView)?.CurVideoPlayManager;
+
     static readonly Action PlaySingle = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
+
+    /// <summary>A video of no album, with no next video, plays to its end and its player stops.</summary>
+    [Fact]
+    public void AnOnDemandVideoPlaysToItsEnd()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(LoneVideo, 0, ""), manager =>
+        {
+            var progress = (IProgressSource)manager;
+            Assert.Equal(60000, progress.GetVideoDuration());
+            progress.OnSelectProgress(0.97f);
+            Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 58000, 3));
+            Assert.True(StartedProgram.RunUntil(() => !manager.IsPlaying(), 5), "the video did not end");
+        });
+    }
 
     [Fact]
     public void PauseResumeSeekAndStep()
@@ -210,5 +243,200 @@ public class VideoTests
             next.onBtnClick(next, null);
             Assert.True(PlaysEpisode(manager, Episode2), "the next episode did not play");
         });
+    }
+
+    [Fact]
+    public void APanoramaVideoPlaysOnThePanoramaManager()
+    {
+        WithVideo<YKSubPanoramaVideoPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Panorama, 0, ""), manager =>
+        {
+            Assert.Equal(VideoRenderType.Panorama360, manager.GetVideoType());
+            var progress = (IProgressSource)manager;
+            progress.OnSelectProgress(0.5f);
+            Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 30000, 2));
+        });
+    }
+
+    /// <summary>A live program plays on the live timeline; a live stream cannot be paused.</summary>
+    [Fact]
+    public void ALiveProgramPlaysAndCannotBePaused()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Live, 0, ""), manager =>
+        {
+            Assert.True(manager.IsLive());
+            Assert.Equal(VideoLiveType.LiveNormal, manager.GetProgressType());
+            manager.Pause();
+            StartedProgram.RunUntil(() => false, 0.3);
+            Assert.False(manager.GetCurPausedStatus());
+            Assert.True(manager.IsPlaying());
+        });
+    }
+
+    /// <summary>The program's download service, as VRServiceManager (internal to the program) hands it out.</summary>
+    static VideoDownloadService Downloads => (VideoDownloadService)typeof(YKVideoPlayBoot).Assembly
+        .GetType("ValleTra.VRServiceManager").GetMethod("GetVideoDownloadService").Invoke(null, null);
+
+    /// <summary>
+    /// Queues a video for download as its download item does, once its details are known. The
+    /// download button is on the play page: the player has been started before.
+    /// </summary>
+    static void QueueDownload(long id)
+    {
+        if (!PlayerStarted)
+        {
+            WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager => { });
+            PlayerStarted = true;
+        }
+        bool metaReady = false;
+        ProxyServer.Inst.PrepareIvrMeta(ProxyServer.Inst.GetToken(), (t, status) => metaReady = status == 0, id, true);
+        Assert.True(StartedProgram.RunUntil(() => metaReady, 5));
+        var meta = ProxyServer.Inst.GetIvrMeta(id);
+        var input = new TryDownloadItemInputData { mAlbumMeta = meta, mEpisodeMeta = meta, albumShortName = meta.Name(), videoShortName = meta.Name() };
+        input.mUserRealDownloadStreamData.mDefinition = 4;
+        input.mUserRealDownloadAudioData.mLanguageId = "1";
+        VideoDownloadService.VideoDownloadTask added = null;
+        YKDownloadTaskManager.GetInstance.AddDownloadTask(input, null, (t, data) => added = t, null);
+        Assert.True(StartedProgram.RunUntil(() => added != null, 5), "the download was not queued");
+    }
+
+    static bool PlayerStarted;
+
+    static VideoDownloadService.VideoDownloadTask[] DownloadTasks()
+    {
+        VideoDownloadService.VideoDownloadTask[] tasks = null;
+        Downloads.GetTasks((list, data) => tasks = list, null);
+        Assert.True(StartedProgram.RunUntil(() => tasks != null, 5));
+        return tasks;
+    }
+
+    /// <summary>
+    /// A video is downloaded as its download item queues it (the download task manager), paused
+    /// and started again from the download list until it is complete, played offline, then removed.
+    /// </summary>
+    [Fact]
+    public void AVideoIsDownloadedManagedAndPlayedOffline()
+    {
+        var downloads = Downloads;
+        QueueDownload(ToDownload);
+        var task = DownloadTasks().Single(t => t.GetTaskInfo().episodeId == ToDownload);
+        try
+        {
+            task.Pause();
+            Assert.True(StartedProgram.RunUntil(() => task.GetTaskInfo().DataStatus == DownloadState.DownloadState_PAUSED, 3));
+            task.Start();
+            Assert.True(StartedProgram.RunUntil(() => downloads.IsTaskPlayable(ToDownload, ToDownload, out _), 10), "the download did not complete");
+
+            WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(ToDownload, 0, ""), manager =>
+            {
+                Assert.True(manager.IsOffline());
+                Assert.Equal(ToDownload, manager.CurPlayTvId());
+            });
+        }
+        finally
+        {
+            downloads.RemoveTask(task);
+        }
+        Assert.True(StartedProgram.RunUntil(() => DownloadTasks().All(t => t.GetTaskInfo().episodeId != ToDownload), 5));
+        Assert.False(downloads.IsTaskPlayable(ToDownload, ToDownload, out _));
+    }
+
+    /// <summary>
+    /// A card's preview clip plays on hover as the card asks (once, with sound); leaving the card
+    /// pauses it; hovering again plays it from its start to its end.
+    /// </summary>
+    [Fact]
+    public void ACardsHoverPreviewClipPlaysToItsEnd()
+    {
+        string clip = program.Server.Url + "/img/clip.mp4";
+        bool prepared = false, started = false, completed = false;
+        var machine = galriLia.UnityVideoPlayerMachine.Ins;
+        machine.TryPlayURL(clip, () => prepared = true, () => { }, () => started = true, () => { }, () => completed = true, true, false);
+        Assert.True(StartedProgram.RunUntil(() => started, 3), "the clip did not start");
+        Assert.True(prepared);
+        Assert.True(machine.MVideoPlayer.isPlaying);
+        machine.TryPlayPauseURL(clip);
+        Assert.False(machine.MVideoPlayer.isPlaying);
+
+        started = false;
+        machine.TryPlayURL(clip, () => prepared = true, () => { }, () => started = true, () => { }, () => completed = true, true, false);
+        Assert.True(started);
+        Assert.True(machine.MVideoPlayer.isPlaying);
+        Assert.True(machine.MVideoPlayer.time < 0.5);
+        Assert.True(StartedProgram.RunUntil(() => completed, 5), "the clip did not end");
+    }
+
+    [Fact]
+    public void ATopicPlaysItsFirstVideo()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Topic, 0, ""), manager =>
+        {
+            Assert.Equal(TopicFirst, manager.CurVideoQpId());
+            Assert.Equal(TopicFirst, manager.CurPlayTvId());
+        });
+    }
+
+    static VideoDataProvider PlayData =>
+        (YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData).CurVideoDataProvider;
+
+    /// <summary>
+    /// A member's title plays for a signed-out user only as a preview (the player's rights
+    /// check, the billing answers unpaid); a free title plays whole.
+    /// </summary>
+    [Fact]
+    public void AMembersTitleIsOnlyAPreviewForANonMember()
+    {
+        WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(MembersTitle, 0, ""), manager =>
+        {
+            Assert.False(PlayData.IsVRVipUser);
+            Assert.Equal(AuthVideoVipType.Vip, PlayData.GetVideoVipType);
+            Assert.True(StartedProgram.RunUntil(() => PlayData.HasPreview, 3));
+            Assert.Equal(360000, PlayData.GetVideoPreviewDuration);
+            Assert.False(PlayData.IsPreviewOver);
+        });
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
+        {
+            Assert.Equal(AuthVideoVipType.Free, PlayData.GetVideoVipType);
+            Assert.False(PlayData.HasPreview);
+        });
+    }
+
+    /// <summary>A non-member downloads one video at a time: a second one waits until the first is done.</summary>
+    [Fact]
+    public void ANonMemberDownloadsOneVideoAtATime()
+    {
+        var downloads = Downloads;
+        QueueDownload(ToDownload);
+        QueueDownload(TopicSecond);
+        var tasks = DownloadTasks().Where(t => t.GetTaskInfo().episodeId == ToDownload || t.GetTaskInfo().episodeId == TopicSecond).ToArray();
+        try
+        {
+            Assert.Equal(2, tasks.Length);
+            Assert.True(StartedProgram.RunUntil(() => tasks.Any(t => t.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED), 5));
+            Assert.Equal(1, tasks.Count(t => t.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED));
+            Assert.True(StartedProgram.RunUntil(() => tasks.All(t => t.GetTaskInfo().DataStatus == DownloadState.DownloadState_COMPLETE), 15), "the second download did not follow the first");
+        }
+        finally
+        {
+            downloads.RemoveTasks(tasks);
+        }
+        Assert.True(StartedProgram.RunUntil(() => DownloadTasks().All(t => t.GetTaskInfo().episodeId != ToDownload && t.GetTaskInfo().episodeId != TopicSecond), 5));
+    }
+
+    /// <summary>
+    /// The code a player error shows is the server's when the error carries one, else the
+    /// player's own; a malformed error keeps its whole text as the code.
+    /// </summary>
+    [Fact]
+    public void PlayerErrorCodes()
+    {
+        var error = new VideoError();
+        error.ParseMainCode("201_A00001_200_Q00311_N");
+        Assert.Equal("201", error.module);
+        Assert.Equal("Q00311", error.errorCode);
+        error.ParseMainCode("104_4010_404_N_N");
+        Assert.Equal("4010", error.errorCode);
+        Assert.Equal("N", error.serverCode);
+        error.ParseMainCode("broken");
+        Assert.Equal("broken", error.errorCode);
     }
 }

@@ -18,7 +18,6 @@ public class ViewsTests
     public ViewsTests(StartedProgram program)
     {
         this.program = program;
-        if (Environment.GetEnvironmentVariable("VIEWS_LOG") != null) Console.SetOut(new System.IO.StreamWriter(Environment.GetEnvironmentVariable("VIEWS_LOG")) { AutoFlush = true });
     }
 
     static YKPageManager Pages => YKPageManager.GetInstance();
@@ -27,31 +26,35 @@ public class ViewsTests
     static GameObject Active(string name) =>
         UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-    static T Part<T>(string view, string path) where T : Component => Active(view)?.transform.Find(path)?.GetComponent<T>();
+    /// <summary>The component on the object at that path under the view (the last name may lie deeper), without making any.</summary>
+    static T Part<T>(string view, string path) where T : Component
+    {
+        var names = path.Split('/');
+        return Active(view)?.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.name == names[names.Length - 1]
+            && (names.Length == 1 || c.transform.parent.name == names[names.Length - 2]));
+    }
 
     /// <summary>The gaze click a menu button gets from its interactive item.</summary>
     static void Press(MenuButton button)
     {
-        typeof(MenuButton).GetMethod("HandleSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+        // As in a frame, a fault in the handler is logged and the program goes on.
+        try { typeof(MenuButton).GetMethod("HandleSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null); }
+        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         StartedProgram.RunUntil(() => false, 0.3);
     }
 
     bool Requested(string path) => program.Server.Received.Any(r => r.Key.StartsWith(path));
 
     /// <summary>What the speech recognizer hands the program for a spoken phrase.</summary>
-    static void Say(string phrase)
+    static void Say(string phrase, ASRService.ASRResultType type = ASRService.ASRResultType.ResultNormal)
     {
-        var asr = typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetASRService").Invoke(null, null);
-        var type = asr.GetType().Assembly.GetType("ValleTra.ASRService+ASRResult");
-        object result = Activator.CreateInstance(type);
-        type.GetField("ResultType").SetValue(result, Enum.Parse(type.GetField("ResultType").FieldType, "ResultNormal"));
-        type.GetField("ResultString").SetValue(result, phrase);
-        var onResult = asr.GetType().GetField("OnResult");
-        Assert.True(StartedProgram.RunUntil(() => onResult.GetValue(asr) != null, 5), "nobody listens");
-        ((Delegate)onResult.GetValue(asr)).DynamicInvoke(result);
+        var asr = VRServiceManager.GetASRService();
+        Assert.True(StartedProgram.RunUntil(() => asr.OnResult != null, 5), "nobody listens");
+        asr.OnResult(new ASRService.ASRResult { ResultType = type, ResultString = phrase });
+        StartedProgram.RunUntil(() => false, 0.2);
     }
 
-    static LoginService Login => (LoginService)typeof(YKPageManager).Assembly.GetType("ValleTra.VRServiceManager").GetMethod("GetLoginService").Invoke(null, null);
+    static LoginService Login => VRServiceManager.GetLoginService();
 
     class Reply : LoginService.IRequestCallback
     {
@@ -62,10 +65,10 @@ public class ViewsTests
     }
 
     /// <summary>Signs in through the login service (the login views' own path is a job of its own).</summary>
-    static void SignIn()
+    static void SignIn(string account = "user01")
     {
         var reply = new Reply();
-        Login.LoginByPassword("user01", "secret", "", reply);
+        Login.LoginByPassword(account, "secret", "", reply);
         Assert.True(StartedProgram.RunUntil(() => reply.Result != null, 10) && Login.IsLogin(), "not signed in: " + reply.Result);
     }
 
@@ -87,6 +90,7 @@ public class ViewsTests
 
     static void Home()
     {
+        while (Pages.GetCurrentBasePage().HasViewPop()) Pages.GetCurrentBasePage().CloseCurrentAndShowNext(false);
         Pages.SwitchToPage(YKPageType.MainPage, null);
         StartedProgram.RunUntil(() => false, 0.5);
     }
@@ -162,5 +166,214 @@ public class ViewsTests
             Assert.True(StartedProgram.RunUntil(() => !confirm.gameObject.activeInHierarchy, 5));
         }
         finally { SignOut(); Home(); }
+    }
+
+    [Fact]
+    public void DownloadsShowTheStorageBarSwitchTabsAndDeleteWhatIsSelected()
+    {
+        try
+        {
+            // The task list is read once the player is up (the first playback starts it).
+            VRServiceManager.GetPlayerService(brariVio.PlayerService.PlayerServiceType.Dordator).Initialize(null);
+
+            Pages.SwitchToPage(YKPageType.DownloadPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Active("YKDownload") != null, 10), "the downloads page did not come up");
+            Assert.StartsWith("可用", Part<Text>("YKDownload", "downloadingTabText/downloadingMemorySizeText").text);
+            Assert.Contains("/ 总空间", Part<Text>("YKDownload", "downloadingTabText/downloadingMemorySizeText").text);
+            var behaviour = Active("YKDownload").GetComponent<DownloadListViewBehaviour>();
+            Assert.Equal(DownloadStateType.downloaded, behaviour.selectTab);
+            Assert.Equal("快去下载你喜欢的视频吧", Part<Text>("YKDownload", "downloadEditEmpty/downloadingEditEmptyText").text);
+
+            Press(Part<MenuButton>("YKDownload", "downloadingTabText/downloadingTabDownloadingText"));
+            Assert.True(StartedProgram.RunUntil(() => behaviour.selectTab == DownloadStateType.downloading, 5), "the tab did not switch");
+            Assert.NotEqual("快去下载你喜欢的视频吧", Part<Text>("YKDownload", "downloadEditEmpty/downloadingEditEmptyText").text);
+            Home();
+
+            // An episode downloading (as the play page's download button adds it) is listed, selected in edit mode and deleted.
+            var input = new TryDownloadItemInputData();
+            foreach (long id in new[] { 1000101L, 1000100L })
+            {
+                int ret = -1;
+                ProxyServer.Inst.PrepareIvrMeta(ProxyServer.Inst.GetToken(), (t, r) => ret = r, id);
+                Assert.True(StartedProgram.RunUntil(() => ret == 0, 10), "no meta for " + id);
+            }
+            input.mAlbumMeta = ProxyServer.Inst.GetIvrMeta(1000101);
+            input.mEpisodeMeta = ProxyServer.Inst.GetIvrMeta(1000100);
+            Assert.NotNull(input.mAlbumMeta);
+            Assert.NotNull(input.mEpisodeMeta);
+            input.mUserRealDownloadStreamData.mDefinition = 4;
+            VideoDownloadService.VideoDownloadTask added = null;
+            YKDownloadTaskManager.GetInstance.AddDownloadTask(input, null, (task, o) => added = task, null);
+            Assert.True(StartedProgram.RunUntil(() => added != null, 10), "no task added");
+
+            Pages.SwitchToPage(YKPageType.DownloadPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Active("YKDownload") != null, 10), "the downloads page did not come up again");
+            behaviour = Active("YKDownload").GetComponent<DownloadListViewBehaviour>();
+            var data = YkDataManager.GetInstance().GetPageData(YKPageType.DownloadPage) as YKDownloadPageData;
+            Assert.Single(data.GetTaskList());
+            Press(behaviour._editButton);
+            Assert.True(data.isEditModel);
+            Press(behaviour._selectAllButton);
+            Press(behaviour._deleteButton);
+            var alert = Alert();
+            Assert.Equal("确认要删除选中的视频吗?", alert.mDialogTips.text);
+            Press(alert.mDialogFirstButton.GetComponent<MenuButton>());
+            Assert.True(StartedProgram.RunUntil(() => data.GetTaskList() == null || data.GetTaskList().Count == 0, 10), "the task was not deleted");
+            VideoDownloadService.VideoDownloadTask[] left = null;
+            VRServiceManager.GetVideoDownloadService().GetTasks((tasks, o) => left = tasks, null);
+            Assert.True(StartedProgram.RunUntil(() => left != null, 10));
+            Assert.Empty(left);
+            Assert.False(data.isEditModel);
+        }
+        finally { Home(); }
+    }
+
+    [Fact]
+    public void SportPageShowsTagsAndMatchesAndFollowsTheChosenTag()
+    {
+        try
+        {
+            // A sports card opens the page with its tag id (none here: all matches).
+            Pages.SwitchToPage(YKPageType.SportPage, new ViewData(string.Empty));
+            SportTagsItemView tag = null;
+            Assert.True(StartedProgram.RunUntil(() => (tag = UnityEngine.Object.FindObjectsOfType<SportTagsItemView>().FirstOrDefault(t => t.gameObject.activeInHierarchy)) != null, 10), "no sport tags");
+            Assert.Equal("Football", tag.transform.Find("sportsTabSeclectedlText").GetComponent<Text>().text);
+            Assert.True(StartedProgram.RunUntil(() => Part<Text>("SportStarted", "sportTitle")?.text == "全部赛事", 10), "no title for all matches");
+            Assert.True(StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SportPreviewItemView>().Any(v => v.gameObject.activeInHierarchy
+                && v.transform.Find("sportsTrailNoticeCardText2")?.GetComponent<Text>().text == "Home"), 10), "no match on the page");
+
+            int lists = program.Server.Received.Count(r => r.Key.StartsWith("/sport/list"));
+            Press(tag.ImgButton);
+            Assert.True(StartedProgram.RunUntil(() => Part<Text>("SportStarted", "sportTitle")?.text == "Football赛事", 5), "the chosen tag is not the title");
+            Assert.True(StartedProgram.RunUntil(() => program.Server.Received.Count(r => r.Key.StartsWith("/sport/list")) > lists, 5), "the tag's matches were not asked for");
+        }
+        finally { Home(); }
+    }
+
+    [Fact]
+    public void OfflineTheSearchPageOffersARetryAndMyPageKeepsTheUser()
+    {
+        try
+        {
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Pages.SwitchToPage(YKPageType.SearchPage, null);
+            YkCommonErrorViewBehaviour error = null;
+            Assert.True(StartedProgram.RunUntil(() => (error = Active("CommonErrorView")?.GetComponent<YkCommonErrorViewBehaviour>()) != null, 10), "no error view");
+            Assert.Null(Active("SearchingView"));
+            Assert.Equal("Oops, 当前无网络连接请检查", error.TipsTxt.text);
+
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Press(error.RetryMenuButton);
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchingView") != null && Active("CommonErrorView") == null, 5), "the retry did not bring the search back");
+            Home();
+
+            // Signing out needs the network: offline the pop-up does not come and the user stays.
+            SignIn();
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null, 10), "no my page");
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Press(page.loginOutButton);
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.False(Pages.GetCurrentBasePage().HasViewPop());
+            Assert.True(Login.IsLogin());
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            SignOut();
+            Home();
+        }
+    }
+
+    [Fact]
+    public void SignedOutHistoryTheActivationCodeAndTheCashierAskForALogin()
+    {
+        try
+        {
+            Assert.False(Login.IsLogin());
+            // A guest's history page is the sign-in invitation, closed back to the home page.
+            Pages.SwitchToPage(YKPageType.HistoryPage, null);
+            NoLoginhistoryView guest = null;
+            Assert.True(StartedProgram.RunUntil(() => (guest = Active("NoHistoryView")?.GetComponent<NoLoginhistoryView>()) != null, 10), "no guest history view");
+            Assert.Null(Active("HistoryView"));
+            Press(guest._closeBtn);
+            Assert.Equal(YKPageType.MainPage, Pages.GetCurrentPageType());
+
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.firstButton.mOnHandleSelected != null, 10), "no my page");
+
+            Press(page.mVrBaseCard.firstButton);
+            var alert = Alert();
+            Assert.Equal("登录后获取激活码兑换短信", alert.mDialogTips.text);
+            Assert.Equal("立即登录", alert.mDialogFirstText.text);
+            Press(alert.mDialogSecondButton.GetComponent<MenuButton>());
+
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayUser user = null;
+            Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            Assert.True(user.launcherTipsVipPayUserName1GameObject.activeSelf);
+            Assert.False(user.launcherTipsVipPayUserName3GameObject.activeSelf);
+            Press(UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy).launcherTipsVipPayFramePayBtnBg1MenuButton);
+            Assert.Equal("放弃优惠", Alert().mDialogSecondText.text);
+        }
+        finally { Home(); }
+    }
+
+    [Fact]
+    public void TheCashierSendsThePurchaseSmsAndAPaymentNotMadeIsNotTakenForOne()
+    {
+        try
+        {
+            // A user of their own: purchase SMS go out at most once a minute per user and kind.
+            SignIn("buyer");
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayUser user = null;
+            Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            Assert.True(user.launcherTipsVipPayUserName3GameObject.activeSelf);
+
+            Press(UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayFrame>().First(f => f.gameObject.activeInHierarchy).launcherTipsVipPayFramePayBtnBg2MenuButton);
+            CashierSendSMSDialog sms = null;
+            Assert.True(StartedProgram.RunUntil(() => (sms = UnityEngine.Object.FindObjectsOfType<CashierSendSMSDialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy)) != null, 10), "no SMS dialog");
+            Assert.Contains(program.Server.Received, r => r.Key.StartsWith("/ivr/getPayUrlBySms") && r.Value.StartsWith("type=3&"));
+            Assert.Contains("139****0000", sms._contentText.text);
+
+            // "Paid" asks the server for the user again; the membership is not there, so the dialog stays.
+            int infos = program.Server.Received.Count(r => r.Key.StartsWith("/apis/user/info"));
+            Press(sms._payFinishBtn);
+            Assert.True(StartedProgram.RunUntil(() => program.Server.Received.Count(r => r.Key.StartsWith("/apis/user/info")) > infos, 10), "the payment was not checked");
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.False(Login.GetPassportUser().IsVRVip());
+            Assert.True(sms.gameObject.activeInHierarchy);
+        }
+        finally { Home(); SignOut(); }
+    }
+
+    [Fact]
+    public void LongSpeechIsCutToSixteenCharactersAndTheTitleShortened()
+    {
+        try
+        {
+            Pages.SwitchToPage(YKPageType.SearchPage, null);
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchingView") != null, 10), "no search page");
+            // Partial results show as they come; once the text passes 16 characters the search runs on the first 16.
+            Say("abcdefghijklmnopqrst", ASRService.ASRResultType.ResultPartial);
+            Assert.Equal("abcdefghijklmnopqrst", Part<Text>("SearchingView", "textPart/recognitionInputText").text);
+            Assert.Null(Active("SearchResultView"));
+            Say("abcdefghijklmnopqrstuv", ASRService.ASRResultType.ResultPartial);
+            Assert.True(StartedProgram.RunUntil(() => Active("SearchResultView") != null, 10), "no search");
+            // A title over 12 characters keeps its first 7 and last 4.
+            Assert.Equal("abcdefg...mnop", Part<Text>("SearchResultView", "searchTexts/searchResultText").text);
+            Assert.Equal("abcdefghijklmnop", SearchHistoryStorage.Inst.FindAll()[0].keyword);
+        }
+        finally
+        {
+            SearchHistoryStorage.Inst.Clear();
+            Home();
+        }
     }
 }

@@ -560,6 +560,12 @@ namespace ValleTra.VideoModule
 
         public virtual void OnFirstStart(string msg)
         {
+            // The preview the player answered before the start (the managers' own preview
+            // handlers show its pay bar).
+            if (mVideoDataProvider != null && m_lab != null)
+            {
+                mVideoDataProvider.RefreshPreviewInfo(HasPreview(), m_lab.GetPreviewDuration());
+            }
             ShowLoading(false);
             if (m_curVideoPlaneHandler != null)
             {
@@ -1115,11 +1121,13 @@ namespace ValleTra.VideoModule
         protected virtual void RegisterBaseManagerEvent()
         {
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.PageSwitchedTo, OnPageSwitchedTo);
+            VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.OnBeforeManualTryPlayVideo, OnBeforeManualTryPlayVideo);
         }
 
         protected virtual void UnRegisterBaseManagerEvent()
         {
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.PageSwitchedTo, OnPageSwitchedTo);
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.OnBeforeManualTryPlayVideo, OnBeforeManualTryPlayVideo);
         }
 
         protected virtual void OnPageSwitchedTo(object obj)
