@@ -20,9 +20,6 @@ typedef struct {
 /* Error codes as the program's callers read them (0 ok, 11 network unreachable, 13 request timed out). */
 enum { QV_OK = 0, QV_BAD_URL = 3, QV_NO_HOST = 11, QV_NO_CONNECT = 11, QV_SEND = 11, QV_RECV = 11, QV_TIMEOUT = 13 };
 
-int qvInit(void) { return 0; }
-int qvSetEnv(const char *certPath) { (void)certPath; return 0; }
-int qvUninit(void) { return 0; }
 void *qvReleaseCStr(char *p) { free(p); return NULL; }
 
 /* The keys are hidden values of the real library: none here. */

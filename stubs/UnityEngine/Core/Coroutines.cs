@@ -13,7 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -67,7 +66,6 @@ namespace UnityEngine
         public bool isDone { get { if (!m_IsDone) Poll(); return m_IsDone; } }
         public float progress { get { if (!m_IsDone) Poll(); return m_IsDone ? 1f : m_Progress; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
             add { if (isDone) value(this); else m_Completed += value; }

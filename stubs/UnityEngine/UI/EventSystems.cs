@@ -36,7 +36,6 @@ namespace UnityEngine.EventSystems
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
     public enum MoveDirection { Left, Up, Right, Down, None }
 
@@ -70,7 +69,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         public List<GameObject> hovered = new List<GameObject>();
         GameObject m_PointerPress;
@@ -107,10 +105,7 @@ namespace UnityEngine.EventSystems
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public Camera enterEventCamera { get { return pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera; } }
         public Camera pressEventCamera { get { return pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera; } }
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0.0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0.0f; }
 
         public GameObject pointerPress
         {
@@ -134,7 +129,6 @@ namespace UnityEngine.EventSystems
         public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
 
         public GameObject gameObject { get { return m_GameObject; } set { m_GameObject = value; } }
@@ -166,9 +160,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
-        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
         static List<T> GetHandlers<T>(GameObject go) where T : IEventSystemHandler
         {
@@ -239,8 +230,6 @@ namespace UnityEngine.EventSystems
         [NonSerialized] bool m_SelectionGuard;
         [NonSerialized] BaseEventData m_DummyData;
 
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents = true;
         public int pixelDragThreshold = 10;
         public BaseInputModule currentInputModule { get; private set; }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
@@ -332,7 +321,6 @@ namespace UnityEngine.EventSystems
     {
         protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
         [NonSerialized] EventSystem m_EventSystem;
-        [NonSerialized] AxisEventData m_AxisEventData;
         [NonSerialized] BaseEventData m_BaseEventData;
 
         protected EventSystem eventSystem { get { return m_EventSystem; } }
@@ -352,27 +340,11 @@ namespace UnityEngine.EventSystems
             return new RaycastResult();
         }
 
-        protected virtual AxisEventData GetAxisEventData(float x, float y, float moveDeadZone)
-        {
-            if (m_AxisEventData == null) m_AxisEventData = new AxisEventData(eventSystem);
-            m_AxisEventData.Reset();
-            m_AxisEventData.moveVector = new Vector2(x, y);
-            m_AxisEventData.moveDir = DetermineMoveDirection(x, y, moveDeadZone);
-            return m_AxisEventData;
-        }
-
         protected virtual BaseEventData GetBaseEventData()
         {
             if (m_BaseEventData == null) m_BaseEventData = new BaseEventData(eventSystem);
             m_BaseEventData.Reset();
             return m_BaseEventData;
-        }
-
-        protected static MoveDirection DetermineMoveDirection(float x, float y, float deadZone)
-        {
-            if (new Vector2(x, y).sqrMagnitude < deadZone * deadZone) return MoveDirection.None;
-            if (Mathf.Abs(x) > Mathf.Abs(y)) return x > 0 ? MoveDirection.Right : MoveDirection.Left;
-            return y > 0 ? MoveDirection.Up : MoveDirection.Down;
         }
 
         protected static GameObject FindCommonRoot(GameObject g1, GameObject g2)
@@ -425,8 +397,6 @@ namespace UnityEngine.EventSystems
     public abstract class PointerInputModule : BaseInputModule
     {
         public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
 
         [NonSerialized] protected Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
 
@@ -440,8 +410,6 @@ namespace UnityEngine.EventSystems
             }
             return false;
         }
-
-        protected void RemovePointerData(PointerEventData data) { m_PointerData.Remove(data.pointerId); }
 
         protected PointerEventData GetLastPointerEventData(int id)
         {
@@ -513,13 +481,7 @@ namespace UnityEngine.EventSystems
     /// <summary>Mouse input: reads the host-set Input's mouse position and left button each frame.</summary>
     public class StandaloneInputModule : PointerInputModule
     {
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
-        public string submitButton = "Submit";
         public string cancelButton = "Cancel";
-        public float inputActionsPerSecond = 10;
-        public float repeatDelay = 0.5f;
-        public bool forceModuleActive;
 
         public override void Process()
         {
@@ -610,92 +572,5 @@ namespace UnityEngine.EventSystems
 
         protected override void OnEnable() { base.OnEnable(); EventSystem.RegisterRaycaster(this); }
         protected override void OnDisable() { EventSystem.UnregisterRaycaster(this); base.OnDisable(); }
-    }
-
-    /// <summary>Hits colliders along the camera's ray through the pointer position.</summary>
-    public class PhysicsRaycaster : BaseRaycaster
-    {
-        protected const int kNoEventMaskSet = -1;
-        protected LayerMask m_EventMask = kNoEventMaskSet;
-        [NonSerialized] Camera m_EventCamera;
-
-        public override Camera eventCamera
-        {
-            get
-            {
-                if (m_EventCamera == null) TryGetComponent(out m_EventCamera);
-                return m_EventCamera != null ? m_EventCamera : Camera.main;
-            }
-        }
-
-        public virtual int depth { get { return eventCamera != null ? (int)eventCamera.depth : 0xFFFFFF; } }
-        public int finalEventMask { get { return eventCamera != null ? eventCamera.cullingMask & m_EventMask : kNoEventMaskSet; } }
-        public LayerMask eventMask { get { return m_EventMask; } set { m_EventMask = value; } }
-
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
-        {
-            var cam = eventCamera;
-            if (cam == null) return;
-            Ray ray = cam.ScreenPointToRay(eventData.position);
-            float distance = cam.farClipPlane - cam.nearClipPlane;
-            RaycastHit hit;
-            if (!Physics.Raycast(ray, out hit, distance, finalEventMask)) return;
-            resultAppendList.Add(new RaycastResult
-            {
-                gameObject = hit.collider.gameObject,
-                module = this,
-                distance = hit.distance,
-                worldPosition = hit.point,
-                worldNormal = hit.normal,
-                screenPosition = eventData.position,
-                index = resultAppendList.Count,
-            });
-        }
-    }
-
-    /// <summary>Runs the listeners of each entry whose event type arrives on this object.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IDragHandler, IDropHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler, IScrollHandler, IMoveHandler, IUpdateSelectedHandler, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, ISubmitHandler, ICancelHandler
-    {
-        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        List<Entry> m_Delegates;
-        public List<Entry> triggers { get { return m_Delegates ?? (m_Delegates = new List<Entry>()); } set { m_Delegates = value; } }
-
-        void Run(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (var e in triggers.ToArray())
-                if (e.eventID == id && e.callback != null) e.callback.Invoke(eventData);
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData) { Run(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Run(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnDrag(PointerEventData eventData) { Run(EventTriggerType.Drag, eventData); }
-        public virtual void OnDrop(PointerEventData eventData) { Run(EventTriggerType.Drop, eventData); }
-        public virtual void OnPointerDown(PointerEventData eventData) { Run(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Run(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Run(EventTriggerType.PointerClick, eventData); }
-        public virtual void OnSelect(BaseEventData eventData) { Run(EventTriggerType.Select, eventData); }
-        public virtual void OnDeselect(BaseEventData eventData) { Run(EventTriggerType.Deselect, eventData); }
-        public virtual void OnScroll(PointerEventData eventData) { Run(EventTriggerType.Scroll, eventData); }
-        public virtual void OnMove(AxisEventData eventData) { Run(EventTriggerType.Move, eventData); }
-        public virtual void OnUpdateSelected(BaseEventData eventData) { Run(EventTriggerType.UpdateSelected, eventData); }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { Run(EventTriggerType.InitializePotentialDrag, eventData); }
-        public virtual void OnBeginDrag(PointerEventData eventData) { Run(EventTriggerType.BeginDrag, eventData); }
-        public virtual void OnEndDrag(PointerEventData eventData) { Run(EventTriggerType.EndDrag, eventData); }
-        public virtual void OnSubmit(BaseEventData eventData) { Run(EventTriggerType.Submit, eventData); }
-        public virtual void OnCancel(BaseEventData eventData) { Run(EventTriggerType.Cancel, eventData); }
-    }
-
-    public enum EventTriggerType
-    {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
-        UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
     }
 }

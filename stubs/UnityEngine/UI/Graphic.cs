@@ -134,7 +134,7 @@ namespace UnityEngine.UI
 
         public virtual Texture mainTexture { get { return null; } }
 
-        [NonSerialized] UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback, m_OnDirtyMaterialCallback;
+        [NonSerialized] UnityAction m_OnDirtyLayoutCallback, m_OnDirtyVertsCallback;
 
         public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
 
@@ -154,15 +154,12 @@ namespace UnityEngine.UI
         {
             m_MaterialDirty = true;
             CanvasUpdateRegistry.RegisterCanvasElementForGraphicRebuild(this);
-            if (m_OnDirtyMaterialCallback != null) m_OnDirtyMaterialCallback();
         }
 
         public void RegisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback += action; }
         public void UnregisterDirtyLayoutCallback(UnityAction action) { m_OnDirtyLayoutCallback -= action; }
         public void RegisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback += action; }
         public void UnregisterDirtyVerticesCallback(UnityAction action) { m_OnDirtyVertsCallback -= action; }
-        public void RegisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback += action; }
-        public void UnregisterDirtyMaterialCallback(UnityAction action) { m_OnDirtyMaterialCallback -= action; }
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
         protected override void OnDisable() { CanvasUpdateRegistry.UnRegisterCanvasElementForRebuild(this); base.OnDisable(); }
@@ -286,13 +283,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class CullStateChangedEvent : UnityEvent<bool> { }
 
-        bool m_Maskable = true;
         CullStateChangedEvent m_OnCullStateChanged = new CullStateChangedEvent();
         protected bool m_ShouldRecalculateStencil = true;
-        protected int m_StencilValue;
-
-        public bool maskable { get { return m_Maskable; } set { if (value == m_Maskable) return; m_Maskable = value; SetMaterialDirty(); } }
-        public CullStateChangedEvent onCullStateChanged { get { return m_OnCullStateChanged; } set { m_OnCullStateChanged = value; } }
 
         public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
 
@@ -333,7 +325,6 @@ namespace UnityEngine.UI
 
         public void Dispose() { Clear(); }
         public int currentVertCount { get { return m_Positions.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
         {
@@ -392,32 +383,6 @@ namespace UnityEngine.UI
             AddTriangle(startIndex, startIndex + 1, startIndex + 2);
             AddTriangle(startIndex + 2, startIndex + 3, startIndex);
         }
-
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-        {
-            if (verts != null) foreach (var v in verts) AddVert(v);
-            if (indices != null) m_Indices.AddRange(indices);
-        }
-
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
-        {
-            if (verts == null) return;
-            int start = currentVertCount;
-            foreach (var v in verts) AddVert(v);
-            for (int i = 0; i < verts.Count; i++) m_Indices.Add(start + i);
-        }
-
-        /// <summary>The mesh as a triangle list: three vertices per triangle.</summary>
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            stream.Clear();
-            foreach (int index in m_Indices)
-            {
-                var v = new UIVertex();
-                PopulateUIVertex(ref v, index);
-                stream.Add(v);
-            }
-        }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
@@ -439,78 +404,14 @@ namespace UnityEngine.UI
         public abstract void ModifyMesh(VertexHelper vh);
     }
 
-    /// <summary>Adds a copy of the mesh, moved by effectDistance and tinted effectColor, under the original.</summary>
-    public class Shadow : BaseMeshEffect
-    {
-        Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        bool m_UseGraphicAlpha = true;
-
-        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; if (graphic != null) graphic.SetVerticesDirty(); } }
-        public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; if (graphic != null) graphic.SetVerticesDirty(); } }
-        public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; if (graphic != null) graphic.SetVerticesDirty(); } }
-
-        protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
-        {
-            for (int i = start; i < end; ++i)
-            {
-                var vt = verts[i];
-                verts.Add(vt);
-                vt.position = new Vector3(vt.position.x + x, vt.position.y + y, vt.position.z);
-                var newColor = color;
-                if (m_UseGraphicAlpha) newColor.a = (byte)((newColor.a * verts[i].color.a) / 255);
-                vt.color = newColor;
-                verts[i] = vt;
-            }
-        }
-
-        protected void ModifyStream(VertexHelper vh, Action<List<UIVertex>> apply)
-        {
-            if (!IsActive()) return;
-            var output = new List<UIVertex>();
-            vh.GetUIVertexStream(output);
-            apply(output);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(output);
-        }
-
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            ModifyStream(vh, verts => ApplyShadow(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y));
-        }
-    }
-
-    /// <summary>Four shadow copies, one at each diagonal of effectDistance.</summary>
-    public class Outline : Shadow
-    {
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            ModifyStream(vh, verts =>
-            {
-                int start = 0, end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, effectDistance.x, effectDistance.y);
-                start = end; end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, effectDistance.x, -effectDistance.y);
-                start = end; end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, -effectDistance.x, effectDistance.y);
-                start = end; end = verts.Count;
-                ApplyShadow(verts, effectColor, start, end, -effectDistance.x, -effectDistance.y);
-            });
-        }
-    }
-
     /// <summary>Limits raycasts on its children to its own rect; the mask graphic's visibility is kept as a setting.</summary>
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour, ICanvasRaycastFilter, IMaterialModifier
     {
-        bool m_ShowMaskGraphic = true;
         [NonSerialized] Graphic m_Graphic;
 
         public RectTransform rectTransform { get { return UIRect.Of(this); } }
-        public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { if (m_ShowMaskGraphic == value) return; m_ShowMaskGraphic = value; if (graphic != null) graphic.SetMaterialDirty(); } }
         public Graphic graphic { get { if (m_Graphic == null) m_Graphic = GetComponent<Graphic>(); return m_Graphic; } }
-
-        public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
@@ -521,36 +422,12 @@ namespace UnityEngine.UI
         public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
     }
 
-    /// <summary>Culls its clippable children that lie wholly outside its rect and limits raycasts to it.</summary>
-    [RequireComponent(typeof(RectTransform))]
-    public class RectMask2D : UIBehaviour, ICanvasRaycastFilter
-    {
-        public RectTransform rectTransform { get { return UIRect.Of(this); } }
-        public Rect canvasRect { get { return rectTransform.rect; } }
-
-        public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
-        {
-            if (!isActiveAndEnabled) return true;
-            return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
-        }
-
-        public virtual void PerformClipping()
-        {
-            foreach (var c in GetComponentsInChildren<MaskableGraphic>())
-                c.SetClipRect(canvasRect, true);
-        }
-
-        public void AddClippable(IClippable clippable) { if (clippable != null) clippable.RecalculateClipping(); }
-        public void RemoveClippable(IClippable clippable) { if (clippable != null) clippable.SetClipRect(new Rect(), false); }
-    }
-
     /// <summary>Sets its canvas's scale factor from the chosen scale mode and the screen size.</summary>
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
-        public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
 
         public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
         public float referencePixelsPerUnit = 100;
@@ -558,10 +435,6 @@ namespace UnityEngine.UI
         public Vector2 referenceResolution = new Vector2(800, 600);
         public ScreenMatchMode screenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
         public float matchWidthOrHeight;
-        public Unit physicalUnit = Unit.Points;
-        public float fallbackScreenDPI = 96;
-        public float defaultSpriteDPI = 96;
-        public float dynamicPixelsPerUnit = 1;
 
         [NonSerialized] Canvas m_Canvas;
 
@@ -597,10 +470,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
         public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
         [NonSerialized] Canvas m_Canvas;
 
         Canvas canvas { get { if (m_Canvas == null) TryGetComponent(out m_Canvas); return m_Canvas; } }

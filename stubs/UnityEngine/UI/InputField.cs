@@ -13,7 +13,6 @@ namespace UnityEngine.UI
         public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
@@ -26,29 +25,17 @@ namespace UnityEngine.UI
         int m_CharacterLimit;
         SubmitEvent m_OnEndEdit = new SubmitEvent();
         OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        OnValidateInput m_OnValidateInput;
         protected string m_Text = string.Empty;
         protected int m_CaretPosition;
         protected int m_CaretSelectPosition;
         [NonSerialized] bool m_AllowInput;
-        [NonSerialized] bool m_WasCanceled;
 
-        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-        public float caretBlinkRate { get; set; } = 0.85f;
-        public int caretWidth { get; set; } = 1;
-        public Color caretColor { get; set; } = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
-        public bool customCaretColor { get; set; }
-        public Color selectionColor { get; set; } = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
-        public bool shouldHideMobileInput { get; set; }
         public bool readOnly { get; set; }
         public char asteriskChar { get; set; } = '*';
-        public bool wasCanceled { get { return m_WasCanceled; } }
         public bool isFocused { get { return m_AllowInput; } }
-        public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public OnValidateInput onValidateInput { get { return m_OnValidateInput; } set { m_OnValidateInput = value; } }
 
         public ContentType contentType
         {
@@ -72,8 +59,6 @@ namespace UnityEngine.UI
         }
 
         public InputType inputType { get { return m_InputType; } set { m_InputType = value; m_ContentType = ContentType.Custom; } }
-        public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; m_ContentType = ContentType.Custom; } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
 
         public int characterLimit
         {
@@ -91,8 +76,6 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
-
         /// <summary>Keeps the valid characters within the limit, moves the caret inside and updates the label.</summary>
         void SetText(string value, bool sendCallback)
         {
@@ -100,7 +83,7 @@ namespace UnityEngine.UI
             if (value == null) value = string.Empty;
             value = value.Replace("\0", string.Empty);
             if (m_LineType == LineType.SingleLine) value = value.Replace("\n", "").Replace("\t", "");
-            if (m_CharacterValidation != CharacterValidation.None || m_OnValidateInput != null)
+            if (m_CharacterValidation != CharacterValidation.None)
             {
                 m_Text = string.Empty;
                 foreach (char c in value)
@@ -117,18 +100,6 @@ namespace UnityEngine.UI
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
 
-        public int caretPosition
-        {
-            get { return m_CaretSelectPosition; }
-            set { selectionAnchorPosition = value; selectionFocusPosition = value; }
-        }
-
-        public int selectionAnchorPosition
-        {
-            get { return m_CaretPosition; }
-            set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-        }
-
         public int selectionFocusPosition
         {
             get { return m_CaretSelectPosition; }
@@ -141,14 +112,6 @@ namespace UnityEngine.UI
             if (!shift) m_CaretPosition = m_CaretSelectPosition;
         }
 
-        public void MoveTextStart(bool shift)
-        {
-            m_CaretSelectPosition = 0;
-            if (!shift) m_CaretPosition = 0;
-        }
-
-        public void ForceLabelUpdate() { UpdateLabel(); }
-
         protected void UpdateLabel()
         {
             if (m_TextComponent != null)
@@ -158,7 +121,6 @@ namespace UnityEngine.UI
 
         protected char Validate(string text, int pos, char ch)
         {
-            if (m_OnValidateInput != null) return m_OnValidateInput(text, pos, ch);
             switch (m_CharacterValidation)
             {
                 case CharacterValidation.Integer:
@@ -212,7 +174,6 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             if (m_AllowInput) return;
             m_AllowInput = true;
-            m_WasCanceled = false;
             m_CaretPosition = 0;
             m_CaretSelectPosition = m_Text.Length;
         }
@@ -268,7 +229,7 @@ namespace UnityEngine.UI
             foreach (char c in typed)
             {
                 if (c == '\b') Backspace();
-                else if (c == 27) { m_WasCanceled = true; DeactivateInputField(); return; }
+                else if (c == 27) { DeactivateInputField(); return; }
                 else if (c == '\n' || c == '\r')
                 {
                     if (m_LineType != LineType.MultiLineNewline) { DeactivateInputField(); return; }

@@ -47,10 +47,8 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         protected RectOffset m_Padding = new RectOffset();
-        protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; } }
         protected RectTransform rectTransform { get { return UIRect.Of(this); } }
 
         /// <summary>The active child rects that take part in layout.</summary>
@@ -83,26 +81,15 @@ namespace UnityEngine.UI
         public virtual int layoutPriority { get { return 0; } }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
-
-        protected void SetDirty() { if (IsActive()) LayoutRebuilder.MarkLayoutForRebuild(rectTransform); }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         protected float m_Spacing;
-        protected bool m_ChildForceExpandWidth = true;
-        protected bool m_ChildForceExpandHeight = true;
         protected bool m_ChildControlWidth = true;
         protected bool m_ChildControlHeight = true;
 
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-        public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
-        public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
-        public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; } }
-        public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; } }
-        public bool childScaleWidth { get; set; }
-        public bool childScaleHeight { get; set; }
-        public bool reverseArrangement { get; set; }
 
         /// <summary>Along the group's axis the children's sizes and spacing add up; across it the largest child counts.</summary>
         protected float PreferredAlong(int axis, bool isVertical)
@@ -142,15 +129,11 @@ namespace UnityEngine.UI
         public enum Axis { Horizontal = 0, Vertical = 1 }
         public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
 
-        Corner m_StartCorner = Corner.UpperLeft;
-        Axis m_StartAxis = Axis.Horizontal;
         Vector2 m_CellSize = new Vector2(100, 100);
         Vector2 m_Spacing = Vector2.zero;
         Constraint m_Constraint = Constraint.Flexible;
         int m_ConstraintCount = 2;
 
-        public Corner startCorner { get { return m_StartCorner; } set { m_StartCorner = value; } }
-        public Axis startAxis { get { return m_StartAxis; } set { m_StartAxis = value; } }
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
         public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
         public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; } }
@@ -185,9 +168,6 @@ namespace UnityEngine.UI
         FitMode m_HorizontalFit = FitMode.Unconstrained;
         FitMode m_VerticalFit = FitMode.Unconstrained;
 
-        public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; SetDirty(); } }
-        public FitMode verticalFit { get { return m_VerticalFit; } set { m_VerticalFit = value; SetDirty(); } }
-
         void HandleSelfFittingAlongAxis(int axis)
         {
             FitMode fitting = axis == 0 ? m_HorizontalFit : m_VerticalFit;
@@ -201,8 +181,6 @@ namespace UnityEngine.UI
 
         public virtual void SetLayoutHorizontal() { HandleSelfFittingAlongAxis(0); }
         public virtual void SetLayoutVertical() { HandleSelfFittingAlongAxis(1); }
-
-        protected void SetDirty() { if (IsActive()) LayoutRebuilder.MarkLayoutForRebuild(UIRect.Of(this)); }
     }
 
     /// <summary>Runs the layout controllers of a rect's subtree, children before parents, so fitters take their content's size.</summary>
@@ -226,22 +204,17 @@ namespace UnityEngine.UI
                 c.SetLayoutVertical();
             }
         }
-
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
     public static class LayoutUtility
     {
         public static float GetMinSize(RectTransform rect, int axis) { return axis == 0 ? GetMinWidth(rect) : GetMinHeight(rect); }
         public static float GetPreferredSize(RectTransform rect, int axis) { return axis == 0 ? GetPreferredWidth(rect) : GetPreferredHeight(rect); }
-        public static float GetFlexibleSize(RectTransform rect, int axis) { return axis == 0 ? GetFlexibleWidth(rect) : GetFlexibleHeight(rect); }
 
         public static float GetMinWidth(RectTransform rect) { return GetLayoutProperty(rect, e => e.minWidth, 0); }
         public static float GetPreferredWidth(RectTransform rect) { return Mathf.Max(GetLayoutProperty(rect, e => e.minWidth, 0), GetLayoutProperty(rect, e => e.preferredWidth, 0)); }
-        public static float GetFlexibleWidth(RectTransform rect) { return GetLayoutProperty(rect, e => e.flexibleWidth, 0); }
         public static float GetMinHeight(RectTransform rect) { return GetLayoutProperty(rect, e => e.minHeight, 0); }
         public static float GetPreferredHeight(RectTransform rect) { return Mathf.Max(GetLayoutProperty(rect, e => e.minHeight, 0), GetLayoutProperty(rect, e => e.preferredHeight, 0)); }
-        public static float GetFlexibleHeight(RectTransform rect) { return GetLayoutProperty(rect, e => e.flexibleHeight, 0); }
 
         public static float GetLayoutProperty(RectTransform rect, Func<ILayoutElement, float> property, float defaultValue)
         {
