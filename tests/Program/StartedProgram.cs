@@ -37,13 +37,18 @@ public class StartedProgram : IDisposable
             && YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 60), "the home page did not come up");
     }
 
-    /// <summary>Runs frames (about 60 a second of real time, so worker threads and the server keep pace) until done or the time is up.</summary>
+    /// <summary>
+    /// Runs frames until done or the time is up: both that many seconds of real time (for worker
+    /// threads and the server) and of the program's time (for clips and timers, which a busy
+    /// machine slows down).
+    /// </summary>
     public static bool RunUntil(Func<bool> done, double seconds = 20)
     {
         var clock = Stopwatch.StartNew();
+        float start = Time.unscaledTime;
         while (!done())
         {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            if (clock.Elapsed.TotalSeconds > seconds && Time.unscaledTime - start > seconds) return false;
             EngineLoop.Frame();
             Thread.Sleep(1);
         }
