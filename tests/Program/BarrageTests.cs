@@ -5,6 +5,7 @@ using ValleTra;
 using ValleTra.VideoModule;
 using ValleTra.YKUI;
 using Xunit;
+using static Reply;
 
 /// <summary>Barrage over an on-demand video: the section zip the server holds, shown at its seconds, and sending.</summary>
 [Collection("Program")]
@@ -44,27 +45,12 @@ public class BarrageTests
         }
     }
 
-    class Reply : LoginService.IRequestCallback
-    {
-        public bool Done, Ok;
-        public void OnSuccess(object p) { Ok = Done = true; }
-        public void OnFailed(int ret, string msg) { Done = true; }
-        public void OnNetworkError() { Done = true; }
-    }
-
-    static void Call(System.Action<Reply> call)
-    {
-        var reply = new Reply();
-        call(reply);
-        Assert.True(StartedProgram.RunUntil(() => reply.Done, 10));
-    }
-
     [Fact]
     public void ASpokenCommentIsPublishedAndShownAtOnce()
     {
         try
         {
-            Call(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
+            Wait(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
             Assert.True(VRServiceManager.GetLoginService().IsLogin());
             YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
             YKSubTheaterPlayManager manager = null;
@@ -85,7 +71,7 @@ public class BarrageTests
         finally
         {
             Quit();
-            if (VRServiceManager.GetLoginService().IsLogin()) Call(r => VRServiceManager.GetLoginService().Logout(r));
+            if (VRServiceManager.GetLoginService().IsLogin()) Wait(r => VRServiceManager.GetLoginService().Logout(r));
         }
     }
 
@@ -117,7 +103,7 @@ public class BarrageTests
         StartedProgram.RunUntil(() => reply.Done, 1);
         Assert.False(reply.Done, "published without a user");
 
-        Call(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
+        Wait(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
         try
         {
             reply = new Reply();
@@ -127,7 +113,7 @@ public class BarrageTests
         }
         finally
         {
-            Call(r => VRServiceManager.GetLoginService().Logout(r));
+            Wait(r => VRServiceManager.GetLoginService().Logout(r));
         }
     }
 }

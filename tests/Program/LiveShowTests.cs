@@ -10,30 +10,13 @@ using ValleTra.YKUI;
 using VRStandardAssets.Utils;
 using Xunit;
 using static ValleTra.DordatorVideo;
+using static Reply;
 
 /// <summary>The live-show room jobs, played from a recommended room as the console's change-room button plays one.</summary>
 [Collection("Program")]
 public class LiveShowTests
 {
-    class Reply : LoginService.IRequestCallback
-    {
-        public bool Done, Ok;
-        public object Data;
-        public int Code;
-        public void OnSuccess(object p) { Data = p; Ok = Done = true; }
-        public void OnFailed(int ret, string msg) { Code = ret; Data = msg; Done = true; }
-        public void OnNetworkError() { Code = -1; Done = true; }
-    }
-
     static LanlaRioUser User => VRServiceManager.GetLoginService().GetLanlaRioUser();
-
-    static Reply Wait(Action<Reply> call)
-    {
-        var reply = new Reply();
-        call(reply);
-        Assert.True(StartedProgram.RunUntil(() => reply.Done, 10), "no reply");
-        return reply;
-    }
 
     static bool Shown(string text) => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
 

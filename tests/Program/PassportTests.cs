@@ -7,21 +7,12 @@ using ValleTra;
 using ValleTra.YKUI;
 using VRStandardAssets.Menu;
 using Xunit;
+using static Reply;
 
 /// <summary>Login, VIP state and payment requests, through the login service and the passport user as the program calls them.</summary>
 [Collection("Program")]
 public class PassportTests
 {
-    class Callback : LoginService.IRequestCallback
-    {
-        public bool Done;
-        public int Code = -1;
-        public object Param;
-        public void OnSuccess(object param) { Param = param; Code = 0; Done = true; }
-        public void OnFailed(int ret, string msg) { Param = msg; Code = ret; Done = true; }
-        public void OnNetworkError() { Code = -2; Done = true; }
-    }
-
     readonly Standin.StandinServer Server;
 
     public PassportTests(StartedProgram program)
@@ -31,14 +22,6 @@ public class PassportTests
 
     static LoginService Login => VRServiceManager.GetLoginService();
     static PassportUser User => Login.GetPassportUser();
-
-    static Callback Wait(Action<Callback> start)
-    {
-        var cb = new Callback();
-        start(cb);
-        Assert.True(StartedProgram.RunUntil(() => cb.Done, 10), "no answer");
-        return cb;
-    }
 
     /// <summary>Signs in by password, runs the body and signs out again, as login state is shared by the running program.</summary>
     static void SignedIn(Action body)
@@ -85,10 +68,10 @@ public class PassportTests
     [Fact]
     public void PhoneSmsLoginSignsIn()
     {
-        var areas = (DordatorVideo.SupportAreaCode)Wait(cb => Login.GetPhoneArea(cb)).Param;
+        var areas = (DordatorVideo.SupportAreaCode)Wait(cb => Login.GetPhoneArea(cb)).Data;
         Assert.Equal(86, areas.data.hotareas[0].acode);
-        Assert.Equal("Terms of use", ((DordatorVideo.DynamicqAgreement)Wait(cb => Login.RegisterProtocol(cb)).Param).data.content);
-        Assert.Equal(false, Wait(cb => Login.CheckPhoneRegisted("86", "13800000000", cb)).Param);
+        Assert.Equal("Terms of use", ((DordatorVideo.DynamicqAgreement)Wait(cb => Login.RegisterProtocol(cb)).Data).data.content);
+        Assert.Equal(false, Wait(cb => Login.CheckPhoneRegisted("86", "13800000000", cb)).Data);
         Assert.Equal(0, Wait(cb => Login.GetPhoneVerifyCodei("86", "13800000000", cb)).Code);
         Assert.Equal(0, Wait(cb => Login.LoginByPhone("86", "13800000000", "123456", cb)).Code);
         try { Assert.True(Login.IsLogin()); }
@@ -243,7 +226,7 @@ public class PassportTests
     {
         var image = Wait(cb => Login.UpdateVCode(cb));
         Assert.Equal(0, image.Code);
-        Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString((byte[])image.Param, 0, 4));
+        Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString((byte[])image.Data, 0, 4));
         Assert.Equal(0, Wait(cb => Login.LoginByPassword("viewer", "secret", "x7kq", cb)).Code);
         try { Assert.Contains(Server.Received, r => r.Key == "/apis/reglogin/login.action" && r.Value.EndsWith("&vcode=x7kq")); }
         finally { LogOut(); }
@@ -256,15 +239,15 @@ public class PassportTests
         {
             Server.SetAnswer("/apis/reglogin/login.action", "{\"code\":\"P00117\",\"msg\":\"wrong password\"}");
             var login = Wait(cb => Login.LoginByPassword("viewer", "wrong", string.Empty, cb));
-            Assert.Equal(new object[] { 1, "wrong password" }, new[] { login.Code, login.Param });
+            Assert.Equal(new object[] { 1, "wrong password" }, new[] { login.Code, login.Data });
 
             Server.SetAnswer("/apis/phone/secure_send_cellphone_authcode.action", "{\"code\":\"P00159\",\"msg\":\"too often\"}");
             var sms = Wait(cb => Login.GetPhoneVerifyCodei("86", "13800000000", cb));
-            Assert.Equal(new object[] { 1, "too often" }, new[] { sms.Code, sms.Param });
+            Assert.Equal(new object[] { 1, "too often" }, new[] { sms.Code, sms.Data });
 
             Server.SetAnswer("/apis/reglogin/cellphone_authcode_login.action", "{\"code\":\"P00180\",\"msg\":\"wrong code\"}");
             var phone = Wait(cb => Login.LoginByPhone("86", "13800000000", "000000", cb));
-            Assert.Equal(new object[] { 1, "wrong code" }, new[] { phone.Code, phone.Param });
+            Assert.Equal(new object[] { 1, "wrong code" }, new[] { phone.Code, phone.Data });
             Assert.False(Login.IsLogin());
 
             // Nothing answers on the server's address: a network error, not a refusal.

@@ -62,6 +62,26 @@ public class StartedProgram : IDisposable
     }
 }
 
+/// <summary>A request callback that keeps what the program answered: code 0 and the data, a failure's code and message, or -2 for a network error.</summary>
+public class Reply : LoginService.IRequestCallback
+{
+    public bool Done, Ok;
+    public int Code = -1;
+    public object Data;
+    public void OnSuccess(object param) { Data = param; Code = 0; Ok = Done = true; }
+    public void OnFailed(int ret, string msg) { Data = msg; Code = ret; Done = true; }
+    public void OnNetworkError() { Code = -2; Done = true; }
+
+    /// <summary>Starts a request with a new reply and runs frames until it is answered.</summary>
+    public static Reply Wait(Action<Reply> call)
+    {
+        var reply = new Reply();
+        call(reply);
+        Assert.True(StartedProgram.RunUntil(() => reply.Done, 10), "no answer");
+        return reply;
+    }
+}
+
 /// <summary>Runs the "Program" collection after all others, so that no engine reset falls on the running program.</summary>
 public class ProgramRunsLast : ITestCollectionOrderer
 {

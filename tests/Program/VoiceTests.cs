@@ -4,26 +4,12 @@ using ValleTra;
 using ValleTra.VideoModule;
 using ValleTra.YKUI;
 using Xunit;
+using static Reply;
 
 [Collection("Program")]
 public class VoiceTests
 {
     const long Video = 1000100;
-
-    class Reply : LoginService.IRequestCallback
-    {
-        public bool Done;
-        public void OnSuccess(object p) { Done = true; }
-        public void OnFailed(int ret, string msg) { Done = true; }
-        public void OnNetworkError() { Done = true; }
-    }
-
-    static void Call(System.Action<Reply> call)
-    {
-        var reply = new Reply();
-        call(reply);
-        Assert.True(StartedProgram.RunUntil(() => reply.Done, 10));
-    }
 
     [Fact]
     public void SilentVoiceCommentAsksLouderThenEndsWithTheRetryHint()
@@ -31,7 +17,7 @@ public class VoiceTests
         try
         {
             // The panel opens for a signed-in viewer.
-            Call(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
+            Wait(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
             YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
             YKSubTheaterPlayManager manager = null;
             Assert.True(StartedProgram.RunUntil(() => (manager = Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null
@@ -61,7 +47,7 @@ public class VoiceTests
                 YKPageManager.GetInstance().SwitchToPreviousPage();
                 StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() != YKPageType.YKVideoPlayPage, 10);
             }
-            if (VRServiceManager.GetLoginService().IsLogin()) Call(r => VRServiceManager.GetLoginService().Logout(r));
+            if (VRServiceManager.GetLoginService().IsLogin()) Wait(r => VRServiceManager.GetLoginService().Logout(r));
         }
     }
 }
