@@ -5,8 +5,8 @@ using DORDATOR.LiveChat;
 namespace ValleTra
 {
     /// <summary>
-    /// Base for live-room chat services. Create returns the editor implementation in the editor
-    /// and the Android one elsewhere; subclasses override connect, disconnect and send.
+    /// Base for live-room chat services. Create always returns the Android implementation;
+    /// subclasses override connect, disconnect and send.
     /// </summary>
     public abstract class LiveChatService : VRService
     {
@@ -29,11 +29,11 @@ namespace ValleTra
         public LiveChatDefs.LiveChatConnectStatusType mConnectStatus;
 
         /// <summary>
-        /// Builds the editor implementation in the editor, the Android one elsewhere.
+        /// Always builds the Android implementation, whatever platform is running.
         /// </summary>
         public static LiveChatService Create()
         {
-            return Application.isEditor ? (LiveChatService)new EditorLiveChatService() : new AndroidLiveChatService();
+            return new AndroidLiveChatService();
         }
 
         public override int Initialize(System.Object param)

@@ -14,19 +14,21 @@ namespace UnityEngine
 
         static T Answer<T>(object value) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") { m_javaSide = value } : value is T t ? t : default;
 
-        object Send(string methodName, object[] args)
+        /// <summary>A static call (CallStatic, or any call on a class) runs a static method of the stand-in's type, as Java runs one of the object's class.</summary>
+        object Send(string methodName, object[] args, bool isStatic)
         {
             if (m_javaSide == null)
                 return null;
             Type type = m_javaSide as Type ?? m_javaSide.GetType();
-            MethodInfo method = type.GetMethod(methodName, BindingFlags.Public | (m_javaSide is Type ? BindingFlags.Static : BindingFlags.Instance));
-            return method?.Invoke(m_javaSide is Type ? null : m_javaSide, args);
+            isStatic |= m_javaSide is Type;
+            MethodInfo method = type.GetMethod(methodName, BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance));
+            return method?.Invoke(isStatic ? null : m_javaSide, args);
         }
 
-        public void Call(string methodName, params object[] args) => Send(methodName, args);
-        public T Call<T>(string methodName, params object[] args) => Answer<T>(Send(methodName, args));
-        public void CallStatic(string methodName, params object[] args) => Send(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(Send(methodName, args));
+        public void Call(string methodName, params object[] args) => Send(methodName, args, false);
+        public T Call<T>(string methodName, params object[] args) => Answer<T>(Send(methodName, args, false));
+        public void CallStatic(string methodName, params object[] args) => Send(methodName, args, true);
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(Send(methodName, args, true));
         public T GetStatic<T>(string fieldName) => Answer<T>(null);
         public IntPtr GetRawObject() => IntPtr.Zero;
         public void Dispose() { }
@@ -40,14 +42,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A C# object a Java interface calls into: a Java stand-in calls its methods by name through Invoke.</summary>
+    /// <summary>A C# object a Java interface calls into: a Java stand-in calls its methods by name through Invoke, public or not, as the engine's bridge finds them.</summary>
     public class AndroidJavaProxy
     {
         public AndroidJavaProxy(string javaInterface) { }
 
         public virtual AndroidJavaObject Invoke(string methodName, object[] args)
         {
-            GetType().GetMethod(methodName).Invoke(this, args);
+            GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, args);
             return null;
         }
     }

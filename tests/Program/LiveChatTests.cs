@@ -1,0 +1,44 @@
+// Live chat through the started program: its chat service reaches the chat SDK's Java service through the bridge, which sends to the server stand-in and hands the room's messages back.
+using System.Collections.Generic;
+using System.Linq;
+using ValleTra;
+using ValleTra.LiveChatDefs;
+using Xunit;
+
+[Collection("Program")]
+public class LiveChatTests
+{
+    readonly StartedProgram _program;
+
+    public LiveChatTests(StartedProgram program)
+    {
+        _program = program;
+    }
+
+    [Fact]
+    public void ALineSentToALiveRoomReachesTheServerAndComesBackToTheRoom()
+    {
+        // As the sport live's chat view joins its room and sends.
+        LiveChatService chat = VRServiceManager.GetLiveChatService();
+        var received = new List<LiveChatReceievedMessage>();
+        LiveChatConnectStatusType? status = null;
+        LiveChatSendMsgResult sent = null;
+        try
+        {
+            chat.SetCallback(received.Add, LiveChatMsgCallbackType.CommonMsgCallback);
+            chat.ConnectRoom(brariVio.DordatorPlayType.Live, 5001, s => status = s);
+            Assert.True(StartedProgram.RunUntil(() => status != null, 5), "the room did not connect");
+            Assert.Equal(LiveChatConnectStatusType.Connected, status);
+
+            chat.SendChatMsg(new LiveChatMessageParam { roomId = 5001, content = "What a goal" }, r => sent = r);
+            Assert.True(StartedProgram.RunUntil(() => sent != null && received.Count > 0, 10), "no send result or message");
+            Assert.True(sent.sendResult);
+            Assert.Contains(_program.Server.Received, r => r.Key == "/chat/send" && r.Value.Contains("room_id=5001") && r.Value.Contains("content=What+a+goal"));
+            Assert.Equal(("What a goal", 5001L), (received.Single().paopaoContent, received.Single().roomId));
+        }
+        finally
+        {
+            chat.DisconnectRoom(null);
+        }
+    }
+}
