@@ -14,8 +14,11 @@ public class PagesTests
 {
     const string WidgetLayer = "3DPart/WorldspaceUIAlignCanvas/WorldspaceUI/UIWidgetLayer/";
 
-    public PagesTests()
+    readonly StartedProgram program;
+
+    public PagesTests(StartedProgram program)
     {
+        this.program = program;
         // The home page's views finish loading after the page itself is up.
         Assert.True(StartedProgram.RunUntil(() => Status(YKViewType.ScrollView) == ViewStatus.Show && Status(YKViewType.PageTitle) == ViewStatus.Show));
     }
@@ -239,6 +242,41 @@ public class PagesTests
         GazeClick(Find(WidgetLayer + "HallAllSelect/exitButton"));
         Assert.Equal(YKPageType.MainPage, Current);
         Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
+    }
+
+    /// <summary>
+    /// A home card page takes its module's layout from the pool by the config's asset name: the title bar shows the
+    /// channel and the card, and a dislike of the card sends the feedback.
+    /// </summary>
+    [Fact]
+    public void AHomeCardPageShowsItsModuleAndTakesADislike()
+    {
+        PsPage page = NavList()[0];
+        // The carousel shows once the nav list is there; its items are a blank prefab's children, made here on first use.
+        var carousel = ((YKBaseView)YKViewManager.GetInstance().GetYKView(YKViewType.ScrollView)).viewGameobject;
+        carousel.SetActive(true);
+        var item = carousel.transform.Find("item").GetComponent<Scroll3DItem>();
+        try
+        {
+            bool ready = false;
+            item.InitItem(() => ready = true);
+            Assert.True(StartedProgram.RunUntil(() => ready, 5));
+            item.SetScrollData(page, Scroll3DItem.NodeType.Main);
+            var texts = Find(WidgetLayer + "PageTitle").GetComponentsInChildren<Text>();
+            Assert.True(StartedProgram.RunUntil(() => texts.Any(t => t.text == "Recommended"), 10), "the card's page did not show");
+            Assert.Contains(texts, t => t.text == page.Name());
+
+            // The title bar's dislike hands the carousel's main item the card's feedback info.
+            item.Dislike(TitleModuleBiInfo.Create(1234, "rec", new[] { 1000100L }, null));
+            Assert.True(StartedProgram.RunUntil(() => program.Server.Received.Any(r => r.Key.StartsWith("/bi/feedback") && r.Value.Contains("entityIds=1000100")), 5));
+        }
+        finally
+        {
+            // The dislike dropped the card from the cached page: it is fetched again next time.
+            ProxyServer.Inst.GetNavPage(page.Id())._cachedTime = System.DateTime.MinValue;
+            Object.Destroy(item.gameObject);
+            carousel.SetActive(false);
+        }
     }
 
     // Rules the jobs rest on.
