@@ -25,6 +25,29 @@ public class WiringTests
     }
 
     /// <summary>
+    /// A click while a video plays (the gaze's click, sent to all) shows the console, and the next click hides it.
+    /// </summary>
+    [Fact]
+    public void AClickOnThePlayingVideoTogglesItsConsole()
+    {
+        YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
+        try
+        {
+            Assert.True(StartedProgram.RunUntil(() => PlayingManager() != null, 15), "the video did not start");
+            var console = UnityEngine.Object.FindObjectOfType<YK2d3dVideoConsole>();
+            bool shown = console.Visible();
+            Player.Host.Do("click", "videoplane(Clone)");
+            Assert.True(StartedProgram.RunUntil(() => console.Visible() != shown, 1), "the click did not reach the console");
+            Player.Host.Do("click", "videoplane(Clone)");
+            Assert.True(StartedProgram.RunUntil(() => console.Visible() == shown, 1));
+        }
+        finally
+        {
+            Back();
+        }
+    }
+
+    /// <summary>
     /// Starting another video from the play page (the boot's "before manual play" message) saves
     /// where the one left was.
     /// </summary>
@@ -48,12 +71,18 @@ public class WiringTests
         }
         finally
         {
-            if (CurrentPage == YKPageType.YKVideoPlayPage)
-            {
-                StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKSubVideoPlayBaseManager>()?.InVideoPrepareRoad != true, 5);
-                YKPageManager.GetInstance().SwitchToPreviousPage();
-                Assert.True(StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 10));
-            }
+            Back();
+        }
+    }
+
+    /// <summary>Leaves the play page, if it is open, for the page the video was started from.</summary>
+    static void Back()
+    {
+        if (CurrentPage == YKPageType.YKVideoPlayPage)
+        {
+            StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKSubVideoPlayBaseManager>()?.InVideoPrepareRoad != true, 5);
+            YKPageManager.GetInstance().SwitchToPreviousPage();
+            Assert.True(StartedProgram.RunUntil(() => CurrentPage != YKPageType.YKVideoPlayPage, 10));
         }
     }
 }

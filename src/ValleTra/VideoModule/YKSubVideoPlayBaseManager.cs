@@ -1122,12 +1122,23 @@ namespace ValleTra.VideoModule
         {
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.PageSwitchedTo, OnPageSwitchedTo);
             VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.OnBeforeManualTryPlayVideo, OnBeforeManualTryPlayVideo);
+            VRServiceManager.GetMessageService().RegisterMessageReceiver(MessageServiceKeys.OnGlobalClicked, OnGlobalClicked);
         }
 
         protected virtual void UnRegisterBaseManagerEvent()
         {
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.PageSwitchedTo, OnPageSwitchedTo);
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.OnBeforeManualTryPlayVideo, OnBeforeManualTryPlayVideo);
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.OnGlobalClicked, OnGlobalClicked);
+        }
+
+        /// <summary>A click anywhere toggles the console, when the manager allows it.</summary>
+        protected virtual void OnGlobalClicked(object obj)
+        {
+            if (mConsole != null && CheckGlobalClickedValid())
+            {
+                mConsole.OnGlobalClicked();
+            }
         }
 
         protected virtual void OnPageSwitchedTo(object obj)
