@@ -173,13 +173,15 @@ namespace brariVio
         /// <summary>
         /// Runs on each update. Clearing mIsPlaying first means Completed is raised once, not on
         /// every later call. Until then a frame event goes out on every call while playing.
+        /// A preview completes at its end, its message saying so ("1"), and stays stopped there.
         /// </summary>
         public override void CheckUpdate()
         {
-            if (this.mIsPlaying && this.GetCurrentPosition() >= this.GetDuration())
+            if (this.mIsPlaying && this.GetCurrentPosition() >= this.GetEndPosition())
             {
+                this.mLastPausePosition = this.GetEndPosition();
                 this.mIsPlaying = false;
-                OnPlayerEvent(VideoPlayer.EventKeyOnCompleted, null);
+                OnPlayerEvent(VideoPlayer.EventKeyOnCompleted, this.mIsPreview ? "1" : null);
             }
             else if (this.mIsPlaying)
             {
@@ -200,11 +202,12 @@ namespace brariVio
             // Only albumId, tvId and startPosition reach the simulated data.
             mDataCenter.Prepare(albumId.ToString(), tvId.ToString(), startPosition);
             // As the player's rights check answers: a member's title is previewed by a non-member,
-            // a title sold on its own (alone, in a package or for a coupon) by everyone, since
-            // no purchase is known here.
+            // a title sold on its own (alone, in a package or for a coupon) by everyone, unless
+            // the billing answers it bought.
             PsIvrMeta meta = ProxyServer.Inst.GetIvrMeta((long)tvId);
             PsVipInfo rights = meta != null ? meta.VipInfo : null;
-            this.mIsPreview = rights != null && ((rights.IsVip() && !isVip) || rights.IsVod() || rights.IsPkg() || rights.IsCoupon());
+            this.mIsPreview = rights != null && ((rights.IsVip() && !isVip) || rights.IsVod() || rights.IsPkg() || rights.IsCoupon())
+                && new DordatorVideo.RequestBossBatchAuth(tvId.ToString(), VRServiceManager.GetLoginService().GetAuthCookie(), PlatformManager.GetPTID()).Request() != 0;
             OnPlayerEvent(VideoPlayer.EventKeyOnPrepared, mDataCenter.OnPreparedMsg());
             // Payload is (mIsPreview, duration). Duration is mPreviewDuration (360000) when
             // previewing, otherwise -1.
@@ -433,9 +436,9 @@ namespace brariVio
                 return;
             }
 
-            // Resuming at or past the end does nothing, so Completed is never followed by a
-            // Started; nor does resuming while playing, which would drop the running time.
-            if (!this.mIsPlaying && this.GetCurrentPosition() < this.GetDuration())
+            // Resuming at or past the end (a preview's end) does nothing, so Completed is never
+            // followed by a Started; nor does resuming while playing, which would drop the running time.
+            if (!this.mIsPlaying && this.GetCurrentPosition() < this.GetEndPosition())
             {
                 // New run base. The time played so far stays in mLastPausePosition.
                 this.mLastPlayTimestamp = TimerService.GetTimeStamp();
@@ -510,6 +513,12 @@ namespace brariVio
         {
             // Narrows the data center's duration to int.
             return (int)this.mDataCenter.GetDuration();
+        }
+
+        /// <summary>Where playing ends: a preview's end while previewing, else the full length.</summary>
+        private long GetEndPosition()
+        {
+            return this.mIsPreview ? Math.Min(this.mPreviewDuration, this.GetDuration()) : this.GetDuration();
         }
 
         public override long GetCurrentPosition()

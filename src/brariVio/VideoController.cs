@@ -126,7 +126,8 @@ namespace brariVio
                     OnReleased();
                     break;
                 case "EventKeyOnCompleted":
-                    OnCompleted(false);
+                    // The message is "1" when the player stopped at a preview's end.
+                    OnCompleted("1".Equals(eventParam));
                     break;
                 case "EventKeyOnSeekComplete":
                     OnSeekComplete(eventParam);

@@ -21,7 +21,7 @@ public class VideoTests
     const long SingleVideo = 1000100, LoneVideo = 1000900;
     const long Album = 1000301, Episode1 = 1000304, Episode2 = 1000308;
     const long Panorama = 1000700, Live = 1000323, ToDownload = 1000500;
-    const long Topic = 1000602, TopicFirst = 1000600, TopicSecond = 1000604, MembersTitle = 1000800;
+    const long Topic = 1000602, TopicFirst = 1000600, TopicSecond = 1000604, MembersTitle = 1000800, LongMembersTitle = 1000801;
 
     readonly StartedProgram program;
 
@@ -398,6 +398,45 @@ public class VideoTests
             Assert.Equal(AuthVideoVipType.Free, PlayData.GetVideoVipType);
             Assert.False(PlayData.HasPreview);
         });
+    }
+
+    /// <summary>
+    /// A non-member playing a member's 600 s title on from just before the preview's end is
+    /// stopped there and shown the buy dialog; with the billing answering it bought it plays on.
+    /// </summary>
+    [Fact]
+    public void AMembersTitleStopsAtThePreviewEndUnlessBought()
+    {
+        // The editor's player reads a clip's length from its test data under the program's assets.
+        string clip = System.IO.Path.Combine(Application.dataPath, "_TEST", "EditorPlayer", LongMembersTitle + "_" + LongMembersTitle + ".txt");
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(clip));
+        System.IO.File.WriteAllText(clip, "{\"albumId\":\"" + LongMembersTitle + "\",\"tvId\":\"" + LongMembersTitle + "\",\"totalDuration\":600000}");
+        Action play = () => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(LongMembersTitle, 0, "");
+        try
+        {
+            WithVideo<YKSubTheaterPlayManager>(play, manager =>
+            {
+                var progress = (IProgressSource)manager;
+                progress.OnSelectProgress(357000f / progress.GetVideoDuration());
+                Assert.True(StartedProgram.RunUntil(() => PlayData.IsPreviewOver, 8), "the preview did not end");
+                StartedProgram.RunUntil(() => false, 1);
+                Assert.InRange(progress.GetCurrentPosition(), 357000, 360000);
+                Assert.True(StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKVideoScreenDialogPanel>().mVipRoot.activeInHierarchy, 3), "no buy dialog");
+            });
+            program.Server.SetAnswer("/services/batchAuth.action", "{\"code\":\"A00000\",\"data\":[{\"aid\":\"" + LongMembersTitle + "\",\"subscribe\":\"1\"}]}");
+            WithVideo<YKSubTheaterPlayManager>(play, manager =>
+            {
+                var progress = (IProgressSource)manager;
+                progress.OnSelectProgress(357000f / progress.GetVideoDuration());
+                Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 363000, 8), "the bought title did not play on");
+                Assert.False(PlayData.IsPreviewOver);
+            });
+        }
+        finally
+        {
+            program.Server.SetAnswer("/services/batchAuth.action", null);
+            System.IO.File.Delete(clip);
+        }
     }
 
     /// <summary>A non-member downloads one video at a time: a second one waits until the first is done.</summary>

@@ -594,7 +594,10 @@ namespace ValleTra.VideoModule
             mStatusOn = false;
             if (fromPreview)
             {
-                DoVideoAuth();
+                // The preview ran out: the buy choices show (DoVideoAuth would hide them, as it
+                // does when the login or the cashier opens).
+                mVideoDataProvider.IsPreviewOver = true;
+                RefreshAuthDialogScreen();
             }
             else if (mVideoDataProvider != null && mVideoDataProvider.IsInteractModeVideo)
             {
@@ -907,6 +910,12 @@ namespace ValleTra.VideoModule
         {
             if (mScreenDialogPanel != null && mVideoDataProvider != null)
             {
+                // The dialogs' root, hidden while a second page, the login or the cashier covered
+                // the video, shows again with the guide.
+                if (show)
+                {
+                    ShowScreenDialogRoot(true);
+                }
                 mScreenDialogPanel.DoShowPurchaseGuide(show, mVideoDataProvider.GetCurrentVideoQpId);
             }
         }
