@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using ValleTra;
 using ValleTra.YKUI;
@@ -9,6 +11,13 @@ using Xunit;
 [Collection("Program")]
 public class StartTests
 {
+    readonly StartedProgram program;
+
+    public StartTests(StartedProgram program)
+    {
+        this.program = program;
+    }
+
     [Fact]
     public void TheSplashEndsOnTheHomePage()
     {
@@ -50,5 +59,29 @@ public class StartTests
             if (!home && frames++ % 30 == 0) Player.Host.Do("key", "Escape");
             return home;
         }, 10));
+    }
+
+    [Fact]
+    public void AFailedResourceListAnswerLetsTheProgramRunAndTheNextAnswerReplaysTheWaitingLoad()
+    {
+        string path = "/ivr/resources/1/" + VRServiceManager.GetSystemInfoService().AppVersionName;
+        Func<int> asked = () => program.Server.Received.Count(r => r.Key == path);
+        int before = asked();
+        UnityEngine.Object loaded = null;
+        try
+        {
+            program.Server.SetAnswer(path, "{\"code\":\"E000\"}");
+            // The list is asked for again, and a patch bundle's load waits for its answer.
+            VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnInitTVApiDone, null);
+            ScriptManager.GetInstance().ResMgr.LoadAsset<TextAsset>("ablocal_config_patch", "sportlogosconfig", o => loaded = o);
+            // Frames run on a worker, so a frame that never returns fails the test rather than hanging the run.
+            bool answered = false;
+            var frames = new Thread(() => answered = StartedProgram.RunUntil(() => asked() >= before + 2, 10)) { IsBackground = true };
+            frames.Start();
+            Assert.True(frames.Join(20000) && answered, "the failed answer stopped the program");
+            Assert.Null(loaded);
+        }
+        finally { program.Server.SetAnswer(path, null); }
+        Assert.True(StartedProgram.RunUntil(() => loaded != null, 10), "a later answer did not replay the waiting load");
     }
 }
