@@ -84,4 +84,18 @@ public class StartTests
         finally { program.Server.SetAnswer(path, null); }
         Assert.True(StartedProgram.RunUntil(() => loaded != null, 10), "a later answer did not replay the waiting load");
     }
+
+    [Fact]
+    public void TheDownloadsPageGetsItsListAfterTheStartAndBackLeavesIt()
+    {
+        const string path = "3DPart/WorldspaceUIAlignCanvas/WorldspaceUI/UIWidgetLayer/PageTitle/launcherTitleTextures/launcherBtnDownloadBg";
+        Assert.True(StartedProgram.RunUntil(() => Player.Host.FindPath(path) != null, 10), "no download button on the home page");
+        Player.Host.Do("click", path);
+        Physics.aimTarget = null;
+        Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.DownloadPage, 5));
+        // The view shows once the task list is in (an empty list on a fresh device).
+        Assert.True(StartedProgram.RunUntil(() => GameObject.Find("YKDownload") != null, 10), "the downloads page got no list");
+        Player.Host.Do("key", "Escape");
+        Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 5), "back did not leave the downloads page");
+    }
 }

@@ -173,9 +173,6 @@ public class ViewsTests
     {
         try
         {
-            // The task list is read once the player is up (the first playback starts it).
-            VRServiceManager.GetPlayerService(brariVio.PlayerService.PlayerServiceType.Dordator).Initialize(null);
-
             Pages.SwitchToPage(YKPageType.DownloadPage, null);
             Assert.True(StartedProgram.RunUntil(() => Active("YKDownload") != null, 10), "the downloads page did not come up");
             Assert.StartsWith("可用", Part<Text>("YKDownload", "downloadingTabText/downloadingMemorySizeText").text);

@@ -46,6 +46,8 @@ namespace ValleTra.VideoModule
 		{
 			mPlayRoot = new GameObject("## play root tmp ##");
 			mPlayRootTransform = mPlayRoot.transform;
+			// The player service is up before the download service loads its tasks.
+			CppPlayerService.InitPlayerService(PlayerService.PlayerServiceType.Dordator);
 		}
 
 		public YKSubTheaterPlayManager GetTheaterPlay()
