@@ -11,10 +11,9 @@ namespace Standin
 {
     /// <summary>
     /// Answers GET and POST for a path /a/b/c with data/a/b/c when that file exists, else with
-    /// data/a/b/c.json, else with the json file of the nearest parent path (data/a/b.json, ...);
-    /// 404 when none. A file data/a/b/c.k=v.json answers first when the query holds k=v (a later
-    /// page of a list, say). "{{server}}" in a json answer becomes this server's address, so the URLs in
-    /// the data point back here, "{{now}}" the current time in Unix seconds and "{{today}}" the date (yyyy-MM-dd).
+    /// data/a/b/c.json; 404 when neither (an id it holds no file for has no answer). A file
+    /// data/a/b/c.k=v.json answers first when the query holds k=v (a later page of a list, say).
+    /// "{{server}}" in a json answer becomes this server's address, so the URLs in the data point back here, "{{now}}" the current time in Unix seconds and "{{today}}" the date (yyyy-MM-dd).
     /// </summary>
     public class StandinServer : IDisposable
     {
@@ -116,14 +115,8 @@ namespace Standin
             }
             string exact = Path.Combine(_dataDir, rel);
             if (rel.Length > 0 && File.Exists(exact)) return exact;
-            while (rel.Length > 0)
-            {
-                string json = Path.Combine(_dataDir, rel + ".json");
-                if (File.Exists(json)) return json;
-                int cut = rel.LastIndexOf('/');
-                rel = cut < 0 ? string.Empty : rel.Substring(0, cut);
-            }
-            return null;
+            string json = Path.Combine(_dataDir, rel + ".json");
+            return rel.Length > 0 && File.Exists(json) ? json : null;
         }
 
         public void Dispose()

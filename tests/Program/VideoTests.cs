@@ -272,6 +272,28 @@ public class VideoTests
         });
     }
 
+    /// <summary>An id the server holds nothing for takes the program's error path: no video plays.</summary>
+    [Fact]
+    public void AnIdTheServerDoesNotKnowPlaysNothing()
+    {
+        GetRequestResult result = null;
+        MessageService.MessageReceiver prepared = data => result = data as GetRequestResult;
+        VRServiceManager.GetMessageService().RegisterMessageReceiver(YKVideoPlayBoot.prepareVideoPlayDataComplete, prepared);
+        try
+        {
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000999, 0, "");
+            Assert.True(StartedProgram.RunUntil(() => result != null, 10), "no answer");
+            Assert.Equal((int)PrepareVideoInfoStatus.GetDetailError, result.status);
+            StartedProgram.RunUntil(() => false, 0.5);
+            Assert.NotEqual(YKPageType.YKVideoPlayPage, CurrentPage);
+        }
+        finally
+        {
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(YKVideoPlayBoot.prepareVideoPlayDataComplete, prepared);
+            Quit();
+        }
+    }
+
     /// <summary>The program's download service, as VRServiceManager (internal to the program) hands it out.</summary>
     static VideoDownloadService Downloads => (VideoDownloadService)typeof(YKVideoPlayBoot).Assembly
         .GetType("ValleTra.VRServiceManager").GetMethod("GetVideoDownloadService").Invoke(null, null);
