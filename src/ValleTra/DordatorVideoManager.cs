@@ -971,9 +971,11 @@ namespace ValleTra
                 str.AppendFormat("appname={0}&messageId={1}&aids={2}&cid={3}&platform={4}&P00001={5}&version={6}", appName, messageId, aids, cid, platform, p00001, version);
 
                 _payload = str.ToString();
+                _aids = aids;
             }
 
             Dictionary<string, bool> _respDict;
+            string _aids;
             string _url = string.Empty;
             string _payload = string.Empty;
         }

@@ -342,8 +342,8 @@ namespace ValleTra
         public partial class RequestBossBatchAuth
         {
             /// <summary>
-            /// Posts the form body. Returns 0 when the reply has code "A00000" and every aid it lists
-            /// is subscribed ("1"), as the callers read 0 as allowed to play; 1 otherwise (a title
+            /// Posts the form body. Returns 0 when the reply has code "A00000" and lists every aid asked
+            /// for as subscribed ("1"), as the callers read 0 as allowed to play; 1 otherwise (a title
             /// not bought), or the transport code. Response() maps each aid to whether it is subscribed.
             /// </summary>
             public int Request()
@@ -367,7 +367,7 @@ namespace ValleTra
                                 _respDict[item.aid] = "1".Equals(item.subscribe);
                             }
                         }
-                        if (_respDict.Count == 0 || _respDict.ContainsValue(false))
+                        if (Array.Exists(_aids.Split(','), aid => !_respDict.TryGetValue(aid, out bool subscribed) || !subscribed))
                         {
                             res = 1;
                         }

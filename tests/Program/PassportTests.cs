@@ -120,6 +120,15 @@ public class PassportTests
         });
     }
 
+    /// <summary>A billing reply that lists another title as bought leaves the title asked for unpaid.</summary>
+    [Fact]
+    public void AReplyListingAnotherTitleDoesNotMakeThisOneBought()
+    {
+        Server.SetAnswer("/services/batchAuth.action", "{\"code\":\"A00000\",\"data\":[{\"aid\":\"1000100\",\"subscribe\":\"1\"}]}");
+        try { Assert.Equal(new[] { 15, 1 }, Answer<int[]>(a => User.PrepareBatchAuth(15, "1000101", (t, ret) => a(new[] { (int)t, ret })))); }
+        finally { Server.SetAnswer("/services/batchAuth.action", null); }
+    }
+
     /// <summary>Waits until a gaze button whose name holds the text is shown.</summary>
     static MenuButton Shown(string name)
     {
