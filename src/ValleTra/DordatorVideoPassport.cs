@@ -16,14 +16,20 @@ namespace ValleTra
 
         /// <summary>
         /// The passport requests: Request() is 0 only when the reply's code is "A00000"; a refusal
-        /// (wrong password, wrong SMS code, expired cookie...) is 1, its reply (code, msg) kept.
+        /// (wrong password, wrong SMS code, expired cookie...) is 1, its reply (code, msg) kept, but
+        /// for the refusals the login views read apart: a captcha is needed (38), the account is
+        /// not secure (39).
         /// </summary>
         public class PassportRequest<T> : ProtoRequest<T> where T : class
         {
+            static readonly Dictionary<string, int> RefusalCodes = new Dictionary<string, int> { { "P00501", 38 }, { "P00502", 39 } };
+
             public override int Request()
             {
                 int res = base.Request();
-                return res == 0 && !"A00000".Equals(typeof(T).GetField("code").GetValue(m_data)) ? 1 : res;
+                if (res != 0) return res;
+                string code = typeof(T).GetField("code").GetValue(m_data) as string;
+                return "A00000".Equals(code) ? 0 : RefusalCodes.TryGetValue(code ?? string.Empty, out int refusal) ? refusal : 1;
             }
         }
 

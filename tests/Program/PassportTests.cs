@@ -241,6 +241,15 @@ public class PassportTests
         finally { LogOut(); }
     }
 
+    /// <summary>A password login the passport refuses for want of a captcha reaches the login view's callback as 38, which shows the captcha row.</summary>
+    [Fact]
+    public void ALoginRefusedForWantOfACaptchaKeepsItsCode()
+    {
+        var login = Wait(cb => Login.LoginByPassword("guarded", "secret", string.Empty, cb));
+        Assert.Equal(new object[] { 38, "enter the captcha" }, new[] { login.Code, login.Data });
+        Assert.False(Login.IsLogin());
+    }
+
     [Fact]
     public void RefusedOrUnreachableSignInsReachTheCallbackAndLeaveTheUserSignedOut()
     {
