@@ -342,7 +342,7 @@ namespace ValleTra
             public int tvsets;
             public int panoType;
             public int playStatus;
-            public int liveType;
+            public string liveType;
             public int videoType;
             public int hotDisplay;
             public long hot;
