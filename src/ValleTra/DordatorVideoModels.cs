@@ -134,6 +134,14 @@ namespace ValleTra
             public VrVipBriefInfo vrVip;
             public SportEpisodeInfo episode;
             public string flv;
+            public string userId;
+            public string roomId;
+            public string nickName;
+            public string live_platform;
+            public string livePlatform;
+            public string liveImage11;
+            public string recImage11Small;
+            public string liveImageBig;
             public string matchId;
             public string subordinateTitle;
             public int isEnabledInteraction;

@@ -36,6 +36,24 @@ public class LiveShowTests
         return detail.MShowDetailsView;
     }
 
+    /// <summary>A live-show card opens its room as a recommended room does: its host and audience show.</summary>
+    [Fact]
+    public void ALiveShowCardOpensItsRoom()
+    {
+        try
+        {
+            bool loaded = false;
+            ProxyServer.Inst.PrepareNavCard(ProxyServer.Inst.GetToken(), (t, status) => loaded = status == 0, 1236, 0, 1);
+            Assert.True(StartedProgram.RunUntil(() => loaded, 10), "the card did not load");
+            YKVideoPlayBoot.Ins.TryPlayVideo(ProxyServer.Inst.GetCardSquare(1236, 0, 1)[0]);
+            ShowDetailsCtrl detail = null;
+            Assert.True(StartedProgram.RunUntil(() => (detail = YKViewManager.GetInstance().GetYKView(YKViewType.LanlarioDetail) as ShowDetailsCtrl) != null
+                && detail.ViewStatus == ViewStatus.Show && detail.MShowDetailsView.MNickName.text == "Anchor A"), "the room's detail panel did not show its host");
+            Assert.True(StartedProgram.RunUntil(() => detail.MShowDetailsView.MTotalNum.text == "42"), "no audience");
+        }
+        finally { BackHome(); }
+    }
+
     /// <summary>Clicks a menu button as the gaze pointer's trigger does.</summary>
     /// The placeholder prefab gives every button a blank gaze area (never entered) that a real prefab leaves unset.
     static bool Click(GameObject button)
