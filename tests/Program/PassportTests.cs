@@ -120,6 +120,15 @@ public class PassportTests
         });
     }
 
+    /// <summary>A billing reply that lists another title as bought leaves the title asked for unpaid.</summary>
+    [Fact]
+    public void AReplyListingAnotherTitleDoesNotMakeThisOneBought()
+    {
+        Server.SetAnswer("/services/batchAuth.action", "{\"code\":\"A00000\",\"data\":[{\"aid\":\"1000100\",\"subscribe\":\"1\"}]}");
+        try { Assert.Equal(new[] { 15, 1 }, Answer<int[]>(a => User.PrepareBatchAuth(15, "1000101", (t, ret) => a(new[] { (int)t, ret })))); }
+        finally { Server.SetAnswer("/services/batchAuth.action", null); }
+    }
+
     /// <summary>Waits until a gaze button whose name holds the text is shown.</summary>
     static MenuButton Shown(string name)
     {
@@ -230,6 +239,15 @@ public class PassportTests
         Assert.Equal(0, Wait(cb => Login.LoginByPassword("viewer", "secret", "x7kq", cb)).Code);
         try { Assert.Contains(Server.Received, r => r.Key == "/apis/reglogin/login.action" && r.Value.EndsWith("&vcode=x7kq")); }
         finally { LogOut(); }
+    }
+
+    /// <summary>A password login the passport refuses for want of a captcha reaches the login view's callback as 38, which shows the captcha row.</summary>
+    [Fact]
+    public void ALoginRefusedForWantOfACaptchaKeepsItsCode()
+    {
+        var login = Wait(cb => Login.LoginByPassword("guarded", "secret", string.Empty, cb));
+        Assert.Equal(new object[] { 38, "enter the captcha" }, new[] { login.Code, login.Data });
+        Assert.False(Login.IsLogin());
     }
 
     [Fact]
