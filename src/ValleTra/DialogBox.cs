@@ -103,7 +103,7 @@ namespace ValleTra
         }
 
 		/*
-		 * 旧的弹出页面接口，转到ShowNewAlertBox
+		 * 旧的弹出页面接口，已不再使用，只输出错误日志，请使用ShowNewAlertBox
 		 * */
 		public UiStatus ShowDialog(DialogBoxMode mode, 
 			                       Vector3 pos, 
@@ -119,7 +119,8 @@ namespace ValleTra
 								   bool setNewDataEnableCollider = false,
 								   float newDistance = 2.5f) 
 		{
-			ShowNewAlertBox(true, description, btnText1, btn1ClickEvent, btnText2, btn2ClickEvent);
+			// The legacy entry point only logs, yet still reports success to callers.
+			Debug.LogError("## Fatal Error Exception Please Use ShowNewAlertBox For Alert Box ##");
 			return UiStatus.UiStatusOK;
 		}
 
