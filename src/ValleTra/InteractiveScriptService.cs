@@ -76,7 +76,7 @@ namespace ValleTra
         {
             string strFileName = GetFileName(url);
 
-            if (fromLocal && File.Exists(GetStoragePath(url)))
+            if (fromLocal && Directory.Exists(GetStoragePath(url)))
             {
                 PrepareInteractiveScriptFromLocal(url, callback);
                 return;
@@ -218,10 +218,20 @@ namespace ValleTra
         {
             LOG(string.Format("read InteractiveScriptData"));
             string storagePath = GetStoragePath(url);
-            if (File.Exists(storagePath))
+            if (Directory.Exists(storagePath))
             {
                 byte[] dataBytes = File.ReadAllBytes(storagePath);
-                DeCompress(url, dataBytes, callback);
+                List<string> filePaths = new List<string>();
+                FileOperation.GetPath(url, ref filePaths);
+                Dictionary<string, string> dicReadData = new Dictionary<string, string>();
+                foreach (string path in filePaths)
+                {
+                    dicReadData.Add(GetFileName(path), GetDirectoryName(path));
+                }
+                InteractiveScriptData interactiveScriptData = new InteractiveScriptData();
+                interactiveScriptData.url = url;
+                interactiveScriptData.data = dicReadData;
+                callback(interactiveScriptData);
             }
         }
 
@@ -239,7 +249,6 @@ namespace ValleTra
                 }
 
                 var resultData = ((WebClientService.DownLoadResultData)param);
-                if (storage && resultData.ret != WebClientService.DownloadResult.DownloadFailed) resultData.data = File.ReadAllBytes(GetStoragePath(url));
 
                 if (resultData.ret == WebClientService.DownloadResult.DownloadFailed)
                 {
