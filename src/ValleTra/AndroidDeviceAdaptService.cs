@@ -23,9 +23,9 @@ namespace ValleTra
             mFovOuter = 75 ;
             mFovUpper = 75 ;
             mFovLower = 75 ;
-            mScreenDistance = 0.045f ;
+            mScreenDistance = 0.06f ;
             mOffset = 0 ;
-            mSeparation = 0.06f ;
+            mSeparation = 0.045f ;
             mAlignment = 0 ;
             mCof1 = 0.25f ;
             mCof2 = 0.001f ;
