@@ -25,6 +25,9 @@ namespace ValleTra.YKUI
         [SerializeField]
         Text showText;
 
+        /// <summary>
+        /// Not used by the setter, which builds its own message.
+        /// </summary>
         public string showContent = "激活码兑换短信已发送到手机号{0}，请摘下VR头显使用手机完成操作";
 
         public string ShowText
@@ -34,7 +37,7 @@ namespace ValleTra.YKUI
                 // A null or empty phone number leaves the previous text unchanged.
                 if (!string.IsNullOrEmpty(value))
                 {
-                    showText.text = string.Format(showContent, value);
+                    showText.text = string.Format("激活码兑换短信已发送到手机号{0}，请点击Home键返回主界面，使用手机投屏查收短信完成操作", value);
                 }
             }
         }
