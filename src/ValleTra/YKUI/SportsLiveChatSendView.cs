@@ -615,7 +615,7 @@ namespace ValleTra.YKUI
         {
             // Resends without waiting for a result.
             mLiveChatService.SendChatMsg(param, null);
-            OnNetworkError();
+            SendSportLiveSucess();
         }
 
         public void OnNetworkError()
