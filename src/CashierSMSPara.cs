@@ -68,13 +68,12 @@ public class CashierSMSPara
 
     /// <summary>
     /// Example: VIP_PERSONAL_INFO (1) gives m_VipFC[0], and VIDEO_PLAY_BRAND (101) gives
-    /// m_VideoFC[0]. The two START values have no code of their own and give an empty one.
+    /// m_VideoFC[0].
     /// </summary>
     public static string GetFC(FC_Type tp)
     {
-        bool isVideo = (int)tp >= (int)FC_Type.VIDEO_PLAY_START;
-        string[] codes = isVideo ? m_VideoFC : m_VipFC;
-        int index = (int)tp - (isVideo ? (int)FC_Type.VIDEO_PLAY_START : 0) - 1;
-        return index >= 0 && index < codes.Length ? codes[index] : string.Empty;
+        return ((int)tp > (int)FC_Type.VIDEO_PLAY_START)
+            ? m_VideoFC[(int)tp - (int)FC_Type.VIDEO_PLAY_START - 1]
+            : m_VipFC[(int)tp - 1];
     }
 }
