@@ -161,7 +161,7 @@ public partial class ProxyServer : MonoBehaviour
 		if (StringUtil.IsEmpty(area) || entityIds == null || entityIds.Length == 0)
         {
             LOGError("RequestBiFeedback: invalidate params, " + logStr);
-            callback?.Invoke(token, 1);
+            callback(token, 1);
             return;
         }
 
