@@ -231,7 +231,10 @@ namespace ValleTra.YKUI
                             UnityEngine.Object.DestroyImmediate(text);
                         }
                     }
-                    mBarrageCacheList.RemoveAt(i);
+                    // Remove(i) takes the boxed int as a value to find, not as an index, so cache
+                    // entries are not removed by position here; OnHide calls InitBarrageCache
+                    // afterwards to clear the list.
+                    mBarrageCacheList.Remove(i);
                 }
             }
 
