@@ -102,7 +102,7 @@ namespace brariVio
                 SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
                 playerService2.PlayerSDKEnableDolby(enableDolby);
             }
-            int result = LibDordatorPlayer.PlayerPrepareLive((int)this.mPlayerServiceType, this.mPlayerId, channelId.ToString(), programId.ToString(), videoType, (!isVip) ? 0 : 1, false, enableSubtitle, bitStream, statisticStr);
+            int result = LibDordatorPlayer.PlayerPrepareLive((int)this.mPlayerServiceType, this.mPlayerId, channelId.ToString(), programId.ToString(), videoType, (!isVip) ? 0 : 1, false, enableSubtitle, 0, statisticStr);
             return result != 0;
         }
 
