@@ -105,7 +105,7 @@ namespace IVG
                     bool hasvalue = GetXValueWithName(slituserlist[i], out xvalue);
                     if (!hasvalue)
                     {
-                        DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, string.Format("Warning Can't find xvalue[{0}] in globallist", slituserlist[i]));
+                        DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, "Warning Can't find xvalue[{0}] in globallist", slituserlist[i]);
                         continue;
                     }
 
@@ -440,7 +440,7 @@ namespace IVG
             }
             else
             {
-                DordatorLog.LogError(YKDebugLogPrefix.s_ivgXModule, "DoAlgorithm() can't find xvalue:" + leftValue);
+                DordatorLog.LogError("YKDebugLogPrefix.s_ivgXModule DoAlgorithm() can't find xvalue:" + leftValue);
                 return;
             }
         }
