@@ -258,7 +258,7 @@ public class Scroll3DItem : MonoBehaviour {
 			titleInfo.card = pageDataList [curIndex].cardInfo; 
 			titleInfo.totalNum = card.ServerSquareCount ();
 			titleInfo.BiInfo = null;
-			bool isLive = card.Data ().cardType == (int)CardType.Feed;
+			bool isLive = card.Data ().cardType == (int)CardType.LiveCenterChannel;
 			if (isLive) {
 				ContentsItem live = card.Data ();
 				long[] ids = BuildIds (pageDataList [curIndex].squareInfoList);
