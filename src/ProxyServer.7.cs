@@ -984,17 +984,7 @@ public partial class ProxyServer : UnityEngine.MonoBehaviour
     {
         RequestCustomRecommend request= param as RequestCustomRecommend;
         int ret = request.Request();
-        RequestCustomRecommendInfoProto data = request.GetData();
-        // The next-video lookups walk the groups by their Index.
-        if (data != null && data.dict == null)
-        {
-            data.dict = new Dictionary<int, RequestBaseCustomRecommendInfo>();
-            foreach (RequestBaseCustomRecommendInfo group in new[] { data.recommend, data.relatives, data.playList, data.superCategory })
-            {
-                if (group != null) data.dict[group.Index] = group;
-            }
-        }
-        return new EppyTuple<int, RequestCustomRecommendInfoProto>(ret, data);
+        return new EppyTuple<int, RequestCustomRecommendInfoProto>(ret, request.GetData());
     }
     private bool CheckRecommendCacheValid(string name)
     {

@@ -22,7 +22,19 @@ namespace ValleTra
             public RequestBaseCustomRecommendInfo relatives;
             public RequestBaseCustomRecommendInfo playList;
             public RequestBaseCustomRecommendInfo superCategory;
-            public Dictionary<int, RequestBaseCustomRecommendInfo> dict;
+            /// <summary>The groups above by their Index, as the next-video lookups walk them.</summary>
+            public Dictionary<int, RequestBaseCustomRecommendInfo> dict
+            {
+                get
+                {
+                    var groups = new Dictionary<int, RequestBaseCustomRecommendInfo>();
+                    foreach (var group in new[] { recommend, relatives, playList, superCategory })
+                    {
+                        if (group != null) groups[group.Index] = group;
+                    }
+                    return groups;
+                }
+            }
         }
 
         [Serializable]
