@@ -6,10 +6,8 @@ namespace ValleTra.VideoModule
 
     /// <summary>
     /// Control panel for panoramic playback. The UI data is cast from mUIData and used without a
-    /// null check, so the bound UI data has to be a YKPanoramaConsoleUIData, which comes with this
-    /// console as with the 2D/3D one.
+    /// null check, so the bound UI data has to be a YKPanoramaConsoleUIData.
     /// </summary>
-    [RequireComponent(typeof(YKPanoramaConsoleUIData))]
     public class YKPanoramaConsole : YKBaseVideoConsole, IStreamInterface
     {
         public const string LOG_TAG = "360console";

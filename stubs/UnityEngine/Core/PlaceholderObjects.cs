@@ -61,6 +61,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return go.transform;
             if (type == typeof(UI.Graphic)) type = typeof(UI.Image); // a blank graphic is a plain image
+            type = HeldSubclass(go, type) ?? type;
             if (type.IsAbstract) type = OnlyConcrete(type);
             if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
             var c = go.AddComponent(type);
@@ -82,6 +83,18 @@ namespace UnityEngine
                 }
                 return found;
             }
+        }
+
+        // A type asked for by its base class and then taken as one subclass: a component the placeholder already holds
+        // declares a field of that subclass (as a console keeps its own kind of UI data), so the prefab held that subclass.
+        static Type HeldSubclass(GameObject go, Type type)
+        {
+            var found = new HashSet<Type>();
+            foreach (var c in go.m_Components)
+                for (var t = c.GetType(); t != null && !IsEngine(t); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.FieldType != type && type.IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) found.Add(f.FieldType);
+            return found.Count == 1 ? found.First() : null;
         }
 
         internal static Component MakeChildComponent(GameObject go, Type type)
