@@ -40,6 +40,7 @@ public class InteractiveVideoTests
     {
         Directory.CreateDirectory(System.IO.Path.GetDirectoryName(DebugPackage));
         File.Copy(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ivg", "vr-2000100.zip"), DebugPackage, true);
+        var overlay = Overlay();
         try
         {
             int before = Uploads;
@@ -100,6 +101,7 @@ public class InteractiveVideoTests
         finally
         {
             File.Delete(DebugPackage);
+            UnityEngine.Object.Destroy(overlay);
             YKPageManager.GetInstance().SwitchToPage(YKPageType.MainPage, null);
             StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 5);
         }
@@ -111,6 +113,7 @@ public class InteractiveVideoTests
         string package = Config._DebugVideoScriptFilepath + "vr-2000300.zip";
         Directory.CreateDirectory(System.IO.Path.GetDirectoryName(package));
         File.Copy(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ivg", "vr-2000300.zip"), package, true);
+        var overlay = Overlay();
         try
         {
             YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(2000300, 0, string.Empty);
@@ -137,10 +140,18 @@ public class InteractiveVideoTests
         finally
         {
             File.Delete(package);
+            UnityEngine.Object.Destroy(overlay);
             YKPageManager.GetInstance().SwitchToPage(YKPageType.MainPage, null);
             StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.MainPage, 5);
         }
     }
+
+    /// <summary>
+    /// The choice overlay, a part of a prefab that is not here: the program never looks it up (it reaches it through
+    /// the static Ins its Awake sets), so a blank prefab of it stands in for the test's time.
+    /// </summary>
+    static UnityEngine.GameObject Overlay() =>
+        UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<YkVideoInteractiveVideo>(nameof(YkVideoInteractiveVideo))).gameObject;
 
     /// <summary>The gaze click a menu button gets from its interactive item.</summary>
     static void Press(VRStandardAssets.Menu.MenuButton button)

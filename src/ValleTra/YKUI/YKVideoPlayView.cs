@@ -50,9 +50,6 @@ namespace ValleTra.YKUI
         public override void OnCreate()
         {
             DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "YKVideoPlayView OnCreate()");
-            // The interactive video's choice overlay is a part of this view's prefab; its Awake
-            // makes it the instance the static Show/Hide calls reach.
-            viewTransform.GetComponentInChildren<YkVideoInteractiveVideo>(true);
         }
 
         public YKSubVideoPlayBaseManager CurVideoPlayManager
