@@ -130,6 +130,8 @@ namespace ValleTra
             public int tvsets;
             public int videoType;
             public int entityID;
+            public string liveType;
+            public int playStatus;
             public LiveInfo liveInfo;
             public VrVipBriefInfo vrVip;
             public SportEpisodeInfo episode;
@@ -233,7 +235,7 @@ namespace ValleTra
             public int is3D;
             public int isInteract;
             public int videoType;
-            public int liveType;
+            public string liveType;
             public int playStatus;
             public LiveInfo liveInfo;
             public VrVipBriefInfo vrVip;

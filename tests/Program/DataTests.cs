@@ -66,6 +66,20 @@ public class DataTests
     }
 
     [Fact]
+    public void ASportLiveEpisodeCardTakesTheSportColour()
+    {
+        const string path = "/ivr/contents/1299";
+        _program.Server.SetAnswer(path, "{\"code\":\"N000\",\"data\":[{\"cardID\":1299,\"dataLayout\":0,\"total\":1,\"data\":[" +
+            "{\"qipuId\":1000323,\"name\":\"Harbour Live\",\"liveType\":\"7\",\"playStatus\":1,\"liveInfo\":{\"startPlayTime\":1},\"vrVip\":{\"payMark\":\"\"}}]}]}");
+        try
+        {
+            Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavCard(t, cb, 1299, 0, 1)));
+            Assert.Equal(PosterColorUtils.mSportColor, PosterColorUtils.GetPosterCornerColor(ProxyServer.Inst.GetCardSquare(1299, 0, 1)[0]));
+        }
+        finally { _program.Server.SetAnswer(path, null); }
+    }
+
+    [Fact]
     public void HomeNavListAndAPagesCards()
     {
         Assert.Equal(0, Prepare((t, cb) => ProxyServer.Inst.PrepareNavList(t, cb)));
