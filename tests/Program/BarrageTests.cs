@@ -23,16 +23,41 @@ public class BarrageTests
         StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() != YKPageType.YKVideoPlayPage, 10);
     }
 
+    /// <summary>Plays the video and runs until its manager plays it.</summary>
+    static YKSubTheaterPlayManager PlayVideo()
+    {
+        YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
+        YKSubTheaterPlayManager manager = null;
+        Assert.True(StartedProgram.RunUntil(() => (manager = Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null
+            && ((IVideoPlayPauseSource)manager).IsPlaying(), 15), "the video did not start");
+        return manager;
+    }
+
+    /// <summary>Signs the viewer in, plays the video and opens its send-comment panel, as the play page's button does.</summary>
+    internal static BarrageSendView OpenSendPanel()
+    {
+        Wait(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
+        Assert.True(VRServiceManager.GetLoginService().IsLogin());
+        PlayVideo().TryOpenSendBarrageView();
+        BarrageSendCtrl send = null;
+        Assert.True(StartedProgram.RunUntil(() => (send = YKViewManager.GetInstance().GetYKView(YKViewType.BarrageSend) as BarrageSendCtrl) != null
+            && send.ViewStatus == ViewStatus.Show), "the send panel did not open");
+        return send.viewGameobject.GetComponent<BarrageSendView>();
+    }
+
+    /// <summary>Leaves the play page and signs the viewer out.</summary>
+    internal static void QuitSignedOut()
+    {
+        Quit();
+        if (VRServiceManager.GetLoginService().IsLogin()) Wait(r => VRServiceManager.GetLoginService().Logout(r));
+    }
+
     [Fact]
     public void CommentsFromTheServerShowAtTheirSecond()
     {
         try
         {
-            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
-            YKSubTheaterPlayManager manager = null;
-            Assert.True(StartedProgram.RunUntil(() => (manager = Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null
-                && ((IVideoPlayPauseSource)manager).IsPlaying(), 15), "the video did not start");
-            var progress = (IProgressSource)manager;
+            var progress = (IProgressSource)PlayVideo();
             Assert.True(StartedProgram.RunUntil(() => Shown("First comment"), 5), "the first comment was not shown");
             Assert.True(progress.GetCurrentPosition() < 5000);
             Assert.False(Shown("Later comment"), "a comment came before its second");
@@ -50,29 +75,14 @@ public class BarrageTests
     {
         try
         {
-            Wait(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
-            Assert.True(VRServiceManager.GetLoginService().IsLogin());
-            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Video, 0, "");
-            YKSubTheaterPlayManager manager = null;
-            Assert.True(StartedProgram.RunUntil(() => (manager = Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null
-                && ((IVideoPlayPauseSource)manager).IsPlaying(), 15), "the video did not start");
-
-            manager.TryOpenSendBarrageView();
-            BarrageSendCtrl send = null;
-            Assert.True(StartedProgram.RunUntil(() => (send = YKViewManager.GetInstance().GetYKView(YKViewType.BarrageSend) as BarrageSendCtrl) != null
-                && send.ViewStatus == ViewStatus.Show), "the send panel did not open");
-            var view = send.viewGameobject.GetComponent<BarrageSendView>();
+            BarrageSendView view = OpenSendPanel();
             view.voiceText.text = "So good";  // what the speech recogniser heard
             VRStandardAssets.Utils.VRInteractiveItem item = view.sendMenuButton.InteractiveItem;
             item.m_relyArea = null;  // the placeholder prefab's blank gaze area (see LiveShowTests.Click)
             Assert.True(item.Click());
             Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.YKVideoPlayPage && Shown("So good")), "the sent comment is not shown");
         }
-        finally
-        {
-            Quit();
-            if (VRServiceManager.GetLoginService().IsLogin()) Wait(r => VRServiceManager.GetLoginService().Logout(r));
-        }
+        finally { QuitSignedOut(); }
     }
 
     [Fact]
