@@ -62,10 +62,12 @@ public class StartTests
     }
 
     [Fact]
-    public void AFailedResourceListAnswerLetsTheProgramRunAndTheNextAnswerReplaysTheWaitingLoad()
+    public void FailedResourceListAnswersLetTheWaitingLoadCarryOnAndTheNextGoodAnswerBringsTheList()
     {
         string path = "/ivr/resources/1/" + VRServiceManager.GetSystemInfoService().AppVersionName;
         Func<int> asked = () => program.Server.Received.Count(r => r.Key == path);
+        var res = ScriptManager.GetInstance().ResMgr;
+        Func<int> waiting = () => ((System.Collections.IList)res.GetType().GetField("mWaitAssetList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(res)).Count;
         int before = asked();
         UnityEngine.Object loaded = null;
         try
@@ -73,16 +75,20 @@ public class StartTests
             program.Server.SetAnswer(path, "{\"code\":\"E000\"}");
             // The list is asked for again, and a patch bundle's load waits for its answer.
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnInitTVApiDone, null);
-            ScriptManager.GetInstance().ResMgr.LoadAsset<TextAsset>("ablocal_config_patch", "sportlogosconfig", o => loaded = o);
+            res.LoadAsset<TextAsset>("ablocal_config_patch", "sportlogosconfig", o => loaded = o);
             // Frames run on a worker, so a frame that never returns fails the test rather than hanging the run.
+            int first = -1;
             bool answered = false;
-            var frames = new Thread(() => answered = StartedProgram.RunUntil(() => asked() >= before + 2, 10)) { IsBackground = true };
+            var frames = new Thread(() => answered = StartedProgram.RunUntil(() => asked() >= before + 2, 10) && (first = waiting()) >= 0
+                && StartedProgram.RunUntil(() => asked() >= before + 6, 10)) { IsBackground = true };
             frames.Start();
-            Assert.True(frames.Join(20000) && answered, "the failed answer stopped the program");
-            Assert.Null(loaded);
+            Assert.True(frames.Join(30000) && answered, "the failed answers stopped the program");
+            // The first failed answer let the waiting load carry on with local data, and the answers that followed parked no more.
+            Assert.NotNull(loaded);
+            Assert.True(waiting() <= first, "the waiting list grew with the failed answers");
         }
         finally { program.Server.SetAnswer(path, null); }
-        Assert.True(StartedProgram.RunUntil(() => loaded != null, 10), "a later answer did not replay the waiting load");
+        Assert.True(StartedProgram.RunUntil(() => ProxyServer.Inst.GetDordaTorClientAssetInfo.mAssets != null, 10), "the next good answer brought no list");
     }
 
     [Fact]

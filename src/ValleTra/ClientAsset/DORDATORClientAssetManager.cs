@@ -71,6 +71,8 @@ namespace ValleTra.ClientAsset
 
         private List<WaitForGetClientResListLoadAsset> mWaitAssetList;
         private List<WaitForGetClientResListLoadAsset> mWaitFreeList;
+        // Set while a failed list answer is handled: its loads carry on with local data.
+        private bool mResListFailed;
 
         //Sport
         private DORDATORSportLogoLoader mSportLoader;
@@ -347,7 +349,7 @@ namespace ValleTra.ClientAsset
             {
                 // While the list request is in flight, the call is parked and replayed by
                 // OnGetServerClientResListDone. No bundle info is created yet.
-                if (mPatchCenterManager.Status == ReqClientAssetListStatus.Requesting)
+                if (mPatchCenterManager.Status == ReqClientAssetListStatus.Requesting && !mResListFailed)
                 {
                     WaitForGetClientResList = true;
                     WaitForGetClientResListLoadAsset clientAssetData = this.GetWaitForGetClientData();
@@ -608,13 +610,14 @@ namespace ValleTra.ClientAsset
         private void OnGetServerClientResListDone(object param)
         {
             DordatorLog.LogInfo(YKDebugLogPrefix.s_ClientAssetManager, "DoGetServerClientResList->OnGetServerClientResListDone() Need Pop WaitLoadAsset List");
+            // After a failed answer the first load restarts the request, and none waits for it.
+            mResListFailed = mPatchCenterManager.Status == ReqClientAssetListStatus.Fail;
             //GetSportLogoConfig
             mSportLoader.GetSportLogoConfig();
             mHallLoader.GetHallConfig();
 
-            // Each request parked when the answer came goes back through LoadAsset; one parked again
-            // (a failed list restarts the request) waits for the next answer. The record is then
-            // reset and returned to the free list.
+            // Each request parked when the answer came goes back through LoadAsset. The record is
+            // then reset and returned to the free list.
             List<WaitForGetClientResListLoadAsset> waitList = mWaitAssetList;
             mWaitAssetList = new List<WaitForGetClientResListLoadAsset>();
             while (waitList.Count > 0)
@@ -628,6 +631,7 @@ namespace ValleTra.ClientAsset
                 mWaitFreeList.Add(info);
                 waitList.RemoveAt(0);
             }
+            mResListFailed = false;
         }
 
         /// <summary>
