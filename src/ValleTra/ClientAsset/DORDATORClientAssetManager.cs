@@ -616,20 +616,18 @@ namespace ValleTra.ClientAsset
             mSportLoader.GetSportLogoConfig();
             mHallLoader.GetHallConfig();
 
-            // Each request parked when the answer came goes back through LoadAsset. The record is
-            // then reset and returned to the free list.
-            List<WaitForGetClientResListLoadAsset> waitList = mWaitAssetList;
-            mWaitAssetList = new List<WaitForGetClientResListLoadAsset>();
-            while (waitList.Count > 0)
+            // Each parked request goes back through LoadAsset, now with the list status no longer
+            // Requesting. The record is then reset and returned to the free list.
+            while (mWaitAssetList.Count > 0)
             {
-                WaitForGetClientResListLoadAsset info = waitList[0];
+                WaitForGetClientResListLoadAsset info = mWaitAssetList[0];
                 if (info != null)
                 {
                     this.LoadAsset(info.abName, info.assetType, info.assetName, info.onSuc);
                 }
                 info.Reset();
                 mWaitFreeList.Add(info);
-                waitList.RemoveAt(0);
+                mWaitAssetList.RemoveAt(0);
             }
             mResListFailed = false;
         }
