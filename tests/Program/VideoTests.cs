@@ -441,8 +441,9 @@ public class VideoTests
     }
 
     /// <summary>
-    /// A non-member playing a member's 600 s title on from just before the preview's end is
-    /// stopped there and shown the buy dialog; with the billing answering it bought it plays on.
+    /// A non-member playing a member's 600 s title on from just before the preview's end, or
+    /// seeking past it, is stopped and shown the buy view; with the billing answering it bought it
+    /// plays on.
     /// </summary>
     [Fact]
     public void AMembersTitleStopsAtThePreviewEndUnlessBought()
@@ -457,11 +458,24 @@ public class VideoTests
             WithVideo<YKSubTheaterPlayManager>(play, manager =>
             {
                 var progress = (IProgressSource)manager;
+                Assert.False(BuyViewShown());
                 progress.OnSelectProgress(357000f / progress.GetVideoDuration());
                 Assert.True(StartedProgram.RunUntil(() => PlayData.IsPreviewOver, 8), "the preview did not end");
                 StartedProgram.RunUntil(() => false, 1);
                 Assert.InRange(progress.GetCurrentPosition(), 357000, 360000);
-                Assert.True(StartedProgram.RunUntil(() => UnityEngine.Object.FindObjectOfType<YKVideoScreenDialogPanel>().mVipRoot.activeInHierarchy, 3), "no buy dialog");
+                Assert.True(StartedProgram.RunUntil(BuyViewShown, 3), "no buy view");
+            });
+            // A seek past the preview is refused: the preview ends there, as at its end.
+            WithVideo<YKSubTheaterPlayManager>(play, manager =>
+            {
+                var progress = (IProgressSource)manager;
+                Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 1000, 3));
+                Assert.False(BuyViewShown());
+                progress.OnSelectProgress(450000f / progress.GetVideoDuration());
+                Assert.True(StartedProgram.RunUntil(BuyViewShown, 3), "no buy view after a seek past the preview");
+                int stopped = progress.GetCurrentPosition();
+                StartedProgram.RunUntil(() => false, 1.5);
+                Assert.Equal(stopped, progress.GetCurrentPosition());
             });
             program.Server.SetAnswer("/services/batchAuth.action", "{\"code\":\"A00000\",\"data\":[{\"aid\":\"" + LongMembersTitle + "\",\"subscribe\":\"1\"}]}");
             WithVideo<YKSubTheaterPlayManager>(play, manager =>
@@ -477,6 +491,13 @@ public class VideoTests
             program.Server.SetAnswer("/services/batchAuth.action", null);
             System.IO.File.Delete(clip);
         }
+    }
+
+    /// <summary>The buy view shows: the dialog's canvas on, its buttons set with the buy status it took from the executer.</summary>
+    static bool BuyViewShown()
+    {
+        var dialog = (YKVideoScreenDialogPanel)YKVideoPageUIFactory.Ins.GetVideoUI(YKVideoPageUIFactory.VideoUIType.Dialog);
+        return dialog.gameObject.activeInHierarchy && dialog.GetComponent<Canvas>().enabled && dialog.mVipButtons[0].mButtonData is FixedScreenBuyDialogStatus;
     }
 
     /// <summary>A non-member downloads one video at a time: a second one waits until the first is done.</summary>

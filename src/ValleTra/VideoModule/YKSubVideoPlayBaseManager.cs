@@ -132,6 +132,7 @@ namespace ValleTra.VideoModule
             if (mScreenDialogPanel != null)
             {
                 mScreenDialogPanel.InitScreenDialog(mVideoAuthController);
+                mScreenDialogPanel.BindScreenExecuter(mVideoAuthController);
             }
         }
 
@@ -594,9 +595,11 @@ namespace ValleTra.VideoModule
             mStatusOn = false;
             if (fromPreview)
             {
-                // The preview ran out: the buy choices show (DoVideoAuth would hide them, as it
-                // does when the login or the cashier opens).
+                // The preview ran out (at its end, or by a seek past it): playback ends and the
+                // buy choices show (DoVideoAuth would hide them, as it does when the login or the
+                // cashier opens).
                 mVideoDataProvider.IsPreviewOver = true;
+                m_lab.Stop();
                 RefreshAuthDialogScreen();
             }
             else if (mVideoDataProvider != null && mVideoDataProvider.IsInteractModeVideo)

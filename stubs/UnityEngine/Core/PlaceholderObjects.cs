@@ -129,10 +129,22 @@ namespace UnityEngine
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (!IsEngine(t) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.GetValue(c) is IList entries) FillEntries(entries, go);
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || DeclaredNull(f) || LinksBack(f.FieldType, t)) continue;
                     var v = Blank(f.FieldType, f.Name, go, !IsEngine(t));
                     if (v != null) f.SetValue(c, v);
                 }
+        }
+
+        // A list the declaration fills with entries (a panel's buttons) is the prefab's list: each entry's serialized
+        // objects and components are placeholder children named after the field, as for a component's own fields.
+        static void FillEntries(IList entries, GameObject go)
+        {
+            foreach (var e in entries)
+                if (e != null && !(e is Object) && e.GetType().IsDefined(typeof(SerializableAttribute), false))
+                    foreach (var f in e.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(e) == null)
+                            f.SetValue(e, Blank(f.FieldType, f.Name, go, false));
         }
 
         // A field of the program's own component type refers back to one the placeholder already holds on the way up (as a
