@@ -220,6 +220,8 @@ namespace brariVio
         {
             // The other prepare variants report Prepared with a null payload and the same preview
             // info.
+            // The program plays as its video, with no album.
+            mDataCenter.Prepare(string.Empty, programId.ToString(), 0);
             OnPlayerEvent(VideoPlayer.EventKeyOnPrepared, null);
             OnPlayerEvent("EventKeyOnPreviewInfoReady", new KeyValuePair<bool, int>(this.mIsPreview, this.mIsPreview ? mPreviewDuration : -1));
             return true;
@@ -237,6 +239,8 @@ namespace brariVio
         public bool PrepareLanlaRio(uint roomId, ulong userId, string url, bool isVip,
             int videoType, bool enableSubtitle, string statisticStr, bool enableDolby = true, string isdm = "")
         {
+            // The room plays as its video, with no album.
+            mDataCenter.Prepare(string.Empty, roomId.ToString(), 0);
             OnPlayerEvent(VideoPlayer.EventKeyOnPrepared, null);
             OnPlayerEvent("EventKeyOnPreviewInfoReady", new KeyValuePair<bool, int>(this.mIsPreview, this.mIsPreview ? mPreviewDuration : -1));
             return true;

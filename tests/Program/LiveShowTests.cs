@@ -54,6 +54,23 @@ public class LiveShowTests
         finally { BackHome(); }
     }
 
+    /// <summary>A room plays on for the length the editor's player gives it, not ending as it starts.</summary>
+    [Fact]
+    public void ARoomStillPlaysAFewSecondsAfterItStarted()
+    {
+        try
+        {
+            PlayRoom();
+            // The manager keeps its player's controller to itself: its status says whether the room plays.
+            var player = (brariVio.VideoController)typeof(YKSubVideoPlayBaseManager).GetField("m_lab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(((YKVideoPlayView)YKViewManager.GetInstance().GetYKView(YKViewType.YKVideoPlay)).CurVideoPlayManager);
+            Assert.True(StartedProgram.RunUntil(() => player.Status.IsPlaying, 5), "the room did not start");
+            StartedProgram.RunUntil(() => false, 3);
+            Assert.True(player.Status.IsPlaying, "the room stopped playing");
+        }
+        finally { BackHome(); }
+    }
+
     /// <summary>Clicks a menu button as the gaze pointer's trigger does.</summary>
     /// The placeholder prefab gives every button a blank gaze area (never entered) that a real prefab leaves unset.
     static bool Click(GameObject button)
