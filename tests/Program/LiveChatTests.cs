@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ValleTra;
 using ValleTra.LiveChatDefs;
+using ValleTra.VideoModule;
+using ValleTra.YKUI;
 using Xunit;
 
 [Collection("Program")]
@@ -40,5 +42,31 @@ public class LiveChatTests
         {
             chat.DisconnectRoom(null);
         }
+    }
+
+    /// <summary>A sport live's chat board joins its room on entering, so a line said on the send page goes out and its result comes back.</summary>
+    [Fact]
+    public void ASportLivesBoardJoinsItsRoomAndALineSentThereComesBack()
+    {
+        try
+        {
+            LiveShowTests.Login();
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000423, 0, "");
+            YKSubTheaterPlayManager manager = null;
+            Assert.True(StartedProgram.RunUntil(() => (manager = UnityEngine.Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null && manager.IsPlaying(), 15), "the live did not start");
+            LiveShowTests.OpenedView<YKVideoSportLiveChatViewCtrl>(YKViewType.YKVideoSportLiveChat);
+            Assert.True(StartedProgram.RunUntil(() => VRServiceManager.GetLiveChatService().mConnectStatus == LiveChatConnectStatusType.UserLoginConnected), "the room was not joined");
+            Assert.Contains(_program.Server.Received, r => r.Key.StartsWith("/livechat/latest_msg?") && r.Key.Contains("roomId=7001"));
+
+            manager.TryOpenSendChatView();
+            var send = LiveShowTests.OpenedView<SportLiveChatSendViewCtrl>(YKViewType.SportLiveSendChat).viewGameobject.GetComponent<SportLiveChatSendView>();
+            send.voiceText.text = "What a goal";  // what the speech recogniser heard
+            VRStandardAssets.Utils.VRInteractiveItem item = send.sendMenuButton.InteractiveItem;
+            item.m_relyArea = null;  // the placeholder prefab's blank gaze area (see LiveShowTests.Click)
+            Assert.True(item.Click());
+            Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.YKVideoPlayPage, 10), "the send page stayed loading");
+            Assert.Contains(_program.Server.Received, r => r.Key == "/chat/send" && r.Value.Contains("room_id=7001") && r.Value.Contains("content=What+a+goal"));
+        }
+        finally { BarrageTests.QuitSignedOut(); }
     }
 }

@@ -80,7 +80,7 @@ public class LiveShowTests
         return item.Click();
     }
 
-    static void Login()
+    internal static void Login()
     {
         Reply login = Wait(r => VRServiceManager.GetLoginService().LoginByPassword("viewer", "secret", "", r));
         Assert.True(VRServiceManager.GetLoginService().IsLogin(), "login failed: " + login.Data);
@@ -130,7 +130,7 @@ public class LiveShowTests
     static YKLanlaRioConsoleUIData Console() =>
         ((YKLanlaRioConsole)YKVideoPageUIFactory.Ins.GetVideoUI(YKVideoPageUIFactory.VideoUIType.LanlarioConsole)).GetComponent<YKLanlaRioConsoleUIData>();
 
-    static T OpenedView<T>(YKViewType type) where T : class, IYKView
+    internal static T OpenedView<T>(YKViewType type) where T : class, IYKView
     {
         T view = null;
         Assert.True(StartedProgram.RunUntil(() => (view = YKViewManager.GetInstance().GetYKView(type) as T) != null && view.ViewStatus == ViewStatus.Show), type + " did not open");

@@ -1659,6 +1659,11 @@ namespace ValleTra.VideoModule
             YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.YKVideoSportLiveChat, false);
             YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.YKVideoDetail, false);
             YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.YKVideoDetailDownload, false);
+            // A sport live with its chat room open shows the room's board, which joins the room.
+            if (mVideoDataProvider.IsShowSportLiveChat)
+            {
+                YK_VideoMoudleTools.ShowVideoRelatedView(YKViewType.YKVideoSportLiveChat, true);
+            }
             if (mVideoDataProvider.IsPanorama)
             {
                 VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnShowResetViewButton, false);

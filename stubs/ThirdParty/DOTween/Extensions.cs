@@ -24,6 +24,12 @@ namespace DG.Tweening
         public static T Play<T>(this T t) where T : Tween { if (t.active) t.playing = true; return t; }
     }
 
+    /// <summary>DOTween's control calls are extensions: one on a tween not made yet (null) does nothing.</summary>
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.KillTween(complete); }
+    }
+
     public static partial class ShortcutExtensions
     {
         internal static Tweener Make<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T end, float duration, Func<T, T, float, T> lerp)

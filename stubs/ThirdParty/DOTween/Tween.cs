@@ -114,7 +114,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Stops the tween for good; with complete it first jumps to its end and fires OnComplete.</summary>
-        public void Kill(bool complete = false)
+        internal void KillTween(bool complete)
         {
             if (!active)
                 return;
