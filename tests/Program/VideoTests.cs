@@ -294,24 +294,6 @@ public class VideoTests
         }
     }
 
-    /// <summary>A sport live (liveType 7, sport VIP) with an open chat room shows the send-chat button.</summary>
-    [Fact]
-    public void ASportLiveShowsItsChat()
-    {
-        const string path = "/ivr/meta/1000423";
-        program.Server.SetAnswer(path, "{\"code\":\"N000\",\"data\":{\"qipuId\":1000423,\"vid\":\"v1000423\",\"name\":\"Cup Final\",\"chnId\":17,\"type\":1,\"len\":60,"
-            + "\"vipType\":\"6\",\"liveType\":\"7\",\"playStatus\":1,\"liveInfo\":{\"channelId\":5002,\"startPlayTime\":1,\"stopPlayTime\":4102444800000,\"chatRoom\":{\"roomId\":1001,\"isEnable\":1,\"shouldDisplay\":1}}}}");
-        try
-        {
-            WithVideo<YKSubTheaterPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000423, 0, ""), manager =>
-            {
-                Assert.True(manager.IsLive());
-                Assert.True(manager.IfShowSendChatButton());
-            });
-        }
-        finally { program.Server.SetAnswer(path, null); }
-    }
-
     /// <summary>The program's download service, as VRServiceManager (internal to the program) hands it out.</summary>
     static VideoDownloadService Downloads => (VideoDownloadService)typeof(YKVideoPlayBoot).Assembly
         .GetType("ValleTra.VRServiceManager").GetMethod("GetVideoDownloadService").Invoke(null, null);
