@@ -143,7 +143,7 @@ public class APNGPlayer : MonoBehaviour
                 RenderFrame(curFrame, prevFrame, Material);
 
                 // The delay is in seconds; for example, DelayNum 1 and DelayDen 10 give 0.1 s.
-                float delay = (float)curFrame.fcTLChunk.DelayNum / (float)curFrame.fcTLChunk.DelayDen;
+                float delay = (float)curFrame.fcTLChunk.DelayNum / (curFrame.fcTLChunk.DelayDen == 0 ? 100f : (float)curFrame.fcTLChunk.DelayDen);
                 yield return new WaitForSeconds(delay);
 
                 while (pause)

@@ -25,4 +25,23 @@ public class ApngPlayerTests
         EngineLoop.Run(0.1f);
         Assert.Equal(1, completed);
     }
+
+    [Fact]
+    public void ApngFrameWithDelayDenominatorZeroLastsHundredths()
+    {
+        EngineLoop.Reset();
+        byte[] bytes = Convert.FromBase64String(RedThenBlueSquare);
+        // Each fcTL's delay_den set to 0, which the format reads as 100: 1/100 s a frame.
+        for (int i = 0; i + 4 <= bytes.Length; i++)
+            if (bytes[i] == 'f' && bytes[i + 1] == 'c' && bytes[i + 2] == 'T' && bytes[i + 3] == 'L')
+                bytes[i + 4 + 22] = bytes[i + 4 + 23] = 0;
+        var player = new GameObject("apng").AddComponent<APNGPlayer>();
+        int completed = 0;
+        player.OnComplete = p => completed++;
+        player.Load(bytes);
+        player.Play();
+
+        EngineLoop.Run(0.1f);
+        Assert.Equal(1, completed);
+    }
 }
