@@ -67,9 +67,33 @@ public abstract class AppVersionHelper
         }
         string numSaved = GetNumVersion(saved.VersionName);
         string numCurrent = GetNumVersion(current.VersionName);
-        // This compares characters one by one, not as numbers.
-        int cmp = string.CompareOrdinal(numSaved, numCurrent);
+        // This compares each '.'-separated part as a number when both parts are numeric.
+        int cmp = CompareNumVersion(numSaved, numCurrent);
         return cmp < 0;
+    }
+
+    private static int CompareNumVersion(string a, string b)
+    {
+        string[] pa = a.Split('.'), pb = b.Split('.');
+        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+        {
+            string sa = i < pa.Length ? pa[i] : "0";
+            string sb = i < pb.Length ? pb[i] : "0";
+            int na, nb, c;
+            if (int.TryParse(sa, out na) && int.TryParse(sb, out nb))
+            {
+                c = na.CompareTo(nb);
+            }
+            else
+            {
+                c = string.CompareOrdinal(sa, sb);
+            }
+            if (c != 0)
+            {
+                return c;
+            }
+        }
+        return 0;
     }
 
     private string GetNumVersion(string name)
