@@ -142,11 +142,26 @@ public class ButtonEffectActiveDelay : ButtonEffectBase
     }
 
     /// <summary>
+    /// Cancels a hide still pending from an earlier state and clears its countdown, so the next
+    /// hide is armed again.
+    /// </summary>
+    private void CancelHide()
+    {
+        TweenTime tween = GraphicElement.GetComponent<TweenTime>();
+        if (tween)
+        {
+            tween.canExecute = false;
+            tween.duration = -1;
+        }
+    }
+
+    /// <summary>
     /// Showing happens at once, but hiding waits HideTime seconds through TweenTime, for example
     /// letting a highlight stay visible briefly after the gaze leaves.
     /// </summary>
     public override void OnNormal()
     {
+        CancelHide();
         if (Normal)
             GraphicElement.SetActive(Normal);
         else
@@ -160,6 +175,7 @@ public class ButtonEffectActiveDelay : ButtonEffectBase
 
     public override void OnFocusNormal()
     {
+        CancelHide();
         if (FocusNormal)
             GraphicElement.SetActive(FocusNormal);
         else
@@ -173,6 +189,7 @@ public class ButtonEffectActiveDelay : ButtonEffectBase
 
     public override void OnFocusSelect()
     {
+        CancelHide();
         if (FocusSelect)
             GraphicElement.SetActive(FocusSelect);
         else
@@ -186,6 +203,7 @@ public class ButtonEffectActiveDelay : ButtonEffectBase
 
     public override void OnSelect()
     {
+        CancelHide();
         if (Select)
             GraphicElement.SetActive(Select);
         else
@@ -199,6 +217,7 @@ public class ButtonEffectActiveDelay : ButtonEffectBase
 
     public override void OnDisabled()
     {
+        CancelHide();
         if (Disable)
             GraphicElement.SetActive(Disable);
         else
