@@ -92,6 +92,8 @@ public class DbCardInfo
             // A page starting at or past the total holds nothing to store.
             if (start >= total)
                 return;
+            if (this.sequenceSquare == null)
+                this.sequenceSquare = new List<ContentsCardItem>();
             int sequSize = sequenceSquare.Count;
             // Pages arriving out of order leave null gaps; ExistedSquareAt treats a null slot as
             // not loaded.
@@ -105,7 +107,7 @@ public class DbCardInfo
             }
             else
             {
-                sequenceSquare.RemoveRange(start, end - start + 1);
+                sequenceSquare.RemoveRange(start, Mathf.Min(end - start + 1, sequSize - start));
                 sequenceSquare.InsertRange(start, item.data);
             }
         }
