@@ -538,6 +538,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
         }
         this._startPageType = ValleTra.YKUI.YKPageManager.GetInstance().GetCurrentPageType();
         this._cashierData = cd;
+        this._onCashierClose = cd.closeCall;
         // A single-title purchase skips the vip-rights step and only needs the membership config
         // before the page check and opening.
         this.CheckCashierConfigVersion2(delegate
@@ -590,9 +591,9 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
         // membership or a video login was in progress.
         this._cashierECashierStep = cashierStep;
         CashierAgent.instance.Log(string.Format("当前收银台步骤({0})", this._cashierECashierStep));
-        // VIP_CANCEL is not in this list, so it falls through every branch and is never passed on
-        // to the caller from here.
-        if (cashierStep == ECashierStep.VIDEO_PAID || cashierStep == ECashierStep.VIP_PAID || cashierStep == ECashierStep.VIDEO_CANCEL || cashierStep == ECashierStep.VIDEO_CANCEL_HANDLE || cashierStep == ECashierStep.VIP_CANCEL_HANDLE || cashierStep == ECashierStep.VIP_PAID_RENEW)
+        // Final outcomes in this list, including both cancel steps, are passed on to the caller
+        // from here.
+        if (cashierStep == ECashierStep.VIDEO_PAID || cashierStep == ECashierStep.VIP_PAID || cashierStep == ECashierStep.VIDEO_CANCEL || cashierStep == ECashierStep.VIP_CANCEL || cashierStep == ECashierStep.VIDEO_CANCEL_HANDLE || cashierStep == ECashierStep.VIP_CANCEL_HANDLE || cashierStep == ECashierStep.VIP_PAID_RENEW)
         {
             if ((object)this._onCashierClose != null)
             {
