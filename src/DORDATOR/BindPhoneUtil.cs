@@ -53,8 +53,8 @@ namespace DORDATOR
         /// <param name="rp">Rp.</param>
         public static string BeforeRequest(object rp)
         {
-            // If encryption throws, the exception is swallowed and the plain JSON is returned in
-            // its place.
+            // If encryption throws, the exception is passed on to the caller and no plain JSON is
+            // returned.
             string result = JsonUtility.ToJson(rp);
 
             try
@@ -63,7 +63,7 @@ namespace DORDATOR
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             return result;
