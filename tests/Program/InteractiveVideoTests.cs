@@ -167,6 +167,24 @@ public class InteractiveVideoTests
     }
 
     [Fact]
+    public void InteractiveRequestsCarryTheUserLoggedInNow()
+    {
+        var login = VRServiceManager.GetLoginService();
+        if (login.IsLogin()) Reply.Wait(r => login.Logout(r));
+        Assert.Equal(string.Empty, DORDATOR.Interactive.InteractiveUtil.GetInteractivePairs["psp_uid"]);
+        LiveShowTests.Login();
+        try
+        {
+            Assert.NotEqual(string.Empty, login.GetPassportUser().GetUserUid());
+            Assert.Equal(login.GetPassportUser().GetUserUid(), DORDATOR.Interactive.InteractiveUtil.GetInteractivePairs["psp_uid"]);
+        }
+        finally
+        {
+            if (login.IsLogin()) Reply.Wait(r => login.Logout(r));
+        }
+    }
+
+    [Fact]
     public void ServerScriptPackageWithoutItsKeyLeavesThePlainVideo()
     {
         // Another video with the same server script url, so that no local package stands for it.

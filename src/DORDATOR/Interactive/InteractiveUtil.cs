@@ -33,6 +33,7 @@ namespace DORDATOR.Interactive
         public static void EncryptionInteractive(ref StringBuilder postBuilder)
         {
             // The first pair gets no separator, and every later pair is prefixed with "&".
+            RefreshUid();
             bool IsStart = false;
             foreach (KeyValuePair<string, string> item in InteractivePairs)
             {
@@ -49,7 +50,12 @@ namespace DORDATOR.Interactive
         }
 
         static Dictionary<string, string> InteractivePairs;
-        public static Dictionary<string, string> GetInteractivePairs { get { return InteractivePairs; } }
+        public static Dictionary<string, string> GetInteractivePairs { get { RefreshUid(); return InteractivePairs; } }
+
+        private static void RefreshUid()
+        {
+            InteractivePairs["psp_uid"] = VRServiceManager.GetLoginService().GetPassportUser().GetUserUid();
+        }
 
         /// <summary>
         /// The returned dictionary always holds "T" and "sign". A caller key that repeats either
@@ -92,8 +98,8 @@ namespace DORDATOR.Interactive
         }
 
         /// <summary>
-        /// Runs once, on first use of the class, and reads the login service at that point. A later
-        /// login does not change psp_uid.
+        /// Runs once, on first use of the class, and reads the login service at that point. psp_uid
+        /// is read again each time the pairs are used.
         /// </summary>
         static InteractiveUtil()
         {
