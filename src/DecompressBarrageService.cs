@@ -409,7 +409,7 @@ namespace ValleTra . Barrage
                 // mid-fetch, so it is dropped.
                 if ( barrageData != null && barrageData . QpId == _currentQpId )
                 {
-                    _dict . Add ( barrageData . SectionIndex , barrageData ) ;
+                    _dict [ barrageData . SectionIndex ] = barrageData ;
                     _dictDownloading . Remove ( barrageData . SectionIndex ) ;
                     if ( callback != null )
                     {
@@ -472,7 +472,7 @@ namespace ValleTra . Barrage
             {
                 if ( barrageData != null && barrageData . QpId == _currentQpId )
                 {
-                    _dict . Add ( barrageData . SectionIndex , barrageData ) ;
+                    _dict [ barrageData . SectionIndex ] = barrageData ;
                     _dictDownloading . Remove ( barrageData . SectionIndex ) ;
                     if ( callback != null )
                     {
