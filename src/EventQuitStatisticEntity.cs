@@ -15,6 +15,5 @@ internal class EventQuitStatisticEntity : StatisticEntity
         AddProperties("biqid", global::ValleTra.VRServiceManager.GetSystemInfoService().GetBIQID());
         AddProperties("rid", global::ValleTra.VRServiceManager.GetSystemInfoService().GetRID());
         AddProperties("os", StatisticWorker.GetOSVersion());
-        AddProperties("is_spt", "2");
     }
 }
