@@ -190,6 +190,7 @@ public class ExpressionTest : MonoBehaviour {
                 } else {
                     Debug.LogError("UnSupport operator");
                 }
+                opIndex++;
 
                 // The left value is updated after every operator, not only after the last one; a
                 // single-operand statement never writes it.
