@@ -57,11 +57,11 @@ public class FollowEyeCamera : MonoBehaviour
                 case FollowType.OnlyY:
                     this.transform.rotation = Quaternion.Lerp(transform.rotation,
                         Quaternion.Euler(target.transform.rotation.eulerAngles.x,
-                        transform.rotation.y, 0), Time.deltaTime * speed);
+                        transform.rotation.eulerAngles.y, 0), Time.deltaTime * speed);
                     break;
                 case FollowType.OnlyX:
                     this.transform.rotation = Quaternion.Lerp(transform.rotation,
-                        Quaternion.Euler(transform.rotation.x, target.transform.rotation.eulerAngles.y, 0), Time.deltaTime * speed);
+                        Quaternion.Euler(transform.rotation.eulerAngles.x, target.transform.rotation.eulerAngles.y, 0), Time.deltaTime * speed);
                     break;
                 default:
                     break;
