@@ -210,13 +210,13 @@ namespace IVG.Protocol
                 UIStyle = string.Empty;
             }else if(src.UIInfo != null)
             {
-                // UIid or luaid can itself be null. CheckIfSupportUIStyle would then throw on
-                // Equals, because it only checks the block for null.
-                UIStyle = src.UIInfo.UIid;
+                // UIid or luaid can itself be null. A null id is returned as empty, so
+                // CheckIfSupportUIStyle can call Equals on it safely.
+                UIStyle = src.UIInfo.UIid ?? string.Empty;
             }
             else if(src.luaInfo != null)
             {
-                UIStyle = src.luaInfo.luaid;
+                UIStyle = src.luaInfo.luaid ?? string.Empty;
             }
             return UIStyle;
         }
@@ -500,17 +500,17 @@ namespace IVG.Protocol
                         float.TryParse(actionIter.actionPara.nextPlayTime, out tempTime);
                         aa.mNextPlayTime = tempTime;
                         // -1 is the default for insertToTime and switchOffset, so "not given"
-                        // stays distinct from 0. TryParse overwrites that default with 0 when the
-                        // text fails to parse, including null.
+                        // stays distinct from 0. The default is restored when the text fails to
+                        // parse, including null.
                         tempTime = -1;
-                        float.TryParse(actionIter.actionPara.insertToTime, out tempTime);
+                        if (!float.TryParse(actionIter.actionPara.insertToTime, out tempTime)) tempTime = -1;
                         aa.mInsertToTime = tempTime;
                         int intTime = 0;
                         // Integer flag. Any unparsable text gives 0.
                         int.TryParse(actionIter.actionPara.switchTimeBeNextPlayTime, out intTime);
                         aa.mSwitchTimeBeNextPlayTime = intTime;
                         tempTime = -1;
-                        float.TryParse(actionIter.actionPara.switchOffset, out tempTime);
+                        if (!float.TryParse(actionIter.actionPara.switchOffset, out tempTime)) tempTime = -1;
                         aa.mSwitchOffSet = tempTime;
                     }
                     else if (actionIter.actionName.Equals("CONDITIONSWITCH"))
@@ -526,10 +526,10 @@ namespace IVG.Protocol
                                 actionCond.mExpressPara = iter.expressPara;
                                 actionCond.mExpressType = iter.expressType;
                                 float fTime = -1;
-                                float.TryParse(iter.insertToTime, out fTime);
+                                if (!float.TryParse(iter.insertToTime, out fTime)) fTime = -1;
                                 actionCond.mInsertToTime = fTime;
                                 fTime = -1;
-                                float.TryParse(iter.switchOffset, out fTime);
+                                if (!float.TryParse(iter.switchOffset, out fTime)) fTime = -1;
                                 actionCond.mSwitchOffSet = fTime;
                                 fTime = 0;
                                 float.TryParse(iter.nextPlayTime, out fTime);
