@@ -308,7 +308,7 @@ namespace IVG
                 {
                     mRecordModule.PrepareBlackCatRecord(mScriptModule.GetIndexFileData, requestToken, (token, status, o) =>
                     {
-                        if (token == requestToken)
+                        if (token == requestToken && requestToken == mRequestToken && mCurStep != InitStep.ShutDown)
                         {
                             if (status == 0)
                             {
@@ -334,7 +334,7 @@ namespace IVG
                 {
                     mRecordModule.PrepareLastPointRecord(mScriptModule.GetIndexFileData, requestToken, (gettoken, status, lastPoint) =>
                     {
-                        if (gettoken == requestToken)
+                        if (gettoken == requestToken && requestToken == mRequestToken && mCurStep != InitStep.ShutDown)
                         {
                             if (status == 0)
                             {
