@@ -1327,7 +1327,7 @@ namespace IVG
                 if (mStatusData.mFirstStart)
                 {
                     SyncActivePaths(lastPoint);
-                    if (lastPoint.pathData.tvId != 0)
+                    if (lastPoint != null && lastPoint.pathData.tvId != 0)
                     {
                         UpLoadInteractive(AlbumInteractUpLoadType.FromRecordPlay, start, 0);
                     }
