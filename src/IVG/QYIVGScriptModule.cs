@@ -49,6 +49,8 @@ namespace IVG
             mURL = string.Empty;
             this.mLocalPath = string.Empty;
             mIndexFileData = null;
+            mAnswerFileData = null;
+            mCatBaseFileData = null;
             mIndexFileRelativePath=string.Empty;
             mAnswerSheetFileRelativePath = string.Empty;
             mBaseFileRelativePath = string.Empty;
@@ -79,6 +81,10 @@ namespace IVG
                 return string.Empty;
             }
             string url = mIndexFileData.GetCutSceneMp4FileURL;
+            if (string.IsNullOrEmpty(url))
+            {
+                return string.Empty;
+            }
 			if (mCutScenePath.ContainsKey (url)) 
             {
 				if (string.IsNullOrEmpty (mCutScenePath [url])) 
