@@ -74,12 +74,12 @@ namespace IVG
 
         public string getInteractGuideVideoId()
         {
-            return mCenter.GetInteractGuideVideoId;
+            return mCenter == null?string.Empty:mCenter.GetInteractGuideVideoId;
         }
 
         public string getInteractEndVideoId()
         {
-            return mCenter.GetInteractEndVideoId;
+            return mCenter == null?string.Empty:mCenter.GetInteractEndVideoId;
         }
 		
 		public void setManualSwitchVideo(bool manual)
@@ -170,7 +170,7 @@ namespace IVG
 
         private string GetQpidWithAction(IXVAFENInteractBaseAction action)
         {
-            if (action == null)
+            if (action == null || mCenter == null)
             {
                 return string.Empty;
             }
