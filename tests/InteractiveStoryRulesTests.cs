@@ -73,6 +73,22 @@ public class InteractiveStoryRulesTests
     }
 
     [Fact]
+    public void AVariableWhoseNameStartsWithAnotherKeepsItsOwnValue()
+    {
+        var index = new IXVAFENProtocolIndexFileData();
+        string json = Index.Replace(@"{""name"":""c""", @"{""name"":""ab"",""initValue"":""7""},{""name"":""c""");
+        Assert.True(new IXVAFENProtocolAdapterCenter().AdaptIndexFile(index, JsonConvert.DeserializeObject<IVGIndexFileData>(json)));
+        var x = new QYIVGXModule();
+        x.InitXModuleWithLastPointOrIndexFile(index, null);
+
+        Assert.True(x.CheckInteractButtonCondition(Button(@"{""expressType"":""condition"",""express"":""ab<10""}")));
+        var algorithm = new IXVAFENInteractActionAlgorithmX();
+        algorithm.mAlgorithmExpList.Add("a=ab+1");
+        x.DoAlgorithmAction(algorithm);
+        Assert.Equal("a=8,ab=7,b=3,c=2", Values(x));
+    }
+
+    [Fact]
     public void AlgorithmsAssignToExistingVariablesOnly()
     {
         var x = new QYIVGXModule();

@@ -64,11 +64,10 @@ namespace IVG
                 tempexpression = tempexpression.Replace(")", string.Empty);
 
                 //3. replace value
-                foreach (KeyValuePair<string, float> pair in mXValues)
+                foreach (KeyValuePair<string, float> pair in GetXValuesLongestFirst())
                 {
-                    // Plain substring replacement in dictionary order. A name that is a prefix of
-                    // another name (a and ab) is replaced inside the longer one too, so the
-                    // resulting text depends on iteration order.
+                    // Plain substring replacement, longest names first. A name that is a prefix of
+                    // another name (a and ab) is therefore not replaced inside the longer one.
                     tempexpression = tempexpression.Replace(pair.Key, pair.Value.ToString());
                 }
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, string.Format("DoCheckExpression() inputexpression:{0}", tempexpression));
@@ -280,6 +279,13 @@ namespace IVG
             return false;
         }
 
+        private List<KeyValuePair<string, float>> GetXValuesLongestFirst()
+        {
+            List<KeyValuePair<string, float>> list = new List<KeyValuePair<string, float>>(mXValues);
+            list.Sort((x, y) => y.Key.Length.CompareTo(x.Key.Length));
+            return list;
+        }
+
         public string GetXValuesString
         {
             get
@@ -396,7 +402,7 @@ namespace IVG
             {
                 // find all xvalue , replace
                 rightValue = rightValue.Replace(" ", string.Empty);
-                foreach (KeyValuePair<string, float> pair in mXValues)
+                foreach (KeyValuePair<string, float> pair in GetXValuesLongestFirst())
                 {
                     float value = pair.Value;
 
