@@ -41,8 +41,8 @@ namespace IVG
                     }
                     // A leading negative number still parses, because '-' is not a split token
                     // here. Non-numbers throw into the catch and produce an empty result.
-                    double num1 = double.Parse(strs2[0]);
-                    double num2 = double.Parse(strs2[1]);
+                    double num1 = double.Parse(strs2[0], System.Globalization.CultureInfo.InvariantCulture);
+                    double num2 = double.Parse(strs2[1], System.Globalization.CultureInfo.InvariantCulture);
                     if (str.IndexOf("<=") != -1)
                     {
                         checkResult = num1 <= num2;
