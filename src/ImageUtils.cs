@@ -528,14 +528,14 @@ public class ImageUtils
 
         string url = ImageUtils.GetImageUrl(task.episodePic, ImageUtils.ImageType.Size480x270);
         string imgKey = ImageUtils.GenerateImageKey((ulong)task.albumId, url);
-        downUrlDict.Add(url, imgKey);
+        AddDownUrl(downUrlDict, url, imgKey);
 
         string verticalImgKey = ImageUtils.GenerateImageKey((ulong)task.albumId, task.verticalPic);
         string imgKeyPic = ImageUtils.GenerateImageKey((ulong)task.albumId, task.pic);
         if (!CheckHasPic(verticalImgKey) && !CheckHasPic(imgKeyPic))
         {
-            downUrlDict.Add(task.verticalPic, verticalImgKey);
-            downUrlDict.Add(task.pic, imgKeyPic);
+            AddDownUrl(downUrlDict, task.verticalPic, verticalImgKey);
+            AddDownUrl(downUrlDict, task.pic, imgKeyPic);
         }
 
         foreach (var item in downUrlDict)
@@ -549,6 +549,14 @@ public class ImageUtils
                 DordatorLog.LogInfo("yk download", string.Format("下载视频启动下载海报图 url:{0}, image:{1} ", item.Key, item.Value));
                 ImageMgrMono.Inst.PrepareTexture(token, item.Value, item.Key);
             }
+        }
+    }
+
+    private static void AddDownUrl(Dictionary<string, string> dict, string url, string key)
+    {
+        if (url != null && !dict.ContainsKey(url))
+        {
+            dict.Add(url, key);
         }
     }
 
