@@ -111,9 +111,12 @@ public class InteractionMap : MonoBehaviour
             MapButton btn = _playBtnList[i];
             if (btn != null)
             {
-                btn.CacheButton.SetOnSelected(btn, OnSelectMap);
-                btn.CacheButton.SetOnOver(btn, OnOver);
-                btn.CacheButton.SetOnOut(btn, OnOut);
+                if (btn.CacheButton != null)
+                {
+                    btn.CacheButton.SetOnSelected(btn, OnSelectMap);
+                    btn.CacheButton.SetOnOver(btn, OnOver);
+                    btn.CacheButton.SetOnOut(btn, OnOut);
+                }
                 // The state starts at None, so this assignment always passes the equality guard in
                 // ButtonState and refreshes every visual at least once.
                 btn.ButtonState = MapButton.MapButtonState.Normal;
@@ -264,8 +267,8 @@ public class InteractionMap : MonoBehaviour
                     {
                         ValleTra.DordatorLog.LogError(YKDebugLogPrefix.s_ivgMapModule, $"map node = ({name}) with no Collider");
                         // A button whose collider child has no Collider is still kept in both
-                        // lists, but it gets no MenuButton. AddEvent's use of CacheButton assumes
-                        // one exists.
+                        // lists, but it gets no MenuButton. AddEvent skips wiring events for a
+                        // button without one.
                         continue;
                     }
                     a.CacheCollider = col.gameObject;
