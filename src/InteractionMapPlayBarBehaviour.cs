@@ -226,7 +226,7 @@ public class InteractionMapPlayBarBehaviour : MonoBehaviour
     public void StartCreateFragment()
     {
         _timeFragmentGameObject.SetActive(true);
-        _startIndex = 0;
+        _startIndex = -1;
 
     }
 
@@ -283,8 +283,8 @@ public class InteractionMapPlayBarBehaviour : MonoBehaviour
         _timeFragmentGameObject.SetActive(false);
 
         // This steps past the last index used and hides any leftover fragments from an earlier,
-        // longer pass. If no fragment was created in this pass, index 0 is skipped and stays as it
-        // was.
+        // longer pass. If no fragment was created in this pass, every fragment from index 0 is
+        // hidden.
         _startIndex++;
 
         while (_startIndex < _fragmentList.Count)
@@ -293,7 +293,7 @@ public class InteractionMapPlayBarBehaviour : MonoBehaviour
             _startIndex++;
         }
 
-        _startIndex = 0;
+        _startIndex = -1;
     }
 
     private float TimeToPosX(long time)
