@@ -55,6 +55,9 @@ namespace UnityEngine
             m_Start = Time.time;
         }
 
+        /// <summary>Moves the playing state on by deltaTime.</summary>
+        public void Update(float deltaTime) => m_Start -= deltaTime;
+
         AnimationClip Current
         {
             get
