@@ -390,13 +390,14 @@ public class IrregularityUiScrollPanel : MonoBehaviour {
 
         //更新其后的所有Item的Y轴的坐标值
         int start = index + 1;
-        // Later rows move up by the removed height, but their keys are not shifted, leaving a gap
-        // at index that later lookups by consecutive index will hit.
+        // Later rows move up by the removed height and their keys shift down by one, so the keys
+        // stay contiguous from 0.
         int end = ItemPosition.Count;
         for (int i = start; i < end; i++)
         {
             ItemRect rect = ItemPosition[i];
             rect.y += itemRect.h;
+            ItemPosition[i - 1] = rect;
         }
 
         //获取整个ScrollRect的最早高度值并削减当前移除Item的高度值
@@ -407,7 +408,17 @@ public class IrregularityUiScrollPanel : MonoBehaviour {
         conRectTransform.sizeDelta = new Vector2(conRectTransform.sizeDelta.x, sizeDeltaY);
 
         //移除指定索引的Item
-        ItemPosition.Remove(index);
+        ItemPosition.Remove(end - 1);
+        count = ItemPosition.Count;
+        // With no row left there is no window to rebuild, so the panel is cleared instead.
+        if (count == 0)
+        {
+            Clear();
+            return;
+        }
+
+        //根据索引回收并重建显示中的Item模型
+        ClearIndex2LineEnd(index);
     }
 
     //更改指定位置索引的Item的高度值
@@ -468,7 +479,10 @@ public class IrregularityUiScrollPanel : MonoBehaviour {
         }
         for (int i = index; i <= LineEnd; i++)
         {
-            RemoveCell(i);
+            if (_showItems.ContainsKey(i))
+            {
+                RemoveCell(i);
+            }
         }
         // If the change starts below the first visible row only the tail is rebuilt; otherwise the
         // whole window is recomputed.
