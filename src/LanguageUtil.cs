@@ -123,6 +123,12 @@ public class LanguageUtil : SingletonMono<LanguageUtil>
             case RuntimePlatform.IPhonePlayer:
                 res = "file://" + Application.streamingAssetsPath + "/" + relPath;
                 break;
+
+            default:
+                res = Application.streamingAssetsPath + "/" + relPath;
+                if (!res.Contains("://"))
+                    res = "file://" + res;
+                break;
         }
 
         return res;
