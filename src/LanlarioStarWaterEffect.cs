@@ -42,7 +42,8 @@ public class LanlarioStarWaterEffect : MonoBehaviour
         Image img = GetComponent<Image>();
         if (img)
         {
-            mat = img.material;
+            mat = new Material(img.material);
+            img.material = mat;
             mat.SetTextureScale("_MainTex", texScale);
         }
     }
@@ -68,5 +69,13 @@ public class LanlarioStarWaterEffect : MonoBehaviour
             mat.SetTextureOffset("_MainTex", new Vector2(move, (this.texScale.y - oldValue)));
         }
 
+    }
+
+    void OnDestroy()
+    {
+        if (mat)
+        {
+            Destroy(mat);
+        }
     }
 }
