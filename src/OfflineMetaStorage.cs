@@ -125,7 +125,7 @@ public class OfflineMetaStorage{
 				List<string> albumContents = new List<string> ();
 				// Concatenating with an empty string lets the value be boxed as any type whose
 				// text is a number.
-				long albumId = long.Parse (albumDict [DataType.ALBUM_ID] + string.Empty);
+				long albumId = long.Parse (dict [DataType.ALBUM_ID] + string.Empty);
 				BuildText (DataType.ALBUM_ID, albumId, albumContents);
 				BuildBlankLine (albumContents);
 				BuildText (DataType.SAVE_TIME, saveTime, albumContents);
