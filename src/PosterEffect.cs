@@ -289,8 +289,7 @@ public class PosterEffect : MonoBehaviour
             mIsPoping = false;
             mIsPoped = false;
 
-            // With no pop-out component yet, mIsPopingBack stays true because no callback will run
-            // to clear it.
+            // With no pop-out component yet, no callback will run, so mIsPopingBack is cleared here.
             if (mPopOutNode != null)
             {
                 //需要bounce
@@ -298,6 +297,10 @@ public class PosterEffect : MonoBehaviour
                 {
                     mIsPopingBack = false;
                 });
+            }
+            else
+            {
+                mIsPopingBack = false;
             }
         }
     }
