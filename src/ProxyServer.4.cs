@@ -81,7 +81,6 @@ public partial class ProxyServer : MonoBehaviour
 
         if (!cacheValid)
         {
-            _listNavPsPage.Clear();
             _dictNavPsCard.Clear();
 
             Action<VRThreadPool.ClientHandle, VRThreadPool.TaskStatus, object> callbackThreadFor3D = delegate(VRThreadPool.ClientHandle handle, VRThreadPool.TaskStatus status, object threadReturn)
