@@ -82,7 +82,6 @@ public partial class ProxyServer : MonoBehaviour
                 } else {
                     LOG(string.Format("QueryNext-GetNextRecommendData(index < 0): qpId={0}", qipuId));
                     square = GetFistRecommendData(qipuId, playListId, 1, ref type);
-                    break;
                 }
             }
         }

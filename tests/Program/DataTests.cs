@@ -374,6 +374,21 @@ public class DataTests
     }
 
     [Fact]
+    public void NextVideoIsTheOneAfterItInTheRecommendationGroupThatHoldsIt()
+    {
+        const string path = "/ivr/recommend/1000400";
+        _program.Server.SetAnswer(path, "{\"code\":\"N000\"," +
+            "\"recommend\":{\"name\":\"You may like\",\"area\":\"rec\",\"Index\":1,\"data\":[{\"qipuId\":1000200,\"name\":\"Ocean Deep 2\",\"type\":1}]}," +
+            "\"relatives\":{\"name\":\"Related\",\"area\":\"rel\",\"Index\":2,\"data\":[{\"qipuId\":1000400,\"name\":\"Bamboo Trail\",\"type\":1},{\"qipuId\":1000101,\"name\":\"Ocean Deep\",\"type\":1}]}}");
+        try
+        {
+            PsNextSquare next = Post<PsNextSquare>((t, cb) => ProxyServer.Inst.ReqeustNextSquare(t, cb, new ProxyServer.NextParam { qpId = 1000400 }));
+            Assert.Equal(1000101, next.QipuId());
+        }
+        finally { _program.Server.SetAnswer(path, null); }
+    }
+
+    [Fact]
     public void NavListComesFromTheCacheUntilAPageOutlivesItsCacheTime()
     {
         Func<int> requests = () => _program.Server.Received.Count(r => r.Key.StartsWith("/ivr/navlist"));
