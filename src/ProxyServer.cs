@@ -392,9 +392,12 @@ public partial class ProxyServer : MonoBehaviour
     {
         PsCloudControl cloudControl;
         string key = BuildCloudKey(business, param);
-        if (_dictCloudControlCache.TryGetValue(key, out cloudControl))
+        lock (_dictCloudControlCache)
         {
-            return cloudControl;
+            if (_dictCloudControlCache.TryGetValue(key, out cloudControl))
+            {
+                return cloudControl;
+            }
         }
 
         return null;
@@ -435,13 +438,16 @@ public partial class ProxyServer : MonoBehaviour
             string key = BuildCloudKey(business, cloudParam);
             // Replacing the entry on success keeps the latest value. A failed query leaves any
             // older entry in place, so readers keep seeing the last good settings.
-            if (_dictCloudControlCache.ContainsKey(key))
+            lock (_dictCloudControlCache)
             {
-                _dictCloudControlCache[key] = cloudControl;
-            }
-            else
-            {
-                _dictCloudControlCache.Add(key, cloudControl);
+                if (_dictCloudControlCache.ContainsKey(key))
+                {
+                    _dictCloudControlCache[key] = cloudControl;
+                }
+                else
+                {
+                    _dictCloudControlCache.Add(key, cloudControl);
+                }
             }
         }
 
@@ -699,9 +705,12 @@ public partial class ProxyServer : MonoBehaviour
         // The key is passed through string.Format with the channel name once more. For keys that
         // were already formatted, or that have no placeholder, it comes out unchanged.
         string _key = GetDynamicqKey(key, true);
-        if (_dictDynamic.ContainsKey(_key))
+        lock (_dictDynamic)
         {
-            return _dictDynamic[_key];
+            if (_dictDynamic.ContainsKey(_key))
+            {
+                return _dictDynamic[_key];
+            }
         }
 
         return null;
@@ -735,13 +744,16 @@ public partial class ProxyServer : MonoBehaviour
             {
                 // Results are cached under the exact key sent in the request, including any
                 // "_Test" suffix. Later values for the same key overwrite earlier ones.
-                if (_dictDynamic.ContainsKey(key))
+                lock (_dictDynamic)
                 {
-                    _dictDynamic[key] = result;
-                }
-                else
-                {
-                    _dictDynamic.Add(key, result);
+                    if (_dictDynamic.ContainsKey(key))
+                    {
+                        _dictDynamic[key] = result;
+                    }
+                    else
+                    {
+                        _dictDynamic.Add(key, result);
+                    }
                 }
             }
         }
