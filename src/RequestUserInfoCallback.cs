@@ -24,8 +24,8 @@ public class RequestUserInfoCallback : IRequestCallback
     {
         if (onSuccessAction != null)
         {
-            // The success delegate always receives null, not the param passed to OnSuccess.
-            onSuccessAction(null);
+            // The success delegate receives the param passed to OnSuccess.
+            onSuccessAction(param);
 
         }
     }
