@@ -442,17 +442,14 @@ public class Scroll3DItem : MonoBehaviour {
 			List<PsSquare> tmpList = ProxyServer.Inst.GetCardSquare (cardId, startIndex, size);
 			// An empty result at offset 0 means the card has no content, so it is removed from the
 			// page card list. LoadMoreData then moves on to the next card. At a later offset, the
-			// last page is only closed once the card's server count is fully loaded.
+			// last page is closed, since the card has nothing more to give.
 			if (tmpList == null || tmpList.Count == 0) {
 				// 此card无内容，锁定数据
 				if (pageDataList.Count > 0) {
 					if (startIndex == 0) {
 						RemoveCard (cardId);
 					} else {
-						PsCard card = ProxyServer.Inst.GetNavCard (cardId);
-						if (card.ServerSquareCount () == card.SquareCount ()) {
-							pageDataList[((int)pageDataList.Count) - 1]._isEndOfCard = true;	
-						}
+						pageDataList[((int)pageDataList.Count) - 1]._isEndOfCard = true;
 					}
 				} else {
 					if (startIndex == 0) {
@@ -613,7 +610,7 @@ public class Scroll3DItem : MonoBehaviour {
 		if (_pageToken == token) {			
 			if (errorCode == 0) {
 				_pageInfo = ProxyServer.Inst.GetNavPage(_pageInfo.Id());
-				if (_pageInfo.changed) {
+				if (_pageInfo != null && _pageInfo.changed) {
 					Reset ();
 				}
 				if (_pageInfo != null && _pageInfo.GetCardItemList() != null) {					
