@@ -357,7 +357,7 @@ public class SportCardElement : CardElement
 	private void OnTeamLogoLoaded(Texture texture, bool fromServer, object param)
 	{
 		String matchId = param as String;
-		if (texture == null || !_sport.matchId.Equals(matchId))
+		if (texture == null || _sport == null || !_sport.matchId.Equals(matchId))
 		{
 			return;
 		}
@@ -750,7 +750,11 @@ public class SportImageLoader
 		object returnParam = loaderParam.returnParam;
 		int index = loaderParam.index;
 		OnImageLoaded onImageLoaded = loaderParam.callback;
-		bool loadError = flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None;
+		if (flag == PosterImageFlag.LoadingTexutre)
+		{
+			return;
+		}
+		bool loadError = flag == PosterImageFlag.None;
 		bool nullImage = imgRef == null || imgRef.isNullTexture;
 		DordatorLog.LogDebug("Loader", "loadError: " + loadError + ", imgNull: " + nullImage + ", param: " + returnParam + ", key: " + key);
 		// On a failed or empty load the next URL in the list is tried, so the tag's pic string is
