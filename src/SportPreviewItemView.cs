@@ -60,6 +60,8 @@ public class SportPreviewItemView : MonoBehaviour
 
     private const int _pageImageType = 2;
 
+    private int _bindVersion;
+
     public void Awake()
     {
         RawImage imgHomeLogo = GetElementComponent<RawImage>("sportsTrailNoticeCardImage1");
@@ -111,6 +113,7 @@ public class SportPreviewItemView : MonoBehaviour
         // Logo textures are cleared first because cells are reused and the default-logo callback
         // only fills an empty RawImage.
         ResetData();
+        _bindVersion++;
 
         bool matchDelay = SportUtils.IsMatchDelay(sport.Data);
         string matchType;
@@ -296,6 +299,7 @@ public class SportPreviewItemView : MonoBehaviour
     //加载logo图片
     private void LoadTeamLogo(string teamId, bool isHomeTeam)
     {
+        int version = _bindVersion;
         if (isHomeTeam)
         {
             // The default logo and the team logo load in parallel. The default is used only if the
@@ -303,22 +307,34 @@ public class SportPreviewItemView : MonoBehaviour
             // default.
             SportImageLoader.Instance.Load("1", _pageImageType, true, OnDefaultLogoLoaded);
 
-            ScriptManager.GetInstance().ResMgr.LoadSmallSportLogo(teamId, OnHomeLogoLoaded);
+            ScriptManager.GetInstance().ResMgr.LoadSmallSportLogo(teamId, texture =>
+            {
+                if (version == _bindVersion)
+                {
+                    OnHomeLogoLoaded(texture);
+                }
+            });
 
         }
         else
         {
             SportImageLoader.Instance.Load("1", _pageImageType, false, OnDefaultLogoLoaded);
 
-            ScriptManager.GetInstance().ResMgr.LoadSmallSportLogo(teamId, OnGuestLogoLoaded);
+            ScriptManager.GetInstance().ResMgr.LoadSmallSportLogo(teamId, texture =>
+            {
+                if (version == _bindVersion)
+                {
+                    OnGuestLogoLoaded(texture);
+                }
+            });
         }
     }
 
     //展示logo
     private void OnHomeLogoLoaded(object texture)
     {
-        // Reads _components when the load finishes, so if the cell has been rebound the texture
-        // goes to the layout that is current then.
+        // Reads _components when the load finishes; results requested by an earlier binding of
+        // the cell are dropped before reaching here.
         OnLogoLoaded(_components.ImgHomeLogo, texture, true);
     }
 
