@@ -27,6 +27,11 @@ public class SportStartedCtrl : YKBaseView
     /// Token of the latest request; any callback carrying another token is stale and is dropped.
     /// </summary>
     private uint _token;
+    /// <summary>
+    /// Token of the latest preload request, kept apart so a preload never drops a page reply; a
+    /// later page request voids it.
+    /// </summary>
+    private uint _preloadToken;
     private SportPageData _pageData;
     private SportStartedItem _pageItem;
 
@@ -227,8 +232,17 @@ public class SportStartedCtrl : YKBaseView
         // The stored tag is updated before the reply so the callback reads the tag of the latest
         // request.
         _currentTag = tag;
-        _token = ProxyServer.Inst.GetToken();
-        ProxyServer.Inst.PrepareSportStarted(_token, (uint token, int ret) =>
+        var requestToken = ProxyServer.Inst.GetToken();
+        if (preload)
+        {
+            _preloadToken = requestToken;
+        }
+        else
+        {
+            _token = requestToken;
+            _preloadToken = 0;
+        }
+        ProxyServer.Inst.PrepareSportStarted(requestToken, (uint token, int ret) =>
         {
             if (preload)
             {
@@ -319,7 +333,7 @@ public class SportStartedCtrl : YKBaseView
     /// </summary>
     private void OnPostPreload(uint token, int ret, int page, string tag)
     {
-        if (token != _token || ret != 0)
+        if (token != _preloadToken || ret != 0)
         {
             return;
         }
