@@ -132,9 +132,8 @@ public class StorageFileUtils
 		{
 			try
 			{
-				// ASCII encoding turns non-ASCII characters into '?', unlike Write, which keeps
-				// them.
-				byte[] data = Encoding.ASCII.GetBytes(line);
+				// UTF-8 encoding keeps non-ASCII characters, as Write does.
+				byte[] data = Encoding.UTF8.GetBytes(line);
 				fs.Write(data, 0, data.Length);
 			}
 			catch (System.Exception ex)
