@@ -101,7 +101,7 @@ public abstract class SystemInfoService : VRService
         }
 
         //  超过10分钟距上次退出，
-        if (mStatisticTimer.GetDuration() > 10 * 60 * 1000)
+        if (mPauseTimer != null && mPauseTimer.GetDuration() > 10 * 60 * 1000)
         {
             RefreshSid();
         }
@@ -113,6 +113,7 @@ public abstract class SystemInfoService : VRService
     public void OnApplicationPause(object param)
     {
         _applicationPlaying = false;
+        mPauseTimer = new StatisticService.StatisticTimer();
     }
 
 
@@ -530,6 +531,7 @@ public abstract class SystemInfoService : VRService
     }
 
     StatisticService.StatisticTimer mStatisticTimer;
+    StatisticService.StatisticTimer mPauseTimer;
     int _sessionId = 0;
 
     public string GetSid()
