@@ -65,7 +65,7 @@ public class TextAnimation : Text
         {
             // Without this check a second true would start a second coroutine and lose the handle
             // to the first one.
-            if (is_Open == value)
+            if (is_Open == value && (!value || textCoroutine != null))
                 return;
 
             is_Open = value;
@@ -132,6 +132,11 @@ public class TextAnimation : Text
             SetVerticesDirty();
             SetLayoutDirty();
         }
+    }
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        textCoroutine = null;
     }
     protected override void OnDestroy()
     {
