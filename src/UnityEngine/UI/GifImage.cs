@@ -18,6 +18,7 @@ namespace UnityEngine.UI
         RawImage mRimg = null;
         Gif2Textures.GifFrames mGifFrames = null;
         float mCurrentDelay = 0;
+        Sprite mSprite = null;
 
         [Obsolete("废弃，使用SetSource")]
         public void SetUrl(string gifUrl, bool isRawImg = false)
@@ -182,6 +183,11 @@ namespace UnityEngine.UI
                     // directly.
                     Sprite sp = Sprite.Create(tex2d, new Rect(frameX, frameY, width, height), new Vector2(0, 0));
                     mImg.sprite = sp;
+                    if (mSprite != null)
+                    {
+                        Destroy(mSprite);
+                    }
+                    mSprite = sp;
                 }
             }
         }
