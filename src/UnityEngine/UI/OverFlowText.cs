@@ -30,14 +30,14 @@ namespace UnityEngine.UI
                 _textSettings = GetGenerationSettings(rectTransform.rect.size);
                 // A nonzero index means the full string overflows the rect height and had to be
                 // shortened.
-                string tmpStr = VerticalCalc(m_Text, rectTransform.sizeDelta.y, out index);
+                string tmpStr = VerticalCalc(m_Text, rectTransform.rect.size.y, out index);
                 if(index > 0)
                 {
                     //确定替换字符的位置
                     int subIndex = 0;
                     // Fitting into one line less (fontSize + 2) gives where the last visible line
                     // starts. Only that tail gets the OverFlow marker.
-                    string calcStr = VerticalCalc(tmpStr, rectTransform.sizeDelta.y - (this.fontSize + 2), out subIndex);
+                    string calcStr = VerticalCalc(tmpStr, rectTransform.rect.size.y - (this.fontSize + 2), out subIndex);
                     string firstText = tmpStr.Substring(0, subIndex); //不需要处理的
                     string secondText = tmpStr.Substring(subIndex, tmpStr.Length - subIndex);
                     // index is above 0 on this path, so OverFlow is always appended even if the
@@ -78,7 +78,7 @@ namespace UnityEngine.UI
         private TextGenerationSettings _textSettings;
         public string HorizontalCalc(string str, bool isReplace)
         {
-            float w = this.rectTransform.sizeDelta.x;
+            float w = this.rectTransform.rect.size.x;
             float strLen = this.cachedTextGeneratorForLayout.GetPreferredWidth(str, _textSettings) / this.pixelsPerUnit;
             if (strLen > w || isReplace)
             {
@@ -118,7 +118,7 @@ namespace UnityEngine.UI
 
                 // There is one measurement per removed character, so the cost grows with how much
                 // overflows.
-                while(strLen > sizeDeltay && temIndex <= str.Length)
+                while(strLen > sizeDeltay && temIndex < str.Length)
                 {
                     temIndex++;
                     sumTemstr = str.Substring(0, str.Length - temIndex);
