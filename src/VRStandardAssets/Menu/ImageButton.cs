@@ -222,7 +222,7 @@ namespace VRStandardAssets.Menu
                     EnableUIEffect(false);
                     mImage.color = SelectedColor;
                 }
-                else
+                else if (OutColor.a != 0)
                 {
                     mImage.color = OutColor;
                 }
