@@ -169,7 +169,8 @@ namespace VRStandardAssets.Menu
 			if (!Enabled || mFreezeEnable)
 				return;
 			lock (lockGazeOver) {
-				mProSelectionRadial.Enter (gameObject);
+				if (mProSelectionRadial != null)
+					mProSelectionRadial.Enter (gameObject);
 			}
 			if (mOnHandleOver != null) 
             {
