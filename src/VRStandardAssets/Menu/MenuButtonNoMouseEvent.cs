@@ -114,8 +114,7 @@ namespace VRStandardAssets.Menu
         }
 
         /// <summary>
-        /// Each call adds the handler again, so two calls without DisableClick between them fire
-        /// the callback twice per click.
+        /// The handler is attached at most once; while inactive, OnEnable attaches it later.
         /// </summary>
         public void EnableClick() 
         {
@@ -126,7 +125,11 @@ namespace VRStandardAssets.Menu
 			
             m_EnableClick = true;
 			
-			m_InteractiveItem.OnClick += HandleSelected;
+			m_InteractiveItem.OnClick -= HandleSelected;
+			if (isActiveAndEnabled)
+			{
+				m_InteractiveItem.OnClick += HandleSelected;
+			}
         }
 
 		/// <summary>
