@@ -251,6 +251,13 @@ namespace VRStandardAssets.Utils
 			if (mStatus != SelectStatus.TickerStart || null == mOverObj) {
 				yield break;
 			}
+            float timer = 0f;
+            while (timer < mVerifyingDuration) {
+                mSelectionImg.fillAmount = timer / mVerifyingDuration;
+                timer += Time.deltaTime;
+                yield return null;
+            }
+            mSelectionImg.fillAmount = 1f;
             // Set before the callback so a re-entrant Enter or Leave sees Selected, not
             // TickerStart.
             mStatus = SelectStatus.Selected;
