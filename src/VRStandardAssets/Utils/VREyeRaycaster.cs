@@ -52,7 +52,7 @@ namespace VRStandardAssets.Utils
 
 			/// <summary>
 			/// Bubble sort by distance over the first size entries only, done in place without
-			/// allocation. Afterwards the first hit with HitLevel above 0, other than index 0, is
+			/// allocation. Afterwards the first hit with HitLevel above 0 is
 			/// swapped to the front, so a raised item wins over nearer plain hits; the displaced
 			/// hit is moved to its old slot, so the rest may lose distance order.
 			/// </summary>
@@ -86,7 +86,7 @@ namespace VRStandardAssets.Utils
 				}
 
 				for (int i = 0; i <= end; i++) {
-					if (i != 0 && GetHitLevel (array [i]) > 0) {
+					if (GetHitLevel (array [i]) > 0) {
 						RaycastHit temp = array [i];
 						array [i] = array [0];
 						array [0] = temp;
