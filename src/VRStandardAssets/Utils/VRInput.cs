@@ -198,6 +198,7 @@ public event Action OnDown;
                 }
                 if (OnMove != null)
                 {
+                    mp = MovePhase.MOVEEND;
                     OnMove(mp, m_MouseUpPosition);
                 }
             }
@@ -206,6 +207,12 @@ public event Action OnDown;
             if (swipeDirection == SwipeDirection.NONE)
             {
                 swipeDirection = DetectKeyboardEmulatedSwipe();
+            }
+
+            // A release that ends as a swipe still reports the button going up.
+            if (Input.GetButtonUp("Fire1") && swipeDirection != SwipeDirection.NONE && OnUp != null)
+            {
+                OnUp();
             }
 
             // If a swipe has occured, fire the relevent event.
