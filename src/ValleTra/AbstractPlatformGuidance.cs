@@ -299,7 +299,7 @@ namespace ValleTra
 					// The wand is moved under the subclass's stick parent, keeping its world pose,
 					// so it follows that parent instead of the guide UI.
 					Transform stickParentRoot = GetStickParentRoot();
-					if (stickParentRoot != null)
+					if (stickParentRoot != null && mCurPadRef.mTrsStick != null)
 					{
 						mCurPadRef.mTrsStick.SetParent(stickParentRoot, true);
 					}
@@ -326,6 +326,11 @@ namespace ValleTra
                         
                         mCurPadRef._upAndDownLine = FindChildTarget(mCurPadRef.mVideoPlayScreenGuide.transform, "upanddownhandleLine");
 						mCurPadRef.AddListGraph(mCurPadRef._upAndDownLine);
+						if (mCurPadRef._upAndDownLine != null)
+						{
+							var lineGraphs = mCurPadRef.m_dicListGraph[mCurPadRef._upAndDownLine];
+							mCurPadRef.m_dicListGraph[mCurPadRef.mVideoPlayScreenGuide].RemoveAll(g => lineGraphs.Contains(g));
+						}
 
                         mCurPadRef.mVideoPlayQuitPlay = FindChildTarget(mCurPadRef.mVideoPlayNormal.transform, "quitplay");
 						mCurPadRef.AddListGraph(mCurPadRef.mVideoPlayQuitPlay);
@@ -382,10 +387,15 @@ namespace ValleTra
                 // moves their Graphics under shared roots.
                 RenameChild(mCurPadRef.mLobbyYKHomeRoot.transform, "home_");
                 RenameChild(mCurPadRef.mVideoPlayGuideUIRoot.transform, "play_");
+				foreach (var hint in mCurPadRef.m_dicListGraph.Keys)
+				{
+					mCurPadRef.SetVisible(hint, false);
+				}
 				mCurPadRef.ReassignRoot();
             }
 			//设置一次层级之后清空状态，保证下次能及时显示出来
 			m_guidanceStatus.Clear();
+			mEnterGuide = false;
 		}
 		/// <summary>
 		/// Depth-first and recursive: every descendant gets the prefix, not just direct children.
@@ -423,7 +433,7 @@ namespace ValleTra
 		bool mEnterGuide;
 
 		/// <summary>
-		/// The first assignment always applies, because mEnterGuide is false until then, even when
+		/// The first assignment after each InitGuideGOs always applies, because mEnterGuide is false until then, even when
 		/// the value equals the default false. After that, only a changed value does anything. The
 		/// parent and pad model are forced active before the helper is given the requested state.
 		/// </summary>
