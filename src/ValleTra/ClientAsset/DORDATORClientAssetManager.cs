@@ -684,7 +684,7 @@ namespace ValleTra.ClientAsset
 
         /// <summary>
         /// Only patchable bundles that were forced to download can fall back. True when a patch
-        /// file exists or the bundle ships in the package. The packaged path computed here is not
+        /// file exists or the bundle ships in the package. The packaged path computed here is
         /// stored on info.
         /// </summary>
         private bool TryUseLocalAssetBundle(DORDATORAssetBundleInfo info)
@@ -699,6 +699,7 @@ namespace ValleTra.ClientAsset
                     if (inPackage)
                     {
                         url = GetFilePath(info.AssetBundleName);
+                        info.SetFilePath(url);
                         rlt = true;
                     }
                 }
@@ -841,11 +842,14 @@ namespace ValleTra.ClientAsset
             else
             {
                 DordatorLog.LogInfo(LogTag(), string.Format("NotifyAssetBundleLoadDone() Trigger AssetRequest CallBack(null)"));
-                // On failure each callback gets null, but the requests stay in the list.
+                // On failure each callback gets null, and the requests are removed from the list.
                 List<DORDATORAssetRequestInfo> list = mAssetRequestInfos[info];
-                for (int i = 0; i < list.Count; ++i)
+                DORDATORAssetRequestInfo[] failedList = list.ToArray();
+                list.Clear();
+                for (int i = 0; i < failedList.Length; ++i)
                 {
-                    list[i].TrigerCallBack(null);
+                    failedList[i].TrigerCallBack(null);
+                    PushToUnUsedRequestInfor(failedList[i]);
                 }
             }
         }
