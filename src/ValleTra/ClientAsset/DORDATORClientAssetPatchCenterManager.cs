@@ -423,12 +423,13 @@ namespace ValleTra.ClientAsset
 		void ReplaceAssetBundleForLocal()
 		{
 			DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter, "OnDownloadItemSuc ReplaceAssetBundleForLocal() WaitRename Count="+mWaitForRenameAssetBundle.Count );
-			while( mWaitForRenameAssetBundle.Count > 0 )
+			int idx = 0;
+			while( mWaitForRenameAssetBundle.Count > idx )
 			{
-				DownloadItem itm = mWaitForRenameAssetBundle[0] ;
+				DownloadItem itm = mWaitForRenameAssetBundle[idx] ;
 				DORDATORAssetBundleInfo info = mClientAssetManager.GetAbInfor(itm.abName);
-				// A bundle that is still loading cannot be swapped now; it is still removed from
-				// the queue below, so its .tmp file is left in place and no rename is tried again.
+				// A bundle that is still loading cannot be swapped now; it stays in the queue and
+				// the rename is tried again after a later download result.
 				if( info == null || info.Status != DORDATORAssetBundleInfo.ABStatus.Loading)
 				{
 					//需要移动写权限（只读不可以移动文件，或者删除文件）
@@ -451,10 +452,14 @@ namespace ValleTra.ClientAsset
 					{
 						DordatorLog.LogError( YKDebugLogPrefix.s_ClientAssetPatchCenter, String.Format("OnDownloadItemSuc ReplaceAssetBundleForLocal() Fail Exception Msg={0}",e.Message));
 					}
+					// Dequeued whether the move worked or failed; a skipped item stays queued and
+					// the index steps past it, so the loop always ends.
+					mWaitForRenameAssetBundle.RemoveAt( idx );
 				}
-				// Dequeued whether the move worked, failed or was skipped, so the loop always
-				// ends.
-				mWaitForRenameAssetBundle.RemoveAt( 0 );
+				else
+				{
+					idx++;
+				}
 			}
 		}
 		public bool TryDownloadAssetBundleFromServer( string abName , bool otherModule = false, string otherUrl = "", string otherMd5 = "")
