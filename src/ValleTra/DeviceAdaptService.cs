@@ -150,8 +150,8 @@ namespace ValleTra
 			}
 			else
 			{
-				// Throws if left.pic is null while every other field matches.
-				result = left.pic.Equals(right.pic);
+				// A null picture matches only another null picture.
+				result = string.Equals(left.pic, right.pic);
 			}
 			return result;
 		}
