@@ -119,6 +119,8 @@ namespace ValleTra.Dialog
             Transform camTransform = ScriptManager.GetInstance().CameraController.CameraView.MainCameraTf;
             if(camTransform==null){
 				DordatorLog.LogError("UNITY","AlertDialogManager:can't find camera!");
+				mIsShowing = false;
+				mCurrentDialog = null;
 				return;
 			}
             
@@ -165,10 +167,11 @@ namespace ValleTra.Dialog
 			mIsShowing = false;
 			mCurrentDialog = null;
 			if(mDialogList.Count>0){
-				// Show can change the list, for example by pruning, so index 0 after it returns
-				// may not be the dialog that was just shown.
-				Show(mDialogList[0]);
+				// The head is taken out of the queue before Show runs, because Show can call
+				// back into OnHiden.
+				AlertDialog next = mDialogList[0];
 				mDialogList.RemoveAt(0);
+				Show(next);
 			}
 		}
 		///判断弹框是否正在展示
