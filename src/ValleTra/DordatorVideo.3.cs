@@ -190,12 +190,12 @@ namespace ValleTra
                 {
                     if (first)
                     {
-                        builder.AppendFormat("&{0}={1}", pair.Key, pair.Value);
+                        builder.AppendFormat("&{0}={1}", pair.Key, Uri.EscapeDataString(pair.Value ?? string.Empty));
                     }
                     else
                     {
                         first = true;
-                        builder.AppendFormat("{0}={1}", pair.Key, pair.Value);
+                        builder.AppendFormat("{0}={1}", pair.Key, Uri.EscapeDataString(pair.Value ?? string.Empty));
                     }
                 }
 

@@ -16,6 +16,13 @@ using static Reply;
 [Collection("Program")]
 public class LiveShowTests
 {
+    readonly StartedProgram program;
+
+    public LiveShowTests(StartedProgram program)
+    {
+        this.program = program;
+    }
+
     static LanlaRioUser User => VRServiceManager.GetLoginService().GetLanlaRioUser();
 
     static bool Shown(string text) => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
@@ -248,6 +255,23 @@ public class LiveShowTests
         {
             if (VRServiceManager.GetLoginService().IsLogin()) Logout();
             BackHome();
+        }
+    }
+
+    /// <summary>A comment holding the form's own signs reaches the server as it was typed.</summary>
+    [Fact]
+    public void ACommentWithAmpersandAndEqualsSignIsSaidWhole()
+    {
+        try
+        {
+            Login();
+            Wait(r => User.PrepareSayInfo(1001, "Tom & Jerry = 100%", r));
+            Assert.Contains(program.Server.Received, r => r.Key.StartsWith("/v2/action/say.json")
+                && System.Web.HttpUtility.ParseQueryString(r.Value)["content"] == "Tom & Jerry = 100%");
+        }
+        finally
+        {
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
         }
     }
 
