@@ -947,7 +947,7 @@ public partial class DordatorVideo
         {
             string responseContent;
             // Only the code of the reply is checked, and m_data is kept even when the code fails.
-            int res = qvPost(_url, null, string.Empty, out responseContent);
+            int res = qvPost(_url, null, _payload, out responseContent);
             if (0 == res)
             {
                 m_data = JsonUtility.FromJson<PanoVideoBulletScreenCountIncrease>(responseContent);
