@@ -493,7 +493,15 @@ namespace ValleTra
                 // can read its code and message.
                 if (r == 0)
                 {
-                    InteractiveInfoProto p = UnityEngine.JsonUtility.FromJson<InteractiveInfoProto>(s);
+                    InteractiveInfoProto p = null;
+                    try
+                    {
+                        p = UnityEngine.JsonUtility.FromJson<InteractiveInfoProto>(s);
+                    }
+                    catch (ArgumentException)
+                    {
+                        p = null;
+                    }
                     if (p == null)
                     {
                         r = 1;
@@ -756,7 +764,14 @@ namespace ValleTra
                 DordatorLog.LogInfo("PassportUser", "envcheck:" + str);
                 if (r == 0)
                 {
-                    _proto = UnityEngine.JsonUtility.FromJson<ResponseEnvCheckProto>(str);
+                    try
+                    {
+                        _proto = UnityEngine.JsonUtility.FromJson<ResponseEnvCheckProto>(str);
+                    }
+                    catch (ArgumentException)
+                    {
+                        _proto = null;
+                    }
                     // 700001 marks an unparsable body or missing data, 1 a server code other than
                     // A00000; transport errors keep the native code.
                     if (_proto == null)
@@ -785,7 +800,14 @@ namespace ValleTra
                 DordatorLog.LogInfo("PassportUser", "envcheck retry:" + str);
                 if (r == 0)
                 {
-                    _proto = UnityEngine.JsonUtility.FromJson<ResponseEnvCheckProto>(str);
+                    try
+                    {
+                        _proto = UnityEngine.JsonUtility.FromJson<ResponseEnvCheckProto>(str);
+                    }
+                    catch (ArgumentException)
+                    {
+                        _proto = null;
+                    }
                     if (_proto == null)
                     {
                         r = 700001;
