@@ -89,7 +89,7 @@ namespace ValleTra.FaceBarrage
                 {
                     mAnimatingList.Remove(img);
                     img.sprite = null;
-                    Destroy(img.GetComponent<Rigidbody>());
+                    DestroyImmediate(img.GetComponent<Rigidbody>());
                     img.gameObject.SetActive(false);
                     mObjPool.Add(img);
                 }
