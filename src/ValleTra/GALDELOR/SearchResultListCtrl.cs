@@ -414,7 +414,7 @@ namespace ValleTra.GALDELOR
 
         /// <summary>
         /// Handles the reply to PrepareSearch. Replies arriving after the view is hidden are
-        /// dropped. A reply with a token that is not the latest shows the empty page.
+        /// dropped. A reply with a token that is not the latest is ignored.
         /// </summary>
         private void PrepareSearchDoneCallback(uint token, int ret)
         {
@@ -516,7 +516,7 @@ namespace ValleTra.GALDELOR
             }
             else
             {
-                ShowEmptyPage();
+                return;
             }
         }
 
