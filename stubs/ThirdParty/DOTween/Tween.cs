@@ -219,15 +219,29 @@ namespace DG.Tweening
             ease = Ease.Linear;
         }
 
+        float _lastInsert;
+
         public Sequence Append(Tween t)
+        {
+            return Insert(duration, t);
+        }
+
+        /// <summary>Plays t alongside the last appended or joined tween, from the same start.</summary>
+        public Sequence Join(Tween t)
+        {
+            return Insert(_lastInsert, t);
+        }
+
+        Sequence Insert(float at, Tween t)
         {
             // A sequence that has started (or was killed) takes no more tweens; they play on their own.
             if (!active || startupDone || t == null || !t.active || t.sequenceParent != null)
                 return this;
             TweenManager.Remove(t);
             t.sequenceParent = this;
-            _children.Add(new KeyValuePair<float, Tween>(duration, t));
-            duration += t.FullDuration;
+            _lastInsert = at;
+            _children.Add(new KeyValuePair<float, Tween>(at, t));
+            duration = Math.Max(duration, at + t.FullDuration);
             return this;
         }
 

@@ -69,6 +69,7 @@ namespace ValleTra.GALDELOR.Voice
             // rings reset for the next pulse.
             if (_scrollSequence != null && _scrollSequence.IsPlaying())
                 _scrollSequence.Kill(true);
+            _scrollSequence = DOTween.Sequence();
             List<Tweener> tweeners = new List<Tweener>();
             foreach (var item in ringAnimators)
             {
@@ -77,9 +78,9 @@ namespace ValleTra.GALDELOR.Voice
                     tweeners.AddRange(list);
             }
 
-            // The sequence appends every tween, so they play one after another, not in parallel.
+            // The sequence joins every tween, so they play in parallel, not one after another.
             foreach (Tweener item in tweeners)
-                _scrollSequence.Append(item);
+                _scrollSequence.Join(item);
 
             _scrollSequence.Play();
         }
