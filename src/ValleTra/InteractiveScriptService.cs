@@ -122,6 +122,7 @@ namespace ValleTra
             {
                 if (!string.Equals(MD5Utils.GetMD5(System.Text.Encoding.UTF8.GetBytes(url)), md5))
                 {
+                    _dictDownloading.Remove(strFileName);
                     callback(1, url, null, EunZipError.None);
                     LOGE(string.Format("md5验证失败 md5{0} Getmd5 {1}", md5, MD5Utils.GetMD5(System.Text.Encoding.UTF8.GetBytes(url))));
                     return;
