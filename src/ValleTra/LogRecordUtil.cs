@@ -10,6 +10,7 @@ namespace ValleTra{
         private Socket mClientSocket;
         private static LogRecordUtil mIns;
         private bool mOpenFlag = true;
+        private bool mSelfLog = false;
         private string IP = "10.1.42.111";
         private int PORT = 12345;
 
@@ -64,6 +65,7 @@ namespace ValleTra{
 
         void OnLog(string message, string stacktrace, LogType type)
         {
+            if (mSelfLog) return;
             // Each message is sent by its own timer with a delay of 5000, not immediately.
             ScriptManager.GetInstance().TimerMgr.RegisterTimer(new TimerOut(() => { Send(message); }, 5000));
         }
@@ -71,7 +73,7 @@ namespace ValleTra{
         void Send(string msg){
         
             if (mClientSocket == null || !mClientSocket.Connected) {
-                Debug.LogError("mClientSocket status error !!! = " + (mClientSocket == null? "null ": "disconnect"));
+                LogSelfError("mClientSocket status error !!! = " + (mClientSocket == null? "null ": "disconnect"));
                 return;
             }
             // A zero timeout makes Poll non-blocking. If the socket is not writable, the message
@@ -83,8 +85,21 @@ namespace ValleTra{
                     mClientSocket.Send(Encoding.UTF8.GetBytes(msg));
                 }
                 catch (System.Exception ex) {
-                    Debug.LogError("mClientSocket send error !!! = " + ex.Message);
+                    LogSelfError("mClientSocket send error !!! = " + ex.Message);
                 }
+            }
+        }
+
+        private void LogSelfError(string msg)
+        {
+            mSelfLog = true;
+            try
+            {
+                Debug.LogError(msg);
+            }
+            finally
+            {
+                mSelfLog = false;
             }
         }
     }
