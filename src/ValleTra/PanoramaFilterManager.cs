@@ -18,6 +18,7 @@ namespace ValleTra
         private readonly List<string> messageManager = new List<string>();
 
         private uint _token;
+        private uint _filterToken;
         public YKPageType prePage;
         
         /// <summary>
@@ -273,8 +274,8 @@ namespace ValleTra
 
         private void SartLoad()
         {
-            _token = ProxyServer.Inst.GetToken();
-            ProxyServer.Inst.PreparePanoramaFilterList(_token, this.PreparePanoramaFilterListDoneCallback);
+            _filterToken = ProxyServer.Inst.GetToken();
+            ProxyServer.Inst.PreparePanoramaFilterList(_filterToken, this.PreparePanoramaFilterListDoneCallback);
         }
 
         /// <summary>
@@ -296,7 +297,7 @@ namespace ValleTra
         
         void PreparePanoramaFilterListDoneCallback(uint token, int status, object resp)
         {
-            if (_token != token)
+            if (_filterToken != token)
             {
                 return;
             }
