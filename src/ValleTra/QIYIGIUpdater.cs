@@ -46,6 +46,12 @@ namespace ValleTra
             DordatorLog.LogInfo("UNITY", "## QIYIGIUpdater SetMaterialTexture() called.  OnDisable");
         }
 
+        void OnDestroy()
+        {
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(VideoPlayerMessageKeys.video_updateRenderTexture, SetMaterialTexture);
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(VideoPlayerMessageKeys.video_updateMaterialSettings, SetMaterialSettings);
+        }
+
         private void SetMaterialTexture(System.Object data)
         {
             if (m_material != null)
