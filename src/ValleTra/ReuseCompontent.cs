@@ -93,8 +93,12 @@ namespace ValleTra
         Tweener mSliderTweener; //动画对象
         public void SlideView(SliderType sliderType)
         {
-            // Each call starts a new tween without waiting for the previous one; callers can check
+            // A slide still running is finished at once before the new one starts; callers can check
             // GetTheMiddleIndex or ForceRefreshCarouselTexture for -1/false while a slide runs.
+            if (!mSlderTweenerIsComplete && mSliderTweener != null && mSliderTweener.IsActive())
+            {
+                mSliderTweener.Complete();
+            }
             mSliderTweener = GetAnchorPosXTweener(sliderType);
             if (mSliderTweener != null)
             {

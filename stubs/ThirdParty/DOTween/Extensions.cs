@@ -28,6 +28,9 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         public static void Kill(this Tween t, bool complete = false) { if (t != null) t.KillTween(complete); }
+        public static bool IsActive(this Tween t) { return t != null && t.active; }
+        /// <summary>Jumps to the end and fires OnComplete; an infinite loop is left alone.</summary>
+        public static void Complete(this Tween t) { if (t != null && t.active && !t.complete && t.loops >= 0) { t.delayElapsed = t.delay; t.Goto(t.FullDuration - t.delay); } }
     }
 
     public static partial class ShortcutExtensions
