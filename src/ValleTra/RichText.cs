@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -105,10 +106,10 @@ namespace ValleTra {
 					}
 					string[] split = line.Split('\t');
 					EmojiInfo info;
-					info.x = float.Parse(split[3]);
-					info.y = float.Parse(split[4]);
-					info.w = float.Parse(split[5]);
-					info.h = float.Parse(split[6]);
+					info.x = float.Parse(split[3], CultureInfo.InvariantCulture);
+					info.y = float.Parse(split[4], CultureInfo.InvariantCulture);
+					info.w = float.Parse(split[5], CultureInfo.InvariantCulture);
+					info.h = float.Parse(split[6], CultureInfo.InvariantCulture);
 					info.len = 0;
 
 					//检测到表情的时候长度为0
