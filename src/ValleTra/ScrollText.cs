@@ -153,6 +153,7 @@ namespace ValleTra
                         mStartAddObjPos = mAddtionalMeshObj.transform.localPosition;
                     }
                     mAddtionalMesh.text = mMesh.text;
+                    mStartAddObjPos = mStartPos + mAddtionalMeshObj.transform.localRotation * new Vector3(GetObjectExtentsX(mMeshObj) + 0.1f, 0f, 0f);
                     mAddtionalMeshObj.transform.localPosition = mStartAddObjPos;
                     mAddtionalMeshObj.Show(false);
                     StartAnimation();
@@ -323,6 +324,8 @@ namespace ValleTra
         public void Reset()
         {
             mMeshObj.transform.localPosition = mStartPos;
+            mFirstText = mMeshObj;
+            mSecondText = mAddtionalMeshObj;
             if (mAddtionalMeshObj)
             {
                 mAddtionalMeshObj.Hide(false);
