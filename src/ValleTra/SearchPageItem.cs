@@ -90,6 +90,8 @@ public class SearchPageItem : MonoBehaviour,SlideView.SlidePanel {
             SetEmpty();
             ScriptManager.GetInstance()._ykPool.DespawnGameObject(info.assetName
                 , _gameobj);
+            _elementAry = null;
+            _gameobj = null;
         }
     }
 
