@@ -363,7 +363,7 @@ namespace ValleTra
 			if (HasSpecificallyLine(index) && mItems.Count > mNextActiveIndex)
 			{
 
-				CurIndex = (uint)index;
+				CurIndex = (uint)(index - 1);
 				OnPreScroll(mItems[mNextActiveIndex], CurIndex);
 				OnScroll(mItems[mNextActiveIndex], CurIndex);
 			}
