@@ -18,6 +18,13 @@ namespace ValleTra
             // Assumes the controller has at least one clip and that the last one in the array is
             // the last one to play; an empty array throws here.
             AnimationClip lastClip = clips[clips.Length - 1];
+            foreach (AnimationEvent existing in lastClip.events)
+            {
+                if (existing.functionName == "OnDynamicFinish")
+                {
+                    return;
+                }
+            }
             AnimationEvent finishEvent = new AnimationEvent();
             finishEvent.time = lastClip.length;
             finishEvent.functionName = "OnDynamicFinish";

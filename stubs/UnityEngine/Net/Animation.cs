@@ -14,6 +14,7 @@ namespace UnityEngine
         internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
         public float length { get; internal set; }
         public void AddEvent(AnimationEvent evt) => m_Events.Add(evt);
+        public AnimationEvent[] events => m_Events.ToArray();
     }
 
     public class RuntimeAnimatorController : Object
