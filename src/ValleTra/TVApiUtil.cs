@@ -420,7 +420,7 @@ namespace ValleTra
                 case ChannelType.ThreeDimension:
                     return mTag3D;
                 default:
-                    return null;
+                    return new string[] {};
             }
         }
         
