@@ -321,13 +321,13 @@ namespace ValleTra
         /// </summary>
         public static DateTime ConvertUnixTimeStamp2DateTime(ulong timestamp) {
             DateTime dt = DateTime.MinValue;
-             dt = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(timestamp);
+             dt = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddMilliseconds(timestamp));
              return dt;
          }
         public DateTime ConvertUnixTimestamp2DateTime(int mLastUpdateTimer)
         {
             DateTime dt = DateTime.MinValue;
-            dt = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(mLastUpdateTimer);
+            dt = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(mLastUpdateTimer));
             return dt;
         }
     }
