@@ -20,11 +20,14 @@ namespace ValleTra
             get
             {
                 // The controller at valid index 1 is used and cached. If fewer than two indices
-                // are valid, this throws, and a later reconnect that swaps the handle is not seen.
+                // are valid, null is returned and the input queries report nothing; once cached, a
+                // later reconnect that swaps the handle is not seen.
                 if (mController == null)
                 {
                     var hand = HvrApi.GetControllerHandle();
                     var indices = hand.GetValidIndices();
+                    if (indices == null || indices.Length < 2)
+                        return null;
                     mController = hand.GetControllerByIndex(indices[1]);
                 }
                 return mController;
@@ -39,19 +42,20 @@ namespace ValleTra
 
         public override bool IsConnected()
         {
-            return controller.IsAvailable();
+            var c = controller;
+            return c != null && c.IsAvailable();
         }
 
 		public override bool TriggerButtonDown() {
-			return controller.IsButtonDown(ButtonType.BUTTON_TRIGGER) || controller.IsButtonDown(ButtonType.BUTTON_TOUCH);
+			return controller != null && (controller.IsButtonDown(ButtonType.BUTTON_TRIGGER) || controller.IsButtonDown(ButtonType.BUTTON_TOUCH));
 		}
 
 		public override bool TriggerButtonPressing() {
-			return controller.IsButtonPressed(ButtonType.BUTTON_TRIGGER) || controller.IsButtonPressed(ButtonType.BUTTON_TOUCH);
+			return controller != null && (controller.IsButtonPressed(ButtonType.BUTTON_TRIGGER) || controller.IsButtonPressed(ButtonType.BUTTON_TOUCH));
 		}
 
 		public override bool TriggerButtonUp() {
-			return controller.IsButtonUp(ButtonType.BUTTON_TRIGGER) || controller.IsButtonUp(ButtonType.BUTTON_TOUCH);
+			return controller != null && (controller.IsButtonUp(ButtonType.BUTTON_TRIGGER) || controller.IsButtonUp(ButtonType.BUTTON_TOUCH));
 		}
 
 		public override bool GuestureSupport()
@@ -74,17 +78,17 @@ namespace ValleTra
 
         public override bool TouchDown()
         {
-            return controller.IsTouchpadTouchDown();
+            return controller != null && controller.IsTouchpadTouchDown();
         }
 
         public override bool IsTouching()
         {
-            return controller.IsTouchpadTouching();
+            return controller != null && controller.IsTouchpadTouching();
         }
 
         public override bool TouchUp()
         {
-            return controller.IsTouchpadTouchUp();
+            return controller != null && controller.IsTouchpadTouchUp();
         }
 
         public override Vector2 TouchPos()
@@ -127,7 +131,7 @@ namespace ValleTra
         }
         public override bool AppButtonUp()
         {
-            return controller.IsButtonUp(ButtonType.BUTTON_APP);
+            return controller != null && controller.IsButtonUp(ButtonType.BUTTON_APP);
         }
 
         #endregion
