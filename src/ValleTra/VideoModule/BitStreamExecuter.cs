@@ -209,7 +209,7 @@ namespace ValleTra.VideoModule
 
             // uint.MaxValue from GetPlayerStream is treated as "no player stream", so no toast is
             // shown and the switch flag is not set. The switch below still goes ahead.
-            if ((targetPlayerStream != uint.MaxValue) && makeToast)
+            if ((targetPlayerStream != uint.MaxValue) && makeToast && (curAudioStream != null))
             {
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "TrySelectVideoBitStream() MakeToastSwitch");
                 MakeToastSwitch((int)targetPlayerStream);
