@@ -128,6 +128,9 @@ namespace ValleTra.VideoModule
 		private void UpdateIconDisable()
 		{
 			Color gr = new Color(1f, 1f, 1f, 0.15f);
-			mPlayIcon.color = gr;		}
+			if (mPlayIcon != null)
+			{
+				mPlayIcon.color = gr;
+			}		}
 	}
 }
