@@ -103,10 +103,13 @@ namespace ValleTra.VideoModule
         {
             this.mBtn.EnableBtn(enable);
 
-            Color col = mPlayIcon.color;
-            // Only alpha changes, so any tint set elsewhere is kept: 0.6 enabled, 0.2 disabled.
-            col.a = enable ? 0.6f : 0.2f;
-            mPlayIcon.color = col;
+            if (mPlayIcon)
+            {
+                Color col = mPlayIcon.color;
+                // Only alpha changes, so any tint set elsewhere is kept: 0.6 enabled, 0.2 disabled.
+                col.a = enable ? 0.6f : 0.2f;
+                mPlayIcon.color = col;
+            }
         }
         
         private void UpdateLockIcon(bool isLock)
