@@ -172,7 +172,11 @@ namespace ValleTra.VideoModule
         
         protected void OnGetNextVideoSquareDone(object obj)
         {
-            // mSource is not null-checked here; the message can still arrive after ShutDown.
+            // The message can still arrive after ShutDown, so mSource is checked first.
+            if (mSource == null)
+            {
+                return;
+            }
             PsNextSquare nextPlay = mSource.NextPlaySquareData();
             if (nextPlay == null)
             {
