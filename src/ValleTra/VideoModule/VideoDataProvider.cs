@@ -1320,7 +1320,7 @@ namespace ValleTra.VideoModule
         }
 
         /// <summary>
-        /// In live chat the 3D type is computed but discarded, so the result stays None.
+        /// In live chat the 3D type is computed from the platform.
         /// </summary>
         public Video3DType GetVideo3DType
         {
@@ -1338,7 +1338,7 @@ namespace ValleTra.VideoModule
                     if (IsLiveChat)
                     {
                         LiveChatVideoData curPlayData = m_curVideoPlayData as LiveChatVideoData;
-                        brariVio.Tools.VideoPlayTools.GetLiveChat3DType(curPlayData.LanlaRioPlatform);
+                        messageVideo3DType = (Video3DType)brariVio.Tools.VideoPlayTools.GetLiveChat3DType(curPlayData.LanlaRioPlatform);
                     }
                     else if (IsOffLine == true)
                     {
