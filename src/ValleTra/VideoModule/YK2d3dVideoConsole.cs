@@ -497,9 +497,9 @@ namespace ValleTra.VideoModule
         protected override void DoUILayoutBeforeRefresh()
         {
             bool ifShowSkip = mSkipHeaderAndTailerController != null && mSkipHeaderAndTailerController.IfShowSkipHeaderAndTrailSwitch();
-            // The null check is on mBarrageController, but the call is on mBarrageSource, which is
-            // null before BindManager.
-            bool ifShowBarrage = mBarrageController != null && mBarrageSource.IfShowBarrageSwitch();
+            // The switch is read from mBarrageSource, which is null before BindManager or when the
+            // manager has no barrage source.
+            bool ifShowBarrage = mBarrageSource != null && mBarrageSource.IfShowBarrageSwitch();
 
             // Each hidden row moves the rows below it up 45 units and shrinks the background by
             // 45. Example: barrage and skip both hidden give -90.
