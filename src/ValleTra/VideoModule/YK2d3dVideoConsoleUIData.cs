@@ -101,9 +101,8 @@ namespace ValleTra.VideoModule
         {
             base.ResetUI();
 
-            // Only button widgets on this same GameObject are reset; buttons on child objects are
-            // left alone.
-            YK_BtnConsoleWidget[] btnWidgets = GetComponents<YK_BtnConsoleWidget>();
+            // Button widgets on this GameObject and on its child objects are reset.
+            YK_BtnConsoleWidget[] btnWidgets = GetComponentsInChildren<YK_BtnConsoleWidget>(true);
             for (int i = 0; i < btnWidgets.Length; i++)
             {
                 ResetBaseConsoleWidget(btnWidgets[i]);
