@@ -205,9 +205,9 @@ namespace ValleTra.VideoModule
         public virtual void ShowConsole()
         {
             bool oldVisible = this.Visible();
-            // mUIData is dereferenced here before the null check two lines below, so a console
-            // shown before InitConsoleMain has run (mUIData unset) throws at this line.
-            if (null != this.mUIData.mSettingRoot)
+            // mUIData is checked here too, since a console may be shown before InitConsoleMain
+            // has run (mUIData unset).
+            if (null != this.mUIData && null != this.mUIData.mSettingRoot)
             {
                 this.mUIData.mSettingRoot.SetActive(false);
             }
