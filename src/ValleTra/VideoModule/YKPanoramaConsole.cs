@@ -368,9 +368,9 @@ namespace ValleTra.VideoModule
             // Each switch row that is hidden lifts the rows below it by 45 units and shrinks the
             // background by the same 45. posY ends up at 0, -45 or -90.
             bool ifShowHeaderAndTail = this.mSkipHeaderAndTailerController != null && this.mSkipHeaderAndTailerController.IfShowSkipHeaderAndTrailSwitch();
-            // This tests mBarrageController for null but reads mBarrageSource. That source is only
-            // set in BindManager, so this method depends on BindManager having run first.
-            bool ifShowBarrage = this.mBarrageController != null && this.mBarrageSource.IfShowBarrageSwitch();
+            // This tests mBarrageSource for null before reading it. That source is only set in
+            // BindManager, so until BindManager has run the barrage row is treated as hidden.
+            bool ifShowBarrage = this.mBarrageSource != null && this.mBarrageSource.IfShowBarrageSwitch();
             float posY = 0;
             if (ifShowBarrage)
             {
