@@ -14,7 +14,6 @@ namespace ValleTra.VideoModule{
         }
       
         private int testindex = 0;
-        private GetRequestResult _requestModelResult = new GetRequestResult();
         #region offline video data
 
         /// <summary>
@@ -23,7 +22,7 @@ namespace ValleTra.VideoModule{
         /// <param name="orp">Orp.</param>
         public void PrepareOffLineVideoPlayData(OffLineVideoRequest orp)
         {
-            _requestModelResult.Reset();
+            GetRequestResult _requestModelResult = new GetRequestResult();
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDebug, "PrepareOffLineVideoPlayData() Start");
             OffLineVideoData _offLineVideoData = new OffLineVideoData();
             //prepare video data
@@ -85,6 +84,7 @@ namespace ValleTra.VideoModule{
                         else
                         {
                             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDebug, string.Format("PrepareOffLineVideoPlayData() FromAlbum History TvId != Current TvId Can't find TaskInfo"));
+                            startPosition = -1;
                         }
                     }
                     else
@@ -325,9 +325,9 @@ namespace ValleTra.VideoModule{
         private void PrepareVideoPlayModel<T>(T sif, Action<GetRequestResult> onCallBack)
             where T : BaseVideoRequestParam
         {
-            // The result object is a shared field reused by every request, so a new request clears
-            // whatever the previous one left in it.
-            _requestModelResult.Reset();
+            // Each request gets its own result object, so a later request cannot clear or
+            // overwrite the one an earlier request is still filling.
+            GetRequestResult _requestModelResult = new GetRequestResult();
             CommonVideoRequest _cr = sif as CommonVideoRequest;
             // A missing request or square fails at once with SquareInputIsNull, before any network
             // request is made.
@@ -487,7 +487,7 @@ namespace ValleTra.VideoModule{
 								//一般是query查出来的数据都属于播放历史, 这里未查出来 以为是从分享.不是的话 澳头端多查 
 								//Can be null here
 								_calculateVideoData.StartVideoTime = -1;
-								CheckBelongAlbum(_calculateVideoData, onCallBack);
+								CheckBelongAlbum(_calculateVideoData, _requestModelResult, onCallBack);
 							}
 							else
 							{
@@ -531,7 +531,7 @@ namespace ValleTra.VideoModule{
 								{
 									// Without episodes the history only supplies the start time;
 									// the album link is still checked.
-									CheckBelongAlbum(_calculateVideoData, onCallBack);
+									CheckBelongAlbum(_calculateVideoData, _requestModelResult, onCallBack);
 								}
 							}
 
@@ -541,7 +541,7 @@ namespace ValleTra.VideoModule{
             }
         }
 
-        private void CheckBelongAlbum(VodPlayData calculateVideoData, Action<GetRequestResult> onCallBack)
+        private void CheckBelongAlbum(VodPlayData calculateVideoData, GetRequestResult _requestModelResult, Action<GetRequestResult> onCallBack)
         {
 			DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorVideoDebug, string.Format( "PrepareVideoPlayModel() Common GetMovieDetail PrepareIvrMeta Success QpId={0}",calculateVideoData.mRealVideoQpId));
 			// Success is set before the album check, so a failed album lookup still reports
