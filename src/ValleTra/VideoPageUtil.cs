@@ -540,8 +540,8 @@ namespace ValleTra
 
         /// <summary>
         /// Collects colliders on the node and its children. GetComponentsInChildren already
-        /// includes the node itself, so the set removes duplicates, while the node's own colliders
-        /// are added even when disabled.
+        /// includes the node itself, so the set removes duplicates; only enabled colliders are
+        /// added.
         /// </summary>
         private static HashSet<Collider> GetAllEnabledColliders(GameObject node)
         {
@@ -549,13 +549,13 @@ namespace ValleTra
             if (node != null)
             {
                 MeshCollider collider = node.GetComponent<MeshCollider>();
-                if (collider != null)
+                if (collider != null && collider.enabled)
                 {
                     colliders.Add(collider);
                 }
 
                 BoxCollider boxCollider = node.GetComponent<BoxCollider>();
-                if (boxCollider != null)
+                if (boxCollider != null && boxCollider.enabled)
                 {
                     colliders.Add(boxCollider);
                 }
