@@ -362,11 +362,16 @@ namespace ValleTra
                             try
                             {
                                 Stream stream = mClient.OpenRead(new System.Uri(mCurrentTask.DownLoadURL));
-                                // If the header is missing the value converts to 0, and then any
-                                // non-empty body is accepted.
-                                long len = Convert.ToInt64(mClient.ResponseHeaders["Content-Length"]);
-                                mCurrentTask.BytesTotal = len;
-                                byte[] bytes = ReadFully(stream, mCurrentTask);
+                                long len;
+                                byte[] bytes;
+                                using (stream)
+                                {
+                                    // If the header is missing the value converts to 0, and then any
+                                    // non-empty body is accepted.
+                                    len = Convert.ToInt64(mClient.ResponseHeaders["Content-Length"]);
+                                    mCurrentTask.BytesTotal = len;
+                                    bytes = ReadFully(stream, mCurrentTask);
+                                }
 
                                 int count = bytes.Length;
 
@@ -462,12 +467,16 @@ namespace ValleTra
                             try
                             {
                                 Stream stream = mClient.OpenRead(new System.Uri(mCurrentTask.DownLoadURL));
+                                long len;
+                                byte[] bytes;
+                                using (stream)
+                                {
+                                    len = Convert.ToInt64(mClient.ResponseHeaders["Content-Length"]);
 
-                                long len = Convert.ToInt64(mClient.ResponseHeaders["Content-Length"]);
-
-                                // No task is passed here, so in-memory downloads never report
-                                // progress.
-                                byte[] bytes = ReadFully(stream);
+                                    // No task is passed here, so in-memory downloads never report
+                                    // progress.
+                                    bytes = ReadFully(stream);
+                                }
                                 int count = bytes.Length;
                                 if (bytes.Length > 0 && (count >= len))
                                 {
@@ -589,7 +598,7 @@ namespace ValleTra
                         chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                         chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                         chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                        chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                        chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                         bool chainIsValid = chain.Build((X509Certificate2)certificate);
                         if (!chainIsValid)
                         {
