@@ -90,13 +90,14 @@ namespace ValleTra
         {
 
             DordatorLog.LogInfo("UNITY", "WorldPosTipManager.Show3DToast: tipText = ", tipText);
-            // A toast that is mostly visible is cut off by restarting, since the old coroutine
+            // A toast still showing is cut off by restarting, since the old coroutine
             // would otherwise also run and close the new one.
             bool flag = mToast._backgroundCanvasGroup != null && mToast._backgroundCanvasGroup.alpha >= 0.8f;
-            if (mIsShowing && flag)
+            if (mIsShowing)
             {
                 StopCoroutine("OnOpenToast");
-                mToast._backgroundCanvasGroup.alpha = 0f;
+                if (flag)
+                    mToast._backgroundCanvasGroup.alpha = 0f;
             }
 
             if (null == this.gameObject)
