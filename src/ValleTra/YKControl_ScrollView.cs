@@ -83,6 +83,8 @@ namespace ValleTra {
         /// from the start.
         /// </summary>
         public void ResetScrollView() {
+            m_status = Status.None;
+            m_pointerData.scrollDelta = Vector2.zero;
             //这个函数去掉可以解决  content.position不为0的问题  所以可以解决赛车问题
             m_scrollRect.StopMovement();
             switch (m_direction) {
