@@ -30,14 +30,17 @@ namespace ValleTra.YKUI {
         }
         private ShowType _currenShowType = ShowType.NONE;
         void SetButtonType(ShowType showType) {
-            // Repeating the same type is skipped, so pages are only switched when the count
-            // changes.
-            if (_currenShowType == showType) return;
+            // Repeating the same type is skipped once a page is chosen, so pages are only switched
+            // when the count changes.
+            if (_currenShowType == showType && _currentAuthenTicationDialog != null) return;
             _currenShowType = showType;
-            // NONE returns before any page is chosen, so _currentAuthenTicationDialog keeps its
-            // previous page (null on first use).
-            if (showType == ShowType.NONE) return;
-            int i = (int) _currenShowType;
+            // NONE keeps the previous page in _currentAuthenTicationDialog; on first use the
+            // one-button page is chosen.
+            if (showType == ShowType.NONE) {
+                if (_currentAuthenTicationDialog != null) return;
+                showType = ShowType.ONE;
+            }
+            int i = (int) showType;
             // Enum names minus NONE gives 3, so ShowButtonTypes needs at least three entries.
             int len = System.Enum.GetNames(typeof (ShowType)).Length - 1;
             for (int index = 0; index < len; index++) {
