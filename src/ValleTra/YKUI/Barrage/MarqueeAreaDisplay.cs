@@ -72,9 +72,11 @@ namespace ValleTra.YKUI.Barrage
         /// </summary>
         public void OnClearDisplay()
         {
-            // Removes the row lists themselves, not just their items. After this, DiscriminateArea
-            // finds no row and Add logs a missing key.
-            this.areaRegion.Clear();
+            // Empties each row list but keeps the rows, so new comments can still be placed.
+            foreach (List<IBarrageMarqueeDisplay> list in this.areaRegion.Values)
+            {
+                list.Clear();
+            }
         }
 
         /// <summary>
