@@ -338,7 +338,7 @@ namespace ValleTra.YKUI
                         int minLine = 0;
                         if (!mIs360Video)
                         {
-                            if (StringUtil.IsValid(mUid) && msg.uid.ToString() == mUid)
+                            if (StringUtil.IsValid(mUid) && msg.uid.ToString() == mUid && mViewer.OriginList.Count > 3)
                             {
                                 minLine = 3;
                             }
