@@ -200,8 +200,10 @@ namespace ValleTra.YKUI {
         }
 
         void Update() {
-            // Needs both RotationRoot and a found camera root; if the camera root was missing at
-            // Awake this throws every frame.
+            // Needs both RotationRoot and a found camera root; while the camera root is missing
+            // the lookup is retried each frame.
+            SetCameraRotation();
+            if (MiCameraRotation == null) return;
             RotationRoot.rotation = MiCameraRotation.rotation;
         }
     }
