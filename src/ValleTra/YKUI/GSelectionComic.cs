@@ -268,8 +268,10 @@ namespace ValleTra.YKUI
             // If the last played episode is in the block already shown, and that block's begin has
             // not changed, only the existing cells are refreshed. This keeps the scroll position
             // instead of refilling from the top.
-            if (inPage(lastplay))
+            if (inPage(lastplay) && _pageData.ComicItems.Count > 0 && !m_no_data.activeSelf)
             {
+                _scrollViewData.Clear();
+                _scrollViewData.AddRange(_pageData.ComicItems);
                 _scrollView.RefreshCells(false);
             }
             else
