@@ -225,6 +225,10 @@ namespace ValleTra.YKUI
         public void ChooseTab(int index)
         {
             _currentSelectIndex = index;
+            if (index < 0 || index >= this._teleplayTabItems.Count)
+            {
+                return;
+            }
             TeleplayTabItem tabItem = this._teleplayTabItems[index];
 
             // The request takes a zero-based offset, so the tab's 1-based begin is reduced by one.
