@@ -491,6 +491,7 @@ namespace ValleTra.YKUI
                 _currentMonthPageIndex = GetMonthPageIndex(_currentTabMonthIndex);
             }
 
+            RefreshMonthArrowBtn();
             SetMonthTabBtnData();
             ChooseTabMonth(_currentTabMonthIndex);
         }
