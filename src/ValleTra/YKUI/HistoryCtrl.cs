@@ -48,6 +48,10 @@ namespace ValleTra.YKUI
         /// reply cannot redraw the list.
         /// </summary>
         private uint _token;
+        /// <summary>
+        /// Token of the latest page range request; replies carrying any other token are ignored.
+        /// </summary>
+        private uint _pageToken;
 
         string _logTag = "UNITY";
 
@@ -484,10 +488,11 @@ namespace ValleTra.YKUI
 
             ScriptManager.GetInstance().OpeningController.StartLoadingAnimation(false);
 
-            ProxyServer.Inst.PrepareHistorySquareRange(ProxyServer.Inst.GetToken(),
+            _pageToken = ProxyServer.Inst.GetToken();
+            ProxyServer.Inst.PrepareHistorySquareRange(_pageToken,
             (uint token, int status) =>
             {
-                if (status == 0)
+                if (status == 0 && token == _pageToken)
                 {
 
                     List<PsHistorySquare> tempHistorys = ProxyServer.Inst.GetHistorySquareRange(indexS, indexE);
@@ -500,7 +505,7 @@ namespace ValleTra.YKUI
                         }
                     }
 
-                    _swiperPage.InitData(tempHistorys, _currentPageIndex * TOTAL_PAGE_NUM);
+                    _swiperPage.InitData(tempHistorys, indexS);
                 }
             },
               indexS, indexE);
