@@ -454,7 +454,7 @@ namespace ValleTra.YKUI
 		{
             // Needs both a received list and a picked index. Otherwise the viewer sees the
             // network-error toast.
-            if (is_GetInfo && mCurrentRecommend >= 0)
+            if (is_GetInfo && mCurrentRecommend >= 0 && mCurrentRecommend < recommendItems.Count)
             {
                 // Registered before TryPlayVideo so the prepare result cannot arrive before the
                 // handler is in place.
@@ -487,7 +487,7 @@ namespace ValleTra.YKUI
             }
 
 
-            if (is_GetInfo)
+            if (is_GetInfo && recommendItems.Count > 0)
             {
                 lock (mLockRecommendList)
                 {
