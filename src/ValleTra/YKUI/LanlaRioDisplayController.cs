@@ -85,7 +85,10 @@ namespace ValleTra.YKUI
                 direction = VRStandardAssets.Utils.VRInput.SwipeDirection.RIGHT;
             }
 
-            mButton.InitButton();
+            if (mButton != null)
+            {
+                mButton.InitButton();
+            }
 
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.MessageKey_LanlaRioConsole, isShow);
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.MessageKey_LanlaRioSwip, direction);
