@@ -119,6 +119,7 @@ namespace ValleTra.YKUI
             RemoveLongClickEvent(null);
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.OnEnterStarActiveMode, RemoveLongClickEvent);
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.OnExitStarActiveMode, SetLongClickEvent);
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.MessageKey_LanlaRioBroadcast, BroadcastSucesss);
 
         }
         /// <summary>
