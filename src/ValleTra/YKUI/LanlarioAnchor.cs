@@ -78,6 +78,7 @@ namespace ValleTra.YKUI
                 if(image.texture != null)
                 {
                     ImageMgrMono.Inst.UnRef(image.texture.name);
+                    image.texture = null;
                 }
             }
 
@@ -404,16 +405,17 @@ namespace ValleTra.YKUI
         public void LoginSuccessfulExit(object param)
         {
             // If the panel was closed while the user was signing in, the pending action is dropped
-            // and the console messages below are not sent.
-            if (!showDetailsCtrl.viewGameobject.activeSelf)
-                return;
-            if (mIsConcernLogin)
+            // but the console messages below are still sent.
+            if (showDetailsCtrl.viewGameobject.activeSelf)
             {
-                OnConcernUI(null);
-            }
-            else
-            {
-                OnNoConcernUI(null);
+                if (mIsConcernLogin)
+                {
+                    OnConcernUI(null);
+                }
+                else
+                {
+                    OnNoConcernUI(null);
+                }
             }
             // This undoes the mode switches made in NotLogin.
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.MessageKey_LanlaRioConsole, true);
