@@ -812,11 +812,13 @@ namespace ValleTra.YKUI
 			// A missing key also counts as failed, so this also re-runs when the entry was never
 			// created.
 			if (!GetCommonLoadRet (1)) {
+				keyValuePairs [1] = CreatCommonLoad (false, 1);
 				GetVipRights ();
 			}
 			if(!GetCommonLoadRet (0)){
 				DordatorLog.LogInfo ("OnYKGetSportVipPopData");
 				if (VRServiceManager.GetLoginService ().IsLogin ()) {
+					keyValuePairs [0] = CreatCommonLoad (false, 1);
 					ScriptManager.GetInstance ().OpeningController.StartLoadingAnimation (false);
 					VRServiceManager.GetLoginService().UpdateUserInfo(VRServiceManager.GetLoginService().GetAuthCookie(), new CommonCallback(ReFreshUI));
 				} else {
