@@ -14,6 +14,7 @@ namespace ValleTra.YKUI
         private Queue<MyPageRight> generalrights = new Queue<MyPageRight>();
 
         private bool is_Inital;
+        private Coroutine instantiationRoutine;
 
         public bool Initialize
         {
@@ -32,6 +33,11 @@ namespace ValleTra.YKUI
         /// </summary>
         public void AddAreaCode(List<DordatorVideo.Rights> rights,Action finshiAction = null)
         {
+            if (instantiationRoutine != null)
+            {
+                YKRootReference.Ins.StopCoroutine(instantiationRoutine);
+                instantiationRoutine = null;
+            }
             // Initialize reads false from here until the coroutine below has built every item.
             is_Inital = false;
             specialRights.Clear();
@@ -66,7 +72,7 @@ namespace ValleTra.YKUI
 
             // The coroutine runs on YKRootReference rather than on this component, so it keeps
             // running even if this object is deactivated part way.
-            YKRootReference.Ins.StartCoroutine(StartInstantiation(finshiAction));
+            instantiationRoutine = YKRootReference.Ins.StartCoroutine(StartInstantiation(finshiAction));
         }
 
 
