@@ -30,6 +30,7 @@ namespace ValleTra.YKUI
             }
             else
             {
+                callSetBack = null;
                 FirstSetEnable(is_Enable);
             }
 
