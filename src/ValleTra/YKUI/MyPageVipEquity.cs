@@ -14,10 +14,11 @@ namespace ValleTra.YKUI
         public UI.Text _cornerText;
         public void SetDate(MypageScroll.MyPageRight myPageRight)
         {
-            // A null right is only logged; the reads below still run on it.
+            // A null right is logged and nothing below runs on it.
             if (myPageRight == null)
             {
                 DordatorLog.LogError("MyPageVipEquity", "myPageRight null");
+                return;
             }
 
             if (_cornerImage != null)
