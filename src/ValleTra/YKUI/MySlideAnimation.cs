@@ -64,7 +64,8 @@ namespace ValleTra.YKUI
 
 
         /// <summary>
-        /// The Sequence is made once here; the lock in _inAnimate is cleared by the 500 ms timer,
+        /// The first Sequence is made here and each animation makes a new one; the lock in
+        /// _inAnimate is cleared by the 500 ms timer,
         /// which matches Duration.
         /// </summary>
         void Awake()
@@ -262,12 +263,13 @@ namespace ValleTra.YKUI
                 //属于第一页到最后一页运动，直接打断;
                 _scrollSequence.Kill(false);
             }
+            _scrollSequence = DOTween.Sequence();
             for (int i = 0; i < _scrollItems.Count; i++)
             {
                 //先获取真实的原先数据。
                 var realIndex = GetRealIndex(_scrollItems[i].NodeType);
-                // Appended tweens play one after another, not together, since this is a Sequence.
-                _scrollSequence.Append(_scrollItems[i].transform.DOLocalMove(_dummyPostList[realIndex], Duration));
+                // Joined tweens play together, all starting at the same time.
+                _scrollSequence.Join(_scrollItems[i].transform.DOLocalMove(_dummyPostList[realIndex], Duration));
                 // The cards are told their new slot when the move starts, not when it ends, so
                 // selection effects and statistics begin immediately.
                 _scrollItems[i].OnSelectItem(_scrollItems[i].NodeType, (MyPageNodeType)realIndex, _isClick);
