@@ -253,8 +253,8 @@ namespace ValleTra.YKUI
                 // parameter is not a list, the previous info is kept.
                 info = new List<HuDongYingXiaoWeiProto>((List<HuDongYingXiaoWeiProto>)data.param);
             }
-            // A new sequence on each show; CutoverAnimation appends to it and kills it only while
-            // it is playing.
+            // A new sequence on each show; CutoverAnimation kills it only while it is playing and
+            // then builds a fresh one for each switch.
             scrollSequence = DOTween.Sequence();
 
             operationlCallBack = data.closeCall;
@@ -315,6 +315,11 @@ namespace ValleTra.YKUI
                             decorateDates.Add(operateDecorateDate);
                         }
                     }
+                }
+                if (decorateDates.Count == 0)
+                {
+                    TriggerNextPop();
+                    return;
                 }
                 mView.StartCoroutine(StartInstantiation(StopPlayAnimation, StartPlayAnimation, decorateDates)); //实例化触发动画
             }
@@ -500,12 +505,13 @@ namespace ValleTra.YKUI
                 {
                     scrollSequence.Kill(false);
                 }
+                scrollSequence = DOTween.Sequence();
 
                 List<Tween> tweens = currentDecorateCtrl.SwitchDefaultDecorate();
                 tweens.AddRange(nextDecorateCtrl.SwitchSelectDecorate());
                 for (int i = 0; i < tweens.Count; i++)
                 {
-                    scrollSequence.Append(tweens[i]);
+                    scrollSequence.Join(tweens[i]);
                 }
 
                 scrollSequence.Play();
