@@ -307,18 +307,23 @@ namespace ValleTra.YKUI
             get { return _interactable; }
             set
             {
+                // Initialises first, because _menuButton is only assigned in InitRadioButton.
+                InitRadioButton();
                 _interactable = value;
-                // Throws if set before initialisation, because _menuButton is only assigned in
-                // InitRadioButton.
                 _menuButton.FreezeMenuButton(!_interactable);
-                SetConsoleDefinitionColor(_title, _bg, _interactable ? Status.Normal : Status.Disable);
+                if (_interactable)
+                {
+                    SwitchBtn(_isChecked);
+                    return;
+                }
+                SetConsoleDefinitionColor(_title, _bg, Status.Disable);
             }
         }
 
         //设置颜色会覆盖渐变颜色
         public void SetConsoleDefinitionColor(Text text, Image bg, Status status)
         {
-            if (text == null || bg==null)
+            if (bg == null)
             {
                 return;
             }
@@ -334,7 +339,7 @@ namespace ValleTra.YKUI
                 ColorUtility.TryParseHtmlString("#ffffff", out _returnColor);
                 _returnColor.a = 0.7f;
               
-                text.color = _returnColor;
+                if (text != null) text.color = _returnColor;
                 ColorUtility.TryParseHtmlString(BgNormal, out _returnColor);
                
                 bg.color = _returnColor;
@@ -349,7 +354,7 @@ namespace ValleTra.YKUI
                 
                 _returnColor.a = 1f;
                
-                text.color = _returnColor;
+                if (text != null) text.color = _returnColor;
                 _returnColor = Color.white;
                 _returnColor.a = 0.6f;
                
@@ -361,7 +366,7 @@ namespace ValleTra.YKUI
                 // the background alpha is forced to 0.9.
                 ColorUtility.TryParseHtmlString("#1B9EFFFF", out _returnColor);
               
-                text.color = _returnColor;
+                if (text != null) text.color = _returnColor;
                 ColorUtility.TryParseHtmlString("#1e1d21", out _returnColor);
                 _returnColor.a = 0.9f;
               
@@ -375,7 +380,7 @@ namespace ValleTra.YKUI
             else if (status == Status.Disable)
             {
                 ColorUtility.TryParseHtmlString(TextDisable, out _returnColor);
-                text.color = _returnColor;
+                if (text != null) text.color = _returnColor;
                 ColorUtility.TryParseHtmlString(BgDisable, out _returnColor);
                 _returnColor.a = 0.9f;
                 bg.color = _returnColor;
