@@ -345,6 +345,7 @@ namespace ValleTra.YKUI
         {
             DordatorLog.LogDebug("OnPrepareHuDongYingXiaoWei","UnRegisterInit");
             if (getCoroutine != null) _scrollView.StopCoroutine(getCoroutine);
+            is_getCoroutine = false;
             VRServiceManager.GetMessageService().UnregisterMessageReceiver(
                 "OnPrepareHuDongYingXiaoWeiPopupWindowDone", OnPrepareHuDongYingXiaoWeiDone);
         }
