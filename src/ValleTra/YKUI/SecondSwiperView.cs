@@ -353,6 +353,10 @@ namespace ValleTra.YKUI
 			// current one. This keeps one page preloaded ahead of the user.
 			if (this.CheckDataEnough())
 			{
+				if (this._pageDataList.Count == 0)
+				{
+					this.ShowEmptyView();
+				}
 				this.InitScrollBar();
 				this.RefreshScrollValue();
 				YKStatisticMgr.GetInstance().GetSecondPageStatistic().ShowModuleBlockWithContent(this._pageDataList[this._curIndex].squareInfoList, this._pageDataList[this._curIndex].startIndex);
@@ -750,6 +754,7 @@ namespace ValleTra.YKUI
 		{
 			if (this._cardToken == token)
 			{
+				ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
 				if (this.ViewStatus == ViewStatus.Hide || this.ViewStatus == ViewStatus.Destroy)
 				{
 					return;
