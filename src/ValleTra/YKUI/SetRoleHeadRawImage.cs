@@ -24,6 +24,7 @@ namespace ValleTra.YKUI {
             _rawImage = rawImage;
 
             UnUnRef();
+            _token++;
             // Loading must be set before SetDefaultTexture, or a previous Loaded state would keep
             // the old texture.
             _status = LoadStatus.Loading;
