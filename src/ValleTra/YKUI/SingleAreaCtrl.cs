@@ -127,6 +127,7 @@ namespace ValleTra.YKUI
 
         private void OnDisable()
         {
+            bool wasMoving = tweener != null;
             if (tweener != null)
             {
                 // Disabling mid-flight still tells the area to remove this comment, so the row is
@@ -134,7 +135,7 @@ namespace ValleTra.YKUI
                 tweener.Kill();
                 tweener = null;
             }
-            if (finshAction != null)
+            if (wasMoving && finshAction != null)
             {
                 SingleInfo info = new SingleInfo(this, area);
                 finshAction(info);
@@ -180,6 +181,11 @@ namespace ValleTra.YKUI
         public void OnFinish()
         {
             // The row is released before pooling, so the next assignment sees it as free.
+            if (tweener != null)
+            {
+                tweener.Kill();
+                tweener = null;
+            }
             if (finshAction != null)
             {
                 SingleInfo info = new SingleInfo(this, area);
