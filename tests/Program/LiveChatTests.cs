@@ -69,4 +69,37 @@ public class LiveChatTests
         }
         finally { BarrageTests.QuitSignedOut(); }
     }
+
+    /// <summary>A line the chat server refuses is not shown as sent: the send page stays open for another try, and nothing is sent again unasked.</summary>
+    [Fact]
+    public void ALineTheChatServerRefusesKeepsTheSendPageOpen()
+    {
+        try
+        {
+            LiveShowTests.Login();
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000423, 0, "");
+            YKSubTheaterPlayManager manager = null;
+            Assert.True(StartedProgram.RunUntil(() => (manager = UnityEngine.Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null && manager.IsPlaying(), 15), "the live did not start");
+            LiveShowTests.OpenedView<YKVideoSportLiveChatViewCtrl>(YKViewType.YKVideoSportLiveChat);
+            Assert.True(StartedProgram.RunUntil(() => VRServiceManager.GetLiveChatService().mConnectStatus == LiveChatConnectStatusType.UserLoginConnected), "the room was not joined");
+            _program.Server.SetAnswer("/chat/send", "{\"code\":\"E00001\",\"msg\":\"refused\"}");
+            int sends = _program.Server.Received.Count(r => r.Key == "/chat/send");
+
+            manager.TryOpenSendChatView();
+            var send = LiveShowTests.OpenedView<SportLiveChatSendViewCtrl>(YKViewType.SportLiveSendChat).viewGameobject.GetComponent<SportLiveChatSendView>();
+            send.voiceText.text = "Offside";
+            VRStandardAssets.Utils.VRInteractiveItem item = send.sendMenuButton.InteractiveItem;
+            item.m_relyArea = null;
+            Assert.True(item.Click());
+            Assert.True(StartedProgram.RunUntil(() => send.sendBoxCollider.enabled, 10), "the send page stayed loading");
+            StartedProgram.RunUntil(() => false, 1);
+            Assert.Equal(YKPageType.SportLiveChatSendPage, YKPageManager.GetInstance().GetCurrentPageType());
+            Assert.Equal(sends + 1, _program.Server.Received.Count(r => r.Key == "/chat/send"));
+        }
+        finally
+        {
+            _program.Server.SetAnswer("/chat/send", null);
+            BarrageTests.QuitSignedOut();
+        }
+    }
 }

@@ -439,14 +439,15 @@ namespace ValleTra.YKUI
                         // 设备或者网络问题反馈
                         else if (result.ResultString.ToLower().Contains(ERROR_EMPTY))
                         {
-                            // Empty and permission errors restart listening without resubscribing,
+                            // Empty errors restart listening without resubscribing,
                             // since the subscription is still held.
                             mASRService.ListenVoice();
                         }
                         // 没有权限
                         else if (result.ResultString.ToLower().Contains(ERROR_PERMISSION))
                         {
-                            mASRService.ListenVoice();
+                            new Toast(YKPageType.SportLiveChatSendPage).Show("没有麦克风权限", false, ToastStyleEnum.Normal);
+                            EndVoiceListen();
                         }
                         break;
                     case ASRService.ASRResultType.ResultState:
@@ -613,9 +614,9 @@ namespace ValleTra.YKUI
 
         public void OnFailed(ValleTra.LiveChatDefs.LiveChatMessageParam param)
         {
-            // Resends without waiting for a result.
-            mLiveChatService.SendChatMsg(param, null);
-            SendSportLiveSucess();
+            // Reports the failure and lets the user send again.
+            new Toast(YKPageType.SportLiveChatSendPage).Show("发送失败请重试", false, ToastStyleEnum.Normal);
+            OnEndLoad();
         }
 
         public void OnNetworkError()
