@@ -230,12 +230,12 @@ namespace ValleTra.YKUI
             void OnLoadTextureCB(UnityEngine.Object objs)
             {
                 Texture tex = objs as Texture;
+                rawImage.texture = tex;
                 if (isSetNativeSize)
                 {
                     rawImage.SetNativeSize();
                 }
 
-                rawImage.texture = tex;
                 rawImage.enabled = true;
                 return;
             }
@@ -523,6 +523,7 @@ namespace ValleTra.YKUI
 
             Texture2D newPngFile = new Texture2D(195, 195, TextureFormat.RGB24, false);
             newPngFile.SetPixels(pixels);
+            newPngFile.Apply();
             return newPngFile;
         }
 
