@@ -85,7 +85,7 @@ namespace ValleTra.YKUI
                 // turns the local barrage on if it is allowed globally but switched off locally.
                 if (msg.messageKey == MessageKey.SendBararge)
                 {
-                    if (!mBarrageSource.IsFakeWriteBarrageEnable())
+                    if (mBarrageSource == null || !mBarrageSource.IsFakeWriteBarrageEnable())
                     {
                         doNextOper = false;
                         DordatorLog.LogInfo(YKDebugLogPrefix.s_barrageModule, "OnYKMessage() IsFakeWriteBarrageEnable()=false");
