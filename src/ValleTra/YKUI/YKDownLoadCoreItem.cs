@@ -760,7 +760,7 @@ namespace ValleTra.YKUI
                 YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ClickDownloadAuth(YKVideoPlayStatistic.VideoAuthAndDownloadAuthRseat.pay);
                 // Prices go back to cents for the cashier. The cashier's close callback is
                 // OnCashierClose, so the auth result is checked there.
-                OpenCashierBuy(OnCashierClose, mValidTime, (int)(mVIPPrice * 100), (int)(mOriginPrice * 100), (int)(mUserBuyPrice * 100), mVideoName, mAid, mPid, CashierSMSPara.FC_Type.VIDEO_DOWNLOAD_POPUP);
+                OpenCashierBuy(OnCashierClose, mValidTime, Mathf.RoundToInt(mVIPPrice * 100), Mathf.RoundToInt(mOriginPrice * 100), Mathf.RoundToInt(mUserBuyPrice * 100), mVideoName, mAid, mPid, CashierSMSPara.FC_Type.VIDEO_DOWNLOAD_POPUP);
             }
             else if (bd == ButtonDo.OpenAlertUseCouponConfirm)
             {
@@ -884,7 +884,7 @@ namespace ValleTra.YKUI
                                 // Not bought but logged in through the VIP cashier: the flow is
                                 // run again, because membership can change prices or coupon count
                                 // and the new dialog must reflect that.
-                                if ((CheckNeedCoupon() && (buttonType == ECashierStep.VIP_LOGIN)) || (CheckNeedPayBuy() && (buttonType == ECashierStep.VIP_LOGIN)))
+                                if (NeedCheckAuthAfterVIPCashierLogin() && (buttonType == ECashierStep.VIP_LOGIN))
                                 {
                                     RetryToDownload();
                                 }
