@@ -315,6 +315,7 @@ namespace ValleTra.YKUI
             if (this._GiftIcon != null && this._GiftIcon.texture != null)
             {
                 ImageMgrMono.Inst.UnRef(this._GiftIcon.texture.name);
+                this._GiftIcon.texture = null;
             }
         }
     }
@@ -334,6 +335,7 @@ namespace ValleTra.YKUI
         private Action<GiftOverTran> temoOverAction;
         private bool is_Discount;
         private string url = string.Empty;
+        private uint giftLoadToken;
 
         protected override void FindWidgets()
         {
@@ -411,9 +413,14 @@ namespace ValleTra.YKUI
             string imageName = ImageUtils.GetImageUrlName(url);
             // The gift image stays hidden until a non-null texture is loaded, so a failed load
             // leaves the slot empty.
-            ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), imageName, url, (uint token, ImageRef imageRef, PosterImageFlag flag, object obj) =>
+            giftLoadToken = ImageMgrMono.Inst.GetToken();
+            ImageMgrMono.Inst.PrepareTexture(giftLoadToken, imageName, url, (uint token, ImageRef imageRef, PosterImageFlag flag, object obj) =>
             {
                 if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
+                {
+                    return;
+                }
+                if (token != giftLoadToken)
                 {
                     return;
                 }
@@ -421,6 +428,10 @@ namespace ValleTra.YKUI
                 if (texture != null)
                 {
                     itemView.GiftItem_showGiftBgFocussedGift1.gameObject.SetActive(true);
+                    if (giftRawImage.texture != null)
+                    {
+                        ImageMgrMono.Inst.UnRef(giftRawImage.texture.name);
+                    }
                     giftRawImage.texture = texture;
                 }
             }, null);
@@ -528,6 +539,17 @@ namespace ValleTra.YKUI
         }
 
         /// <summary>
+        /// Loads the gift image released in OnDisable again when the item is shown anew.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (yKIGiftData != null && giftRawImage != null && giftRawImage.texture == null)
+            {
+                RefreshUI();
+            }
+        }
+
+        /// <summary>
         /// Releases the gift texture reference when the item is disabled or destroyed.
         /// </summary>
         private void OnDisable()
@@ -535,6 +557,7 @@ namespace ValleTra.YKUI
             if (giftRawImage != null && giftRawImage.texture != null)
             {
                 ImageMgrMono.Inst.UnRef(giftRawImage.texture.name);
+                giftRawImage.texture = null;
             }
         }
 
