@@ -89,6 +89,7 @@ namespace ValleTra.YKUI
             // The more card is cleared so that values left from an earlier more page cannot leak
             // into entrance reporting.
             _cacheMoreCard = null;
+            _cacheEntranceCard = null;
             base.OnShowPage(GetRpage(), GetTmplt());
             base.OnShowBlock("function", string.Empty, string.Empty);//bt20
             ScriptManager.GetInstance().PanoramaFilterlMgr.TriggerShowUFOBlock();
