@@ -41,10 +41,13 @@ namespace ValleTra.YKUI
         private int _getGetPlayListStartCount;
 
         /// <summary>
-        /// Shared by RequestEntranceInfo and GetEntranceCardSquare. Starting either one replaces
-        /// the token that an entrance page reply is matched against.
+        /// Token of the latest RequestEntranceInfo call. An entrance page reply is matched against it.
         /// </summary>
         private uint _entranceToken;
+
+        private long _entranceRequestId;
+
+        private uint _entranceCardToken;
 
         private int _entranceCardId;
 
@@ -60,7 +63,7 @@ namespace ValleTra.YKUI
         public void RequestTopicData(long topicQpId, int startIndex, int count,OnTopicDataDone dataDone, IntVoidCallBack dataError)
         {
             // The reply reads these fields back, so they must stay unchanged until it arrives.
-            // _requestId is also written by RequestEntranceInfo.
+            // _requestId is only written here.
             this._requestId = topicQpId;
             this._getGetPlayListStartIndex = startIndex;
             this._getGetPlayListStartCount = count;
@@ -128,13 +131,13 @@ namespace ValleTra.YKUI
         /// <param name="entityID"></param>
         public void RequestEntranceInfo(long entityID,OnEntrancePageDone dataDone, IntVoidCallBack dataError)
         {
-            this._requestId = entityID;
+            this._entranceRequestId = entityID;
             this._onEntrancePageDone = dataDone;
             this._onEntrancePageError = dataError;
             this._entranceToken = ProxyServer.Inst.GetToken();
 
             // The id is cast to int here and in GetEntrancePage, so it must fit in int range.
-            ProxyServer.Inst.PrepareEntrancePage(this._entranceToken,this.OnEntranceDataDown, (int)this._requestId);
+            ProxyServer.Inst.PrepareEntrancePage(this._entranceToken,this.OnEntranceDataDown, (int)this._entranceRequestId);
         }
         /// <summary>
         /// 入口界面数据请求结果
@@ -148,7 +151,7 @@ namespace ValleTra.YKUI
                 // Unlike the playlist and card replies, code 5 counts as an error here.
                 if (errorCode == 0)
                 {
-                    PsPage psPage = ProxyServer.Inst.GetEntrancePage((int)this._requestId);
+                    PsPage psPage = ProxyServer.Inst.GetEntrancePage((int)this._entranceRequestId);
                     if (this._onEntrancePageDone != null)
                     {
                         this._onEntrancePageDone(psPage);
@@ -169,16 +172,15 @@ namespace ValleTra.YKUI
         /// <param name="cardId"></param>
         public void GetEntranceCardSquare(int cardId, int index,int count, IntVoidCallBack successCall,IntVoidCallBack failCall)
         {
-            // Overwrites _entranceToken, so a pending RequestEntranceInfo reply no longer matches
-            // and is dropped.
-            this._entranceToken = ProxyServer.Inst.GetToken();
+            // Uses its own token, so a pending RequestEntranceInfo reply still matches.
+            this._entranceCardToken = ProxyServer.Inst.GetToken();
             this._entranceCardId = cardId;
             this._entranceIndex = index;
             this._entranceCount = count;
             this._onEntranceSquareDone = successCall;
             this._onEntranceSquareError = failCall;
             
-            ProxyServer.Inst.PrepareEntranceCard(this._entranceToken, this.PrepareEntranceCardDone, cardId, index, count);
+            ProxyServer.Inst.PrepareEntranceCard(this._entranceCardToken, this.PrepareEntranceCardDone, cardId, index, count);
         }
 
         /// <summary>
@@ -188,8 +190,11 @@ namespace ValleTra.YKUI
         /// <param name="errorCode"></param>
         private void PrepareEntranceCardDone(uint token, int errorCode)
         {
-            // There is no token check here. Every reply calls back with the card id of the latest
-            // call.
+            // A reply to an older card request calls neither callback.
+            if (this._entranceCardToken != token)
+            {
+                return;
+            }
             if (errorCode == 0 || errorCode == 5)
             {
                 this._onEntranceSquareDone?.Invoke(_entranceCardId);
