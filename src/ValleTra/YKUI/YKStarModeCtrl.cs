@@ -239,10 +239,15 @@ namespace ValleTra.YKUI
             if (ret == 0)
             {
                 // An int obj marks a single click. That gift is announced at once; held sends add
-                // to consumeStarCount and are announced when the hold ends.
+                // to consumeStarCount and are announced when the hold ends, or at once if they
+                // arrive after it.
                 if (obj != null && obj is int)
                 {
                     SendGiveStarMessageToInteractiveScreen((int)obj);
+                }
+                else if (mConsumeStarEnumerator == null)
+                {
+                    SendGiveStarMessageToInteractiveScreen(1);
                 }
                 else
                 {
