@@ -196,6 +196,7 @@ namespace ValleTra.YKUI
             {
                 ykbtn_branchs0Obj.SetActiveBetter(false);
                 ykbtn_branchs1Obj.SetActiveBetter(false);
+                _defaultButtonIndex = -1;
                 DordatorLog.LogError("InteractiveUI YKVideoBranchChoicePanel List<IXVAFENInteractButton>: count <= 0 ");
                 return;
             }
@@ -332,9 +333,10 @@ namespace ValleTra.YKUI
             // The first row is always scanned so its other buttons are disabled even when the
             // choice is in the second row.
             button0 = ChooseButtonAndDisableOther(ykbtn_branchs0list, 0, index);
+            GBrabchButtonItem button1 = ChooseButtonAndDisableOther(ykbtn_branchs1list, ykbtn_branchs0list.Count, index);
             if (index >= ykbtn_branchs0list.Count)
             {
-                button0 = ChooseButtonAndDisableOther(ykbtn_branchs1list, ykbtn_branchs0list.Count, index);
+                button0 = button1;
             }
 
             if (button0 == null) //按钮没有选中.直接返回
