@@ -124,6 +124,7 @@ namespace ValleTra.YKUI
 
         private void GetVideoDetailHandle(GetVideoDetailDownLoad msg)
         {
+            EventMgr.TriggerEvent(EventMgr.DownloadDetailSelectResCommon, None);
             CurrentVideoDetailData = msg.DetailData;
             EventMgr.TriggerEvent(EventMgr.DownloadCurrentVideoDetail, msg.QpId, msg.VideoType);
         }
@@ -136,7 +137,7 @@ namespace ValleTra.YKUI
                 // IsLike. Any other code leaves both unchanged.
                 case 0:
                     LikeCount += 1;
-                    IsLike = false;
+                    IsLike = true;
                     break;
                 case 1:
                     IsLike = false;
@@ -222,6 +223,10 @@ namespace ValleTra.YKUI
             {
                 _selectionPage = None;
             }
+            else if (_detailData == null)
+            {
+                _selectionPage = None;
+            }
             else
             {
                 // Source type SOURCE maps to the Variety page. Source type 0 maps to Comic for the
@@ -301,11 +306,13 @@ namespace ValleTra.YKUI
             var qpid = PageData.CurPlayVideoQpid;
             var aid = PageData.CurPlayAlbumQpid;
             var mediaType = PageData.CurVideoDataProvider.GetSDKMediaType;
-            // A media type of -1 stops here. No callback is sent and the loading animation started
-            // above is not stopped.
+            // A media type of -1 stops here. The loading animation started above is stopped and
+            // the callback is sent with null data and success set to false.
             if (mediaType == -1)
             {
                 DordatorLog.LogError(YKDebugLogPrefix.s_videoDownloadCore, "PrepareDefination() Fatal GetSDKMediaType == -1");
+                ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
+                EventMgr.TriggerEvent(YKVideoDownLoadEvent.DownloadDefinationCallBack, null, false);
                 return;
             }
 
