@@ -168,6 +168,7 @@ namespace ValleTra.YKUI{
             // the list is empty.
             int j = 0;
 			int videoStreamCount =  videoStreamList.Count;
+			if (buttons.Length > 0) buttons[buttons.Length-1].gameObject.SetActive(false);
 			for (; j < buttons.Length-1; j++)
 			{
 				//如果UI数量大于视频码流数量
@@ -289,7 +290,7 @@ namespace ValleTra.YKUI{
                     // without firing its change event.
                     if (lastUI == null)
                     {
-                        for (int m = 0; m < videoStreamList.Count; m++){
+                        for (int m = 0; m < mMenuButtons.Count; m++){
                             if(videoStreamList[m].mIsVip && !IsVip)
                                 continue;
                             lastUI = videoStreamList[m];
