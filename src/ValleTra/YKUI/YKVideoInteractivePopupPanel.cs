@@ -172,8 +172,8 @@ namespace ValleTra.YKUI
             SetCloseButtonData(_buttons);
             SetCountDownData(_exploreNormalData.Ctrls);
             SetTitleData(_exploreNormalData.Title);
-            // Requires a player control; this line reads _playerCtrl without a null check.
-            SetVipConner(_playerCtrl.mMarkType == "vip");
+            // Without a player control the vip corner is hidden.
+            SetVipConner(_playerCtrl != null && _playerCtrl.mMarkType == "vip");
 
             var page = YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData;
             var statistInterface = page.GetStatisticInterface;
@@ -298,7 +298,7 @@ namespace ValleTra.YKUI
         {
             StopCountDownNoAction();
             // With no countdown control _currentValue stays zero and Update never fires expiry.
-            _ctrl = _executer.FindCountDownCtrl(ctrls);
+            _ctrl = _executer != null ? _executer.FindCountDownCtrl(ctrls) : null;
             if (_ctrl != null)
             {
                 _maxValue = _ctrl.mCountDownTime;
