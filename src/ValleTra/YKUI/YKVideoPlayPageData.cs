@@ -1080,7 +1080,8 @@ namespace ValleTra.YKUI
                 {
                     var suc = status == 0;
                     var cloudData = ProxyServer.Inst.GetCloudDanmu(param);
-                    OnBarrageStatusFromCloud(suc, cloudData);
+                    if (OnBarrageStatusFromCloud != null)
+                        OnBarrageStatusFromCloud(suc, cloudData);
                 }
             }, param);
         }
