@@ -257,6 +257,20 @@ public class VideoTests
         });
     }
 
+    /// <summary>A flat title after a panorama one, on the same page, plays on a shown theater manager again (shown by its layer).</summary>
+    [Fact]
+    public void AFlatTitleAfterAPanoramaOnePlaysOnAShownManager()
+    {
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, first =>
+        {
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Panorama, 0, "");
+            Assert.True(StartedProgram.RunUntil(() => CurrentManager is YKSubPanoramaVideoPlayManager, 15), "the panorama title did not take over");
+            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(SingleVideo, 0, "");
+            Assert.True(StartedProgram.RunUntil(() => CurrentManager?.GetType() == typeof(YKSubTheaterPlayManager), 15), "the flat title did not take over");
+            Assert.Equal("UI", LayerMask.LayerToName(CurrentManager.gameObject.layer));
+        });
+    }
+
     /// <summary>A live program plays on the live timeline; a live stream cannot be paused.</summary>
     [Fact]
     public void ALiveProgramPlaysAndCannotBePaused()

@@ -107,9 +107,13 @@ namespace ValleTra.YKUI
                     else
                     {
                         DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, $"Need to shut down current video manager from={m_currentVideoManagerType.ToString()},to={newVideoManagerType.ToString()}");
-                        // m_currentVideoPlayManager still refers to the returned manager until one
-                        // of the branches below reassigns it.
+                        // The returned manager is dropped from the cache and from
+                        // m_currentVideoPlayManager, so a branch below fetches a fresh one.
                         YKVideoPlayManagerFactory.Ins.BackTp(m_currentVideoPlayManager);
+                        if (m_currentVideoPlayManager == mNormalVideoPlayManager) { mNormalVideoPlayManager = null; }
+                        if (m_currentVideoPlayManager == mLanlarioVideoPlayManager) { mLanlarioVideoPlayManager = null; }
+                        if (m_currentVideoPlayManager == mPanoramaVidePlayManager) { mPanoramaVidePlayManager = null; }
+                        m_currentVideoPlayManager = null;
                         InitVideoDataProvider(videoData);
                     }
                 }
@@ -131,8 +135,8 @@ namespace ValleTra.YKUI
                 // Play Manager & VideoConsole create
                 if (newVideoManagerType == brariVio.SubVideoManagerType.Normal)
                 {
-                    // Each manager is fetched from the factory once per page life and cached.
-                    // OnKill clears the cache.
+                    // Each manager is fetched from the factory and cached until it is returned,
+                    // on a change of manager type or in OnKill.
                     if (mNormalVideoPlayManager == null)
                     {
                         mNormalVideoPlayManager = YKVideoPlayManagerFactory.Ins.GetTheaterPlay();
