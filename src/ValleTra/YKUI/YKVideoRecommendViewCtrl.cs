@@ -639,14 +639,14 @@ namespace ValleTra.YKUI
 				string currentStaticBlock = this.GetCurrentStaticBlock();
 				YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().RefreshVideoPlayStatisticInput("play_suggest", getDordaTorVideoStaticPageString, currentStaticBlock, eventParams, "play", string.Format("{0}{1}", "play", text), text, data.ChnId(), string.Empty, string.Empty, StatisticDict.VideoSourceL2.Default, data.QipuId().ToString());
 				this.TryPlayVideo(data);
-				if (num == YKVideoPlayPageData.RECOMMEND)
+				if (num == YKVideoPlayPageData.RECOMMEND && data.Pingback != null)
 				{
 					PsRecommendSquare data2 = data;
 					YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiIdAndCustom(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", text, data.QipuId().ToString(), 2, string.Empty, data2.Pingback.ToT20Dict(), data2.Pingback.ToBabelDict());
 				}
 				else if (num == YKVideoPlayPageData.RELATIVES)
 				{
-					if (data != null)
+					if (data.Pingback != null)
 					{
 						PsRecommendSquare data3 = data;
 						YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiIdAndCustom(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", text, data.QipuId().ToString(), 2, string.Empty, data3.Pingback.ToT20Dict(), data3.Pingback.ToBabelDict());
@@ -810,6 +810,7 @@ namespace ValleTra.YKUI
 			// This retries after a network failure. It resets the tab index and lists before
 			// requesting again.
 			this.Clear();
+			this._gRecommend.m_no_net.SetActive(false);
 			this._pageData.FirstRequireData();
 		}
 
@@ -865,6 +866,7 @@ namespace ValleTra.YKUI
 			EventMgr.RefreshPeripheralVideoUiResetPos -= new Action(this.RefreshPeripheralUiResetPos);
 			EventMgr.InternetNotReachable -= new Action(this.InternetNotReachable);
 			VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.DORDATORVideoInfoChanged, new MessageService.MessageReceiver(this.OnDORDATORVideoInfoChanged));
+			VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.DORDATORVideoNeedRefreshUIPosition, new MessageService.MessageReceiver(this.OnDORDATORVideoNeedRefreshUIPosition));
 			base.OnKill();
 			// The flag is cleared last so a second OnKill returns early instead of unsubscribing
 			// twice.
