@@ -231,6 +231,8 @@ namespace ValleTra.YKUI
                                 if(obj==null)
                                 {
                                     DordatorLog.LogError(Tag,string.Format("loadPrefab is null , AbName = ({0}) ,AssetName = ({1}) ", IView.AbName, IView.AssetName));
+                                    IView.ViewStatus = ViewStatus.None;
+                                    return;
                                 }
                                 CreatePrefab(obj as GameObject, type, data);
                             }
