@@ -140,6 +140,12 @@ namespace ValleTra.YKUI
             VRServiceManager.GetMessageService().UnregisterMessageReceiver("OnDownloadTaskAddSuccess", OnDownloadTaskCompleteChanged);
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            UnRegisterDownloadTaskCompleteChanged();
+        }
+
         void OnDownloadTaskCompleteChanged(System.Object obj)
         {
             VideoDownloadService.VideoDownloadTaskInfo taskInfo = obj as VideoDownloadService.VideoDownloadTaskInfo;
