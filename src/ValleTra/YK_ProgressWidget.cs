@@ -319,7 +319,7 @@ namespace ValleTra
 			}
 			// In live replay a drag past the cached edge is ignored, so the handle does not move
 			// into content that is not yet there.
-			if (IsLiveMode && IsCanBackPlay && mCurProgress > mCurAvailableProgress)
+			if (IsLiveMode && IsCanBackPlay && value > mCurAvailableProgress)
 			{
 				return;
 			}
