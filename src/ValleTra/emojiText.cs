@@ -98,9 +98,8 @@ public class EmojiText : Text
 		int vertCount = verts.Count - 4;
 
 		toFill.Clear();
-		// When pixel snapping needs an offset, quads are copied as-is and no emoji replacement
-		// happens.
-		if (roundingOffset != Vector2.zero)
+		// When pixel snapping needs an offset and no emoji is present, quads are copied as-is.
+		if (roundingOffset != Vector2.zero && emojiIdx.Count == 0)
 		{
 			for (int i = 0; i < vertCount; ++i)
 			{
@@ -197,6 +196,9 @@ public class EmojiText : Text
 					m_TempVerts[1].position *= unitsPerPixel;
 					m_TempVerts[2].position *= unitsPerPixel;
 					m_TempVerts[3].position *= unitsPerPixel;
+					for(int j = 0; j<4; j++){
+						m_TempVerts[j].position += (Vector3)roundingOffset;
+					}
 
 					// Insets the UVs by size divided by 16 on each side, 1/16 of the cell, so
 					// neighbouring atlas cells don't bleed in.
@@ -230,6 +232,7 @@ public class EmojiText : Text
 					m_TempVerts[temptex] = verts[i];
 					m_TempVerts[temptex].position -= new Vector3(charoffpos, 0, 0);
 					m_TempVerts[temptex].position *= unitsPerPixel;
+					m_TempVerts[temptex].position += (Vector3)roundingOffset;
 					if (temptex == 3) { toFill.AddUIVertexQuad(m_TempVerts); }
 				}
 			}
@@ -277,8 +280,8 @@ public class EmojiText : Text
 		float totalEmojiWidth = 0;
 		if(emojiIdx.Count > 0){
 			foreach(int index in emojiIdx.Keys){
-				// Assumes the token sits inside the generated vertices; a token cut off by
-				// truncation would index past the list.
+				// A token cut off by truncation lies outside the generated vertices and is skipped.
+				if ((index + emojiIdx [index].len-1)*4 + 1 >= verts.Count) continue;
 				emojiStartPos += (verts [(index + emojiIdx [index].len-1)*4 + 1].position.x - verts [index*4].position.x);
 				totalEmojiWidth +=(verts[index*4+1].position.x - verts[index*4].position.x)*3 +2;
 			}
