@@ -108,6 +108,10 @@ namespace VelteVio
                 this.UnLoadScene(dordator_sceneName, DORDATORSceneName.Main);
                 this.m_unloadQueueScenes.Remove(dordator_sceneName);
                 DordatorLog.LogError(YKDebugLogPrefix.s_sceneManager, "Need to unload scene when load over. UnloadQueueScenesCount=" + this.m_unloadQueueScenes.Count);
+                if (this.m_curLoadedScene == dordator_sceneName)
+                {
+                    this.m_curLoadedScene = YK_SceneLoaderManager.DORDATORSceneName.None;
+                }
                 return;
             }
             if (callBackSceneLoaded != null)
