@@ -121,10 +121,12 @@ public class VideoCardElement : CardElement
         }
 
         _videoPlayer = UnityVideoPlayerMachine.Ins.MVideoPlayer;
-        // Must run after _VideoImage is bound because OnSetPlay writes its colour.
-        OnSetPlay(false);
         ShowSelection = false;
         base.BindProperty();
+        // Must run after _VideoImage and the base's _mainImage are bound because OnSetPlay writes
+        // both.
+        isPlaying = true;
+        OnSetPlay(false);
     }
 
     private bool ShowSelection
