@@ -199,12 +199,17 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 		{
 			// The payload has the form "text:type". Type -1 clears, 0 is plain text, 2 is XML read
 			// through its <sub> child, and any other type changes nothing. Text that itself holds
-			// ':' is cut at the first colon.
+			// ':' is kept whole, as the type follows the last colon.
 			string text = eppyTuple.Item2.ToString();
-			string[] array = text.Split(new char[]
+			int num2 = text.LastIndexOf(':');
+			string[] array = (num2 < 0) ? new string[]
 			{
-				':'
-			});
+				text
+			} : new string[]
+			{
+				text.Substring(0, num2),
+				text.Substring(num2 + 1)
+			};
 			DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged strs", new object[]
 			{
 				array.Length
