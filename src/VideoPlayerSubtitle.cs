@@ -156,13 +156,18 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 		case VideoInfoStatus.OnGotSubtitle:
 		{
 			// The payload has the form "text:type". Type -1 clears, 0 is plain text, 2 is XML read
-			// through its <sub> child, and any other type is ignored. A ':' inside the text splits
-			// it early.
+			// through its <sub> child, and any other type is ignored. The type follows the last ':',
+			// so the text may itself contain ':'.
 			string text = eppyTuple.Item2.ToString();
-			string[] array = text.Split(new char[]
+			int typeSeparator = text.LastIndexOf(':');
+			string[] array = (typeSeparator < 0) ? new string[]
 			{
-				':'
-			});
+				text
+			} : new string[]
+			{
+				text.Substring(0, typeSeparator),
+				text.Substring(typeSeparator + 1)
+			};
 			DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged strs", new object[]
 			{
 				array.Length
