@@ -109,6 +109,7 @@ public class VideoWaterMark : VideoWaterMarkBase
         if (curVideoStreamData.mStreamLogo > 0)
         {
             //当前码率有特殊的水印，使用特殊水印，token水印
+            m_water_mark.SetActiveBetter(false);
             isNeedShowWaterMark = false;
             return;
         }
