@@ -27,7 +27,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
         set {
             _interactable = value;
             // Either flag being false freezes the menu button and shows the disabled look.
-            FreezeMenuButton(!_interactable);
+            FreezeMenuButton(!_interactable || !_isEable);
             DoStateTransition();
         }
     }
@@ -40,7 +40,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
         }
         set {
             _isEable = value;          
-            FreezeMenuButton(!_isEable);
+            FreezeMenuButton(!_interactable || !_isEable);
             DoStateTransition();
         }
     }
