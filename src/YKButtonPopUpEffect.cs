@@ -197,9 +197,11 @@ public class YKButtonPopUpEffect : MonoBehaviour {
         _activeItem.OnOut += OnOutButtonEvent;
 
         // Re-reads the rest pose on enable, overwriting what ResetDefaultPosAndScale recorded;
-        // _targetPos is not updated here.
+        // the pop target position and scale are recomputed from it.
         _defaultPos = _activeItem.transform.localPosition;
         _defaultScale = _activeItem.transform.localScale;
+        _targetPos = _defaultPos - Vector3.forward * POPUPVALUE * PopRadio;
+        _targetScale = _defaultScale * ScaleFactor;
     }
 
     void OnDisable()
