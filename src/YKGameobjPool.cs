@@ -117,7 +117,7 @@ public class YKGameobjPool : MonoBehaviour {
     {
         GameObject tempGameObject = GetObject(asset);
         // Only this module gets OnInit on spawn and OnEnd on despawn through its CommonModuleCtrl.
-        if (asset.Equals("module10009"))
+        if (tempGameObject != null && asset.Equals("module10009"))
         {
             this.InitManagePool(tempGameObject);
         }
