@@ -69,7 +69,7 @@ public class YKVideoMultiViewPanel : MonoBehaviour,IYkVideoInteractiveCtrl
     {
         DordatorLog.LogInfo(YKDebugLogPrefix.s_ivg, "YKVideoMultiViewPanel Show:");
         gameObject.SetActiveBetter(true);
-        // A null data keeps the previous block, but SetButtonsData below still dereferences data.
+        // A null data keeps the previous block.
         if (data != null) _curblock = data.CurInteractBlock;
         var pageData = YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData;
         var iface = pageData.GetStatisticInterface;
@@ -105,7 +105,7 @@ public class YKVideoMultiViewPanel : MonoBehaviour,IYkVideoInteractiveCtrl
     void SetButtonsData(InterBaseData data)
     {
         _expand = true;
-        if(data.Buttons == null || data.Buttons.Count == 0)
+        if(data == null || data.Buttons == null || data.Buttons.Count == 0)
         {
             DordatorLog.LogWarning(YKDebugLogPrefix.s_ivg, "YKVideoMultiViewPanel buttons is invalid ");
             return;
@@ -124,13 +124,13 @@ public class YKVideoMultiViewPanel : MonoBehaviour,IYkVideoInteractiveCtrl
         _buttons = data.Buttons;
         _executer = data.Executer;
         var btnscount = data.Buttons.Count;
-        // dis is only positive when there are more buttons than pooled slots, and those slots are
-        // created in the loop below. Leftover slots from an earlier, longer list are not hidden
+        // dis is positive when there are more buttons than pooled slots, and those slots are
+        // created in the loop below. Leftover slots from an earlier, longer list are hidden
         // here.
         int dis = btnscount - mBtns.Count;
 
-        for (var i = 0; i < dis; i++)
-            ShowButton(mBtns.Count - i, false);
+        for (var i = 0; i < -dis; i++)
+            ShowButton(btnscount + i, false);
 
         for (var i = 0; i < data.Buttons.Count; i++)
         {
@@ -191,7 +191,7 @@ public class YKVideoMultiViewPanel : MonoBehaviour,IYkVideoInteractiveCtrl
             DoButtonExpand(!_expand);
         else
         {
-            if (_basedata == null)
+            if (_basedata == null || index >= _basedata.Buttons.Count)
                 return;
             var pos = mTransforms[index].anchoredPosition3D;
             // Accept a view click only when the button is resting at its expanded position, so
@@ -204,8 +204,8 @@ public class YKVideoMultiViewPanel : MonoBehaviour,IYkVideoInteractiveCtrl
                 {
                     YKStatisticMgr.GetInstance().GetStatisticBase().OnIVGRseatClick("hd_full_ply", _basedata.Buttons[index].statistics.block, _basedata.Buttons[index].statistics.rseat,iface.getAid(), iface.getBtnQpid(_basedata.Buttons[index]), iface.getSqpid(), iface.getIamvid(), iface.getHd_type());
                 }
-                // Index must be within the current Buttons count; a leftover pooled button with a
-                // larger index would be out of range.
+                // Index is within the current Buttons count; leftover pooled buttons are ignored
+                // above.
                 _executer.ExecuteAction(_basedata.Buttons[index],false);
             }
         }
@@ -220,6 +220,9 @@ public class YKVideoMultiViewPanel : MonoBehaviour,IYkVideoInteractiveCtrl
             if (i >= mTransforms.Count)
                 return;
             if (i >= mRawImages.Count)
+                return;
+            // Leftover pooled buttons beyond the current list stay hidden.
+            if (_buttons != null && i >= _buttons.Count)
                 return;
             // Stops the whole loop at the first button already in the target state, on the
             // assumption that all buttons share that state.
