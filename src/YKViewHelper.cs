@@ -297,8 +297,8 @@ public static class YKViewHelper
     }
 
     /// <summary>
-    /// Keeps world position when reparenting. Sibling order is only changed when index is not -1,
-    /// so callers that pass no index get no reordering even when they pass lastIndex.
+    /// Keeps world position when reparenting. A given index sets the sibling position; with no
+    /// index, lastIndex moves the target to the last sibling.
     /// </summary>
     private static void SetToParent(Transform newRoot, Transform target, bool lastIndex, int index = -1)
     {
@@ -307,14 +307,15 @@ public static class YKViewHelper
             return;
         }
 
-        // Any index other than -1 means last or first, never the given position.
+        // An index other than -1 is used as the sibling position.
         target.SetParent(newRoot, true);
         if (index != -1)
         {
-            if (lastIndex)
-                target.SetAsLastSibling();
-            else
-                target.SetSiblingIndex(0);
+            target.SetSiblingIndex(index);
+        }
+        else if (lastIndex)
+        {
+            target.SetAsLastSibling();
         }
     }
 
