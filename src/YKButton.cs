@@ -81,7 +81,8 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
         lock (lockGazeOver)
         {
             // Starts the dwell ring on this object under the shared gaze lock.
-            mProSelectionRadial.Enter(this.gameObject);
+            if (mProSelectionRadial != null)
+                mProSelectionRadial.Enter(this.gameObject);
         }
         if (mOnHandleOver != null)
         {
@@ -101,7 +102,7 @@ public class YKButton : MenuButton,IPointerDownHandler,IPointerEnterHandler,IPoi
         {
             // Only leaves the ring if this button still owns it, so a late exit cannot cancel a
             // ring another button started.
-            if (this.gameObject == mProSelectionRadial.mOverObj)
+            if (mProSelectionRadial != null && this.gameObject == mProSelectionRadial.mOverObj)
             {
                 mProSelectionRadial.Leave(this.gameObject);
             }
