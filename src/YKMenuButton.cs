@@ -51,7 +51,8 @@ public class YKMenuButton : MenuButton
 		DoStateTransition(SelectionState.Forcus);
         lock (lockGazeOver)
         {
-             mProSelectionRadial.Enter(this.gameObject);
+             if (mProSelectionRadial != null)
+                 mProSelectionRadial.Enter(this.gameObject);
         }
         if (mOnHandleOver != null)
         {
@@ -68,7 +69,7 @@ public class YKMenuButton : MenuButton
         DoStateTransition(SelectionState.Normal);
         lock (lockGazeOver)
         {
-          if (this.gameObject == mProSelectionRadial.mOverObj)
+          if (mProSelectionRadial != null && this.gameObject == mProSelectionRadial.mOverObj)
           {
                 mProSelectionRadial.Leave(this.gameObject);
            }
