@@ -117,7 +117,8 @@ public class SandBoxMenu : MonoBehaviour
 
     private void OnOverShow()
     {
-        mProSelectionRadial.Enter(_cachedGo);
+        if (mProSelectionRadial != null)
+            mProSelectionRadial.Enter(_cachedGo);
         AudioManager.Instance().PlayOnOver();
         _focusGo.SetActive(true);
         _focusGo2.SetActive(true);
@@ -125,7 +126,8 @@ public class SandBoxMenu : MonoBehaviour
 
     private void OnOut()
     {
-        mProSelectionRadial.Leave(_cachedGo);
+        if (mProSelectionRadial != null)
+            mProSelectionRadial.Leave(_cachedGo);
         _focusGo.SetActive(false);
         _focusGo2.SetActive(false);
     }
