@@ -68,7 +68,7 @@ namespace IVG
                 {
                     // Plain substring replacement, longest names first. A name that is a prefix of
                     // another name (a and ab) is therefore not replaced inside the longer one.
-                    tempexpression = tempexpression.Replace(pair.Key, pair.Value.ToString());
+                    tempexpression = tempexpression.Replace(pair.Key, pair.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgXModule, string.Format("DoCheckExpression() inputexpression:{0}", tempexpression));
                 string result = mLogicEva.Parse(tempexpression);
