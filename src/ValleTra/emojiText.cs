@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.IO;
 using UnityEngine.UI;
@@ -36,9 +37,9 @@ public class EmojiText : Text
 				}
 				string[] arr = line.Split('\t');
 				EmojiInfo ei = new EmojiInfo();
-				ei.x = float.Parse(arr[3]);
-				ei.y = float.Parse(arr[4]);
-				ei.size = float.Parse(arr[5]);
+				ei.x = float.Parse(arr[3], CultureInfo.InvariantCulture);
+				ei.y = float.Parse(arr[4], CultureInfo.InvariantCulture);
+				ei.size = float.Parse(arr[5], CultureInfo.InvariantCulture);
 				ei.len = 0;
 				// len stays 0 here and is filled from each match's length at render time.
 				EmojiIndex.Add(arr[1], ei);
