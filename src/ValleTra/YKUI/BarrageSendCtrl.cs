@@ -495,9 +495,9 @@ namespace ValleTra.YKUI
                         }
                         break;
                     case ASRService.ASRResultType.ResultError:
-                        // Network errors switch to the retry UI. Empty or permission errors
-                        // restart listening on the same subscription, and other errors are
-                        // ignored.
+                        // Network errors switch to the retry UI. Empty errors restart
+                        // listening on the same subscription, a permission error is reported
+                        // and ends listening, and other errors are ignored.
                         mVoiceInputString = string.Empty;
                         //说话内容为空,出现在无网时
                         if (result.ResultString.ToLower().Contains(ERROR_NETWORK))
@@ -510,7 +510,8 @@ namespace ValleTra.YKUI
                         }
                         else if (result.ResultString.ToLower().Contains(ERROR_PERMISSION))
                         {
-                            mASRService.ListenVoice();
+                            new Toast(YKPageType.BarrageSendPage).Show("没有麦克风权限", false, ToastStyleEnum.Normal);
+                            EndVoiceListen();
                         }
                         break;
                     case ASRService.ASRResultType.ResultState:
