@@ -404,9 +404,9 @@ namespace ValleTra.YKUI
                         case ASRService.ASRResultType.ResultError:
                             mVoiceInputString = string.Empty;
                             _voiceCallbackHappen = false;
-                            // An empty-speech or permission error restarts listening without
-                            // resubscribing, because the handler is still attached. Any other
-                            // error only clears the text.
+                            // An empty-speech error restarts listening without resubscribing,
+                            // because the handler is still attached; a permission error is
+                            // reported and ends listening. Any other error only clears the text.
                             if (result.ResultString.ToLower().Contains(ERROR_NETWORK))
                             {
                                 UIStateNetError(true);
@@ -418,7 +418,8 @@ namespace ValleTra.YKUI
                             }
                             else if (result.ResultString.ToLower().Contains(ERROR_PERMISSION))
                             {
-                                mASRService.ListenVoice();
+                                new Toast(YKPageType.YKVideoPlayPage).Show("没有麦克风权限", false);
+                                EndVoiceListen();
                             }
                             break;
                         case ASRService.ASRResultType.ResultState:
