@@ -131,8 +131,9 @@ namespace ValleTra.YKUI {
 					case ASRService.ASRResultType.ResultError:
 						_recognizedVoice = string.Empty;
 						_voiceCallbackHappen = false;
-						// A network error ends listening. Empty or permission errors restart it
-						// through TryListening, and any other error is ignored.
+						// A network error ends listening. Empty errors restart it through
+						// TryListening, a permission error is reported and ends it, and any other
+						// error is ignored.
 						if (result.ResultString.ToLower().Contains(ERROR_NETWORK)) {
 							ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
 							UiNetError();
@@ -141,7 +142,9 @@ namespace ValleTra.YKUI {
 						} else if (result.ResultString.ToLower().Contains(ERROR_EMPTY)) {
 							TryListening();
 						} else if (result.ResultString.ToLower().Contains(ERROR_PERMISSION)) {
-							TryListening();
+							new Toast(YKPageType.None).Show("没有麦克风权限");
+							HideAnimator();
+							EndListening();
 						}
 						break;
 					case ASRService.ASRResultType.ResultState:
