@@ -91,9 +91,8 @@ namespace ValleTra.VideoModule
         {
             base.ResetUI();
 
-            // Only YK_BtnConsoleWidget components on this same GameObject are reset. Buttons on
-            // child objects are not found by GetComponents.
-            var btns = this.GetComponents<YK_BtnConsoleWidget>();
+            // YK_BtnConsoleWidget components on this GameObject and on its child objects are reset.
+            var btns = this.GetComponentsInChildren<YK_BtnConsoleWidget>(true);
             foreach (var btn in btns)
             {
                 this.ResetBaseConsoleWidget(btn);
