@@ -14,6 +14,7 @@ namespace UnityEngine
         internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
         public float length { get; internal set; }
         public void AddEvent(AnimationEvent evt) => m_Events.Add(evt);
+        public AnimationEvent[] events => m_Events.ToArray();
     }
 
     public class RuntimeAnimatorController : Object
@@ -54,6 +55,9 @@ namespace UnityEngine
                 if (c != null && c.name == stateName) m_Clip = c;
             m_Start = Time.time;
         }
+
+        /// <summary>Moves the playing state on by deltaTime.</summary>
+        public void Update(float deltaTime) => m_Start -= deltaTime;
 
         AnimationClip Current
         {
