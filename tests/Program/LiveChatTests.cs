@@ -44,26 +44,40 @@ public class LiveChatTests
         }
     }
 
+    /// <summary>Signs in, plays the sport live (1000423) and waits until its chat board has joined the room.</summary>
+    static YKSubTheaterPlayManager JoinSportLiveRoom()
+    {
+        LiveShowTests.Login();
+        YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000423, 0, "");
+        YKSubTheaterPlayManager manager = null;
+        Assert.True(StartedProgram.RunUntil(() => (manager = UnityEngine.Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null && manager.IsPlaying(), 15), "the live did not start");
+        LiveShowTests.OpenedView<YKVideoSportLiveChatViewCtrl>(YKViewType.YKVideoSportLiveChat);
+        Assert.True(StartedProgram.RunUntil(() => VRServiceManager.GetLiveChatService().mConnectStatus == LiveChatConnectStatusType.UserLoginConnected), "the room was not joined");
+        return manager;
+    }
+
+    /// <summary>Opens the send page, takes the line as the speech recogniser heard it and gazes at send.</summary>
+    static SportLiveChatSendView SayOnSendPage(YKSubTheaterPlayManager manager, string line)
+    {
+        manager.TryOpenSendChatView();
+        var send = LiveShowTests.OpenedView<SportLiveChatSendViewCtrl>(YKViewType.SportLiveSendChat).viewGameobject.GetComponent<SportLiveChatSendView>();
+        send.voiceText.text = line;
+        VRStandardAssets.Utils.VRInteractiveItem item = send.sendMenuButton.InteractiveItem;
+        item.m_relyArea = null;  // the placeholder prefab's blank gaze area (see LiveShowTests.Click)
+        Assert.True(item.Click());
+        return send;
+    }
+
     /// <summary>A sport live's chat board joins its room on entering, so a line said on the send page goes out and its result comes back.</summary>
     [Fact]
     public void ASportLivesBoardJoinsItsRoomAndALineSentThereComesBack()
     {
         try
         {
-            LiveShowTests.Login();
-            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000423, 0, "");
-            YKSubTheaterPlayManager manager = null;
-            Assert.True(StartedProgram.RunUntil(() => (manager = UnityEngine.Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null && manager.IsPlaying(), 15), "the live did not start");
-            LiveShowTests.OpenedView<YKVideoSportLiveChatViewCtrl>(YKViewType.YKVideoSportLiveChat);
-            Assert.True(StartedProgram.RunUntil(() => VRServiceManager.GetLiveChatService().mConnectStatus == LiveChatConnectStatusType.UserLoginConnected), "the room was not joined");
+            YKSubTheaterPlayManager manager = JoinSportLiveRoom();
             Assert.Contains(_program.Server.Received, r => r.Key.StartsWith("/livechat/latest_msg?") && r.Key.Contains("roomId=7001"));
 
-            manager.TryOpenSendChatView();
-            var send = LiveShowTests.OpenedView<SportLiveChatSendViewCtrl>(YKViewType.SportLiveSendChat).viewGameobject.GetComponent<SportLiveChatSendView>();
-            send.voiceText.text = "What a goal";  // what the speech recogniser heard
-            VRStandardAssets.Utils.VRInteractiveItem item = send.sendMenuButton.InteractiveItem;
-            item.m_relyArea = null;  // the placeholder prefab's blank gaze area (see LiveShowTests.Click)
-            Assert.True(item.Click());
+            SayOnSendPage(manager, "What a goal");
             Assert.True(StartedProgram.RunUntil(() => YKPageManager.GetInstance().GetCurrentPageType() == YKPageType.YKVideoPlayPage, 10), "the send page stayed loading");
             Assert.Contains(_program.Server.Received, r => r.Key == "/chat/send" && r.Value.Contains("room_id=7001") && r.Value.Contains("content=What+a+goal"));
         }
@@ -76,21 +90,11 @@ public class LiveChatTests
     {
         try
         {
-            LiveShowTests.Login();
-            YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(1000423, 0, "");
-            YKSubTheaterPlayManager manager = null;
-            Assert.True(StartedProgram.RunUntil(() => (manager = UnityEngine.Object.FindObjectOfType<YKSubTheaterPlayManager>()) != null && manager.IsPlaying(), 15), "the live did not start");
-            LiveShowTests.OpenedView<YKVideoSportLiveChatViewCtrl>(YKViewType.YKVideoSportLiveChat);
-            Assert.True(StartedProgram.RunUntil(() => VRServiceManager.GetLiveChatService().mConnectStatus == LiveChatConnectStatusType.UserLoginConnected), "the room was not joined");
+            YKSubTheaterPlayManager manager = JoinSportLiveRoom();
             _program.Server.SetAnswer("/chat/send", "{\"code\":\"E00001\",\"msg\":\"refused\"}");
             int sends = _program.Server.Received.Count(r => r.Key == "/chat/send");
 
-            manager.TryOpenSendChatView();
-            var send = LiveShowTests.OpenedView<SportLiveChatSendViewCtrl>(YKViewType.SportLiveSendChat).viewGameobject.GetComponent<SportLiveChatSendView>();
-            send.voiceText.text = "Offside";
-            VRStandardAssets.Utils.VRInteractiveItem item = send.sendMenuButton.InteractiveItem;
-            item.m_relyArea = null;
-            Assert.True(item.Click());
+            var send = SayOnSendPage(manager, "Offside");
             Assert.True(StartedProgram.RunUntil(() => send.sendBoxCollider.enabled, 10), "the send page stayed loading");
             StartedProgram.RunUntil(() => false, 1);
             Assert.Equal(YKPageType.SportLiveChatSendPage, YKPageManager.GetInstance().GetCurrentPageType());
