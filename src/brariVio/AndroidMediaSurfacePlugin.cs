@@ -99,7 +99,7 @@ namespace brariVio
         /// This may be called from a native thread. The callback runs on that thread, outside the
         /// lock.
         /// </summary>
-        [AOT.MonoPInvokeCallback(typeof(System.Action<int>))]
+        [AOT.MonoPInvokeCallback(typeof(System.Action<int, int>))]
         private static void OnMediaSurfaceInitedAOT(int mediaSurfaceId, int videoTextureId)
         {
             System.Action<int> onInited = null;
