@@ -78,6 +78,7 @@ namespace brariVio
 					if (mVideoStreams[i].mCodecType == codecType)
 					{
 						result = mVideoStreams[i];
+						break;
 					}
 				}
 			}
