@@ -116,8 +116,8 @@ namespace brariVio
 		public void PlayerSDKEnableDolby(bool enable)
 		{
 			DordatorLog.LogInfo(DebugPrefix.s_videoService, "PlayerSDKEnableDolby() value=" + enable);
-			// Passes 0 as the service argument, not mPlayerServiceType.
-			LibDordatorPlayer.PlayerEnableDolby(0, enable);
+			// Passes mPlayerServiceType as the service argument.
+			LibDordatorPlayer.PlayerEnableDolby((int) mPlayerServiceType, enable);
 		}
 		
 		public override Shader LoadShader()
