@@ -189,10 +189,11 @@ namespace brariVio.EditorPlayer {
 		/// <returns>The next message.</returns>
 		public string OnPlayNextMsg() {
 			StringBuilder sb = new StringBuilder ();
-			if (mCurVideoData != null) {
-				// The message is built from the current entry, not mNextVideoData, so a next video
-				// set earlier is not reflected until it becomes current.
-				sb.AppendFormat ("{0};{1};{2}", mCurVideoData.albumId, mCurVideoData.tvId, mCurVideoData.url);
+			SimulateVideoData next = mNextVideoData != null ? mNextVideoData : mCurVideoData;
+			if (next != null) {
+				// The message is built from the next entry, falling back to the current entry
+				// when no next video has been set.
+				sb.AppendFormat ("{0};{1};{2}", next.albumId, next.tvId, next.url);
 			}
 			return sb.ToString ();
 		}
