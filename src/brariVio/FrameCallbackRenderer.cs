@@ -185,13 +185,14 @@ namespace brariVio
 
         /// <summary>
         /// Native render runs first so the planes hold the current frame before conversion. The
-        /// conversion is skipped until a frame-change message has created the material.
+        /// conversion is skipped until a frame-change message has created the material and the
+        /// RGBA target, and again once Reset has released the target.
         /// </summary>
         public override void CheckUpdate()
         {
             PlayerRender((int)mPlayerServiceType, mPlayerId);
 
-            if (GetRenderType() == RenderType.FrameCallback_GPU && mColorSpaceConvMat != null)
+            if (GetRenderType() == RenderType.FrameCallback_GPU && mColorSpaceConvMat != null && mRBGATexture != null)
             {
                 mColorSpaceConvMat.SetMatrix("_YUVMat", GetRenderColorMat());
 
