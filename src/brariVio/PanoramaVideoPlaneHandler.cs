@@ -474,6 +474,8 @@ namespace brariVio
 				mLiveFOVMeshDic.Add (HALF_SPHERE_KEY, mesh);
 			}
 
+			mLastLiveFOV = HALF_SPHERE_KEY;
+
 			mLeftFOVVideoRenderer.GetComponent<MeshFilter> ().mesh = mesh;
 			mRightFOVVideoRenderer.GetComponent<MeshFilter> ().mesh = mesh;
 		}
