@@ -184,6 +184,7 @@ namespace brariVio
                 GameObject.DestroyImmediate(mRenderTexture);
                 mRenderTexture = null;
             }
+            mIsRenderTextureReady = false;
         }
 
         public override void ShutDownVideoRender()
@@ -320,6 +321,11 @@ namespace brariVio
             {
                 // At the 1x1 placeholder size, no texture is updated and no callbacks fire.
                 if(mRenderSize != null && mRenderSize[0] == 1 && mRenderSize[1] == 1)
+                {
+                    return;
+                }
+
+                if (mRenderTexture == null)
                 {
                     return;
                 }
