@@ -73,8 +73,8 @@ namespace brariVio
             }
 
             /// <summary>
-            /// The argument is ignored. Textures are rebuilt only when TileInfo has been cleared,
-            /// for example by DestroyAllTexture.
+            /// Textures are rebuilt when TileInfo has been cleared, for example by DestroyAllTexture,
+            /// or when the sizes or grid in the argument differ from the current ones.
             /// </summary>
             public bool CheckIfReCreateTexture(TileBasedVideoInfo ti)
             {
@@ -83,7 +83,9 @@ namespace brariVio
                     return true;
                 }
 
-                return false;
+                return ti.preview_width != TileInfo.preview_width || ti.preview_height != TileInfo.preview_height
+                    || ti.tile_width != TileInfo.tile_width || ti.tile_height != TileInfo.tile_height
+                    || ti.row_count != TileInfo.row_count || ti.column_count != TileInfo.column_count;
             }
             public void Create(TileBasedVideoInfo ti)
             {
