@@ -72,7 +72,11 @@ namespace brariVio
             {
                 return false;
             }
-            int iCode = int.Parse(serverCode);
+            int iCode;
+            if (!int.TryParse(serverCode, out iCode))
+            {
+                return false;
+            }
             return iCode == -8493 || iCode == -8478 || iCode == -8479 ||
              iCode == -8480 || iCode == -8481 || iCode == -8482 || iCode == -8476 || iCode == -8477 || iCode == -9025 || iCode == -9078;
         }
