@@ -196,6 +196,7 @@ namespace brariVio
                 GameObject.DestroyImmediate(mRenderTexture);
                 mRenderTexture = null;
             }
+            mIsRenderTextureReady = false;
         }
 
         /// <summary>
