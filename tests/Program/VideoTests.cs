@@ -535,4 +535,19 @@ public class VideoTests
         error.ParseMainCode("broken");
         Assert.Equal("broken", error.errorCode);
     }
+
+    /// <summary>
+    /// A failed download's error sorts as the download task sorts it: a membership error's server
+    /// code is letters (Q00505), a member-only code a number.
+    /// </summary>
+    [Fact]
+    public void DownloadErrorCodes()
+    {
+        var error = new DownloadError();
+        error.ParseMainCode("201_A00001_200_Q00505_N");
+        Assert.True(error.IsBossModule() && error.IsBossError());
+        Assert.False(error.IsCSBError());
+        error.ParseMainCode("206_A00001_200_-8493_N");
+        Assert.True(error.IsCubeModule() && error.IsCSBError());
+    }
 }
