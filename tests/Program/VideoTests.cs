@@ -271,6 +271,55 @@ public class VideoTests
         });
     }
 
+    /// <summary>
+    /// A wide-angle title restarted after a 180 one has played shows on its own curved mesh again,
+    /// not on the 180 title's half sphere (two titles answered as the panorama one, of each kind).
+    /// </summary>
+    [Fact]
+    public void AWideAngleTitleAfterA180OneGetsItsMeshBack()
+    {
+        const long Wide = 1000704, Half = 1000708;
+        string meta = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ivr", "meta", Panorama + ".json"))
+            .Replace("{{server}}", program.Server.Url).Replace("\"videoType\":1,", "\"liveInfo\":{\"movieHallId\":\"\",\"dynamicHallId\":\"\"},\"videoType\":1,");
+        program.Server.SetAnswer("/ivr/meta/" + Wide, meta.Replace(Panorama.ToString(), Wide.ToString())
+            .Replace("\"viewAngleX\":0,\"viewAngleY\":0", "\"viewAngleX\":120,\"viewAngleY\":84").Replace("\"videoType\":1", "\"videoType\":3"));
+        program.Server.SetAnswer("/ivr/meta/" + Half, meta.Replace(Panorama.ToString(), Half.ToString()).Replace("\"videoType\":1", "\"videoType\":2"));
+        Func<Mesh> fovMesh = () => VideoPlaneRenderManager.Ins.GetVideoPlaneHandler(VideoPlaneRenderManager.RenderPlaneType.PanoramaPlane)
+            .transform.Find("panoramaPlaneLeftFOV").GetComponent<MeshFilter>().mesh;
+        // A restart (as after a login or a Dolby switch) resets the planes to the title's kind.
+        Action<YKSubPanoramaVideoPlayManager> restart = manager =>
+        {
+            manager.TryReStartVideo();
+            Assert.True(StartedProgram.RunUntil(() => manager.IsPlaying(), 10), "the title did not restart");
+        };
+        try
+        {
+            Mesh wideMesh = null;
+            WithVideo<YKSubPanoramaVideoPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Wide, 0, ""), manager =>
+            {
+                Assert.Equal(VideoRenderType.WideAngle, manager.GetVideoType());
+                restart(manager);
+                wideMesh = fovMesh();
+            });
+            Assert.NotNull(wideMesh);
+            WithVideo<YKSubPanoramaVideoPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Half, 0, ""), manager =>
+            {
+                Assert.Equal(VideoRenderType.Panorama180, manager.GetVideoType());
+                Assert.NotSame(wideMesh, fovMesh());
+            });
+            WithVideo<YKSubPanoramaVideoPlayManager>(() => YKVideoPlayBoot.Ins.TryPlayVideoWithQpId(Wide, 0, ""), manager =>
+            {
+                restart(manager);
+                Assert.Same(wideMesh, fovMesh());
+            });
+        }
+        finally
+        {
+            program.Server.SetAnswer("/ivr/meta/" + Wide, null);
+            program.Server.SetAnswer("/ivr/meta/" + Half, null);
+        }
+    }
+
     /// <summary>A live program plays on the live timeline; a live stream cannot be paused.</summary>
     [Fact]
     public void ALiveProgramPlaysAndCannotBePaused()
