@@ -150,22 +150,22 @@ namespace ValleTra.YKUI
 						// list is ignored.
 						if (ProxyServer.Inst.GetHuDongYingXiaoWeiTuiJianMianBan(out list) && list.IsNotEmpty<HuDongYingXiaoWeiProto>() && list.First<HuDongYingXiaoWeiProto>().imgUrlList.IsNotEmpty<string>())
 						{
-							string text = list.First<HuDongYingXiaoWeiProto>().imgUrlList.First<string>();
-							string imageUrlName = ImageUtils.GetImageUrlName(text);
+							string imageUrl = list.First<HuDongYingXiaoWeiProto>().imgUrlList.First<string>();
+							string imageUrlName = ImageUtils.GetImageUrlName(imageUrl);
 							uint _t = ImageMgrMono.Inst.GetToken();
-							ImageMgrMono.Inst.PrepareTexture(_t, imageUrlName, text, delegate (uint Token, ImageRef imageRef, PosterImageFlag flag, object obj)
+							ImageMgrMono.Inst.PrepareTexture(_t, imageUrlName, imageUrl, delegate (uint Token, ImageRef imageRef, PosterImageFlag imageFlag, object obj)
 							{
 								// Callbacks still loading, failed, or from a stale token are
 								// ignored. The banner stays hidden unless a texture is actually
 								// ready.
-								if (_t != Token || flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None || imageRef == null)
+								if (_t != Token || imageFlag == PosterImageFlag.LoadingTexutre || imageFlag == PosterImageFlag.None || imageRef == null)
 								{
 									return;
 								}
 								Texture texture = imageRef.Ref();
 								if (texture != null)
 								{
-									string text2 = StringUtil.JonitWithNull(new object[]
+									string marketingCodes = StringUtil.JonitWithNull(new object[]
 									{
 										list.First<HuDongYingXiaoWeiProto>().interfaceCode,
 										"_",
@@ -175,7 +175,7 @@ namespace ValleTra.YKUI
 									});
 									string content = StringUtil.JonitWithNull(new object[]
 									{
-										text2,
+										marketingCodes,
 										"_block"
 									});
 									YKStatisticMgr.GetInstance().GetPopStatistic().ShowPopBlockWithCustomAndBSTP(content, YkStatisticConfig.custom, "56", "bt_Marketing_");
@@ -381,13 +381,13 @@ namespace ValleTra.YKUI
 			}
 			this._gRecommend.m_bg_image1.SetActiveBetter(true);
 			this._gRecommend.m_bg_image2.SetActiveBetter(false);
-			int num = 0;
-			int num2 = this._gRecommend.m_tab_btns.Length;
-			while (num < num2)
+			int tabIndex = 0;
+			int tabCount = this._gRecommend.m_tab_btns.Length;
+			while (tabIndex < tabCount)
 			{
-				if (num < count)
+				if (tabIndex < count)
 				{
-					int ii = num;
+					int ii = tabIndex;
 					this._gRecommend.m_tab_btns[ii].SetActiveBetter(true);
 					// The boxed index passed here is what OnClickTab casts back to int.
 					this._gRecommend.m_tab_btnslist[ii].ykbtn_tabYKButton.InitButton(ii == this._currentShowIndex, false);
@@ -396,31 +396,31 @@ namespace ValleTra.YKUI
 				}
 				else
 				{
-					this._gRecommend.m_tab_btns[num].SetActiveBetter(false);
+					this._gRecommend.m_tab_btns[tabIndex].SetActiveBetter(false);
 				}
-				num++;
+				tabIndex++;
 			}
 		}
 
 		private void SetCurrentView(bool isShowContentStatisic = true)
 		{
-			int num = this._pageTypes[this._currentShowIndex];
-			if (num == YKVideoPlayPageData.TOPIC)
+			int pageType = this._pageTypes[this._currentShowIndex];
+			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
 				this._currentPlayIndex = 0;
 				this._dataCount = this._pageData.TopicList.Count;
 			}
-			else if (num == YKVideoPlayPageData.SUPERCATEGORY)
+			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
 				this._currentPlayIndex = 0;
 				this._dataCount = this._pageData.SuperCategoryList.Count;
 			}
-			else if (num == YKVideoPlayPageData.RECOMMEND)
+			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				this._currentPlayIndex = 0;
 				this._dataCount = this._pageData.RecommendList.Count;
 			}
-			else if (num == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				// Only the peripheral list starts scrolled to the current video. The other lists
 				// start at 0.
@@ -446,20 +446,20 @@ namespace ValleTra.YKUI
 
 		private void OnClickTab(object arg)
 		{
-			int num = (int)arg;
+			int tabIndex = (int)arg;
 			// Clicking the tab that is already selected does nothing, which avoids rebuilding and
 			// logging again.
-			if (this._gRecommend.m_tab_btnslist[num].ykbtn_tabYKButton.IsSelect)
+			if (this._gRecommend.m_tab_btnslist[tabIndex].ykbtn_tabYKButton.IsSelect)
 			{
 				return;
 			}
 			this._gRecommend.m_tab_btnslist[this._currentShowIndex].ykbtn_tabYKButton.IsSelect = false;
-			this._gRecommend.m_tab_btnslist[num].ykbtn_tabYKButton.IsSelect = true;
+			this._gRecommend.m_tab_btnslist[tabIndex].ykbtn_tabYKButton.IsSelect = true;
 			// The click is logged before _currentShowIndex changes. OnClickTabStatistic reads the
 			// clicked index directly, but GetCurrentStaticBlock still gives the previous tab's
 			// block.
-			this.OnClickTabStatistic(num);
-			this._currentShowIndex = num;
+			this.OnClickTabStatistic(tabIndex);
+			this._currentShowIndex = tabIndex;
 			// Passing false skips the per-card content log here. Cards filled while the view is
 			// shown still log through FillCellBySquareInterface.
 			this.SetCurrentView(false);
@@ -480,20 +480,20 @@ namespace ValleTra.YKUI
 		private void FillCell(GameObject go, int index)
 		{
 			GRecommendItem component = go.GetComponent<GRecommendItem>();
-			int num = this._pageTypes[this._currentShowIndex];
-			if (num == YKVideoPlayPageData.TOPIC)
+			int pageType = this._pageTypes[this._currentShowIndex];
+			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
 				this.FillTopicCell(component, index);
 			}
-			else if (num == YKVideoPlayPageData.SUPERCATEGORY)
+			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
 				this.FillRelateCell(component, index);
 			}
-			else if (num == YKVideoPlayPageData.RECOMMEND)
+			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				this.FillRecommendCell(component, index);
 			}
-			else if (num == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				this.FillRelativesListCell(component, index);
 			}
@@ -535,14 +535,14 @@ namespace ValleTra.YKUI
 			{
 				case ViewUtil.VideoType.Movie:
 					{
-						string text2 = data.Score();
-						if (!string.IsNullOrEmpty(text2))
+						string score = data.Score();
+						if (!string.IsNullOrEmpty(score))
 						{
-							float num;
-							// A score that fails to parse leaves num at 0, so no score text is
+							float scoreValue;
+							// A score that fails to parse leaves scoreValue at 0, so no score text is
 							// shown.
-							float.TryParse(text2, out num);
-							text.text = ((num > 0f) ? LanguageUtil.GetString(14, new object[]
+							float.TryParse(score, out scoreValue);
+							text.text = ((scoreValue > 0f) ? LanguageUtil.GetString(14, new object[]
 							{
 								data.Score()
 							}) : string.Empty);
@@ -556,21 +556,21 @@ namespace ValleTra.YKUI
 				case ViewUtil.VideoType.Teleplay:
 				case ViewUtil.VideoType.Cartoon:
 					{
-						int num2 = data.TvSets();
-						int num3 = data.EpisodesNum();
+						int tvSets = data.TvSets();
+						int episodesNum = data.EpisodesNum();
 						// When the set count and the episode count differ either way, the "updated
 						// to" text is shown. The total is shown only when they are equal.
-						if (num2 > num3)
+						if (tvSets > episodesNum)
 						{
-							text.text = "更新至" + num2 + "集";
+							text.text = "更新至" + tvSets + "集";
 						}
-						else if (num2 < num3)
+						else if (tvSets < episodesNum)
 						{
-							text.text = "更新至" + num2 + "集";
+							text.text = "更新至" + tvSets + "集";
 						}
 						else
 						{
-							text.text = "共" + num3 + "集";
+							text.text = "共" + episodesNum + "集";
 						}
 						break;
 					}
@@ -602,10 +602,10 @@ namespace ValleTra.YKUI
 			item.ykbtn_itemYKButton.HandleOut();
 			// The card that is currently playing is masked and made non-interactable. The click
 			// handler checks again because the playing video can change after the card was filled.
-			bool flag = this._pageData.IsCurrentPlaying(data.QipuId(), this._currentShowIndex);
-			item.m_mask.SetActiveBetter(flag);
-			item.m_playing.SetActiveBetter(flag);
-			item.ykbtn_itemYKButton.Interactable = !flag;
+			bool isPlaying = this._pageData.IsCurrentPlaying(data.QipuId(), this._currentShowIndex);
+			item.m_mask.SetActiveBetter(isPlaying);
+			item.m_playing.SetActiveBetter(isPlaying);
+			item.ykbtn_itemYKButton.Interactable = !isPlaying;
 			ViewUtil.SetTexturePic(item.rmg_cardRawImage, data, ImageUtils.ImageType.SmallLandscape, delegate
 			{
 				item.rmg_cardRawImage.color = this._deaultColor;
@@ -621,44 +621,42 @@ namespace ValleTra.YKUI
 				{
 					return;
 				}
-				int num = this._pageTypes[this._currentShowIndex];
+				int pageType = this._pageTypes[this._currentShowIndex];
 				// RECOMMEND and RELATIVES clicks send event param 2; other tabs send empty.
 				string getDordaTorVideoStaticPageString = ScriptManager.GetInstance().GetDordaTorVideoStaticPageString;
 				string eventParams = string.Empty;
-				if (num == YKVideoPlayPageData.RECOMMEND)
+				if (pageType == YKVideoPlayPageData.RECOMMEND)
 				{
 					eventParams = 2.ToString();
 				}
-				else if (num == YKVideoPlayPageData.RELATIVES)
+				else if (pageType == YKVideoPlayPageData.RELATIVES)
 				{
 					eventParams = 2.ToString();
 				}
 				// Positions in the logs start at 1. For example, the card at index 0 is logged as
 				// play1.
-				string text = (index + 1).ToString();
+				string position = (index + 1).ToString();
 				string currentStaticBlock = this.GetCurrentStaticBlock();
-				YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().RefreshVideoPlayStatisticInput("play_suggest", getDordaTorVideoStaticPageString, currentStaticBlock, eventParams, "play", string.Format("{0}{1}", "play", text), text, data.ChnId(), string.Empty, string.Empty, StatisticDict.VideoSourceL2.Default, data.QipuId().ToString());
+				YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().RefreshVideoPlayStatisticInput("play_suggest", getDordaTorVideoStaticPageString, currentStaticBlock, eventParams, "play", string.Format("{0}{1}", "play", position), position, data.ChnId(), string.Empty, string.Empty, StatisticDict.VideoSourceL2.Default, data.QipuId().ToString());
 				this.TryPlayVideo(data);
-				if (num == YKVideoPlayPageData.RECOMMEND && data.Pingback != null)
+				if (pageType == YKVideoPlayPageData.RECOMMEND && data.Pingback != null)
 				{
-					PsRecommendSquare data2 = data;
-					YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiIdAndCustom(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", text, data.QipuId().ToString(), 2, string.Empty, data2.Pingback.ToT20Dict(), data2.Pingback.ToBabelDict());
+					YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiIdAndCustom(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", position, data.QipuId().ToString(), 2, string.Empty, data.Pingback.ToT20Dict(), data.Pingback.ToBabelDict());
 				}
-				else if (num == YKVideoPlayPageData.RELATIVES)
+				else if (pageType == YKVideoPlayPageData.RELATIVES)
 				{
 					if (data.Pingback != null)
 					{
-						PsRecommendSquare data3 = data;
-						YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiIdAndCustom(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", text, data.QipuId().ToString(), 2, string.Empty, data3.Pingback.ToT20Dict(), data3.Pingback.ToBabelDict());
+						YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiIdAndCustom(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", position, data.QipuId().ToString(), 2, string.Empty, data.Pingback.ToT20Dict(), data.Pingback.ToBabelDict());
 					}
 					else
 					{
-						YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiId(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", text, data.QipuId().ToString(), string.Empty);
+						YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiId(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", position, data.QipuId().ToString(), string.Empty);
 					}
 				}
 				else
 				{
-					YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiId(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", text, data.QipuId().ToString(), string.Empty);
+					YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatClickWithPositionAndQipiId(StatisticUtil.GetStatisticCurrentPlayVideoType, currentStaticBlock, "play", position, data.QipuId().ToString(), string.Empty);
 				}
 			});
 			// This is reached when the last item's card is filled.
@@ -679,13 +677,13 @@ namespace ValleTra.YKUI
 			}
 			string arg = (index + 1).ToString();
 			string currentStaticBlock = this.GetCurrentStaticBlock();
-			int num = this._pageTypes[this._currentShowIndex];
+			int pageType = this._pageTypes[this._currentShowIndex];
 			int customType = -1;
-			if (num == YKVideoPlayPageData.RECOMMEND)
+			if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				customType = 2;
 			}
-			else if (num == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				customType = 2;
 			}
@@ -694,20 +692,20 @@ namespace ValleTra.YKUI
 
 		private void TryPlayVideo(PsRecommendSquare data)
 		{
-			int num = this._pageTypes[this._currentShowIndex];
-			if (num == YKVideoPlayPageData.TOPIC)
+			int pageType = this._pageTypes[this._currentShowIndex];
+			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
 				YKVideoPlayBoot.Ins.TryPlayVideo(data, this._pageData.SubjectQpId, this._pageData.SubjectName, VideoWhereSourceType.SubjectTopic, AutoPlayType.None);
 			}
-			else if (num == YKVideoPlayPageData.SUPERCATEGORY)
+			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
 				YKVideoPlayBoot.Ins.TryPlayVideo(data, 0L, string.Empty, VideoWhereSourceType.Recommend, AutoPlayType.None);
 			}
-			else if (num == YKVideoPlayPageData.RECOMMEND)
+			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				YKVideoPlayBoot.Ins.TryPlayVideo(data, 0L, string.Empty, VideoWhereSourceType.GuessLike, AutoPlayType.None);
 			}
-			else if (num == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				// When the album id modulo 100 equals 1, the album is passed along so playback
 				// happens within that album. Any other value plays the single video.
@@ -736,10 +734,10 @@ namespace ValleTra.YKUI
 			GRecommendItem component = go.GetComponent<GRecommendItem>();
 			SquareInterface data = this._pageData.RelativesList[index];
 			component.ykbtn_itemYKButton.HandleOut();
-			bool flag = this._pageData.IsCurrentPlaying(data.QipuId(), this._currentShowIndex);
-			component.m_mask.SetActiveBetter(flag);
-			component.m_playing.SetActiveBetter(flag);
-			component.ykbtn_itemYKButton.Interactable = !flag;
+			bool isPlaying = this._pageData.IsCurrentPlaying(data.QipuId(), this._currentShowIndex);
+			component.m_mask.SetActiveBetter(isPlaying);
+			component.m_playing.SetActiveBetter(isPlaying);
+			component.ykbtn_itemYKButton.Interactable = !isPlaying;
 			component.txt_title_forcusText.rectTransform.sizeDelta = new Vector2(115f, 55f);
 		}
 
@@ -755,24 +753,24 @@ namespace ValleTra.YKUI
 			}
 			// Convert the item index to its row. The panel is not moved when there are fewer than
 			// 7 items, on the assumption that they fit without scrolling.
-			int num = index / 2;
+			int row = index / 2;
 			int start;
-			int num2 = -1;
-			this._uiScrollPanel.CalVisibleRange(out start, out num2);
+			int end = -1;
+			this._uiScrollPanel.CalVisibleRange(out start, out end);
 			// Only scroll when the target row is not strictly inside the visible range; the first
 			// and last visible rows also count as outside.
-			if (start + 1 > num || num2 - 1 < num)
+			if (start + 1 > row || end - 1 < row)
 			{
 				// This is the total row count, rounded up. If the target is within 3 rows of the
 				// end it is pulled back so the view does not scroll past the last rows. For
 				// example, with 11 items there are 6 rows; index 10 is row 5, and since 6 - 5 < 3
 				// the move goes to row 3.
-				int num3 = (this._dataCount + 1) / 2;
-				if (num3 - num < 3)
+				int rowCount = (this._dataCount + 1) / 2;
+				if (rowCount - row < 3)
 				{
-					num = num3 - 3;
+					row = rowCount - 3;
 				}
-				this._uiScrollPanel.MoveToAnimation(num);
+				this._uiScrollPanel.MoveToAnimation(row);
 			}
 		}
 
@@ -790,18 +788,18 @@ namespace ValleTra.YKUI
 			{
 				return;
 			}
-			int num = index / 2;
+			int row = index / 2;
 			int start;
-			int num2 = -1;
-			this._uiScrollPanel.CalVisibleRange(out start, out num2);
-			if (start + 1 > num || num2 - 1 < num)
+			int end = -1;
+			this._uiScrollPanel.CalVisibleRange(out start, out end);
+			if (start + 1 > row || end - 1 < row)
 			{
-				int num3 = (this._dataCount + 1) / 2;
-				if (num3 - num < 3)
+				int rowCount = (this._dataCount + 1) / 2;
+				if (rowCount - row < 3)
 				{
-					num = num3 - 3;
+					row = rowCount - 3;
 				}
-				this._uiScrollPanel.MoveTo(num);
+				this._uiScrollPanel.MoveTo(row);
 			}
 		}
 
@@ -817,20 +815,20 @@ namespace ValleTra.YKUI
 		private void OnClickTabStatistic(int rseatIndex)
 		{
 			string eventParams = string.Empty;
-			int num = this._pageTypes[rseatIndex];
-			if (num == YKVideoPlayPageData.TOPIC)
+			int pageType = this._pageTypes[rseatIndex];
+			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
 				eventParams = "topic";
 			}
-			else if (num == YKVideoPlayPageData.SUPERCATEGORY)
+			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
 				eventParams = "relative";
 			}
-			else if (num == YKVideoPlayPageData.RECOMMEND)
+			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				eventParams = "suggest";
 			}
-			else if (num == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				eventParams = "periphery";
 			}
@@ -978,21 +976,21 @@ namespace ValleTra.YKUI
 			// Cards are laid out two per row, so visible rows LineBegin..LineEnd map to item
 			// indices LineBegin*2 up to but not including (LineEnd+1)*2. For example, rows 3 to 5
 			// give items 6 to 11. The lower bound is clamped at 0 in case LineBegin is negative.
-			int num = Math.Max(this._uiScrollPanel.LineBegin * 2, 0);
-			int num2 = (this._uiScrollPanel.LineEnd + 1) * 2;
-			int num3 = this._pageTypes[this._currentShowIndex];
+			int begin = Math.Max(this._uiScrollPanel.LineBegin * 2, 0);
+			int end = (this._uiScrollPanel.LineEnd + 1) * 2;
+			int pageType = this._pageTypes[this._currentShowIndex];
 			int customType = -1;
-			if (num3 == YKVideoPlayPageData.TOPIC)
+			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
 				this._dataCount = this._pageData.TopicList.Count;
 				topicList = this._pageData.TopicList;
 			}
-			else if (num3 == YKVideoPlayPageData.SUPERCATEGORY)
+			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
 				this._dataCount = this._pageData.SuperCategoryList.Count;
 				topicList = this._pageData.SuperCategoryList;
 			}
-			else if (num3 == YKVideoPlayPageData.RECOMMEND)
+			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				if (this._pageData.PsRecommendData != null && this._pageData.PsRecommendData.Pingback != null)
 				{
@@ -1001,7 +999,7 @@ namespace ValleTra.YKUI
 				this._dataCount = this._pageData.RecommendList.Count;
 				topicList = this._pageData.RecommendList;
 			}
-			else if (num3 == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				if (this._pageData.PsPeripheralData != null && this._pageData.PsPeripheralData.Pingback != null)
 				{
@@ -1012,7 +1010,7 @@ namespace ValleTra.YKUI
 			}
 			// The end bound can pass the list size when the last row is half full or the list is
 			// short. The break stops before indexing past _dataCount.
-			for (int i = num; i < num2; i++)
+			for (int i = begin; i < end; i++)
 			{
 				if (i >= this._dataCount)
 				{
@@ -1056,9 +1054,9 @@ namespace ValleTra.YKUI
 			}
 			// This uses the same two-per-row visible range as ShowStatisticContent, so the mirror
 			// block and the per-item content logs cover the same cards.
-			int num = Math.Max(this._uiScrollPanel.LineBegin * 2, 0);
-			int num2 = (this._uiScrollPanel.LineEnd + 1) * 2;
-			for (int j = num; j < num2; j++)
+			int begin = Math.Max(this._uiScrollPanel.LineBegin * 2, 0);
+			int end = (this._uiScrollPanel.LineEnd + 1) * 2;
+			for (int j = begin; j < end; j++)
 			{
 				if (j >= this._pageData.RecommendList.Count)
 				{
@@ -1067,7 +1065,7 @@ namespace ValleTra.YKUI
 				// A comma goes before every item after the first, even one with no pingback. Each
 				// key's list therefore keeps one slot per visible position, and slots stay aligned
 				// across keys.
-				if (j != num)
+				if (j != begin)
 				{
 					for (int k = 0; k < this.sbList.Count; k++)
 					{
@@ -1089,7 +1087,7 @@ namespace ValleTra.YKUI
 			}
 			// This is the number of items actually logged. For example, with rows 3 to 5 and 10
 			// items, it is min(12, 10) - 6 = 4.
-			totalNum = Mathf.Min(num2, this._pageData.RecommendList.Count) - num;
+			totalNum = Mathf.Min(end, this._pageData.RecommendList.Count) - begin;
 			return dictionary;
 		}
 
@@ -1101,15 +1099,15 @@ namespace ValleTra.YKUI
 			{
 				this.sbList[i].Length = 0;
 			}
-			int num = Math.Max(this._uiScrollPanel.LineBegin * 2, 0);
-			int num2 = (this._uiScrollPanel.LineEnd + 1) * 2;
-			for (int j = num; j < num2; j++)
+			int begin = Math.Max(this._uiScrollPanel.LineBegin * 2, 0);
+			int end = (this._uiScrollPanel.LineEnd + 1) * 2;
+			for (int j = begin; j < end; j++)
 			{
 				if (j >= this._pageData.RelativesList.Count)
 				{
 					break;
 				}
-				if (j != num)
+				if (j != begin)
 				{
 					for (int k = 0; k < this.sbList.Count; k++)
 					{
@@ -1129,7 +1127,7 @@ namespace ValleTra.YKUI
 			{
 				dictionary.Add(this.keyAry[m], this.sbList[m].ToString());
 			}
-			totalNum = Mathf.Min(num2, this._pageData.RelativesList.Count) - num;
+			totalNum = Mathf.Min(end, this._pageData.RelativesList.Count) - begin;
 			return dictionary;
 		}
 
@@ -1141,20 +1139,20 @@ namespace ValleTra.YKUI
 			{
 				return result;
 			}
-			int num = this._pageTypes[this._currentShowIndex];
-			if (num == YKVideoPlayPageData.TOPIC)
+			int pageType = this._pageTypes[this._currentShowIndex];
+			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
 				result = "rec_topic";
 			}
-			else if (num == YKVideoPlayPageData.SUPERCATEGORY)
+			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
 				result = "rec_relative";
 			}
-			else if (num == YKVideoPlayPageData.RECOMMEND)
+			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
 				result = "rec_suggest";
 			}
-			else if (num == YKVideoPlayPageData.RELATIVES)
+			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
 				result = "rec_periphery";
 			}
