@@ -95,14 +95,14 @@ namespace ValleTra.YKUI
 		private void OnScrollValueChange(int value)
 		{
 			// Same page, so neither a statistic nor a move is produced.
-			if ((long)((ulong)this._slideView.CurIndex) == (long)value)
+			if (this._slideView.CurIndex == value)
 			{
 				return;
 			}
 			YKStatisticMgr.GetInstance().GetSecondPageStatistic().OnFunctionClick("scroll");
 			// MoveByButtonQuick steps one page from CurIndex, so CurIndex is first set one short
 			// of the target. Example: value 5 from page 2 sets CurIndex 4, then moves UP to 5.
-			if ((long)((ulong)this._slideView.CurIndex) < (long)value)
+			if (this._slideView.CurIndex < value)
 			{
 				this._slideView.CurIndex = (uint)(value - 1);
 				this._slideView.MoveByButtonQuick(VRInput.SwipeDirection.UP);
@@ -168,7 +168,7 @@ namespace ValleTra.YKUI
 			string title;
 			string subtitle;
 			// _squareData is never null past the check above, so this always takes Name().
-			string text = (this._squareData == null) ? this._cardInfo.name : this._squareData.Name();
+			string defaultTitle = (this._squareData == null) ? this._cardInfo.name : this._squareData.Name();
 			string cardName = this._pageDataList[this._curIndex].cardName;
 			if (this._entrancePage.GetCardItemList().Count == 1)
 			{
@@ -178,13 +178,13 @@ namespace ValleTra.YKUI
 				}
 				else
 				{
-					title = text;
+					title = defaultTitle;
 				}
 				subtitle = string.Empty;
 			}
 			else
 			{
-				title = text;
+				title = defaultTitle;
 				subtitle = cardName;
 			}
 			this.BindTitle(title, subtitle);
@@ -297,11 +297,11 @@ namespace ValleTra.YKUI
 		private void AddDefaultData()
 		{
 			this._pageDataList.Clear();
-			int num = 10002;
-			ModuleType moduleType = WidgetModuleUtils.GetModuleType(num);
-			int itemNum = WidgetModuleUtils.GetItemNum(num);
+			int moduleId = 10002;
+			ModuleType moduleType = WidgetModuleUtils.GetModuleType(moduleId);
+			int itemNum = WidgetModuleUtils.GetItemNum(moduleId);
 			SwiperSecondData swiperSecondData = new SwiperSecondData();
-			swiperSecondData.moduleId = num;
+			swiperSecondData.moduleId = moduleId;
 			swiperSecondData.contentNum = 0;
 			swiperSecondData.startIndex = 0;
 			swiperSecondData.squareInfoList = new List<SquareInterface>();
@@ -454,7 +454,7 @@ namespace ValleTra.YKUI
 				{
 					int module = this._entrancePage.GetCardItemList()[i].module;
 					ModuleType moduleType = WidgetModuleUtils.GetModuleType(module);
-					bool flag = false;
+					bool outOfCache = false;
 					if (moduleType == ModuleType.Page)
 					{
 						SwiperSecondData swiperSecondData = new SwiperSecondData();
@@ -462,11 +462,11 @@ namespace ValleTra.YKUI
 						swiperSecondData.squareInfoList = new List<SquareInterface>();
 						swiperSecondData.contentNum = Mathf.Min(WidgetModuleUtils.GetItemNum(module), entranceCard.SquareCount());
 						swiperSecondData.startIndex = 0;
-						List<PsSquare> entranceCardSquare = ProxyServer.Inst.GetEntranceCardSquare(cardID, swiperSecondData.startIndex, swiperSecondData.contentNum, out flag);
-						// flag means the requested range is no longer cached. The entrance is then
+						List<PsSquare> entranceCardSquare = ProxyServer.Inst.GetEntranceCardSquare(cardID, swiperSecondData.startIndex, swiperSecondData.contentNum, out outOfCache);
+						// outOfCache means the requested range is no longer cached. The entrance is then
 						// refetched from scratch, and the pages built so far are kept, because
 						// OnOutOfCache does not clear the list.
-						if (flag)
+						if (outOfCache)
 						{
 							this.OnOutOfCache();
 							return;
@@ -496,8 +496,8 @@ namespace ValleTra.YKUI
 						swiperSecondData2.cardId = cardID;
 						swiperSecondData2.cardName = (StringUtil.IsValid(entranceCard.CardName()) ? entranceCard.CardName() : this._entrancePage.GetCardItemList()[i].name);
 						swiperSecondData2._pageType = SecondPageType.EntranceType;
-						List<PsSquare> entranceCardSquare2 = ProxyServer.Inst.GetEntranceCardSquare(cardID, swiperSecondData2.startIndex, swiperSecondData2.contentNum, out flag);
-						if (flag)
+						List<PsSquare> entranceCardSquare2 = ProxyServer.Inst.GetEntranceCardSquare(cardID, swiperSecondData2.startIndex, swiperSecondData2.contentNum, out outOfCache);
+						if (outOfCache)
 						{
 							this.OnOutOfCache();
 							return;
@@ -510,17 +510,17 @@ namespace ValleTra.YKUI
 					}
 					else if (moduleType == ModuleType.List)
 					{
-						int num = entranceCard.SquareCount();
+						int squareCount = entranceCard.SquareCount();
 						int itemNum = WidgetModuleUtils.GetItemNum(module);
 						// Example: 23 cached squares with 10 per page give 3 pages of 10, 10 and
-						// 3. With 20 squares, num3 is 0, so the last page is a full 10.
-						int num2 = Mathf.CeilToInt((float)num / (float)itemNum);
-						int num3 = num % itemNum;
+						// 3. With 20 squares, remainder is 0, so the last page is a full 10.
+						int pageCount = Mathf.CeilToInt((float)squareCount / (float)itemNum);
+						int remainder = squareCount % itemNum;
 						// The card is complete only when every square on the server is cached.
 						// Otherwise the last page stays open, and GetNextCardInfo continues this
 						// card.
-						bool flag2 = entranceCard.SquareCount() == entranceCard.ServerSquareCount();
-						for (int l = 0; l < num2; l++)
+						bool allSquaresCached = entranceCard.SquareCount() == entranceCard.ServerSquareCount();
+						for (int l = 0; l < pageCount; l++)
 						{
 							SwiperSecondData swiperSecondData3 = new SwiperSecondData();
 							swiperSecondData3._isEndOfCard = false;
@@ -529,10 +529,10 @@ namespace ValleTra.YKUI
 							swiperSecondData3.cardId = cardID;
 							swiperSecondData3._pageType = SecondPageType.EntranceType;
 							swiperSecondData3.cardName = (StringUtil.IsValid(entranceCard.CardName()) ? entranceCard.CardName() : this._entrancePage.GetCardItemList()[i].name);
-							if (l == num2 - 1)
+							if (l == pageCount - 1)
 							{
-								swiperSecondData3.contentNum = ((num3 > 0) ? num3 : itemNum);
-								if (flag2)
+								swiperSecondData3.contentNum = ((remainder > 0) ? remainder : itemNum);
+								if (allSquaresCached)
 								{
 									swiperSecondData3._isEndOfCard = true;
 								}
@@ -543,8 +543,8 @@ namespace ValleTra.YKUI
 							}
 							swiperSecondData3.startIndex = l * itemNum;
 							swiperSecondData3._type = moduleType;
-							List<PsSquare> entranceCardSquare3 = ProxyServer.Inst.GetEntranceCardSquare(cardID, swiperSecondData3.startIndex, swiperSecondData3.contentNum, out flag);
-							if (flag)
+							List<PsSquare> entranceCardSquare3 = ProxyServer.Inst.GetEntranceCardSquare(cardID, swiperSecondData3.startIndex, swiperSecondData3.contentNum, out outOfCache);
+							if (outOfCache)
 							{
 								this.OnOutOfCache();
 								return;
@@ -784,10 +784,10 @@ namespace ValleTra.YKUI
 		private void FitCommonCardData(int replaceModuleId, ModuleType type, int contentNum)
 		{
 			int navCardSquareCount = ProxyServer.Inst.GetNavCardSquareCount(this._cardInfo.cardID);
-			int num = contentNum;
+			int pageSize = contentNum;
 			// When the server has more squares, only full pages are built (floor). A partial tail
 			// waits for more data.
-			int num2 = Mathf.FloorToInt((float)navCardSquareCount / (float)num);
+			int pageCount = Mathf.FloorToInt((float)navCardSquareCount / (float)pageSize);
 			PsCard navCard = ProxyServer.Inst.GetNavCard(this._cardInfo.cardID);
 			if (navCard == null)
 			{
@@ -795,40 +795,40 @@ namespace ValleTra.YKUI
 			}
 			else
 			{
-				int num3 = 0;
+				int firstPage = 0;
 				// For cardType 21 the first page is skipped.
 				if (navCard.Data() != null && navCard.Data().cardType == 21)
 				{
-					num3 = 1;
+					firstPage = 1;
 				}
-				int num4 = num;
+				int lastPageSize = pageSize;
 				// With all squares cached, the partial tail becomes a last page too. Example: 23
 				// squares at 10 per page give 3 pages, the last holding 3.
 				if (navCard.SquareCount() == navCard.ServerSquareCount())
 				{
-					num2 = Mathf.CeilToInt((float)navCardSquareCount / (float)num);
+					pageCount = Mathf.CeilToInt((float)navCardSquareCount / (float)pageSize);
 					this._isEndOfData = true;
-					int num5 = navCardSquareCount % num;
-					if (num5 > 0)
+					int remainder = navCardSquareCount % pageSize;
+					if (remainder > 0)
 					{
-						num4 = num5;
+						lastPageSize = remainder;
 					}
 				}
-				for (int i = num3; i < num2; i++)
+				for (int i = firstPage; i < pageCount; i++)
 				{
 					SwiperSecondData swiperSecondData = new SwiperSecondData();
 					swiperSecondData.moduleId = replaceModuleId;
-					swiperSecondData.startIndex = i * num;
+					swiperSecondData.startIndex = i * pageSize;
 					swiperSecondData.squareInfoList = new List<SquareInterface>();
-					if (i == num2 - 1)
+					if (i == pageCount - 1)
 					{
-						swiperSecondData.contentNum = num4;
+						swiperSecondData.contentNum = lastPageSize;
 					}
 					else
 					{
-						swiperSecondData.contentNum = num;
+						swiperSecondData.contentNum = pageSize;
 					}
-					List<PsSquare> cardSquare = ProxyServer.Inst.GetCardSquare(this._cardInfo.cardID, i * num, swiperSecondData.contentNum);
+					List<PsSquare> cardSquare = ProxyServer.Inst.GetCardSquare(this._cardInfo.cardID, i * pageSize, swiperSecondData.contentNum);
 					if (cardSquare == null)
 					{
 						this._isEndOfData = true;
@@ -874,38 +874,38 @@ namespace ValleTra.YKUI
 				}
 				return;
 			}
-			int num = feedRecommendProto.total;
-			int num2 = contentNum;
-			int num3 = num2;
-			// Example: total 23 with 10 per page gives 4 pages? No — 3 pages of 10, 10 and 3.
-			int num4 = Mathf.CeilToInt((float)num / (float)num2);
-			int num5 = num % num2;
-			if (num5 > 0)
+			int total = feedRecommendProto.total;
+			int pageSize = contentNum;
+			int lastPageSize = pageSize;
+			// Example: total 23 with 10 per page gives 3 pages of 10, 10 and 3.
+			int pageCount = Mathf.CeilToInt((float)total / (float)pageSize);
+			int remainder = total % pageSize;
+			if (remainder > 0)
 			{
-				num3 = num5;
+				lastPageSize = remainder;
 			}
 			PsFeedRecommend psFeedRecommend = new PsFeedRecommend(this._cardInfo.cardID, this.apiCardId, feedRecommendProto);
-			for (int i = 0; i < num4; i++)
+			for (int i = 0; i < pageCount; i++)
 			{
 				SwiperSecondData swiperSecondData = new SwiperSecondData();
 				swiperSecondData.moduleId = replaceModuleId;
-				swiperSecondData.startIndex = i * num2;
+				swiperSecondData.startIndex = i * pageSize;
 				swiperSecondData.squareInfoList = new List<SquareInterface>();
-				if (i == num4 - 1)
+				if (i == pageCount - 1)
 				{
-					swiperSecondData.contentNum = num3;
+					swiperSecondData.contentNum = lastPageSize;
 				}
 				else
 				{
-					swiperSecondData.contentNum = num2;
+					swiperSecondData.contentNum = pageSize;
 				}
-				int num6 = i * num2;
+				int pageStart = i * pageSize;
 				for (int j = 0; j < swiperSecondData.contentNum; j++)
 				{
 					// Guards against a total larger than the list actually delivered.
-					if (num6 + j < num && num6 + j < psFeedRecommend._feedContentList.Count)
+					if (pageStart + j < total && pageStart + j < psFeedRecommend._feedContentList.Count)
 					{
-						swiperSecondData.squareInfoList.Add(psFeedRecommend._feedContentList[num6 + j]);
+						swiperSecondData.squareInfoList.Add(psFeedRecommend._feedContentList[pageStart + j]);
 					}
 				}
 				swiperSecondData.topicQpId = 0uL;
@@ -938,20 +938,20 @@ namespace ValleTra.YKUI
 		private void LoadMoreTopicData()
 		{
 			int startIndex;
-			int num;
+			int itemCount;
 			if (this._pageDataList.Count == 0)
 			{
 				startIndex = 0;
-				num = WidgetModuleUtils.GetItemNum(10002);
+				itemCount = WidgetModuleUtils.GetItemNum(10002);
 			}
 			else
 			{
 				SwiperSecondData swiperSecondData = this._pageDataList[this._pageDataList.Count - 1];
 				startIndex = swiperSecondData.startIndex + swiperSecondData.contentNum;
-				num = swiperSecondData.contentNum;
+				itemCount = swiperSecondData.contentNum;
 			}
 			ScriptManager.GetInstance().OpeningController.StartLoadingAnimation(false);
-			this._secondSwiperModel.RequestTopicData(this._squareData.QipuId(), startIndex, num, new OnTopicDataDone(this.OnTopicNetDataDown), new IntVoidCallBack(this.OnTopicNetDataError));
+			this._secondSwiperModel.RequestTopicData(this._squareData.QipuId(), startIndex, itemCount, new OnTopicDataDone(this.OnTopicNetDataDown), new IntVoidCallBack(this.OnTopicNetDataError));
 		}
 
 		private void OnTopicNetDataError(int errorCode)
@@ -973,17 +973,17 @@ namespace ValleTra.YKUI
 			ModuleType moduleType = WidgetModuleUtils.GetModuleType(10002);
 			int itemNum = WidgetModuleUtils.GetItemNum(10002);
 			int cachePlayListSquareCount = this._secondSwiperModel.GetCachePlayListSquareCount(this._squareData.QipuId());
-			int num = itemNum;
+			int pageSize = itemNum;
 			// Pages are built over every cached square, with a ceiling, so a partial tail becomes
 			// its own page.
-			int num2 = Mathf.CeilToInt((float)cachePlayListSquareCount / (float)num);
-			for (int i = 0; i < num2; i++)
+			int pageCount = Mathf.CeilToInt((float)cachePlayListSquareCount / (float)pageSize);
+			for (int i = 0; i < pageCount; i++)
 			{
 				SwiperSecondData swiperSecondData = new SwiperSecondData();
 				swiperSecondData.moduleId = 10002;
-				swiperSecondData.startIndex = i * num;
+				swiperSecondData.startIndex = i * pageSize;
 				swiperSecondData.squareInfoList = new List<SquareInterface>();
-				List<PsPlayListSquare> playListSquareList = ProxyServer.Inst.GetPlayListSquareList(this._squareData.QipuId(), i * num, num);
+				List<PsPlayListSquare> playListSquareList = ProxyServer.Inst.GetPlayListSquareList(this._squareData.QipuId(), i * pageSize, pageSize);
 				for (int j = 0; j < playListSquareList.Count; j++)
 				{
 					if (j < cachePlayListSquareCount)
