@@ -449,10 +449,10 @@ namespace ValleTra.YKUI
             }
         }
 
-        private void SetScale(GameObject gameObject, string str)
+        private void SetScale(GameObject gameObject, string barrageText)
         {
             
-            if (str != null && str.Length > MAX_SIZE)
+            if (barrageText != null && barrageText.Length > MAX_SIZE)
             {
                 gameObject.transform.localScale = new Vector3(MIN_SCALE, MIN_SCALE, MIN_SCALE);
             }
@@ -555,7 +555,7 @@ namespace ValleTra.YKUI
                 int showIndex = 0;
                 do
                 {
-                    showIndex = (int)UnityEngine.Random.Range(0, spaceList.Count);
+                    showIndex = UnityEngine.Random.Range(0, spaceList.Count);
                 } while (showIndex == spaceList.Count);
 
                 ShowSpaceParam param = (ShowSpaceParam)spaceList[showIndex];
@@ -711,9 +711,9 @@ namespace ValleTra.YKUI
 
                     for (int i = 0; i < mViewer.OriginList.Count; i++)
                     {
-                        GameObject obj = (GameObject)mViewer.OriginList[i];
+                        GameObject origin = (GameObject)mViewer.OriginList[i];
                         // Assumes OriginList.Count <= mLocationY.Length (3); a longer list throws.
-                        obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, mLocationY[i], 0);
+                        origin.transform.localPosition = new Vector3(origin.transform.localPosition.x, mLocationY[i], 0);
                     }
                 }
                 yield return null;
