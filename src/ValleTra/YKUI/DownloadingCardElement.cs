@@ -270,7 +270,7 @@ namespace ValleTra.YKUI
                     _memorySizeText.text =  GetSizeInfoStr(); 
                     // percentExact is in hundredths of a percent. For example, 2500 becomes 25
                     // here, and the setter turns that into a quarter of the bar's height.
-                    sizeSliderValue = (float)(_taskInfo.percentExact / 100.0f);
+                    sizeSliderValue = _taskInfo.percentExact / 100.0f;
                 }
                 SetVideoStatus();
             }
@@ -514,14 +514,13 @@ namespace ValleTra.YKUI
                 _posterDesText.enabled = true;
                 // The non-breaking space keeps the episode number and subtitle from being split
                 // across a line wrap.
-                string str = string.Format("{0}\u00A0{1}",_taskInfo.episodeNumInfo, _taskInfo.episodeSubName);
-                _posterDesText.text = str;
+                _posterDesText.text = string.Format("{0}\u00A0{1}",_taskInfo.episodeNumInfo, _taskInfo.episodeSubName);
             }
             else
             {
                 _posterDesText.enabled = false;
             }
-            sizeSliderValue = (float)(_taskInfo.percentExact / 100.0f);
+            sizeSliderValue = _taskInfo.percentExact / 100.0f;
 
             SetPoster();
 
@@ -553,7 +552,7 @@ namespace ValleTra.YKUI
             ImageMgrMono.Inst.PrepareTexture(_token, imgKey, url, this.PosterTextureCallback, _taskInfo.albumId);
         }
 
-        void PosterTextureCallback(uint token, ImageRef imgRef, PosterImageFlag flag, System.Object qpid)
+        void PosterTextureCallback(uint token, ImageRef imgRef, PosterImageFlag imageFlag, System.Object qpid)
         {
             // A slot that was emptied while the request was in flight ignores the result.
             if (_isEmpty)
@@ -575,7 +574,7 @@ namespace ValleTra.YKUI
 
                 // Placeholder or missing results leave the placeholder in place. In non-release
                 // builds the card is tinted red so the failure can be seen.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)
+                if (imageFlag == PosterImageFlag.LoadingTexutre || imageFlag == PosterImageFlag.None)
                 {
                     if (!DORDATORReleaseMode.Ins.IsRelease)
                     {
