@@ -329,11 +329,11 @@ namespace ValleTra.YKUI
         /// <summary>
         /// 设置语音文字
         /// </summary>
-        /// <param name="str"></param>
-        private void SetVoiceText(string str,bool is_Display = false)
+        /// <param name="recognizedText"></param>
+        private void SetVoiceText(string recognizedText,bool is_Display = false)
         {
             // Empty partial results are ignored, so the box keeps its last text.
-            if (!StringUtil.IsValid(str))
+            if (!StringUtil.IsValid(recognizedText))
             {
                 return;
             }
@@ -344,7 +344,7 @@ namespace ValleTra.YKUI
                 barrageSendView.barrageInputTextTip.enabled = true;
             }
             //弹幕输入框
-            barrageSendView.voiceText.text = string.Format("{0}{1}", mSaveString, str);
+            barrageSendView.voiceText.text = string.Format("{0}{1}", mSaveString, recognizedText);
         }
 
         /// <summary>

@@ -921,20 +921,20 @@ namespace ValleTra.YKUI
             AudioManager.Instance().PlayOnScroll();
         }
 
-        private void OnSwipe(VRInput.SwipeDirection obj)
+        private void OnSwipe(VRInput.SwipeDirection direction)
         {
             // A right swipe shows the previous page and a left swipe the next, so the heads follow
             // the finger. The statistic is recorded for every swipe, including up and down.
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeft(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRight(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "detail");
+            StatisticUtil.OnLeftRightStatistic(direction, "detail");
         }
 
         private void OnOverHead(object agr)

@@ -112,15 +112,15 @@ namespace ValleTra.YKUI
         {
             bg.color = PosterColorUtils.GetPosterCornerColor(data);
 
-            int num;
-            content.text = PosterTextAndSizeUtils.GetMarkString(data, out num, 2);
+            int markSize;
+            content.text = PosterTextAndSizeUtils.GetMarkString(data, out markSize, 2);
             content.color = PosterColorUtils.GetPosterCornerTextColor(data);
             // The 17 units are horizontal padding around the badge text inside the background.
             bg.rectTransform.sizeDelta = new Vector2(content.preferredWidth + 17f, bg.rectTransform.sizeDelta.y);
             // The badge and its text show only when GetMarkString reports a count above zero;
             // otherwise both stay hidden.
-            bg.enabled = num > 0;
-            content.enabled = num > 0;
+            bg.enabled = markSize > 0;
+            content.enabled = markSize > 0;
         }
 
         public enum VideoType

@@ -357,8 +357,8 @@ namespace ValleTra.YKUI
 					CommonAlertPopData param = new CommonAlertPopData(delegate(object obj)
 					{
 						// true means the user chose bind now; false closes the page and exits.
-						bool flag = (bool)obj;
-						if (flag)
+						bool bindNow = (bool)obj;
+						if (bindNow)
 						{
 							VerifyAccountManner verifyAccountManner = new VerifyAccountManner(this);
 							verifyAccountManner.StartAction(is_Temp: true);
@@ -464,12 +464,12 @@ namespace ValleTra.YKUI
 
 		private void RegisteredCallBack(object obj)
 		{
-			bool flag = false;
+			bool registered = false;
 			if (obj is bool)
 			{
-				flag = (bool)obj;
+				registered = (bool)obj;
 			}
-			if (flag)
+			if (registered)
 			{
 				mLoginPhone.GetPhoneAred();
 			}
