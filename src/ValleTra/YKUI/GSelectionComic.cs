@@ -192,7 +192,7 @@ namespace ValleTra.YKUI
 
         private void CurrentVideoDetail(long qipuId, int videoType)
         {
-            if (videoType != (int) YKVideoPlayPageData.Comic)
+            if (videoType != YKVideoPlayPageData.Comic)
                 return;
 
             // The playing episode's order drives which level-1 and level-2 tabs start selected
@@ -201,13 +201,13 @@ namespace ValleTra.YKUI
 
             // The tabs are built in GetFirstEpisode after this request completes, because
             // SetTabLevel1ItemsData needs FirstEpisodeSquare.
-            _pageData.PrepareFirstEpisode((int) YKVideoPlayPageData.Comic);
+            _pageData.PrepareFirstEpisode(YKVideoPlayPageData.Comic);
         }
 
 
         private void GetFirstEpisode(long qipuId, int videoType)
         {
-            if (videoType != (int) YKVideoPlayPageData.Comic)
+            if (videoType != YKVideoPlayPageData.Comic)
                 return;
 
             // RefreshScrollPos runs after SetLevel1 because it reads which tab roots are active.
@@ -238,7 +238,7 @@ namespace ValleTra.YKUI
             m_level1_root.SetActiveBetter(false);
             m_level2_root.SetActiveBetter(false);
 
-            pageData.PrepareCurrentVideoDetailData((int) YKVideoPlayPageData.Comic);
+            pageData.PrepareCurrentVideoDetailData(YKVideoPlayPageData.Comic);
         }
 
         private void RefreshComic(long qipuId, int pageNo, int PageSize)
@@ -772,33 +772,33 @@ namespace ValleTra.YKUI
         {
         }
 
-        private void OnSwipeLevel1(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel1(VRInput.SwipeDirection direction)
         {
             // A right swipe moves to the previous page, the same as the left arrow.
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLevel1Left(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnLevel1Right(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "episode");
+            StatisticUtil.OnLeftRightStatistic(direction, "episode");
         }
 
-        private void OnSwipeLevel2(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel2(VRInput.SwipeDirection direction)
         {
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLevel2Left(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnLevel2Right(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "episode");
+            StatisticUtil.OnLeftRightStatistic(direction, "episode");
         }
 
 

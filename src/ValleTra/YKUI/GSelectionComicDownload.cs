@@ -159,24 +159,24 @@ namespace ValleTra.YKUI {
         /// A rightward swipe moves to the previous page and a leftward swipe to the next, as if
         /// dragging the tab strip.
         /// </summary>
-        private void OnSwipeLevel1(VRInput.SwipeDirection obj) {
-            if (obj == VRInput.SwipeDirection.RIGHT) {
+        private void OnSwipeLevel1(VRInput.SwipeDirection direction) {
+            if (direction == VRInput.SwipeDirection.RIGHT) {
                 OnLevel1Left(null);
-            } else if (obj == VRInput.SwipeDirection.LEFT) {
+            } else if (direction == VRInput.SwipeDirection.LEFT) {
                 OnLevel1Right(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "download");
+            StatisticUtil.OnLeftRightStatistic(direction, "download");
         }
 
-        private void OnSwipeLevel2(VRInput.SwipeDirection obj) {
-            if (obj == VRInput.SwipeDirection.RIGHT) {
+        private void OnSwipeLevel2(VRInput.SwipeDirection direction) {
+            if (direction == VRInput.SwipeDirection.RIGHT) {
                 OnLevel2Left(null);
-            } else if (obj == VRInput.SwipeDirection.LEFT) {
+            } else if (direction == VRInput.SwipeDirection.LEFT) {
                 OnLevel2Right(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "download");
+            StatisticUtil.OnLeftRightStatistic(direction, "download");
         }
 
         /// <summary>
@@ -185,21 +185,21 @@ namespace ValleTra.YKUI {
         private void CurrentVideoDetail(long qipuId, int videoType) {
             // Only the VARIETY type is handled, the same type passed in SetData and
             // PrepareFirstEpisode; other types belong to other panels.
-            if (videoType != (int)YKVideoDownloadData.Variety) {
+            if (videoType != YKVideoDownloadData.Variety) {
                 return;
             }
 
             // _initOrder is the episode the tabs open on; GetLevel1Index and GetLevel2Index look
             // it up.
             _initOrder = _pageData.CurrentVideoDetailData.GetData().order;
-            _pageData.PrepareFirstEpisode((int)YKVideoDownloadData.Variety);
+            _pageData.PrepareFirstEpisode(YKVideoDownloadData.Variety);
         }
 
         /// <summary>
         /// 首个分集数据完成
         /// </summary>
         private void GetFirstEpisode(long qipuId, int videoType) {
-            if (videoType != (int)YKVideoDownloadData.Variety) {
+            if (videoType != YKVideoDownloadData.Variety) {
                 return;
             }
 
@@ -218,7 +218,7 @@ namespace ValleTra.YKUI {
             m_level1_root.SetActiveBetter(false);
             m_level2_root.SetActiveBetter(false);
 
-            pageData.PrepareCurrentVideoDetailData((int)YKVideoDownloadData.Variety);
+            pageData.PrepareCurrentVideoDetailData(YKVideoDownloadData.Variety);
         }
 
         /// <summary>

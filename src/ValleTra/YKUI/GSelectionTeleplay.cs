@@ -481,20 +481,20 @@ namespace ValleTra.YKUI
 
         }
 
-        void OnSwipe(SwipeDirection obj)
+        void OnSwipe(SwipeDirection direction)
         {
             // A swipe to the right moves back to the previous page, and a swipe to the left moves
             // forward.
-            if (obj == SwipeDirection.RIGHT)
+            if (direction == SwipeDirection.RIGHT)
             {
                 OnLeft(null);
             }
-            else if (obj == SwipeDirection.LEFT)
+            else if (direction == SwipeDirection.LEFT)
             {
                 OnRight(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "episode");
+            StatisticUtil.OnLeftRightStatistic(direction, "episode");
         }
 
         private void RefreshLevel1ArrowBtn()

@@ -104,16 +104,16 @@ namespace ValleTra.YKUI
 			_defaultBarSize = _scrollBarRectTransform.sizeDelta;
 		}
 
-		void OnSwipe(VRStandardAssets.Utils.VRInput.SwipeDirection obj)
+		void OnSwipe(VRStandardAssets.Utils.VRInput.SwipeDirection direction)
 		{
 			// A swipe to the right shows the previous page of tabs and a swipe to the left shows
 			// the next.
-			if (obj == VRStandardAssets.Utils.VRInput.SwipeDirection.RIGHT) {
+			if (direction == VRStandardAssets.Utils.VRInput.SwipeDirection.RIGHT) {
 				OnLeft (null);
-			} else if (obj == VRStandardAssets.Utils.VRInput.SwipeDirection.LEFT) {
+			} else if (direction == VRStandardAssets.Utils.VRInput.SwipeDirection.LEFT) {
 				OnRight (null);
 			}
-			StatisticUtil.OnLeftRightStatistic (obj, "download");
+			StatisticUtil.OnLeftRightStatistic (direction, "download");
 		}
 
 		public void OnShow()

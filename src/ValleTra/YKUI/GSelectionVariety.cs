@@ -712,32 +712,32 @@ namespace ValleTra.YKUI
         {
         }
 
-        private void OnSwipeLevel1(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel1(VRInput.SwipeDirection direction)
         {
             // Swiping right goes to the previous page, and swiping left goes to the next. The
             // statistic is recorded even when the page cannot move.
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeftYear(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRightYear(null);
             }
-            StatisticUtil.OnLeftRightStatistic(obj, "episode");
+            StatisticUtil.OnLeftRightStatistic(direction, "episode");
         }
 
-        private void OnSwipeLevel2(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel2(VRInput.SwipeDirection direction)
         {
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeftMonth(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRightMonth(null);
             }
-            StatisticUtil.OnLeftRightStatistic(obj, "episode");
+            StatisticUtil.OnLeftRightStatistic(direction, "episode");
         }
 
         // 清除数据

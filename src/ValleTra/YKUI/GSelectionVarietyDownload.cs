@@ -182,34 +182,34 @@ namespace ValleTra.YKUI
             _defaultBarSize = _scrollBarRectTransform.sizeDelta;
         }
 
-        private void OnSwipeLevel1(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel1(VRInput.SwipeDirection direction)
         {
             // A right swipe pages back and a left swipe pages forward, matching a drag of the
             // content.
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeftYear(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRightYear(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "download");
+            StatisticUtil.OnLeftRightStatistic(direction, "download");
         }
 
-        private void OnSwipeLevel2(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel2(VRInput.SwipeDirection direction)
         {
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeftMonth(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRightMonth(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "download");
+            StatisticUtil.OnLeftRightStatistic(direction, "download");
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace ValleTra.YKUI
         private void CurrentVideoDetail(long qipuId, int videoType)
         {
             // Only variety details are handled; other video types share this event.
-            if (videoType != (int) YKVideoDownloadData.Variety)
+            if (videoType != YKVideoDownloadData.Variety)
             {
                 return;
             }
@@ -296,7 +296,7 @@ namespace ValleTra.YKUI
             m_month_root.SetActiveBetter(false);
             // The detail request's result arrives later through the DownloadCurrentVideoDetail
             // event, which only reaches CurrentVideoDetail while the panel is shown.
-            _pageData.PrepareCurrentVideoDetailData((int) YKVideoDownloadData.Variety);
+            _pageData.PrepareCurrentVideoDetailData(YKVideoDownloadData.Variety);
         }
 
         public void SetTitle()

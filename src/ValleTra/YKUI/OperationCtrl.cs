@@ -193,7 +193,7 @@ namespace ValleTra.YKUI
             StopPlayAnimation();
         }
 
-        void MoveByOnSwipe(VRStandardAssets.Utils.VRInput.SwipeDirection obj)
+        void MoveByOnSwipe(VRStandardAssets.Utils.VRInput.SwipeDirection direction)
         {
             if (getCount <= 1)
             {
@@ -201,12 +201,12 @@ namespace ValleTra.YKUI
             }
             // A swipe to the right moves back one card and a swipe to the left moves forward,
             // matching the recorded "pageLeft" and "pageRight".
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 PopRseatClick(GetOperateDecorateCtrl(GetRealIndex()).Block, "pageLeft");
                 MoveCurrenAnimation(-1);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 PopRseatClick(GetOperateDecorateCtrl(GetRealIndex()).Block, "pageRight");
                 MoveCurrenAnimation(1);
@@ -271,12 +271,12 @@ namespace ValleTra.YKUI
         /// </summary>
         void DealData()
         {
-            int num = getCount;
-            if (num > 0)
+            int availableCount = getCount;
+            if (availableCount > 0)
             {
 
                 //期望展示的个数
-                int showForecastCount = Mathf.Min(cardCount, num);
+                int showForecastCount = Mathf.Min(cardCount, availableCount);
 
                 // Starts on the last card that will be shown; StartInstantiation then advances
                 // once, so the first switch goes from that card to card 0 (for 5 cards: 4 to 0).
