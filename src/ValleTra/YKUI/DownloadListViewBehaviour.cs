@@ -276,10 +276,10 @@ namespace ValleTra.YKUI
         private void RefreshTabStatus()
         {
             Vector3 position = _downloadingTabTextFocussedLineTs.position;
-            // Value 0 is treated as downloaded, matching the comparison in RefreshSlide.
-            position.x = ((int) _selectTab == 0 ? _downloadingTabDownloadedText : _downloadingTabDownloadingText).transform.position.x;
+            // The focus line moves under the text of the selected tab.
+            position.x = (_selectTab == DownloadStateType.downloaded ? _downloadingTabDownloadedText : _downloadingTabDownloadingText).transform.position.x;
             _downloadingTabTextFocussedLineTs.position = position;
-            _downloadingTabDownloadedText.color = (int) _selectTab == 0 ? _tabTextSelectColor : _tabTextNormalColor;
+            _downloadingTabDownloadedText.color = _selectTab == DownloadStateType.downloaded ? _tabTextSelectColor : _tabTextNormalColor;
             _downloadingTabDownloadingText.color = _selectTab == DownloadStateType.downloading ? _tabTextSelectColor : _tabTextNormalColor;
         }
 
@@ -290,7 +290,7 @@ namespace ValleTra.YKUI
         /// </summary>
         private void RefreshSlide()
         {
-            if ((int)_selectTab == 0)
+            if (_selectTab == DownloadStateType.downloaded)
             {
                 _downloadingModule10002pre.gameObject.SetActive(true);
                 _downloadingModule10002pre.SetParent(_slidePrePageTransform);

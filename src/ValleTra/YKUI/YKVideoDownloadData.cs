@@ -229,7 +229,7 @@ namespace ValleTra.YKUI
             }
             else
             {
-                // Source type SOURCE maps to the Variety page. Source type 0 maps to Comic for the
+                // Source type SOURCE maps to the Variety page. Source type EPISODE maps to Comic for the
                 // Cartoon channel and to Teleplay for any other channel. Every other source type
                 // gets None.
                 var albumSourceType = _detailData.AlbumSourceType();
@@ -238,7 +238,7 @@ namespace ValleTra.YKUI
                 {
                     _selectionPage = Variety;
                 }
-                else if ((int)albumSourceType == 0)
+                else if (albumSourceType == AlbumSourceType.ALBUM_SOURCE_TYPE_EPISODE)
                 {
                     if (channelType == ChannelType.Cartoon)
                     {
@@ -435,7 +435,7 @@ namespace ValleTra.YKUI
                     _playType = PlayType.Variety; //综艺video
                 }
             }
-            else if ((int)albumSourceType == 0)
+            else if (albumSourceType == AlbumSourceType.ALBUM_SOURCE_TYPE_EPISODE)
             {
                 if (channelType != ChannelType.Cartoon)
                 {
