@@ -185,8 +185,8 @@ namespace ValleTra.YKUI
                 inputData.videoSubName = epsMeta.SubordinateTitle();
                 inputData.videoShortName = epsMeta.Name();
                 inputData.videoNumInfo = string.Empty;
-                inputData.viewAngleX = (float)epsMeta.GetData().viewAngleX;
-                inputData.viewAngleY = (float)epsMeta.GetData().viewAngleY;
+                inputData.viewAngleX = epsMeta.GetData().viewAngleX;
+                inputData.viewAngleY = epsMeta.GetData().viewAngleY;
               
                 TryDownload(inputData, needBreak, breakCallBack);
             }
