@@ -720,7 +720,7 @@ namespace ValleTra.YKUI
             ImageMgrMono.Inst.PrepareTexture(_token, _imgKeyList[loadIndex], _urlList[loadIndex], PosterTextureCallback2, _taskInfo.albumId);
         }
 
-        void PosterTextureCallback2(uint token, ImageRef imgRef, PosterImageFlag flag,  object qpid)
+        void PosterTextureCallback2(uint token, ImageRef imgRef, PosterImageFlag imageFlag,  object qpid)
         {
             // Each load gets a fresh token, so callbacks from an earlier request are dropped here.
             if (_token != token)
@@ -737,7 +737,7 @@ namespace ValleTra.YKUI
 
                 // On failure the next URL in the list is tried. After the last one fails, the
                 // empty look is shown and every URL and key is logged.
-                if (flag == PosterImageFlag.LoadingTexutre || flag == PosterImageFlag.None)//加载失败要去请求新的URL
+                if (imageFlag == PosterImageFlag.LoadingTexutre || imageFlag == PosterImageFlag.None)//加载失败要去请求新的URL
                 {
                     loadIndex++;
                     if (loadIndex < _urlList.Count)

@@ -200,7 +200,7 @@ namespace ValleTra.YKUI
             RefreshPosition();
         }
 
-        private void MyChatContent(SportLiveSendData.SportLiveSendInfo obj)
+        private void MyChatContent(SportLiveSendData.SportLiveSendInfo sendInfo)
         {
             PassportUser passportUser = VRServiceManager.GetLoginService().GetPassportUser();
 
@@ -213,7 +213,7 @@ namespace ValleTra.YKUI
             }
 
             // Own messages are always shown as non-admin.
-            ReceiveChatMsg(false, passportUser.GetUserNickname(), obj.sendInputString);
+            ReceiveChatMsg(false, passportUser.GetUserNickname(), sendInfo.sendInputString);
         }
 
         #region ui
@@ -305,8 +305,7 @@ namespace ValleTra.YKUI
         {
             var item = cell.GetComponent<GSportsLiveChatItem>();
 
-            string str = ItemDatas[index];
-            item.txt_chat_itemText.text = str;
+            item.txt_chat_itemText.text = ItemDatas[index];
         }
 
         public void InitChat()
@@ -314,8 +313,7 @@ namespace ValleTra.YKUI
             // The viewport starts 350 below rest. AddMessage raises it as content fills.
             viewport.anchoredPosition = new Vector2(0, -350);
 
-            string str = GetSystem("聊天室准备中...");
-            AddMessage(str);
+            AddMessage(GetSystem("聊天室准备中..."));
         }
 
         public void RoomConnectCallback(ValleTra.LiveChatDefs.LiveChatConnectStatusType type)
@@ -399,21 +397,18 @@ namespace ValleTra.YKUI
                 msg.paopaoNickName = "安抚安抚安抚安抚安抚";
 
                 var ll = UnityEngine.Random.Range(0, 10);
-                string str = strs[ll];
-                msg.paopaoContent = str;
+                msg.paopaoContent = strs[ll];
                 MsgCallback(msg);
             }
 
             if (Input.GetKeyDown(KeyCode.R))
             {
-                string str = "安抚安抚安抚安抚安抚";
-                ReceiveChatMsg(false, "paop熬好当aoNi熬好当熬好当ckN熬好当a", str);
+                ReceiveChatMsg(false, "paop熬好当aoNi熬好当熬好当ckN熬好当a", "安抚安抚安抚安抚安抚");
             }
 
             if (s <= 0)
             {
-                string str = "安抚安抚安抚安抚安抚";
-                ReceiveChatMsg(false, "好当熬好熬好当好当熬好熬好当熬好当ckN熬好当a", str);
+                ReceiveChatMsg(false, "好当熬好熬好当好当熬好熬好当熬好当ckN熬好当a", "安抚安抚安抚安抚安抚");
                 s = 1;
             }
 
@@ -497,8 +492,7 @@ namespace ValleTra.YKUI
             string strNickName = GetNickName(nickName, isSuperAdmin);
             string msg = content;
 
-            string str = string.Format("{0}{1}：{2}", admin, strNickName, msg);
-            AddMessage(str);
+            AddMessage(string.Format("{0}{1}：{2}", admin, strNickName, msg));
         }
 
         public float GetTextHeight(Text text, string content)
