@@ -164,8 +164,8 @@ namespace ValleTra.YKUI
         {
             if (credits < 10000)
                 return string.Format("{0}", credits);
-            float num = credits / 10000.0f;
-            return string.Format("{0:N1}万", num);
+            float tenThousands = credits / 10000.0f;
+            return string.Format("{0:N1}万", tenThousands);
         }
         #endregion
         /// <summary>

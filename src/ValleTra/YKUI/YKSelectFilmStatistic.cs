@@ -231,27 +231,27 @@ namespace ValleTra.YKUI
 		/// </summary>
 		private int GetCalIndex(bool add)
 		{
-			int num = _indexAry.IndexOf(_pageIndex);
+			int index = _indexAry.IndexOf(_pageIndex);
 			if (add)
 			{
-				if (num == _indexAry.Count - 1)
+				if (index == _indexAry.Count - 1)
 				{
-					num = 0;
+					index = 0;
 				}
 				else
 				{
-					num++;
+					index++;
 				}
 			}
-			else if (num == 0)
+			else if (index == 0)
 			{
-				num = _indexAry.Count - 1;
+				index = _indexAry.Count - 1;
 			}
 			else
 			{
-				num--;
+				index--;
 			}
-			return _indexAry[num];
+			return _indexAry[index];
 		}
 
 		private bool CheckInNavList(PsPage page)

@@ -160,11 +160,11 @@ namespace ValleTra.YKUI
             string albunName = PageData.DetailData.Name();
             string epsTitle = this._data.SubordinateTitle();
             string epsName = this._data.Name();
-            string text = string.Format("第{0}集", this._data.Order());
+            string episodeNumInfo = string.Format("第{0}集", this._data.Order());
             float viewAngleX = this._data.GetData().viewAngleX;
             float viewAngleY = this._data.GetData().viewAngleY;
             YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ClickDownloadControl(YKVideoPlayStatistic.DownLoadRseat.download);
-            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(_data.QipuId(),albumTitle, albunName, epsTitle, epsName, text, viewAngleX, viewAngleY,false, null);
+            YKVideoDownloadManager.Ins.TryDownloadVideoFormVideoPlayPage(_data.QipuId(),albumTitle, albunName, epsTitle, epsName, episodeNumInfo, viewAngleX, viewAngleY,false, null);
             // This re-arms the quality panel's one-shot status listener.
             VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.ClickEpisodeTryDownload, null);
         }

@@ -35,8 +35,8 @@ namespace ValleTra.YKUI.Barrage
 
         int Random_Area_Num()
         {
-            int num = Random.Range(0, randon_Area.Count);
-            last_Random =  randon_Area[num];
+            int index = Random.Range(0, randon_Area.Count);
+            last_Random =  randon_Area[index];
 
             return  last_Random;
         }
