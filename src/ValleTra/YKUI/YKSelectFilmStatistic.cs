@@ -130,9 +130,9 @@ namespace ValleTra.YKUI
 			}
 			for (int k = 0; k < contentList.Count; k++)
 			{
-				PsSquare psSquare2 = contentList[k];
-				Dictionary<string, string> dict2 = ((psSquare2.Pingback == null) ? null : psSquare2.Pingback.ToBabelDict());
-				OnActionShowContent(RPAGE.Current_RPAGE, GetBlock(), GetCardElementRseat(psSquare2, startIndex + k + 1), _cacheCard.dataSourceType, psSquare2.QipuId().ToString(), GetBlockPosition(), dict2);
+				PsSquare psSquare = contentList[k];
+				Dictionary<string, string> dict = ((psSquare.Pingback == null) ? null : psSquare.Pingback.ToBabelDict());
+				OnActionShowContent(RPAGE.Current_RPAGE, GetBlock(), GetCardElementRseat(psSquare, startIndex + k + 1), _cacheCard.dataSourceType, psSquare.QipuId().ToString(), GetBlockPosition(), dict);
 				// The comma is appended before the null-pingback check, so an item without a
 				// pingback still keeps its slot as an empty entry. For example, three items where
 				// the middle one has no pingback give "a,,c".

@@ -201,7 +201,7 @@ namespace ValleTra.YKUI
 			HuDongYingXiaoWeiProto huDongYingXiaoWeiProto = param as HuDongYingXiaoWeiProto;
 			if (huDongYingXiaoWeiProto != null)
 			{
-				string content = StringUtil.JonitWithNull(new object[]
+				string marketingCodes = StringUtil.JonitWithNull(new object[]
 				{
 					huDongYingXiaoWeiProto.interfaceCode,
 					"_",
@@ -209,17 +209,17 @@ namespace ValleTra.YKUI
 					"_",
 					huDongYingXiaoWeiProto.coverCode
 				});
-				string content2 = StringUtil.JonitWithNull(new object[]
+				string block = StringUtil.JonitWithNull(new object[]
 				{
-					content,
+					marketingCodes,
 					"_block"
 				});
-				string content3 = StringUtil.JonitWithNull(new object[]
+				string rseat = StringUtil.JonitWithNull(new object[]
 				{
-					content,
+					marketingCodes,
 					"_rseat"
 				});
-				YKStatisticMgr.GetInstance().GetPopStatistic().OnPopRseatClickWithCustomAndBSTP(content2, content3, YkStatisticConfig.custom, "56");
+				YKStatisticMgr.GetInstance().GetPopStatistic().OnPopRseatClickWithCustomAndBSTP(block, rseat, YkStatisticConfig.custom, "56");
 				HuDongYingXiaoWeiProto.JumpTo jump = huDongYingXiaoWeiProto.jump;
 				// VrVip opens the VIP cashier and DiamVip opens the diamond cashier. Any other
 				// jump value opens nothing, but the click is still logged and the open message is
@@ -1072,12 +1072,12 @@ namespace ValleTra.YKUI
 						this.sbList[k].Append(",");
 					}
 				}
-				PsPingback pingback2 = this._pageData.RecommendList[j].Pingback;
-				if (pingback2 != null)
+				PsPingback pingback = this._pageData.RecommendList[j].Pingback;
+				if (pingback != null)
 				{
 					for (int l = 0; l < this.sbList.Count; l++)
 					{
-						this.sbList[l].Append(pingback2.GetValue(this.keyAry[l]));
+						this.sbList[l].Append(pingback.GetValue(this.keyAry[l]));
 					}
 				}
 			}
@@ -1114,12 +1114,12 @@ namespace ValleTra.YKUI
 						this.sbList[k].Append(",");
 					}
 				}
-				PsPingback pingback2 = this._pageData.RelativesList[j].Pingback;
-				if (pingback2 != null)
+				PsPingback pingback = this._pageData.RelativesList[j].Pingback;
+				if (pingback != null)
 				{
 					for (int l = 0; l < this.sbList.Count; l++)
 					{
-						this.sbList[l].Append(pingback2.GetValue(this.keyAry[l]));
+						this.sbList[l].Append(pingback.GetValue(this.keyAry[l]));
 					}
 				}
 			}

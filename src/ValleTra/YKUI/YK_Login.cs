@@ -176,18 +176,18 @@ namespace ValleTra.YKUI
 
 		private void AttachEvent()
 		{
-			Toggle component = mViewer.SignAccount.GetComponent<Toggle>();
-			mViewer.SignAccount.SetOnSelected(component, OnTabSelected);
-			Toggle component2 = mViewer.SignPhone.GetComponent<Toggle>();
-			mViewer.SignPhone.SetOnSelected(component2, OnTabSelected);
-			component2.onValueChanged.AddListener(delegate(bool selected)
+			Toggle accountToggle = mViewer.SignAccount.GetComponent<Toggle>();
+			mViewer.SignAccount.SetOnSelected(accountToggle, OnTabSelected);
+			Toggle phoneToggle = mViewer.SignPhone.GetComponent<Toggle>();
+			mViewer.SignPhone.SetOnSelected(phoneToggle, OnTabSelected);
+			phoneToggle.onValueChanged.AddListener(delegate(bool selected)
 			{
 				if (selected)
 				{
 					OnSwitchLogin(temp: false);
 				}
 			});
-			component.onValueChanged.AddListener(delegate(bool selected)
+			accountToggle.onValueChanged.AddListener(delegate(bool selected)
 			{
 				if (selected)
 				{
