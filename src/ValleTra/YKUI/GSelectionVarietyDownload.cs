@@ -129,20 +129,20 @@ namespace ValleTra.YKUI
         {
             // The GameObjectData slots are read by fixed position (0 to 10), so the prefab's list
             // order must match these assignments exactly.
-            GameObjectData component = base.gameObject.GetComponent<GameObjectData>();
-            btn_left_month = component.GameObjects[0].gameObject;
-            btn_left_year = component.GameObjects[1].gameObject;
-            btn_right_month = component.GameObjects[2].gameObject;
-            btn_right_year = component.GameObjects[3].gameObject;
-            m_month_root = component.GameObjects[4].gameObject;
-            m_scrollbar = component.GameObjects[5].gameObject;
-            m_scrollView = component.GameObjects[6].gameObject;
-            m_title_months = component.GameObjects[7].gameObject.GetComponent<UIGameObjectList>().objects;
-            m_title_monthsObj = component.GameObjects[7].gameObject;
-            m_title_years = component.GameObjects[8].gameObject.GetComponent<UIGameObjectList>().objects;
-            m_title_yearsObj = component.GameObjects[8].gameObject;
-            m_year_root = component.GameObjects[9].gameObject;
-            txt_title = component.GameObjects[10].gameObject;
+            GameObjectData gameObjectData = base.gameObject.GetComponent<GameObjectData>();
+            btn_left_month = gameObjectData.GameObjects[0].gameObject;
+            btn_left_year = gameObjectData.GameObjects[1].gameObject;
+            btn_right_month = gameObjectData.GameObjects[2].gameObject;
+            btn_right_year = gameObjectData.GameObjects[3].gameObject;
+            m_month_root = gameObjectData.GameObjects[4].gameObject;
+            m_scrollbar = gameObjectData.GameObjects[5].gameObject;
+            m_scrollView = gameObjectData.GameObjects[6].gameObject;
+            m_title_months = gameObjectData.GameObjects[7].gameObject.GetComponent<UIGameObjectList>().objects;
+            m_title_monthsObj = gameObjectData.GameObjects[7].gameObject;
+            m_title_years = gameObjectData.GameObjects[8].gameObject.GetComponent<UIGameObjectList>().objects;
+            m_title_yearsObj = gameObjectData.GameObjects[8].gameObject;
+            m_year_root = gameObjectData.GameObjects[9].gameObject;
+            txt_title = gameObjectData.GameObjects[10].gameObject;
             txt_titleText = txt_title.GetComponent<Text>();
         }
 

@@ -752,24 +752,24 @@ namespace ValleTra.YKUI
 			// The loop waits until every request registered in keyValuePairs has reported back;
 			// the first one still loading returns early, so the page is built only by the last
 			// callback to arrive. With only key 1 present (logged out), one callback is enough.
-			bool b = true;
+			bool allSucceeded = true;
 			foreach (KeyValuePair<int, CommonLoad> commonLoad in keyValuePairs) {
 				if (!commonLoad.Value.is_Load) {
 					return;
 				}
 				// Only the first failing result is logged, but any nonzero ret makes the whole
 				// page fall back to the error view.
-				if (b) {
+				if (allSucceeded) {
 					if (commonLoad.Value.ret != 0) {
 						DordatorLog.LogError (myPageLog, String.Format("{1} Error = ({0})",commonLoad.Value.ret, commonLoad.Key));
-						b = false;
+						allSucceeded = false;
 					}
 				}
 			}
 			// The spinner started in OnShow is stopped only once all pending requests have
 			// finished.
 			ScriptManager.GetInstance ().OpeningController.StopLoadingAnimation ();
-			if(b){
+			if(allSucceeded){
 				if (info != null && pageView != null) {
 					HideView (YKViewType.CommonErrorView);
 					pageView.vrpageScroll.AddAreaCode (info.vrvip, null);

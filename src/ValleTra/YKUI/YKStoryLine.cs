@@ -299,8 +299,8 @@ namespace ValleTra.YKUI
         /// </summary>
         private void SetOver(object over)
         {
-            bool b = (bool)over;
-            if (b)
+            bool isOver = (bool)over;
+            if (isOver)
             {
                 if (mText.IsFold)
                 {
@@ -316,7 +316,7 @@ namespace ValleTra.YKUI
             // The playing node keeps its look and only its height changes.
             if (mCardStatePlay.activeSelf) return;
 
-            if (b)
+            if (isOver)
             {
                 if (mInfo.type.Equals(S_BLOCK))
                 {

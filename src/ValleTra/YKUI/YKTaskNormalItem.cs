@@ -44,13 +44,13 @@ namespace ValleTra.YKUI
             this.mTaskListChangeVR = this.itemView.Item_showTaskTexture_showTaskBeautyliveTaskListChangeBtnDisabled1.GetComponent<VRInteractiveItem>();
             this.num = this.itemView.Item_showTaskText_showTaskBeautyliveTaskListText2.GetComponent<Text>();
             this.nameTask = this.itemView.Item_showTaskText_showTaskBeautyliveTaskListText1.GetComponent<Text>();
-            MenuButton component = this.itemView.Item_showTaskTexture_showTaskBeautyliveTaskListChangeBtnDisabled1.GetComponent<MenuButton>();
+            MenuButton menuButton = this.itemView.Item_showTaskTexture_showTaskBeautyliveTaskListChangeBtnDisabled1.GetComponent<MenuButton>();
             // The claim button is wired for select, hover and hover-out through MenuButton; the
             // row's own OnHover and OnHoverOut swap only the background sprite.
-            component.SetOnSelected(null, new MenuButton.HandleCallBack(this.BtnClick));
+            menuButton.SetOnSelected(null, new MenuButton.HandleCallBack(this.BtnClick));
 
-            component.SetOnOut(null, new MenuButton.HandleCallBack(this.ChangeBtnOnHoverOut));
-            component.SetOnOver(null, new MenuButton.HandleCallBack(this.ChangeBtnOnHover));
+            menuButton.SetOnOut(null, new MenuButton.HandleCallBack(this.ChangeBtnOnHoverOut));
+            menuButton.SetOnOver(null, new MenuButton.HandleCallBack(this.ChangeBtnOnHover));
         }
 
         protected override void OnHover(object param)

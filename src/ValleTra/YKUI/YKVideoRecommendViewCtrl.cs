@@ -479,23 +479,23 @@ namespace ValleTra.YKUI
 
 		private void FillCell(GameObject go, int index)
 		{
-			GRecommendItem component = go.GetComponent<GRecommendItem>();
+			GRecommendItem item = go.GetComponent<GRecommendItem>();
 			int pageType = this._pageTypes[this._currentShowIndex];
 			if (pageType == YKVideoPlayPageData.TOPIC)
 			{
-				this.FillTopicCell(component, index);
+				this.FillTopicCell(item, index);
 			}
 			else if (pageType == YKVideoPlayPageData.SUPERCATEGORY)
 			{
-				this.FillRelateCell(component, index);
+				this.FillRelateCell(item, index);
 			}
 			else if (pageType == YKVideoPlayPageData.RECOMMEND)
 			{
-				this.FillRecommendCell(component, index);
+				this.FillRecommendCell(item, index);
 			}
 			else if (pageType == YKVideoPlayPageData.RELATIVES)
 			{
-				this.FillRelativesListCell(component, index);
+				this.FillRelativesListCell(item, index);
 			}
 		}
 
@@ -731,14 +731,14 @@ namespace ValleTra.YKUI
 
 		private void UpdateRelativesListCell(GameObject go, int index)
 		{
-			GRecommendItem component = go.GetComponent<GRecommendItem>();
+			GRecommendItem item = go.GetComponent<GRecommendItem>();
 			SquareInterface data = this._pageData.RelativesList[index];
-			component.ykbtn_itemYKButton.HandleOut();
+			item.ykbtn_itemYKButton.HandleOut();
 			bool isPlaying = this._pageData.IsCurrentPlaying(data.QipuId(), this._currentShowIndex);
-			component.m_mask.SetActiveBetter(isPlaying);
-			component.m_playing.SetActiveBetter(isPlaying);
-			component.ykbtn_itemYKButton.Interactable = !isPlaying;
-			component.txt_title_forcusText.rectTransform.sizeDelta = new Vector2(115f, 55f);
+			item.m_mask.SetActiveBetter(isPlaying);
+			item.m_playing.SetActiveBetter(isPlaying);
+			item.ykbtn_itemYKButton.Interactable = !isPlaying;
+			item.txt_title_forcusText.rectTransform.sizeDelta = new Vector2(115f, 55f);
 		}
 
 		private void MoveToIndex(int index)
