@@ -192,24 +192,24 @@ namespace ValleTra.YKUI
             this.SetTitleData();
             // The tab row stays hidden until the first-episode event rebuilds the tabs.
             this.m_tab_btn_root.SetActiveBetter(false);
-            pageData.PrepareCurrentVideoDetailData(4);
+            pageData.PrepareCurrentVideoDetailData(YKVideoPlayPageData.Teleplay);
         }
 
         void OnGetCurrentVideoDetail(long qipuId, int videoType)
         {
             // Only events with videoType 4 concern this panel. Other types are ignored.
-            if (videoType != 4)
+            if (videoType != YKVideoPlayPageData.Teleplay)
             {
                 return;
             }
 
-            this._initOrder = (int)this._pageData.CurrentVideoDetailData.GetData().order;
-            this._pageData.PrepareFirstEpisode(4);
+            this._initOrder = this._pageData.CurrentVideoDetailData.GetData().order;
+            this._pageData.PrepareFirstEpisode(YKVideoPlayPageData.Teleplay);
         }
 
         void OnGetFirstEpisode(long qipuId, int videoType)
         {
-            if (videoType != 4)
+            if (videoType != YKVideoPlayPageData.Teleplay)
             {
                 return;
             }

@@ -135,7 +135,7 @@ namespace ValleTra.YKUI
 		{
 			// Only replies for type 4 apply here, the same type SetData requests through
 			// PrepareFirstEpisode(4).
-			if (videoType != 4) {
+			if (videoType != YKVideoDownloadData.Teleplay) {
 				return;
 			}
 			SetTabItemsData ();
@@ -166,7 +166,7 @@ namespace ValleTra.YKUI
 			// The range tabs stay hidden until the first-episode reply builds them in
 			// GetFirstEpisode.
 			m_tab_btn_root.SetActiveBetter(false);
-			pageData.PrepareFirstEpisode (4);
+			pageData.PrepareFirstEpisode (YKVideoDownloadData.Teleplay);
 		}
 
 		void RefreshTelePlay(long qipuId, int pageNo, int PageSize)
@@ -269,19 +269,19 @@ namespace ValleTra.YKUI
 		public void SetTabBtns()
 		{
 			for (int i = 0; i < m_radiobtns.Length; ++i) {
-				RadioButton component = m_radiobtns [i].GetComponent<RadioButton> ();
+				RadioButton radioButton = m_radiobtns [i].GetComponent<RadioButton> ();
 				// Button i on tab page p shows tab i + p*3. Buttons past the last tab are hidden.
 				int radioButtonIndex = i + (_currentTabPageIndex * 3);
 				if (radioButtonIndex < _teleplayTabItems.Count) {
 					TeleplayTabItem item = _teleplayTabItems [radioButtonIndex];
 					m_radiobtns[i].SetActiveBetter(true);
-					component.SetTitle(item.title);
-					component.OnValueChanged = null;
-					component.isChecked = radioButtonIndex == _currentSelectIndex;
+					radioButton.SetTitle(item.title);
+					radioButton.OnValueChanged = null;
+					radioButton.isChecked = radioButtonIndex == _currentSelectIndex;
 					// The handler is cleared before isChecked is set, so checking the current tab
 					// here does not fire ChooseTab again. radioButtonIndex is declared inside the
 					// loop body, so each delegate captures its own value.
-					component.OnValueChanged = delegate (bool b) 
+					radioButton.OnValueChanged = delegate (bool b) 
 					{
 						if (b) 
 						{

@@ -166,7 +166,7 @@ namespace ValleTra.YKUI
         private void CurrentVideoDetail(long qipuId, int videoType)
         {
             // Only type 2 detail data drives this panel. Other types pass through unchanged.
-            if (videoType != 2)
+            if (videoType != YKVideoPlayPageData.Variety)
             {
                 return;
             }
@@ -225,7 +225,7 @@ namespace ValleTra.YKUI
 
             // This requests data of type 2, and CurrentVideoDetail only acts when videoType is 2.
             // When that data arrives, the initial year and month are taken from it.
-            pageData.PrepareCurrentVideoDetailData(2);
+            pageData.PrepareCurrentVideoDetailData(YKVideoPlayPageData.Variety);
         }
 
         // 选集标题
