@@ -11,8 +11,7 @@ namespace ValleTra.YKUI
 
         public static bool CommonConversion(string s, out int result)
         {
-            bool tryParseResult = Int32.TryParse(s, out result);
-            return tryParseResult;
+            return Int32.TryParse(s, out result);
         }
 
         public static string BadgeConversion(string s, ref int badglevel)

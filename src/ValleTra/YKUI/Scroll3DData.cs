@@ -36,8 +36,7 @@ namespace ValleTra.YKUI
                 // The error is only logged. The indexing below still throws for bad input.
                 DordatorLog.LogError("selectfilm", $"dev : indexAry Error : ({indexAry}) index = ({index})");
             }
-            int currentIndex = indexAry[index];
-            return currentIndex;
+            return indexAry[index];
         }
 
         public int GetItemAtIndex(int itemValue)

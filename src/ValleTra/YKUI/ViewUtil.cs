@@ -181,8 +181,7 @@ namespace ValleTra.YKUI
 
             string monthStr = date.Substring(4, 2);
             string dayStr = date.Substring(6, 2);
-            string select = string.Format("{0}-{1}", monthStr, dayStr);
-            return select;
+            return string.Format("{0}-{1}", monthStr, dayStr);
         }
 
         /// <summary>
@@ -198,8 +197,7 @@ namespace ValleTra.YKUI
             string yearStr = date.Substring(0, 4);
             string monthStr = date.Substring(4, 2);
             string dayStr = date.Substring(6, 2);
-            string select = string.Format("{0}.{1}.{2}", yearStr, monthStr, dayStr);
-            return select;
+            return string.Format("{0}.{1}.{2}", yearStr, monthStr, dayStr);
         }
 
         public static Color GetColor(string colorStr)
@@ -267,29 +265,29 @@ namespace ValleTra.YKUI
         public static void SetTexture(RawImage rawImage, SquareInterface data, ImageUtils.ImageType imageType
             , Action setDefaultCallBack = null, Action setSuccessCallBack = null)
         {
-            var component = rawImage.gameObject;
-            var _SetRawImageClass = component.GetComponent<SetRawImageClass>();
+            var imageObject = rawImage.gameObject;
+            var _SetRawImageClass = imageObject.GetComponent<SetRawImageClass>();
             if (!_SetRawImageClass)
-                _SetRawImageClass = component.AddComponent<SetRawImageClass>();
+                _SetRawImageClass = imageObject.AddComponent<SetRawImageClass>();
             _SetRawImageClass.SetTexture(rawImage, data, imageType, setDefaultCallBack, setSuccessCallBack);
         }
 
         public static void SetTexturePic(RawImage rawImage, SquareInterface data, ImageUtils.ImageType imageType
             , Action setDefaultCallBack = null, Action setSuccessCallBack = null)
         {
-            var component = rawImage.gameObject;
-            var _SetRawImageClass = component.GetComponent<SetTexturePicClass>();
+            var imageObject = rawImage.gameObject;
+            var _SetRawImageClass = imageObject.GetComponent<SetTexturePicClass>();
             if (!_SetRawImageClass)
-                _SetRawImageClass = component.AddComponent<SetTexturePicClass>();
+                _SetRawImageClass = imageObject.AddComponent<SetTexturePicClass>();
             _SetRawImageClass.SetTexture(rawImage, data, imageType, setDefaultCallBack, setSuccessCallBack);
         }
 
         public static void SetHeadIcon(RawImage rawImage, string url)
         {
-            var component = rawImage.gameObject;
-            var _SetRoleHeadRawImage = component.GetComponent<SetRoleHeadRawImage>();
+            var imageObject = rawImage.gameObject;
+            var _SetRoleHeadRawImage = imageObject.GetComponent<SetRoleHeadRawImage>();
             if (!_SetRoleHeadRawImage)
-                _SetRoleHeadRawImage = component.AddComponent<SetRoleHeadRawImage>();
+                _SetRoleHeadRawImage = imageObject.AddComponent<SetRoleHeadRawImage>();
             _SetRoleHeadRawImage.SetRolePic(rawImage, url);
         }
 
