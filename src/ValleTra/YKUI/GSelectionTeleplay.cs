@@ -192,24 +192,24 @@ namespace ValleTra.YKUI
             this.SetTitleData();
             // The tab row stays hidden until the first-episode event rebuilds the tabs.
             this.m_tab_btn_root.SetActiveBetter(false);
-            pageData.PrepareCurrentVideoDetailData(4);
+            pageData.PrepareCurrentVideoDetailData(YKVideoPlayPageData.Teleplay);
         }
 
         void OnGetCurrentVideoDetail(long qipuId, int videoType)
         {
             // Only events with videoType 4 concern this panel. Other types are ignored.
-            if (videoType != 4)
+            if (videoType != YKVideoPlayPageData.Teleplay)
             {
                 return;
             }
 
-            this._initOrder = (int)this._pageData.CurrentVideoDetailData.GetData().order;
-            this._pageData.PrepareFirstEpisode(4);
+            this._initOrder = this._pageData.CurrentVideoDetailData.GetData().order;
+            this._pageData.PrepareFirstEpisode(YKVideoPlayPageData.Teleplay);
         }
 
         void OnGetFirstEpisode(long qipuId, int videoType)
         {
-            if (videoType != 4)
+            if (videoType != YKVideoPlayPageData.Teleplay)
             {
                 return;
             }
@@ -481,20 +481,20 @@ namespace ValleTra.YKUI
 
         }
 
-        void OnSwipe(SwipeDirection obj)
+        void OnSwipe(SwipeDirection direction)
         {
             // A swipe to the right moves back to the previous page, and a swipe to the left moves
             // forward.
-            if (obj == SwipeDirection.RIGHT)
+            if (direction == SwipeDirection.RIGHT)
             {
                 OnLeft(null);
             }
-            else if (obj == SwipeDirection.LEFT)
+            else if (direction == SwipeDirection.LEFT)
             {
                 OnRight(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "episode");
+            StatisticUtil.OnLeftRightStatistic(direction, "episode");
         }
 
         private void RefreshLevel1ArrowBtn()

@@ -129,20 +129,20 @@ namespace ValleTra.YKUI
         {
             // The GameObjectData slots are read by fixed position (0 to 10), so the prefab's list
             // order must match these assignments exactly.
-            GameObjectData component = base.gameObject.GetComponent<GameObjectData>();
-            btn_left_month = component.GameObjects[0].gameObject;
-            btn_left_year = component.GameObjects[1].gameObject;
-            btn_right_month = component.GameObjects[2].gameObject;
-            btn_right_year = component.GameObjects[3].gameObject;
-            m_month_root = component.GameObjects[4].gameObject;
-            m_scrollbar = component.GameObjects[5].gameObject;
-            m_scrollView = component.GameObjects[6].gameObject;
-            m_title_months = component.GameObjects[7].gameObject.GetComponent<UIGameObjectList>().objects;
-            m_title_monthsObj = component.GameObjects[7].gameObject;
-            m_title_years = component.GameObjects[8].gameObject.GetComponent<UIGameObjectList>().objects;
-            m_title_yearsObj = component.GameObjects[8].gameObject;
-            m_year_root = component.GameObjects[9].gameObject;
-            txt_title = component.GameObjects[10].gameObject;
+            GameObjectData gameObjectData = base.gameObject.GetComponent<GameObjectData>();
+            btn_left_month = gameObjectData.GameObjects[0].gameObject;
+            btn_left_year = gameObjectData.GameObjects[1].gameObject;
+            btn_right_month = gameObjectData.GameObjects[2].gameObject;
+            btn_right_year = gameObjectData.GameObjects[3].gameObject;
+            m_month_root = gameObjectData.GameObjects[4].gameObject;
+            m_scrollbar = gameObjectData.GameObjects[5].gameObject;
+            m_scrollView = gameObjectData.GameObjects[6].gameObject;
+            m_title_months = gameObjectData.GameObjects[7].gameObject.GetComponent<UIGameObjectList>().objects;
+            m_title_monthsObj = gameObjectData.GameObjects[7].gameObject;
+            m_title_years = gameObjectData.GameObjects[8].gameObject.GetComponent<UIGameObjectList>().objects;
+            m_title_yearsObj = gameObjectData.GameObjects[8].gameObject;
+            m_year_root = gameObjectData.GameObjects[9].gameObject;
+            txt_title = gameObjectData.GameObjects[10].gameObject;
             txt_titleText = txt_title.GetComponent<Text>();
         }
 
@@ -182,34 +182,34 @@ namespace ValleTra.YKUI
             _defaultBarSize = _scrollBarRectTransform.sizeDelta;
         }
 
-        private void OnSwipeLevel1(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel1(VRInput.SwipeDirection direction)
         {
             // A right swipe pages back and a left swipe pages forward, matching a drag of the
             // content.
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeftYear(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRightYear(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "download");
+            StatisticUtil.OnLeftRightStatistic(direction, "download");
         }
 
-        private void OnSwipeLevel2(VRInput.SwipeDirection obj)
+        private void OnSwipeLevel2(VRInput.SwipeDirection direction)
         {
-            if (obj == VRInput.SwipeDirection.RIGHT)
+            if (direction == VRInput.SwipeDirection.RIGHT)
             {
                 OnLeftMonth(null);
             }
-            else if (obj == VRInput.SwipeDirection.LEFT)
+            else if (direction == VRInput.SwipeDirection.LEFT)
             {
                 OnRightMonth(null);
             }
 
-            StatisticUtil.OnLeftRightStatistic(obj, "download");
+            StatisticUtil.OnLeftRightStatistic(direction, "download");
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace ValleTra.YKUI
         private void CurrentVideoDetail(long qipuId, int videoType)
         {
             // Only variety details are handled; other video types share this event.
-            if (videoType != (int) YKVideoDownloadData.Variety)
+            if (videoType != YKVideoDownloadData.Variety)
             {
                 return;
             }
@@ -296,7 +296,7 @@ namespace ValleTra.YKUI
             m_month_root.SetActiveBetter(false);
             // The detail request's result arrives later through the DownloadCurrentVideoDetail
             // event, which only reaches CurrentVideoDetail while the panel is shown.
-            _pageData.PrepareCurrentVideoDetailData((int) YKVideoDownloadData.Variety);
+            _pageData.PrepareCurrentVideoDetailData(YKVideoDownloadData.Variety);
         }
 
         public void SetTitle()

@@ -176,18 +176,18 @@ namespace ValleTra.YKUI
 
 		private void AttachEvent()
 		{
-			Toggle component = mViewer.SignAccount.GetComponent<Toggle>();
-			mViewer.SignAccount.SetOnSelected(component, OnTabSelected);
-			Toggle component2 = mViewer.SignPhone.GetComponent<Toggle>();
-			mViewer.SignPhone.SetOnSelected(component2, OnTabSelected);
-			component2.onValueChanged.AddListener(delegate(bool selected)
+			Toggle accountToggle = mViewer.SignAccount.GetComponent<Toggle>();
+			mViewer.SignAccount.SetOnSelected(accountToggle, OnTabSelected);
+			Toggle phoneToggle = mViewer.SignPhone.GetComponent<Toggle>();
+			mViewer.SignPhone.SetOnSelected(phoneToggle, OnTabSelected);
+			phoneToggle.onValueChanged.AddListener(delegate(bool selected)
 			{
 				if (selected)
 				{
 					OnSwitchLogin(temp: false);
 				}
 			});
-			component.onValueChanged.AddListener(delegate(bool selected)
+			accountToggle.onValueChanged.AddListener(delegate(bool selected)
 			{
 				if (selected)
 				{
@@ -357,8 +357,8 @@ namespace ValleTra.YKUI
 					CommonAlertPopData param = new CommonAlertPopData(delegate(object obj)
 					{
 						// true means the user chose bind now; false closes the page and exits.
-						bool flag = (bool)obj;
-						if (flag)
+						bool bindNow = (bool)obj;
+						if (bindNow)
 						{
 							VerifyAccountManner verifyAccountManner = new VerifyAccountManner(this);
 							verifyAccountManner.StartAction(is_Temp: true);
@@ -464,12 +464,12 @@ namespace ValleTra.YKUI
 
 		private void RegisteredCallBack(object obj)
 		{
-			bool flag = false;
+			bool registered = false;
 			if (obj is bool)
 			{
-				flag = (bool)obj;
+				registered = (bool)obj;
 			}
-			if (flag)
+			if (registered)
 			{
 				mLoginPhone.GetPhoneAred();
 			}
