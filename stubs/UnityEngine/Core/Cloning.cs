@@ -32,8 +32,7 @@ namespace UnityEngine
             }
             foreach (var child in st.m_Children)
             {
-                var cc = CloneHierarchy(child.gameObject, map);
-                cc.transform.SetParent(t, false);
+                CloneHierarchy(child.gameObject, map).transform.SetParent(t, false);
             }
             go.m_Placeholder = src.m_Placeholder;
             go.m_PlaceholderDepth = src.m_PlaceholderDepth;
