@@ -154,10 +154,10 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); Stop(); return; }
                 if (m_Done) return;
                 if (!more) { m_Stack.Pop(); continue; }
-                var y = top.Current;
-                if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) m_WaitUntilTime = Time.time + w.m_Seconds;
-                m_Wait = y as YieldInstruction;
+                var yielded = top.Current;
+                if (yielded is IEnumerator nested) { m_Stack.Push(nested); continue; }
+                if (yielded is WaitForSeconds w) m_WaitUntilTime = Time.time + w.m_Seconds;
+                m_Wait = yielded as YieldInstruction;
                 return;
             }
             Stop();
