@@ -33,12 +33,12 @@ public class QuitTests
         Assert.True(host.WaitForExit(60000));
         host.WaitForExit();
 
-        string text;
-        lock (output) text = output.ToString();
-        int first = text.IndexOf("[host] no active object StartUpLOGO");
-        Assert.True(first > 0, text.Length > 2000 ? text.Substring(text.Length - 2000) : text);
-        Assert.Contains("再按一次退出", text.Substring(0, first));
-        Assert.DoesNotContain("OnApplicationQuit", text.Substring(0, first));
-        Assert.Contains("OnApplicationQuit", text.Substring(first));
+        string printed;
+        lock (output) printed = output.ToString();
+        int first = printed.IndexOf("[host] no active object StartUpLOGO");
+        Assert.True(first > 0, printed.Length > 2000 ? printed.Substring(printed.Length - 2000) : printed);
+        Assert.Contains("再按一次退出", printed.Substring(0, first));
+        Assert.DoesNotContain("OnApplicationQuit", printed.Substring(0, first));
+        Assert.Contains("OnApplicationQuit", printed.Substring(first));
     }
 }
