@@ -594,7 +594,7 @@ public abstract class VideoDownloadService : VRService
 		{
 			if (albumInfo != null)
 			{
-				this.albumId = (long)albumInfo.QipuId();
+				this.albumId = albumInfo.QipuId();
 				this.episodeCount = albumInfo.TvCount();
 				this.title = albumInfo.Name();
 				this.albumSubName = (string.IsNullOrEmpty(albumInfo.SubordinateTitle()) ? albumInfo.Name() : albumInfo.SubordinateTitle());
@@ -616,7 +616,7 @@ public abstract class VideoDownloadService : VRService
 			}
 			if (episodeInfo != null)
 			{
-				this.episodeId = (long)episodeInfo.QipuId();
+				this.episodeId = episodeInfo.QipuId();
 				this.duraion = episodeInfo.Len();
 				this.episodeSubName = (string.IsNullOrEmpty(episodeInfo.SubordinateTitle()) ? episodeInfo.Name() : episodeInfo.SubordinateTitle());
 				this.episodeShortName = episodeInfo.Name();
@@ -711,8 +711,8 @@ public abstract class VideoDownloadService : VRService
 		}
 		public void CheckMeta()
 		{
-			bool flag = false;
-			if (!ProxyServer.Inst.CheckMetaDataExisted(this.mTaskInfo.episodeId, out flag))
+			bool metaDue = false;
+			if (!ProxyServer.Inst.CheckMetaDataExisted(this.mTaskInfo.episodeId, out metaDue))
 			{
 				this.mVideoDownloadService.LogDebugInfo(string.Format("检测任务详情未下载,开始下载 = ({0})", this.mTaskInfo.episodeId));
 				this._token = ProxyServer.Inst.GetToken();
@@ -734,11 +734,11 @@ public abstract class VideoDownloadService : VRService
 			this._refreshMetaFinish = finishCall;
 			// Details are refreshed when they are older than one day (86400000 ms) or were saved
 			// by a different app version. Otherwise the finish callback fires at once.
-			bool flag = TimerService.GetTimeStamp() - this.mTaskInfo.updateTime > 86400000L;
-			this.mVideoDownloadService.LogDebugInfo(string.Format("检测任务详情过期状态({0}),任务title = ({1})", flag, this.mTaskInfo.title));
-            bool flag2 = string.CompareOrdinal(VRServiceManager.GetSystemInfoService().AppVersionName, this.mTaskInfo.version) != 0;
-			this.mVideoDownloadService.LogDebugInfo(string.Format("检测任务详情版本变化状态({0}),任务title = ({1})", flag2, this.mTaskInfo.title));
-			if (flag || flag2)
+			bool expired = TimerService.GetTimeStamp() - this.mTaskInfo.updateTime > _oneDay;
+			this.mVideoDownloadService.LogDebugInfo(string.Format("检测任务详情过期状态({0}),任务title = ({1})", expired, this.mTaskInfo.title));
+            bool versionChanged = string.CompareOrdinal(VRServiceManager.GetSystemInfoService().AppVersionName, this.mTaskInfo.version) != 0;
+			this.mVideoDownloadService.LogDebugInfo(string.Format("检测任务详情版本变化状态({0}),任务title = ({1})", versionChanged, this.mTaskInfo.title));
+			if (expired || versionChanged)
 			{
 				this._token = ProxyServer.Inst.GetToken();
 				this._cloudParam.QpId = this.mTaskInfo.episodeId;
@@ -878,29 +878,29 @@ public abstract class VideoDownloadService : VRService
 		}
 		protected void OnTaskInfoChanged(object param)
 		{
-			string text = (string)param;
+			string messageText = (string)param;
             // Messages have the form "type;payload". Anything that does not split into exactly two
             // parts is ignored, but SDKUpdateTask at the end of the method still runs.
-            string[] array = text.Split(';');
-			this.mVideoDownloadService.LogDebugInfo(string.Format("[{0}]:OnTaskInfoChanged:[{1}])", this.mTaskInfo.title, text));
-			if (array.Length == 2)
+            string[] parts = messageText.Split(';');
+			this.mVideoDownloadService.LogDebugInfo(string.Format("[{0}]:OnTaskInfoChanged:[{1}])", this.mTaskInfo.title, messageText));
+			if (parts.Length == 2)
 			{
-				MessageType messageType = (MessageType)int.Parse(array[0]);
+				MessageType messageType = (MessageType)int.Parse(parts[0]);
 				if (messageType == MessageType.DownloadStateChange)
 				{
-					int num = int.Parse(array[1]);
-					DownloadState newState = (DownloadState)num;
+					int stateValue = int.Parse(parts[1]);
+					DownloadState newState = (DownloadState)stateValue;
 					// A repeated state is dropped here, before SDKUpdateTask, so duplicate state
 					// messages cause no UI refresh and no database write.
 					if (this.mTaskInfo.DataStatus == newState)
 					{
 						return;
 					}
-					this.mTaskInfo.DataStatus = (DownloadState)num;
+					this.mTaskInfo.DataStatus = (DownloadState)stateValue;
 					// The UI status is set from the same number as the download state. This relies
 					// on the two enums sharing values for these states; the branches below then
 					// overwrite it for paused and complete.
-					this.mTaskInfo.UiStatus = (VideoDownloadTaskUIStatus)num;
+					this.mTaskInfo.UiStatus = (VideoDownloadTaskUIStatus)stateValue;
 					this.mVideoDownloadService.LogDebugInfo(string.Format("任务({0})的状态变更为({1})", this.mTaskInfo.title, this.mTaskInfo.DataStatus));
 					lock (this.mVideoDownloadService.mLockListTasks)
 					{
@@ -970,7 +970,7 @@ public abstract class VideoDownloadService : VRService
 				}
 				else if (messageType == MessageType.CubeError)
 				{
-					string errorCode = array[1];
+					string errorCode = parts[1];
 					this.mTaskInfo.DataStatus = DownloadState.DownloadState_ERROR;
 					DownloadError downloadError = new DownloadError();
 					downloadError.ParseMainCode(errorCode);
@@ -1010,21 +1010,21 @@ public abstract class VideoDownloadService : VRService
 				}
 				else if (messageType == MessageType.ProgressChange)
 				{
-                    string[] array2 = array[1].Split(':');
-                    if (array2.Length == 2)
+                    string[] progress = parts[1].Split(':');
+                    if (progress.Length == 2)
                     {
-                        ulong num2 = ulong.Parse(array2[0]);
-                        ulong num3 = ulong.Parse(array2[1]);
+                        ulong totalBytes = ulong.Parse(progress[0]);
+                        ulong doneBytes = ulong.Parse(progress[1]);
                         // Progress arrives as "total:done" bytes. percent is whole percent and
                         // percentExact is hundredths of a percent; for example, total 2000 and
                         // done 500 give percent 25 and percentExact 2500. Both go through float,
                         // so very large byte counts can lose low digits before the cast back to
                         // uint.
-                        this.mTaskInfo.percent = (uint)((float)(100uL * num3) / (float)num2);
-                        this.mTaskInfo.percentExact = (uint)((float)(10000uL * num3) / (float)num2);
+                        this.mTaskInfo.percent = (uint)((float)(100uL * doneBytes) / (float)totalBytes);
+                        this.mTaskInfo.percentExact = (uint)((float)(10000uL * doneBytes) / (float)totalBytes);
                         // fileSize takes the total reported by the progress message, so it holds
                         // the full size even while the download is unfinished.
-                        this.mTaskInfo.fileSize = num2;
+                        this.mTaskInfo.fileSize = totalBytes;
                         this.mVideoDownloadService.LogDebugInfo(string.Format("当前任务 ({0}), 更新size = [{1}]", this.mTaskInfo.title, this.mTaskInfo.fileSize));
                         this.NotifyStatusChanged();
                         this.mVideoDownloadService.InvokeTaskAction(delegate(object param0)
@@ -1389,20 +1389,19 @@ public abstract class VideoDownloadService : VRService
 		while (videoDownloadService.mIsInitialized)
 		{
 			videoDownloadService.mTaskThreadEvent.WaitOne();
-			EppyTuple<Action<object>, object>[] array = null;
+			EppyTuple<Action<object>, object>[] actions = null;
 			lock (videoDownloadService.mLockTaskActionQueue)
 			{
-				array = videoDownloadService.mTaskActionQueue.ToArray();
+				actions = videoDownloadService.mTaskActionQueue.ToArray();
 				videoDownloadService.mTaskActionQueue.Clear();
 			}
 			try
 			{
-				if (array != null)
+				if (actions != null)
 				{
-					EppyTuple<Action<object>, object>[] array2 = array;
-					for (int i = 0; i < array2.Length; i++)
+					for (int i = 0; i < actions.Length; i++)
 					{
-						EppyTuple<Action<object>, object> eppyTuple = array2[i];
+						EppyTuple<Action<object>, object> eppyTuple = actions[i];
 						eppyTuple.Item1(eppyTuple.Item2);
 					}
 				}
@@ -1453,19 +1452,18 @@ public abstract class VideoDownloadService : VRService
 		while (videoDownloadService.mIsInitialized)
 		{
 			videoDownloadService.mDataThreadEvent.WaitOne();
-			EppyTuple<Action<object>, object>[] array = null;
+			EppyTuple<Action<object>, object>[] actions = null;
 			lock (videoDownloadService.mLockDataActionQueue)
 			{
-				array = videoDownloadService.mDataActionQueue.ToArray();
+				actions = videoDownloadService.mDataActionQueue.ToArray();
 				videoDownloadService.mDataActionQueue.Clear();
 			}
-			videoDownloadService.LogDebugInfo("VideoDownloadService.DataThreadFunc : invoke sdk actions : " + array.Length);
-			if (array != null)
+			videoDownloadService.LogDebugInfo("VideoDownloadService.DataThreadFunc : invoke sdk actions : " + actions.Length);
+			if (actions != null)
 			{
-				EppyTuple<Action<object>, object>[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < actions.Length; i++)
 				{
-					EppyTuple<Action<object>, object> eppyTuple = array2[i];
+					EppyTuple<Action<object>, object> eppyTuple = actions[i];
 					eppyTuple.Item1(eppyTuple.Item2);
 				}
 			}
@@ -1643,8 +1641,8 @@ public abstract class VideoDownloadService : VRService
 	/// </summary>
 	protected bool CanStartTask()
 	{
-		bool flag = Util.GetPhoneSpaceLeft() > 104857600L;
-		if (!flag)
+		bool hasSpace = Util.GetPhoneSpaceLeft() > Config.MinSpaceForDown;
+		if (!hasSpace)
 		{
 			return false;
 		}
@@ -1663,8 +1661,8 @@ public abstract class VideoDownloadService : VRService
 	/// </summary>
 	protected bool SafeCanStartTask()
 	{
-		bool flag = Util.GetPhoneSpaceLeft() > 104857600L;
-		if (!flag)
+		bool hasSpace = Util.GetPhoneSpaceLeft() > Config.MinSpaceForDown;
+		if (!hasSpace)
 		{
 			return false;
 		}
@@ -1949,10 +1947,9 @@ public abstract class VideoDownloadService : VRService
 	{
 		if (tasks != null)
 		{
-			VideoDownloadService.VideoDownloadTask[] array = tasks;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < tasks.Length; i++)
 			{
-				VideoDownloadService.VideoDownloadTask task = array[i];
+				VideoDownloadService.VideoDownloadTask task = tasks[i];
 				this.RemoveTask(task);
 			}
 		}
@@ -1964,19 +1961,19 @@ public abstract class VideoDownloadService : VRService
 	private void StartNextOnDelete(long deleteSize)
 	{
 		this.LogDebugInfo(string.Format("删除了空间 = ({0})", deleteSize));
-		int num = this.CanAddTaskNum();
-		if (num > 0)
+		int freeSlots = this.CanAddTaskNum();
+		if (freeSlots > 0)
 		{
 			for (int i = 0; i < this.mListTasks.Count; i++)
 			{
-				if (num <= 0)
+				if (freeSlots <= 0)
 				{
 					break;
 				}
 				if (this.mListTasks[i].GetTaskInfo().UiStatus == VideoDownloadTaskUIStatus.Waiting)
 				{
-					bool flag = Util.GetPhoneSpaceLeft() + deleteSize > 104857600L;
-					if (!flag)
+					bool hasSpace = Util.GetPhoneSpaceLeft() + deleteSize > Config.MinSpaceForDown;
+					if (!hasSpace)
 					{
 						break;
 					}
@@ -1987,7 +1984,7 @@ public abstract class VideoDownloadService : VRService
 					}
 					this.LogDebugInfo("有正常的网络!!!");
 					this.mListTasks[i].ForceStart();
-					num--;
+					freeSlots--;
 				}
 			}
 		}
@@ -1999,12 +1996,12 @@ public abstract class VideoDownloadService : VRService
 	/// </summary>
 	private void StartNext()
 	{
-		int num = this.CanAddTaskNum();
-		if (num > 0)
+		int freeSlots = this.CanAddTaskNum();
+		if (freeSlots > 0)
 		{
 			for (int i = 0; i < this.mListTasks.Count; i++)
 			{
-				if (num <= 0)
+				if (freeSlots <= 0)
 				{
 					break;
 				}
@@ -2015,14 +2012,14 @@ public abstract class VideoDownloadService : VRService
 						break;
 					}
 					this.mListTasks[i].Start();
-					num--;
+					freeSlots--;
 				}
 			}
 			return;
 		}
 		for (int j = this.mListTasks.Count - 1; j >= 0; j--)
 		{
-			if (num == 0)
+			if (freeSlots == 0)
 			{
 				break;
 			}
@@ -2030,7 +2027,7 @@ public abstract class VideoDownloadService : VRService
 			if (videoDownloadTaskImp.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED)
 			{
 				videoDownloadTaskImp.InvokeWaiting();
-				num++;
+				freeSlots++;
 			}
 		}
 	}
@@ -2066,7 +2063,7 @@ public abstract class VideoDownloadService : VRService
 		}
 		if (PlatformManager.GetNetworkType() != NetworkReachability.ReachableViaCarrierDataNetwork)
 		{
-			if (Util.GetPhoneSpaceLeft() <= 104857600L)
+			if (Util.GetPhoneSpaceLeft() <= Config.MinSpaceForDown)
 			{
 				this.ShowTips("空间不足，已停止视频下载");
 				return;
@@ -2090,29 +2087,29 @@ public abstract class VideoDownloadService : VRService
 	{
 		this.LogDebugInfo("检测网络");
 		string tips = null;
-		bool flag = true;
+		bool hasNetwork = true;
 		if (!VRServiceManager.GetSystemInfoService().HasNetworkConnect())
 		{
-			flag = false;
+			hasNetwork = false;
 			tips = "网络已断开，已停止视频下载";
 		}
-		this.LogDebugInfo(string.Format("检测网络结果 ({0})({1})", flag, VRServiceManager.GetSystemInfoService().networkReachability));
+		this.LogDebugInfo(string.Format("检测网络结果 ({0})({1})", hasNetwork, VRServiceManager.GetSystemInfoService().networkReachability));
 		lock (this.mLockListTasks)
 		{
-			if (this.isCanDownload && flag)
+			if (this.isCanDownload && hasNetwork)
 			{
 				if (this.mListTasks.Count > 0)
 				{
-					int num = this.CanAddTaskNum();
-					if (num > 0)
+					int freeSlots = this.CanAddTaskNum();
+					if (freeSlots > 0)
 					{
 						this.DataStartNext();
 					}
-					else if (num < 0)
+					else if (freeSlots < 0)
 					{
 						for (int i = this.mListTasks.Count - 1; i >= 0; i--)
 						{
-							if (num == 0)
+							if (freeSlots == 0)
 							{
 								break;
 							}
@@ -2120,7 +2117,7 @@ public abstract class VideoDownloadService : VRService
 							if (videoDownloadTaskImp.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED)
 							{
 								videoDownloadTaskImp.InvokeWaiting();
-								num++;
+								freeSlots++;
 							}
 						}
 					}
@@ -2131,20 +2128,20 @@ public abstract class VideoDownloadService : VRService
 			}
 			else
 			{
-				bool flag2 = false;
+				bool stoppedAny = false;
 				for (int j = 0; j < this.mListTasks.Count; j++)
 				{
 					VideoDownloadService.VideoDownloadTaskImp videoDownloadTaskImp2 = this.mListTasks[j];
 					if (videoDownloadTaskImp2.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED)
 					{
 						videoDownloadTaskImp2.InvokeWaiting();
-						if (!flag2)
+						if (!stoppedAny)
 						{
-							flag2 = true;
+							stoppedAny = true;
 						}
 					}
 				}
-				if (!flag2)
+				if (!stoppedAny)
 				{
 					tips = string.Empty;
 				}
@@ -2163,9 +2160,9 @@ public abstract class VideoDownloadService : VRService
 		this.LogDebugInfo("OnCheckSpaceTimer ");
 		// This runs every second on a timer thread. With enough space it falls through to the
 		// network logic, which is also how waiting tasks get restarted.
-		bool flag = Util.GetPhoneSpaceLeft() > 104857600L;
-		this.LogDebugInfo(string.Format("当前空间通过({0}) ,剩余空间 ({1})", flag, Util.GetPhoneSpaceLeft()));
-		if (flag)
+		bool hasSpace = Util.GetPhoneSpaceLeft() > Config.MinSpaceForDown;
+		this.LogDebugInfo(string.Format("当前空间通过({0}) ,剩余空间 ({1})", hasSpace, Util.GetPhoneSpaceLeft()));
+		if (hasSpace)
 		{
 			this.OnNetworkChangedAction();
 		}
@@ -2173,21 +2170,21 @@ public abstract class VideoDownloadService : VRService
 		{
 			lock (this.mLockListTasks)
 			{
-				bool flag3 = false;
+				bool stoppedAny = false;
 				for (int i = 0; i < this.mListTasks.Count; i++)
 				{
 					VideoDownloadService.VideoDownloadTaskImp videoDownloadTaskImp = this.mListTasks[i];
 					if (videoDownloadTaskImp.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED)
 					{
 						videoDownloadTaskImp.InvokeWaiting();
-						flag3 = true;
+						stoppedAny = true;
 					}
 				}
 				// The low-space toast is shown only when this tick actually stopped a task, so it
 				// does not repeat every second.
-				if (VRServiceManager.GetSystemInfoService().applicationPlaying && flag3)
+				if (VRServiceManager.GetSystemInfoService().applicationPlaying && stoppedAny)
 				{
-					flag3 = false;
+					stoppedAny = false;
 					VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object _param)
 					{
 						this.ShowTips("空间不足，已停止视频下载");
@@ -2198,11 +2195,11 @@ public abstract class VideoDownloadService : VRService
 	}
 	private void OnSDKBitStreamInfoMsg(object msg)
 	{
-		string text = msg as string;
-		DordatorLog.LogInfo(this.LOG_DOWNLOAD, string.Format("Download SDK Defination->{0}", text));
+		string json = msg as string;
+		DordatorLog.LogInfo(this.LOG_DOWNLOAD, string.Format("Download SDK Defination->{0}", json));
         // Parsing may yield null, in which case no filter or sort runs, but the callback still
         // receives the null.
-        IBitStreamDownLoad data = JsonUtility.FromJson<IBitStreamDownLoad>(text);
+        IBitStreamDownLoad data = JsonUtility.FromJson<IBitStreamDownLoad>(json);
 		this.Filter8K6K(data);
 		if (data != null)
 		{
@@ -2219,19 +2216,19 @@ public abstract class VideoDownloadService : VRService
 		{
 			return;
 		}
-		int num = 0;
+		int index = 0;
 		// The index advances only when nothing is removed, so neighbouring matches are not
 		// skipped.
-		while (num < bitdownload.videoStreamList.Count)
+		while (index < bitdownload.videoStreamList.Count)
 		{
-			uint definition = (uint)bitdownload.videoStreamList[num].definition;
+			uint definition = (uint)bitdownload.videoStreamList[index].definition;
 			if (definition == 82u || definition == 62u)
 			{
-				bitdownload.videoStreamList.RemoveAt(num);
+				bitdownload.videoStreamList.RemoveAt(index);
 			}
 			else
 			{
-				num++;
+				index++;
 			}
 		}
 	}
@@ -2258,15 +2255,15 @@ public abstract class VideoDownloadService : VRService
 	} 
 	protected int GetNowStartedNum()
 	{
-		int num = 0;
+		int startedCount = 0;
 		for (int i = 0; i < this.mListTasks.Count; i++)
 		{
 			if (this.mListTasks[i].GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED)
 			{
-				num++;
+				startedCount++;
 			}
 		}
-		return num;
+		return startedCount;
 	}
 	/// <summary>
 	/// Free download slots equal the limit (5 for a valid VIP, otherwise 1) minus the tasks in
@@ -2290,12 +2287,12 @@ public abstract class VideoDownloadService : VRService
 	/// </summary>
 	protected void MakePlaceForNewTask()
 	{
-		int num = this.CanAddTaskNum();
-		if (num <= 0)
+		int freeSlots = this.CanAddTaskNum();
+		if (freeSlots <= 0)
 		{
 			for (int i = this.mListTasks.Count - 1; i >= 0; i--)
 			{
-				if (num > 0)
+				if (freeSlots > 0)
 				{
 					break;
 				}
@@ -2303,7 +2300,7 @@ public abstract class VideoDownloadService : VRService
 				if (videoDownloadTaskImp.GetTaskInfo().DataStatus == DownloadState.DownloadState_STARTED)
 				{
 					videoDownloadTaskImp.InvokeWaiting();
-					num++;
+					freeSlots++;
 				}
 			}
 		}
