@@ -41,7 +41,7 @@ namespace ValleTra.VideoModule
             this.mBtn.EnableBtn(enable);
             Color color = this.mBtn.m_btnText.color;
             // A disabled button keeps its text but fades it to 20% opacity.
-            color.a = enable ? ((float) 1f) : ((float) 0.2f);
+            color.a = enable ? 1f : 0.2f;
             this.mBtn.m_btnText.color = color;
         }
 
@@ -104,7 +104,7 @@ namespace ValleTra.VideoModule
         /// </summary>
         private void RefreshStreamItem()
         {
-            bool flag = false;
+            bool selectionFound = false;
             this.mCurStreamData = null;
             if (this.mSource == null)
             {
@@ -114,13 +114,13 @@ namespace ValleTra.VideoModule
                 }
                 return;
             }
-            int num = this.mSource.BitStreamCount();
+            int streamCount = this.mSource.BitStreamCount();
             this.mCurStreamIndex = (this.mSource == null) ? -1 : this.mSource.GetSelectionBitStream();
             DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorConsoleUI, $"RefreshStreamItem() refresh BitStreamIndex={this.mCurStreamIndex} source={this.mSource == null} streamCount={num}");
             // The pool only grows; surplus items are cleared and kept for later refreshes.
-            if (num > this.mCurrentItems.Count)
+            if (streamCount > this.mCurrentItems.Count)
             {
-                for (int i = this.mCurrentItems.Count; i < num; i++)
+                for (int i = this.mCurrentItems.Count; i < streamCount; i++)
                 {
                     DordatorLog.LogDebug(YKDebugLogPrefix.s_refactorConsoleUI, "Need Create New Stream UI Item");
                     GameObject target = Object.Instantiate<GameObject>(this.mCurrentItems[0].gameObject, this.mStreamRoot.transform);
@@ -133,13 +133,13 @@ namespace ValleTra.VideoModule
                     this.mCurrentItems.Add(component);
                 }
             }
-            int num3 = 0;
+            int shownCount = 0;
             for (int j = 0; j < this.mCurrentItems.Count; j++)
             {
                 // Every pooled item is asked for content, even past the stream count, and the j <
-                // num check makes those surplus ones reset.
+                // streamCount check makes those surplus ones reset.
                 VideoStreamData bitStreamContent = this.mSource.GetBitStreamContent(j) as VideoStreamData;
-                if ((j < num) && (bitStreamContent != null))
+                if ((j < streamCount) && (bitStreamContent != null))
                 {
                     string sName = bitStreamContent.mShowName;
                     // A stream with no display name is hidden but still counts for selection, so
@@ -151,11 +151,11 @@ namespace ValleTra.VideoModule
                     else
                     {
                         this.mCurrentItems[j].PutToUse(bitStreamContent, sName, j);
-                        num3++;
+                        shownCount++;
                     }
                     if (this.mCurStreamIndex == j)
                     {
-                        flag = true;
+                        selectionFound = true;
                         this.ChangeToSelected(this.mCurrentItems[j]);
                         this.SetConsoleBitStreamBtn(bitStreamContent);
                     }
@@ -173,14 +173,14 @@ namespace ValleTra.VideoModule
             this.RefreshStreamDownloadState(null);
             // The collider height covers only named items plus a 10-unit margin, e.g. 3 items of
             // height 40 give 130 units with the centre at 60.
-            Vector3 v = new Vector3(this.mStreamRoot.GetComponent<RectTransform>().rect.width, (this.mCurrentItems[0].GetComponent<RectTransform>().rect.height * num3) + 10f, 0.01f);
+            Vector3 v = new Vector3(this.mStreamRoot.GetComponent<RectTransform>().rect.width, (this.mCurrentItems[0].GetComponent<RectTransform>().rect.height * shownCount) + 10f, 0.01f);
             Vector3 center = new Vector3(0f, (v.y - 10f) * 0.5f, 0.01f);
             this.mFocusCollider.SetBoxCollider(center, v);
             // No item matched the selection: the button shows a fallback label depending on
             // whether any streams exist.
-            if (!flag)
+            if (!selectionFound)
             {
-                if (num <= 0)
+                if (streamCount <= 0)
                 {
                     DordatorLog.LogError(YKDebugLogPrefix.s_refactorConsoleUI, "mSource.BitStreamCount() == 0", true);
                     this.SetConsoleBitStreamBtnForError("超清");
