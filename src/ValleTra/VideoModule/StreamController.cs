@@ -116,7 +116,7 @@ namespace ValleTra.VideoModule
             }
             int streamCount = this.mSource.BitStreamCount();
             this.mCurStreamIndex = (this.mSource == null) ? -1 : this.mSource.GetSelectionBitStream();
-            DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorConsoleUI, $"RefreshStreamItem() refresh BitStreamIndex={this.mCurStreamIndex} source={this.mSource == null} streamCount={num}");
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_refactorConsoleUI, $"RefreshStreamItem() refresh BitStreamIndex={this.mCurStreamIndex} source={this.mSource == null} streamCount={streamCount}");
             // The pool only grows; surplus items are cleared and kept for later refreshes.
             if (streamCount > this.mCurrentItems.Count)
             {
