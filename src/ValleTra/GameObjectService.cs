@@ -170,8 +170,7 @@ namespace ValleTra
 				bool result;
 				if (onEvent != null)
 				{
-					object obj = this.mLockEventList;
-					lock (obj)
+					lock (this.mLockEventList)
 					{
 						GameObjectService.EventDispacher.EventItem eventItem = this.mEventList.Find((GameObjectService.EventDispacher.EventItem item) => item.Action == onEvent);
 						if (eventItem == null)
@@ -197,8 +196,7 @@ namespace ValleTra
 			{
 				if (onEvent != null)
 				{
-					object obj = this.mLockEventList;
-					lock (obj)
+					lock (this.mLockEventList)
 					{
 						this.mEventList.RemoveAll((GameObjectService.EventDispacher.EventItem item) => item.Action == onEvent);
 					}
@@ -217,8 +215,7 @@ namespace ValleTra
 					return;
 				}
 				this.mTempActionList.Clear();
-				object obj = this.mLockEventList;
-				lock (obj)
+				lock (this.mLockEventList)
 				{
 					for (int i = 0; i < this.mEventList.Count; i++)
 					{
