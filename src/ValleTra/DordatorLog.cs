@@ -232,21 +232,21 @@ namespace ValleTra {
 					logSb.Append(trace, index, trace.Length - index);
 				}
 
-				string str = logSb.ToString();
+				string logText = logSb.ToString();
 				// Before Initialize, messages still reach the Unity console with the prefix and
 				// tag inlined, mapped to error, warning or log by level.
 				if (m_bLogInited) {
-					QyLog.qlLog(string.Format("{0}_{1}", mPrefix, tag), qlLogLevel, str);
+					QyLog.qlLog(string.Format("{0}_{1}", mPrefix, tag), qlLogLevel, logText);
 				} else {
 					Debug.LogError("DordatorLog Hasnot inited, use UnityEngine.Debug.Log directly!");
 					logSb.Insert(0, string.Format("[{0}_{1}]", mPrefix, tag));
-					str = logSb.ToString();
+					logText = logSb.ToString();
 					if (qlLogLevel >= QlLogLevel.ERROR) {
-						Debug.LogError(str);
+						Debug.LogError(logText);
 					} else if (qlLogLevel >= QlLogLevel.WARN) {
-						Debug.LogWarning(str);
+						Debug.LogWarning(logText);
 					} else {
-						Debug.Log(str);
+						Debug.Log(logText);
 					}
 				}
 			}

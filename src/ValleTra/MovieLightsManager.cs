@@ -337,9 +337,9 @@ namespace ValleTra
             popBlock = false;
             // Block and rseat share the prefix interfaceCode_strategyCode_coverCode, e.g.
             // "a_b_c_block" and "a_b_c_rseat".
-            string str = StringUtil.JonitWithNull(proto.interfaceCode, "_", proto.strategyCode, "_", proto.coverCode);
-            block = StringUtil.JonitWithNull(str, "_block");
-            rseat = StringUtil.JonitWithNull(str, "_rseat");
+            string prefix = StringUtil.JonitWithNull(proto.interfaceCode, "_", proto.strategyCode, "_", proto.coverCode);
+            block = StringUtil.JonitWithNull(prefix, "_block");
+            rseat = StringUtil.JonitWithNull(prefix, "_rseat");
             YKStatisticMgr.GetInstance().GetPopStatistic().ShowPopBlockWithCustomAndBSTP(block, YkStatisticConfig.custom, "56", "bt_Marketing_");
         }
         private void Update()

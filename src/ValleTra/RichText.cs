@@ -90,11 +90,11 @@ namespace ValleTra {
 				PathDic.Add(RichTextType.SportsLive, SportsLiveEmojiPath);
 			}
 			string path = PathDic[CurrentRichTextType];
-			string text = Resources.Load(path).ToString();
+			string content = Resources.Load(path).ToString();
 
 			Dictionary<string, EmojiInfo> emojiInfoDic = GetCurrentTypeEmojiDic();
 
-			using (StringReader reader = new StringReader(text)) {
+			using (StringReader reader = new StringReader(content)) {
 				string line;
 				bool isFirstLine = true;
 				while ((line = reader.ReadLine()) != null) {

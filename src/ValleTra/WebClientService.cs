@@ -403,9 +403,9 @@ namespace ValleTra
                                             using (MD5 md5 = System.Security.Cryptography.MD5.Create())
                                             {
                                                 byte[] md5Bytes = md5.ComputeHash(bytes);
-                                                string str = System.BitConverter.ToString(md5Bytes).Replace("-", string.Empty).ToLowerInvariant();
-                                                DordatorLog.LogInfo("UNITY", "WebClientService::DownloadFile Md5 str=" + str + " checkedMd5 str=" + mCurrentTask.checkedSumMd5);
-                                                if (!str.Equals(mCurrentTask.checkedSumMd5))
+                                                string md5Hex = System.BitConverter.ToString(md5Bytes).Replace("-", string.Empty).ToLowerInvariant();
+                                                DordatorLog.LogInfo("UNITY", "WebClientService::DownloadFile Md5 str=" + md5Hex + " checkedMd5 str=" + mCurrentTask.checkedSumMd5);
+                                                if (!md5Hex.Equals(mCurrentTask.checkedSumMd5))
                                                 {
                                                     DordatorLog.LogError("UNITY", "WebClientService::DownloadFile CheckMd5 Fail");
                                                     ret.ret = DownloadResult.DownloadFailed;
@@ -494,8 +494,8 @@ namespace ValleTra
                             }
                             catch (Exception e)
                             {
-                                string str = string.Format("WebClientService failed. url[{0}] exception[{1}]", mCurrentTask.DownLoadURL, e);
-                                DordatorLog.LogError("UNITY", str);
+                                string message = string.Format("WebClientService failed. url[{0}] exception[{1}]", mCurrentTask.DownLoadURL, e);
+                                DordatorLog.LogError("UNITY", message);
                                 ret.userdata = mCurrentTask.userParam;
                                 ret.ret = DownloadResult.DownloadFailed;
                                 ret.data = null;

@@ -120,8 +120,8 @@ namespace ValleTra.ClientAsset
 			if( textRes != null )
 			{
 				DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter, "CheckLocalAndInPackageResVersion() Load StreamingPath ClientVersion File Suc");
-				string str = textRes.text;
-				streamVer = JsonUtility.FromJson<LocalPatchFileInfoList> (str);
+				string json = textRes.text;
+				streamVer = JsonUtility.FromJson<LocalPatchFileInfoList> (json);
 			}else
 			{
 				DordatorLog.LogError( YKDebugLogPrefix.s_ClientAssetPatchCenter, "CheckLocalAndInPackageResVersion() Load StreamingPath ClientVersion Not Exist Just Save Empty");
@@ -137,16 +137,16 @@ namespace ValleTra.ClientAsset
 					mLocalPathFileInfoList = streamVer;
 					DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter,"CheckLocalAndInPackageResVersion() Use Streaming Path ClientVersion");
 				}
-				string str = JsonUtility.ToJson( mLocalPathFileInfoList );
-				File.WriteAllText( mPathManager.mLocalVersionFilePath,str );
-				DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter,"CheckLocalAndInPackageResVersion() LoadLocalPathFileInfoList() Create New File=" + str);
+				string json = JsonUtility.ToJson( mLocalPathFileInfoList );
+				File.WriteAllText( mPathManager.mLocalVersionFilePath,json );
+				DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter,"CheckLocalAndInPackageResVersion() LoadLocalPathFileInfoList() Create New File=" + json);
  			}
 			else
 			{
-				string str = File.ReadAllText( mPathManager.mLocalVersionFilePath );
+				string json = File.ReadAllText( mPathManager.mLocalVersionFilePath );
 				// An existing local file wins; the in-package table only adds missing entries and
 				// overrides the force-update flag.
-				mLocalPathFileInfoList = JsonUtility.FromJson<LocalPatchFileInfoList> (str);
+				mLocalPathFileInfoList = JsonUtility.FromJson<LocalPatchFileInfoList> (json);
 				bool needRewriteAllData = false;
 
 				//找出嵌入包内却存在本地没有写入的项
@@ -355,8 +355,8 @@ namespace ValleTra.ClientAsset
 		{
 			//写入文件保存，防止重启生效
 			DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter, "SaveLocalPathFileInfoList() suc" );
-			string str = JsonUtility.ToJson (mLocalPathFileInfoList);
-			File.WriteAllText( mPathManager.mLocalVersionFilePath, str );
+			string json = JsonUtility.ToJson (mLocalPathFileInfoList);
+			File.WriteAllText( mPathManager.mLocalVersionFilePath, json );
 		}
 
 		void OnDownloadItemSuc( object ret )
