@@ -316,12 +316,12 @@ namespace ValleTra
                 foreach (FieldInfo finfo in finfos)
                 {
 
-                    object obj = d.GetType().GetField(finfo.Name).GetValue(d);
-                    if (obj == null)
+                    object value = d.GetType().GetField(finfo.Name).GetValue(d);
+                    if (value == null)
                     {
                         continue;
                     }
-                    s.GetType().InvokeMember(finfo.Name, BindingFlags.SetField, null, s, new object[] { obj });
+                    s.GetType().InvokeMember(finfo.Name, BindingFlags.SetField, null, s, new object[] { value });
                 }
                 return s;
             }

@@ -290,33 +290,33 @@ namespace ValleTra
 		/// <returns></returns>
 		private bool DistinguishHotkey(string temp)
 		{
-			bool flag = false;
+			bool isHotkey = false;
 
 			switch (temp)                                                                          
 			{
 			case "@163.com":
-				flag = true;
+				isHotkey = true;
 				break;
 			case "@qq.com":
-				flag = true;
+				isHotkey = true;
 				break;      
 			case "@sina.com":
-				flag = true;
+				isHotkey = true;
 				break;    
 			case ".com":
-				flag = true;
+				isHotkey = true;
 				break;     
 			case ".cn":
-				flag = true;
+				isHotkey = true;
 				break;    	
 
 			default:
-				flag = false;
+				isHotkey = false;
 				break;	
 
 			}
 
-			return flag;
+			return isHotkey;
 		}
 	}
 }

@@ -92,11 +92,11 @@ namespace ValleTra
             DordatorLog.LogInfo("UNITY", "WorldPosTipManager.Show3DToast: tipText = ", tipText);
             // A toast still showing is cut off by restarting, since the old coroutine
             // would otherwise also run and close the new one.
-            bool flag = mToast._backgroundCanvasGroup != null && mToast._backgroundCanvasGroup.alpha >= 0.8f;
+            bool isVisible = mToast._backgroundCanvasGroup != null && mToast._backgroundCanvasGroup.alpha >= 0.8f;
             if (mIsShowing)
             {
                 StopCoroutine("OnOpenToast");
-                if (flag)
+                if (isVisible)
                     mToast._backgroundCanvasGroup.alpha = 0f;
             }
 

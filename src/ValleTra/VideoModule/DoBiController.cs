@@ -240,8 +240,8 @@ namespace ValleTra.VideoModule
 
         private void UpdateIcon(bool isOpen)
         {
-            string text = (isOpen ? YK_VideoMoudleConfig.DoBiCloseVideoText: YK_VideoMoudleConfig.DoBiOpenVideoText);
-            mBtn.m_hoverText.text = text;
+            string hoverText = (isOpen ? YK_VideoMoudleConfig.DoBiCloseVideoText: YK_VideoMoudleConfig.DoBiOpenVideoText);
+            mBtn.m_hoverText.text = hoverText;
             // On uses an opaque gold tint, off a 60% white; the member badge is hidden while the
             // effect is on.
             Color c = (isOpen ? new Color(0.835f, 0.655f, 0.412f, 1): new Color(1f, 1f, 1f, 0.6f));

@@ -601,15 +601,15 @@ namespace ValleTra.VideoModule
             }
 
             // A line goes between each pair of adjacent buttons, so there is one fewer line than
-            // buttons. With len = 1, num is 0 and every line is hidden.
-            var num    = len - 1;
-            var arr    = ValleTra.YKUI.ViewUtil.CalcPos(num, step);
+            // buttons. With len = 1, lineCount is 0 and every line is hidden.
+            var lineCount = len - 1;
+            var arr    = ValleTra.YKUI.ViewUtil.CalcPos(lineCount, step);
             var lineGo = this.panoramaUIData.Lines;
             for (int i = 0, imax = lineGo.Length; i < imax; i++)
             {
-                // Line objects beyond num are hidden. If Lines has fewer entries than num, the
+                // Line objects beyond lineCount are hidden. If Lines has fewer entries than lineCount, the
                 // extra separators are simply not drawn.
-                if (i < num)
+                if (i < lineCount)
                 {
                     this.panoramaUIData.Lines[i].gameObject.SetActiveBetter(true);
                     this._anchoredPosition.Set(arr[i], this.panoramaUIData.Lines[i].anchoredPosition.y);

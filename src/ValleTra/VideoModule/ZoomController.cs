@@ -41,9 +41,9 @@ namespace ValleTra.VideoModule
         {
             if (this.mSource != null)
             {
-                bool flag = (bool) isUp;
+                bool swipeUp = (bool) isUp;
                 float zoomFactor = this.mSource.GetZoomFactor();
-                if (flag)
+                if (swipeUp)
                 {
                     this.UpdateZoom(this.mSliderBar, zoomFactor + this.m_screenSwipeStep);
                     YKUI.YKStatisticMgr.GetInstance().GetVideoPlayPageStatistic().ClickConsolePlayControl(YKUI.YKVideoPlayStatistic.ConsoleWidgetType.zoomIn);
