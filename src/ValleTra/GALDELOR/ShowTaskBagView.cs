@@ -127,12 +127,12 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				// The comparison goes through UnityEngine.Object so that Unity's overloaded
-				// equality applies. With it, a cached Transform whose GameObject has been
+				// Transform is a UnityEngine.Object, so Unity's overloaded equality applies
+				// here. With it, a cached Transform whose GameObject has been
 				// destroyed counts as null, and the lookup runs again instead of returning the
 				// dead reference. A plain reference check would keep handing back the destroyed
 				// object.
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures == null)
 				{
 					// Find returns null when no child has this name. The null is stored, and the
 					// check above then fails again on the next read, so a missing child costs a
@@ -153,7 +153,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBg0 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBg0 == null)
 				{
 					// This lookup does not reuse the cached parent from
 					// ShowTaskBag_showTaskBagTextures. It resolves the full path from myTransform
@@ -170,7 +170,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBg1 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBg1 == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBg1 = myTransform.Find("showTaskBagTextures/showTaskBagBg1");
 				}
@@ -182,7 +182,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskNormal == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskNormal == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskNormal = myTransform.Find("showTaskBagTextures/showTaskBagBeautyliveTaskNormal");
 				}
@@ -194,7 +194,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBeautyliveGiftNormal == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBeautyliveGiftNormal == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBeautyliveGiftNormal = myTransform.Find("showTaskBagTextures/showTaskBagBeautyliveGiftNormal");
 				}
@@ -206,7 +206,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskSelected == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskSelected == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskSelected = myTransform.Find("showTaskBagTextures/showTaskBagBeautyliveTaskSelected");
 				}
@@ -218,7 +218,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBeautyliveGiftSelected == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBeautyliveGiftSelected == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBeautyliveGiftSelected = myTransform.Find("showTaskBagTextures/showTaskBagBeautyliveGiftSelected");
 				}
@@ -230,7 +230,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskDiamondsLing == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskDiamondsLing == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskDiamondsLing = myTransform.Find("showTaskBagTextures/showTaskBagBeautyliveTaskDiamondsLing");
 				}
@@ -247,7 +247,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskDiamondsbeautyliveTaskDiamonds == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskDiamondsbeautyliveTaskDiamonds == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagBeautyliveTaskDiamondsbeautyliveTaskDiamonds = myTransform.Find("showTaskBagTextures/showTaskBagBeautyliveTaskDiamondsbeautyliveTaskDiamonds");
 				}
@@ -259,7 +259,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagLauncherScrollBar1 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagLauncherScrollBar1 == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagLauncherScrollBar1 = myTransform.Find("showTaskBagTextures/showTaskBagLauncherScrollBar1");
 				}
@@ -271,7 +271,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagTextures_showTaskBagLauncherScrollBar2 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagTextures_showTaskBagLauncherScrollBar2 == null)
 				{
 					showTaskBag_showTaskBagTextures_showTaskBagLauncherScrollBar2 = myTransform.Find("showTaskBagTextures/showTaskBagLauncherScrollBar2");
 				}
@@ -287,7 +287,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll == null)
 				{
 					showTaskBag_showTaskScroll = myTransform.Find("showTaskScroll");
 				}
@@ -299,7 +299,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll_FreeRoot == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll_FreeRoot == null)
 				{
 					// Find matches names exactly and is case-sensitive. "FreeRoot", "Collider",
 					// "content" and "Scrollbar" must keep their present casing in the hierarchy
@@ -314,7 +314,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll_Collider == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll_Collider == null)
 				{
 					showTaskBag_showTaskScroll_Collider = myTransform.Find("showTaskScroll/Collider");
 				}
@@ -326,7 +326,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll_content == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll_content == null)
 				{
 					// Lower-case "content" is part of the path and must match the object name
 					// exactly. A child named "Content" would not be found.
@@ -340,7 +340,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll_Scrollbar == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll_Scrollbar == null)
 				{
 					showTaskBag_showTaskScroll_Scrollbar = myTransform.Find("showTaskScroll/Scrollbar");
 				}
@@ -352,7 +352,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll_Scrollbar_SlidingArea == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll_Scrollbar_SlidingArea == null)
 				{
 					showTaskBag_showTaskScroll_Scrollbar_SlidingArea = myTransform.Find("showTaskScroll/Scrollbar/SlidingArea");
 				}
@@ -364,7 +364,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskScroll_Scrollbar_SlidingArea_Handle == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskScroll_Scrollbar_SlidingArea_Handle == null)
 				{
 					// This is the deepest path in the class, four segments long. If any one of
 					// Scrollbar, SlidingArea or Handle is missing or renamed, the whole lookup
@@ -379,7 +379,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagText == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagText == null)
 				{
 					showTaskBag_showTaskBagText = myTransform.Find("showTaskBagText");
 				}
@@ -395,7 +395,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagText_showTaskBagBeautyliveTaskDiamondsText == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagText_showTaskBagBeautyliveTaskDiamondsText == null)
 				{
 					showTaskBag_showTaskBagText_showTaskBagBeautyliveTaskDiamondsText = myTransform.Find("showTaskBagText/showTaskBagBeautyliveTaskDiamondsText");
 				}
@@ -407,7 +407,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures = myTransform.Find("showTaskBeautyliveTaskListTextures");
 				}
@@ -423,7 +423,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgNormal2 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgNormal2 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgNormal2 = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeBgNormal2");
 				}
@@ -435,7 +435,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgNormal3 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgNormal3 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgNormal3 = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeBgNormal3");
 				}
@@ -447,7 +447,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgFocused == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgFocused == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBgFocused = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeBgFocused");
 				}
@@ -459,7 +459,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnDisabled2 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnDisabled2 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnDisabled2 = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeBtnDisabled2");
 				}
@@ -471,7 +471,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnNormal == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnNormal == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnNormal = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeBtnNormal");
 				}
@@ -483,7 +483,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnFocused == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnFocused == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeBtnFocused = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeBtnFocused");
 				}
@@ -495,7 +495,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeIcon2 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeIcon2 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeIcon2 = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeIcon2");
 				}
@@ -507,7 +507,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeIcon3 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeIcon3 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListTextures_showTaskBeautyliveTaskListChangeIcon3 = myTransform.Find("showTaskBeautyliveTaskListTextures/showTaskBeautyliveTaskListChangeIcon3");
 				}
@@ -519,7 +519,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListText == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListText == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListText = myTransform.Find("showTaskBeautyliveTaskListText");
 				}
@@ -536,7 +536,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText3 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText3 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText3 = myTransform.Find("showTaskBeautyliveTaskListText/showTaskBeautyliveTaskListText3");
 				}
@@ -548,7 +548,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText4 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText4 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText4 = myTransform.Find("showTaskBeautyliveTaskListText/showTaskBeautyliveTaskListText4");
 				}
@@ -560,7 +560,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText5 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText5 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText5 = myTransform.Find("showTaskBeautyliveTaskListText/showTaskBeautyliveTaskListText5");
 				}
@@ -572,7 +572,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText6 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText6 == null)
 				{
 					showTaskBag_showTaskBeautyliveTaskListText_showTaskBeautyliveTaskListText6 = myTransform.Find("showTaskBeautyliveTaskListText/showTaskBeautyliveTaskListText6");
 				}
@@ -584,7 +584,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideTextures == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideTextures == null)
 				{
 					showTaskBag_showTaskBagGuideTextures = myTransform.Find("showTaskBagGuideTextures");
 				}
@@ -596,7 +596,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg1 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg1 == null)
 				{
 					showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg1 = myTransform.Find("showTaskBagGuideTextures/showTaskBagGuideBg1");
 				}
@@ -608,7 +608,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg2 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg2 == null)
 				{
 					showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg2 = myTransform.Find("showTaskBagGuideTextures/showTaskBagGuideBg2");
 				}
@@ -620,7 +620,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg3 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg3 == null)
 				{
 					showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg3 = myTransform.Find("showTaskBagGuideTextures/showTaskBagGuideBg3");
 				}
@@ -632,7 +632,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg4 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg4 == null)
 				{
 					showTaskBag_showTaskBagGuideTextures_showTaskBagGuideBg4 = myTransform.Find("showTaskBagGuideTextures/showTaskBagGuideBg4");
 				}
@@ -644,7 +644,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagCloseTextures == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagCloseTextures == null)
 				{
 					showTaskBag_showTaskBagCloseTextures = myTransform.Find("showTaskBagCloseTextures");
 				}
@@ -661,7 +661,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagCloseTextures_showGiftPromptCloseBg == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagCloseTextures_showGiftPromptCloseBg == null)
 				{
 					showTaskBag_showTaskBagCloseTextures_showGiftPromptCloseBg = myTransform.Find("showTaskBagCloseTextures/showGiftPromptCloseBg");
 				}
@@ -673,7 +673,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagCloseTextures_showGiftPromptCloseIcon == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagCloseTextures_showGiftPromptCloseIcon == null)
 				{
 					showTaskBag_showTaskBagCloseTextures_showGiftPromptCloseIcon = myTransform.Find("showTaskBagCloseTextures/showGiftPromptCloseIcon");
 				}
@@ -685,7 +685,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideText == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideText == null)
 				{
 					showTaskBag_showTaskBagGuideText = myTransform.Find("showTaskBagGuideText");
 				}
@@ -701,7 +701,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideText_showTaskBagGuideText1 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideText_showTaskBagGuideText1 == null)
 				{
 					showTaskBag_showTaskBagGuideText_showTaskBagGuideText1 = myTransform.Find("showTaskBagGuideText/showTaskBagGuideText1");
 				}
@@ -713,7 +713,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideText_showTaskBagGuideText2 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideText_showTaskBagGuideText2 == null)
 				{
 					showTaskBag_showTaskBagGuideText_showTaskBagGuideText2 = myTransform.Find("showTaskBagGuideText/showTaskBagGuideText2");
 				}
@@ -725,7 +725,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideText_showTaskBagGuideText3 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideText_showTaskBagGuideText3 == null)
 				{
 					showTaskBag_showTaskBagGuideText_showTaskBagGuideText3 = myTransform.Find("showTaskBagGuideText/showTaskBagGuideText3");
 				}
@@ -737,7 +737,7 @@ namespace ValleTra.GALDELOR
 		{
 			get
 			{
-				if ((UnityEngine.Object)showTaskBag_showTaskBagGuideText_showTaskBagGuideText4 == (UnityEngine.Object)null)
+				if (showTaskBag_showTaskBagGuideText_showTaskBagGuideText4 == null)
 				{
 					showTaskBag_showTaskBagGuideText_showTaskBagGuideText4 = myTransform.Find("showTaskBagGuideText/showTaskBagGuideText4");
 				}
