@@ -754,9 +754,9 @@ namespace ValleTra.VideoModule
                 // param is expected as "albumid;tvid;url". An empty string clears the IVG media
                 // info instead.
                 String[] arraySplit = str.Split(';');
-                String albumid = (String)arraySplit[0];
-                String tvid = (String)arraySplit[1];
-                String url = (String)arraySplit[2];
+                String albumid = arraySplit[0];
+                String tvid = arraySplit[1];
+                String url = arraySplit[2];
                 mVideoDataProvider.SetIVGVideoMediaInfo(albumid, tvid, url);
             }
             else
@@ -782,7 +782,7 @@ namespace ValleTra.VideoModule
                 // fourth holds the stream id.
                 string info = (string)param;
                 String[] arraySplit = info.Split(';');
-                String bid = (String)arraySplit[3];
+                String bid = arraySplit[3];
                 // A stream id longer than two characters marks an 8K source. This picks the tiled
                 // plane for 8K panoramas and the normal panorama plane otherwise.
                 is8KMovie = bid.Length > 2 ? true : false;
@@ -853,11 +853,11 @@ namespace ValleTra.VideoModule
                 // msg is read positionally: album id, vid, start position, tvid, and the duration
                 // in field 6.
                 string[] arraySplit = msg.Split(';');
-                curAlbumId = (string)arraySplit[0];
-                curvid = (string)arraySplit[1];
-                sPosition = (string)arraySplit[2];
-                curTvid = (string)arraySplit[3];
-                videoDur = (string)arraySplit[6];
+                curAlbumId = arraySplit[0];
+                curvid = arraySplit[1];
+                sPosition = arraySplit[2];
+                curTvid = arraySplit[3];
+                videoDur = arraySplit[6];
                 int mediaDuration = 0;
                 int.TryParse(videoDur, out mediaDuration);
                 mVideoDataProvider.SetIVGVideoMediaInfo(curAlbumId, curvid, curTvid, mediaDuration);
@@ -916,7 +916,7 @@ namespace ValleTra.VideoModule
                 }
             }
 
-            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "CheckHistoryTips() startTime="+ mVideoDataProvider.CurVideoPlayData.StartVideoTime + " labTime=" + m_lab.GetCurrentPosition()+" startPos="+(int)startPos);
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "CheckHistoryTips() startTime="+ mVideoDataProvider.CurVideoPlayData.StartVideoTime + " labTime=" + m_lab.GetCurrentPosition()+" startPos="+startPos);
         }
 
         public override void OnSeekStarted(string msg)
@@ -1064,7 +1064,7 @@ namespace ValleTra.VideoModule
                 if (MCurVideoError != null || m_lab.IsSDKPlayerInReleaseProgress())
                 {
                     DordatorLog.LogInfo(YKDebugLogPrefix.s_ivgDebug, "TryReturnMajorVideo() ErrorHappened Restart Now");
-                    long inputTvId = (long)mVideoDataProvider.GetCurrentVideoQpId;
+                    long inputTvId = mVideoDataProvider.GetCurrentVideoQpId;
                     long startPos = mVideoDataProvider.GetLocalProgress(inputTvId);
                     TryReStartVideoWithNewQpId(inputTvId, (int)startPos);
                 }
@@ -1464,7 +1464,7 @@ namespace ValleTra.VideoModule
                             {
                                 DoVideoPlayAutoStatistic(squareData._square.ChnId(), playType, "episode", squareData.QipuId().ToString(), YKVideoPlayStatistic.auto_episodes);
 
-                                YKVideoPlayBoot.Ins.TryPlayVideoForAlbum(squareData._square, (long)mVideoDataProvider.GetCurrentPlayAlbumQpid, (long)mVideoDataProvider.GetCurrentSubjectTopicQpId, data.SubjectName, sourceType, playType);
+                                YKVideoPlayBoot.Ins.TryPlayVideoForAlbum(squareData._square, mVideoDataProvider.GetCurrentPlayAlbumQpid, mVideoDataProvider.GetCurrentSubjectTopicQpId, data.SubjectName, sourceType, playType);
                                 DordatorLog.LogInfo("UNITY", string.Format("{0}OnCompleteToNextVideo DoCheckNetWorkToNextVideoPlay for next video type={1} Play Vod"
                                     , YKDebugLogPrefix.s_videoMoudle, squareData.NextType.ToString()));
                             }
@@ -1473,7 +1473,7 @@ namespace ValleTra.VideoModule
                         {
                             DoVideoPlayAutoStatistic(squareData._square.ChnId(), playType, "rec_topic", squareData.QipuId().ToString(), YKVideoPlayStatistic.auto_play);
 
-                            YKVideoPlayBoot.Ins.TryPlayVideoForSubjectTopic(squareData._square, (long)mVideoDataProvider.GetCurrentSubjectTopicQpId, data.SubjectName, sourceType, playType);
+                            YKVideoPlayBoot.Ins.TryPlayVideoForSubjectTopic(squareData._square, mVideoDataProvider.GetCurrentSubjectTopicQpId, data.SubjectName, sourceType, playType);
                         }
                         else if (squareData.NextType == NextSquareType.RECOMMEND || squareData.NextType == NextSquareType.SUPER)
                         {
@@ -1488,7 +1488,7 @@ namespace ValleTra.VideoModule
                             }
                             else
                             {
-                                YKVideoPlayBoot.Ins.TryPlayVideoForAlbum(squareData._square, (long)squareData.AlbumId, 0, string.Empty, sourceType, playType);
+                                YKVideoPlayBoot.Ins.TryPlayVideoForAlbum(squareData._square, squareData.AlbumId, 0, string.Empty, sourceType, playType);
                             }
                         }
                         else if (squareData.NextType == NextSquareType.PERIPHERAL)
@@ -2384,7 +2384,7 @@ namespace ValleTra.VideoModule
                 PrepareInfo curInfo = m_prepareInfo as PrepareInfo;
                 if (newtvid != 0)
                 {
-                    long tryconvert = (long)newtvid;
+                    long tryconvert = newtvid;
                     curInfo.tvQId = tryconvert;
                     // A local progress of -1 or below means no saved progress, and the existing
                     // start position is kept.
@@ -2634,9 +2634,9 @@ namespace ValleTra.VideoModule
             }
 
 
-            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, ((object)
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle,
                 string.Format("NeedSaveHistory={0} (m_lab=null)={1},isAding={2},firstFrameStarted={3},SaveType={4}"
-              , needSaveHistory, LabIsNull, m_labIsAding, m_labIsFirstFrameStarted, saveType.ToString())).ToString());
+              , needSaveHistory, LabIsNull, m_labIsAding, m_labIsFirstFrameStarted, saveType.ToString()));
 
             return needSaveHistory;
         }
@@ -2660,7 +2660,7 @@ namespace ValleTra.VideoModule
                 bool sametvid = mVideoDataProvider.GetMediaTvId == mVideoDataProvider.GetCurrentVideoQpId;
                 curPos = sametvid ? GetCurrentPosition() : (int)mVideoDataProvider.GetLocalProgress(mVideoDataProvider.GetCurrentVideoQpId);
 
-                DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, ((object)string.Format("GetSaveHistoryTime curPos:{0},saveType={1},sametvid={2}", curPos,saveType, sametvid)).ToString());
+                DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, string.Format("GetSaveHistoryTime curPos:{0},saveType={1},sametvid={2}", curPos,saveType, sametvid));
 
                 if (saveType == SaveHistoryType.None)
                 {
