@@ -153,7 +153,7 @@ namespace ValleTra
             // prefab has arrived.
             mResMgr.LoadPrefab("camera", uiPrefabName, delegate (UnityEngine.Object objs) {
                 GameObject tmpCameraUI = objs as GameObject;
-                CameraView.CameraUI = (GameObject)Instantiate(tmpCameraUI, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+                CameraView.CameraUI = Instantiate(tmpCameraUI, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
                 CameraView.CameraUI.name = "VRCameraUI";
                 CameraView.CameraUITf = CameraView.CameraUI.transform;
 
@@ -207,7 +207,7 @@ namespace ValleTra
 
             // The root is loaded from Resources synchronously, unlike the camera UI prefab.
             var topParent = (GameObject)Resources.Load("prefab/FollowCameraUIRotationRoot");
-            var topGO = (GameObject)Instantiate(topParent);
+            var topGO = Instantiate(topParent);
             YKRootReference.Ins.FollowCameraUIRoot = topGO.transform;
             YKRootReference.Ins.FollowCameraUILayerRoot = topGO.transform.Find("FollowCameraUILayer/UIWidgetLayer");
 

@@ -47,7 +47,7 @@ namespace ValleTra
             ScriptManager.GetInstance().ResMgr.LoadPrefab(DialogBoxConfig.AssetBundleName, DialogBoxConfig.NewAlertAssetName, (newAlerts) =>
             {
                 GameObject obj = newAlerts as GameObject;
-                GameObject instance = (GameObject)GameObject.Instantiate(obj);
+                GameObject instance = GameObject.Instantiate(obj);
                 instance.transform.SetParent(mTrs);
                 instance.name = "NewAlertDialogBox";
                 newAlertBox = instance.GetComponent<YKUI.CommonDialogAlertBox>();

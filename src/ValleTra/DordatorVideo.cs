@@ -374,7 +374,7 @@ public partial class DordatorVideo
 
                 // A missing "code" key becomes an empty string, which fails the check below, so
                 // the body is ignored instead of throwing.
-                string code = (protoDataKeys.Contains("code") ? ((System.Object)protoData["code"]).ToString() : string.Empty);
+                string code = (protoDataKeys.Contains("code") ? protoData["code"].ToString() : string.Empty);
                 if (code.Equals("N000"))
                 {
                     if (protoDataKeys.Contains("data") && protoData["data"] != null)
@@ -400,7 +400,7 @@ public partial class DordatorVideo
                 LitJson.JsonData protoData = LitJson.JsonMapper.ToObject(responseContentCpu);
                 ICollection<string> protoDataKeys = protoData.Keys;
 
-                string code = (protoDataKeys.Contains("code") ? ((System.Object)protoData["code"]).ToString() : string.Empty);
+                string code = (protoDataKeys.Contains("code") ? protoData["code"].ToString() : string.Empty);
                 if (code.Equals("N000"))
                 {
                     if (protoDataKeys.Contains("cpu") && protoData["cpu"] != null)

@@ -126,7 +126,7 @@ namespace ValleTra
             ResourceRequest request = Resources.LoadAsync<GameObject>(prefabPath);
             yield return request;
             GameObject prefab = request.asset as GameObject;
-            GameObject instance = Instantiate(prefab) as GameObject;
+            GameObject instance = Instantiate(prefab);
             instance.name = instanceName;
         }
 
@@ -267,7 +267,7 @@ namespace ValleTra
             ImageMgrMono imageMgr = _cachedGO.AddComponent<ImageMgrMono>();
 
             //CS Proxy Manager
-            ProxyServer proxyServer = _cachedGO.AddComponent<ProxyServer>() as ProxyServer;
+            ProxyServer proxyServer = _cachedGO.AddComponent<ProxyServer>();
 
             //Video-----------------------------------
             //video pre load assets manager

@@ -136,7 +136,7 @@ namespace ValleTra
 				{
 					for (int i = 0; i < panels.Length; i++)
 					{
-						SlidePanel item = panels[i] as SlidePanel;
+						SlidePanel item = panels[i];
 
 						if (item != null)
 						{
@@ -399,7 +399,7 @@ namespace ValleTra
 		{
 			for (int i = 0; i < mItems.Count; i++)
 			{
-				SlidePanel item = mItems[i] as SlidePanel;
+				SlidePanel item = mItems[i];
 
 				if (i == mCurrentActiveIndex)
 				{

@@ -49,7 +49,7 @@ namespace ValleTra
                 (param) =>  
                 {
                     // Initialize's result is not passed on, and the task always returns 0.
-                    Initialize((object)3);
+                    Initialize(3);
                     return 0;
                 },
                 (handel, status, obj) => 

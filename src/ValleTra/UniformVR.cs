@@ -87,7 +87,7 @@ namespace ValleTra {
 			GameObject prefab = instCamRequest.asset as GameObject;
 			// If the prefab is missing, asset is null and Instantiate throws, so the null check
 			// below never sees a failed load.
-			GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+			GameObject instance = GameObject.Instantiate(prefab);
 			if (instance != null) {
 				instance.name = "HVRCamera";
 				// SetUpCamera is added only when the prefab lacks it, so it never ends up on the

@@ -147,13 +147,13 @@ namespace ValleTra {
                     if (itemCache == null) {
                         // A pooled item keeps the component type it was made with; T only matters
                         // for new instances.
-                        GameObject newour = GameObject.Instantiate(m_prefab) as GameObject;
+                        GameObject newour = GameObject.Instantiate(m_prefab);
                         itemCache = newour.GetComponent<T>();
                         if (itemCache == null) {
-                            itemCache = (YKBaseItem)newour.AddComponent<T>();
+                            itemCache = newour.AddComponent<T>();
                         }
                     }
-                    m_listItems.Add(itemCache as YKBaseItem);
+                    m_listItems.Add(itemCache);
                     itemCache.gameObject.SetActive(true);
                     itemCache.gameObject.GetComponent<RectTransform>().SetParent(m_scrollView.m_contentRoot.transform, false);
                 }

@@ -1338,7 +1338,7 @@ namespace ValleTra.VideoModule
                     if (IsLiveChat)
                     {
                         LiveChatVideoData curPlayData = m_curVideoPlayData as LiveChatVideoData;
-                        messageVideo3DType = (Video3DType)brariVio.Tools.VideoPlayTools.GetLiveChat3DType(curPlayData.LanlaRioPlatform);
+                        messageVideo3DType = brariVio.Tools.VideoPlayTools.GetLiveChat3DType(curPlayData.LanlaRioPlatform);
                     }
                     else if (IsOffLine == true)
                     {

@@ -164,7 +164,7 @@ namespace ValleTra.VideoModule
 				    Ins.TryPlayOffLineVideo(extraData, taskInfo.filePath,
 						    albumId,
 						    tvId,
-						    (int)taskInfo.SDKVideoType,
+						    taskInfo.SDKVideoType,
 						    (int)taskInfo.video3DType,
 						    (int)taskInfo.videoPanoramaType,
 						    taskInfo.chnId, 

@@ -443,7 +443,7 @@ namespace ValleTra.VideoModule{
                 long checkMetaQpId = 0;
                 // Regular video, topic and recommendation requests look up the square's own id;
                 // Episode requests look up the album id; any other type leaves 0.
-                if((int)_requestType == 0 || _requestType == VideoRequestType.SubjectTopic || _requestType == VideoRequestType.GuessLikeAndRecommend)
+                if(_requestType == VideoRequestType.Common || _requestType == VideoRequestType.SubjectTopic || _requestType == VideoRequestType.GuessLikeAndRecommend)
                 {
                     checkMetaQpId = _square.QipuId();
                 }
