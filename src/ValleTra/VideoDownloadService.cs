@@ -821,37 +821,37 @@ public abstract class VideoDownloadService : VRService
 			this.mVideoDownloadService.LogDebugInfo(string.Format("数据矫正开始 ({0})", this.mTaskInfo.episodeId));
 			if (this._token == token && errorCode == 0 && this.mTaskInfo.albumId > 0L)
 			{
-				PsIvrMeta psIvrMeta = null;
-				PsIvrMeta psIvrMeta2 = null;
+				PsIvrMeta episodeMeta = null;
+				PsIvrMeta albumMeta = null;
 				// When albumId equals episodeId the item is a single video, so album and episode
 				// details both come from the same offline meta.
 				if (this.mTaskInfo.albumId == this.mTaskInfo.episodeId)
 				{
-					psIvrMeta2 = ProxyServer.Inst.GetMetaOffline(this.mTaskInfo.albumId);
-					psIvrMeta = ProxyServer.Inst.GetMetaOffline(this.mTaskInfo.albumId);
-					if (psIvrMeta == null)
+					albumMeta = ProxyServer.Inst.GetMetaOffline(this.mTaskInfo.albumId);
+					episodeMeta = ProxyServer.Inst.GetMetaOffline(this.mTaskInfo.albumId);
+					if (episodeMeta == null)
 					{
 						DordatorLog.LogError("yk download", string.Format("GetMetaOffline 详情中不存在的电影 ({0})", this.mTaskInfo.albumId), false);
 					}
-					if (psIvrMeta2 == null)
+					if (albumMeta == null)
 					{
 						DordatorLog.LogError("yk download", string.Format("GetMetaOffline 详情中不存在的电影 ({0})", this.mTaskInfo.albumId), false);
 					}
 				}
 				else
 				{
-					psIvrMeta2 = ProxyServer.Inst.GetAlbumMetaOffline(this.mTaskInfo.albumId);
-					psIvrMeta = ProxyServer.Inst.GetMetaOffline(this.mTaskInfo.episodeId);
-					if (psIvrMeta2 == null)
+					albumMeta = ProxyServer.Inst.GetAlbumMetaOffline(this.mTaskInfo.albumId);
+					episodeMeta = ProxyServer.Inst.GetMetaOffline(this.mTaskInfo.episodeId);
+					if (albumMeta == null)
 					{
 						DordatorLog.LogError("yk download", string.Format("GetAlbumMetaOffline 详情中不存在的电影 ({0})", this.mTaskInfo.albumId), false);
 					}
-					if (psIvrMeta == null)
+					if (episodeMeta == null)
 					{
 						DordatorLog.LogError("yk download", string.Format("GetMetaOffline 详情中不存在的单集 ({0})", this.mTaskInfo.episodeId), false);
 					}
 				}
-				this.mTaskInfo.InitByPsIvrMeta(psIvrMeta2, psIvrMeta);
+				this.mTaskInfo.InitByPsIvrMeta(albumMeta, episodeMeta);
 				this.mVideoDownloadService.LogDebugInfo(string.Format("数据矫正完毕 ({0})", this.mTaskInfo.episodeId));
 				// The corrected info is saved through the task queue so that database writes stay
 				// on the task thread.
@@ -1880,33 +1880,33 @@ public abstract class VideoDownloadService : VRService
 	{
 		// The argument must be a VideoDownloadTaskImp; any other implementation throws on this
 		// cast.
-		VideoDownloadService.VideoDownloadTaskImp videoDownloadTaskImp = (VideoDownloadService.VideoDownloadTaskImp)task;
-		videoDownloadTaskImp.Uninit();
+		VideoDownloadService.VideoDownloadTaskImp taskImp = (VideoDownloadService.VideoDownloadTaskImp)task;
+		taskImp.Uninit();
 		// The message receiver is removed right away, so status messages that arrive while removal
 		// is queued are no longer handled.
 		this.InvokeTaskAction(delegate(object param)
 		{
-			VideoDownloadService.VideoDownloadTaskImp videoDownloadTaskImp2 = (VideoDownloadService.VideoDownloadTaskImp)param;
-			VideoDownloadService.VideoDownloadTaskInfo taskInfo = videoDownloadTaskImp2.GetTaskInfo();
+			VideoDownloadService.VideoDownloadTaskImp removingTask = (VideoDownloadService.VideoDownloadTaskImp)param;
+			VideoDownloadService.VideoDownloadTaskInfo taskInfo = removingTask.GetTaskInfo();
 			// Whatever the SDK returns, the record and the file are deleted and the task leaves
 			// the list. The branches differ only in what is logged.
-			VideoDownloadRet videoDownloadRet = this.SDKRemoveTask(videoDownloadTaskImp2.TaskId);
+			VideoDownloadRet videoDownloadRet = this.SDKRemoveTask(removingTask.TaskId);
 			if (videoDownloadRet == VideoDownloadRet.VideoDownloadRet_Succ)
 			{
 				this.LogDebugInfo(string.Format("移除任务成功 ({0})", taskInfo.title));
 				this.DBRemove(taskInfo);
-				if (File.Exists(videoDownloadTaskImp2.GetTaskInfo().filePath))
+				if (File.Exists(removingTask.GetTaskInfo().filePath))
 				{
-					File.Delete(videoDownloadTaskImp2.GetTaskInfo().filePath);
+					File.Delete(removingTask.GetTaskInfo().filePath);
 				}
 				this.InvokeDataAction(delegate(object obj)
 				{
-                    VideoDownloadService.VideoDownloadTaskImp task2 = (VideoDownloadService.VideoDownloadTaskImp)obj;
-					this.DataRemoveTask(task2);
+                    VideoDownloadService.VideoDownloadTaskImp listTask = (VideoDownloadService.VideoDownloadTaskImp)obj;
+					this.DataRemoveTask(listTask);
 					// The freed size lets StartNextOnDelete start waiting tasks before free space
 					// is reported again.
-					this.StartNextOnDelete((long)videoDownloadTaskImp2.GetTaskInfo().fileSize);
-				}, videoDownloadTaskImp2);
+					this.StartNextOnDelete((long)removingTask.GetTaskInfo().fileSize);
+				}, removingTask);
 				return;
 			}
 			this.LogError(string.Format("移除任务失败 ({0})({1})", taskInfo.title, videoDownloadRet));
@@ -1914,16 +1914,16 @@ public abstract class VideoDownloadService : VRService
 			{
 				this.LogDebugInfo(string.Format("内存中任务删除成功 ({0})", taskInfo.title));
 				this.DBRemove(taskInfo);
-				if (File.Exists(videoDownloadTaskImp2.GetTaskInfo().filePath))
+				if (File.Exists(removingTask.GetTaskInfo().filePath))
 				{
-					File.Delete(videoDownloadTaskImp2.GetTaskInfo().filePath);
+					File.Delete(removingTask.GetTaskInfo().filePath);
 				}
 				this.InvokeDataAction(delegate(object obj)
 				{
-                    VideoDownloadService.VideoDownloadTaskImp task2 = (VideoDownloadService.VideoDownloadTaskImp)obj;
-					this.DataRemoveTask(task2);
-					this.StartNextOnDelete((long)videoDownloadTaskImp2.GetTaskInfo().fileSize);
-				}, videoDownloadTaskImp2);
+                    VideoDownloadService.VideoDownloadTaskImp listTask = (VideoDownloadService.VideoDownloadTaskImp)obj;
+					this.DataRemoveTask(listTask);
+					this.StartNextOnDelete((long)removingTask.GetTaskInfo().fileSize);
+				}, removingTask);
 				return;
 			}
 			if (taskInfo.DataStatus != DownloadState.DownloadState_COMPLETE)
@@ -1931,17 +1931,17 @@ public abstract class VideoDownloadService : VRService
 				DordatorLog.LogError(this.LOG_DOWNLOAD, string.Format("代码错误导致的错误任务删除成功 ({0})({1})", taskInfo.title, videoDownloadRet), false);
 			}
 			this.DBRemove(taskInfo);
-			if (File.Exists(videoDownloadTaskImp2.GetTaskInfo().filePath))
+			if (File.Exists(removingTask.GetTaskInfo().filePath))
 			{
-				File.Delete(videoDownloadTaskImp2.GetTaskInfo().filePath);
+				File.Delete(removingTask.GetTaskInfo().filePath);
 			}
 			this.InvokeDataAction(delegate(object obj)
 			{
-                VideoDownloadService.VideoDownloadTaskImp task2 = (VideoDownloadService.VideoDownloadTaskImp)obj;
-				this.DataRemoveTask(task2);
-				this.StartNextOnDelete((long)videoDownloadTaskImp2.GetTaskInfo().fileSize);
-			}, videoDownloadTaskImp2);
-		}, videoDownloadTaskImp);
+                VideoDownloadService.VideoDownloadTaskImp listTask = (VideoDownloadService.VideoDownloadTaskImp)obj;
+				this.DataRemoveTask(listTask);
+				this.StartNextOnDelete((long)removingTask.GetTaskInfo().fileSize);
+			}, removingTask);
+		}, taskImp);
 	}
 	public void RemoveTasks(VideoDownloadService.VideoDownloadTask[] tasks)
 	{
