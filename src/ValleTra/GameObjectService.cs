@@ -367,7 +367,7 @@ namespace ValleTra
 		public void StartCoroutine(IEnumerator routine)
 		{
 			DordatorLog.LogDebug("UNITY", "GameObjectService.StartCoroutine : " + routine);
-			this.RegisterEventAction(0, new Action<object>(this.ActionStartCoroutine), routine, false);
+			this.RegisterEventAction(GameObjectService.EventType.Update, new Action<object>(this.ActionStartCoroutine), routine, false);
 		}
 
 		public void StopCoroutine(IEnumerator routine)

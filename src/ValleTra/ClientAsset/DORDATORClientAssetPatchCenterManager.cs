@@ -364,7 +364,7 @@ namespace ValleTra.ClientAsset
 			DordatorLog.LogInfo( YKDebugLogPrefix.s_ClientAssetPatchCenter,String.Format( "OnDownloadItemSuc() return" ));
 			// Result handling is posted through RegisterEventAction, so the work below runs there
 			// and not in the download callback.
-			VRServiceManager.GetGameObjectService().RegisterEventAction(0, delegate(object p)
+			VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, delegate(object p)
 			{
 				WebClientService.DownLoadResultData result = (WebClientService.DownLoadResultData)p;
 				DownloadItem itm = result.userdata as DownloadItem;

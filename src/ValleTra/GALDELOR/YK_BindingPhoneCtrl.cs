@@ -393,7 +393,7 @@ namespace ValleTra.GALDELOR
         {
             // The exit-panel message is sent through the game-object service's event queue instead
             // of directly here.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(0, (paramt) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (paramt) =>
             {
                 VRServiceManager.GetMessageService().SendMessage(MessageServiceKeys.OnExitLoginPanel, null);
             });
@@ -532,7 +532,7 @@ namespace ValleTra.GALDELOR
         {
             // Results are handed back to the game-object service's event queue before any UI is
             // touched.
-            VRServiceManager.GetGameObjectService().RegisterEventAction(0, (param) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
             {
                 if (result)
                 {
@@ -559,7 +559,7 @@ namespace ValleTra.GALDELOR
 
         private void OnBindPhoneCall(bool result, string msg,bool btoast)
         {
-            VRServiceManager.GetGameObjectService().RegisterEventAction(0, (param) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
             {
                 if (result)
                 {
@@ -612,7 +612,7 @@ namespace ValleTra.GALDELOR
 
         private void OnGetBindPhoneCode(bool result, string msg, bool btoast)
         {
-            VRServiceManager.GetGameObjectService().RegisterEventAction(0, (param) =>
+            VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
             {
                 // Skips the result if the view is gone by the time the callback runs.
                 if (mViewer != null)

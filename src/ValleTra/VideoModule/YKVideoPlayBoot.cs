@@ -157,7 +157,7 @@ namespace ValleTra.VideoModule
                 YKTimeDebugerManager.StartTimer(YKTimeDebugType.PlayVideoTotal);
                 YKTimeDebugerManager.StartTimer(YKTimeDebugType.PrepareVideoData);
 
-                VRServiceManager.GetGameObjectService().RegisterEventAction(0, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     long albumId = taskInfo.albumId;
                     long tvId = taskInfo.episodeId;
