@@ -2222,7 +2222,7 @@ public abstract class VideoDownloadService : VRService
 		while (index < bitdownload.videoStreamList.Count)
 		{
 			uint definition = (uint)bitdownload.videoStreamList[index].definition;
-			if (definition == 82u || definition == 62u)
+			if (definition == VideoStream.BitStreamDefinition_X8K || definition == VideoStream.BitStreamDefinition_X6K)
 			{
 				bitdownload.videoStreamList.RemoveAt(index);
 			}

@@ -471,7 +471,7 @@ namespace ValleTra
 
         public static bool IsTV(uint chnId, int albumSourceType)
         {
-            bool isTV = (TVApiUtil.GetChannelType(chnId) == ChannelType.TvSeries || albumSourceType == 0);
+            bool isTV = (TVApiUtil.GetChannelType(chnId) == ChannelType.TvSeries || albumSourceType == (int)AlbumSourceType.ALBUM_SOURCE_TYPE_EPISODE);
 
             return isTV;
         }
