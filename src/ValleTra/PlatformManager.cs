@@ -92,8 +92,7 @@ namespace ValleTra
 
         public static bool CheckIfIPadPlatform()
         {
-            bool yes = false;
-            return yes;
+            return false;
         }
 
         public static bool CheckIfCardboardCategory()

@@ -188,9 +188,7 @@ namespace ValleTra
                 {
                     // The diagonal across x and z, so rotated text about the y axis still measures
                     // its full length.
-                    float result = Mathf.Sqrt(Mathf.Pow(mr.bounds.size.x, 2) + Mathf.Pow(mr.bounds.size.z, 2));
-
-                    return result;
+                    return Mathf.Sqrt(Mathf.Pow(mr.bounds.size.x, 2) + Mathf.Pow(mr.bounds.size.z, 2));
                 }
             }
             return 0;

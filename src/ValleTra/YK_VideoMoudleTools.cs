@@ -17,9 +17,7 @@ namespace ValleTra
             int videoType = meta.VideoType();
 
             // The 3D flag counts as true only when it equals exactly 1.
-            int result = VideoPlayTools.GetSDKVideoType(is3D == 1, typeOf3D, videoType);
-
-            return result;
+            return VideoPlayTools.GetSDKVideoType(is3D == 1, typeOf3D, videoType);
         }
 
         public static brariVio.Video3DType GetVideo3DType(SquareInterface meta)

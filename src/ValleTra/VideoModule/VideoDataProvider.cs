@@ -1227,21 +1227,17 @@ namespace ValleTra.VideoModule
                 if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Vod)
                 {
                     VodPlayData curPlayData = m_curVideoPlayData as VodPlayData;
-                    var ret = curPlayData.GetWideAngles;
-                    return ret;
+                    return curPlayData.GetWideAngles;
                 }
                 else if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Live)
                 {
                     LiveVideoData curPlayData = m_curVideoPlayData as LiveVideoData;
-                    var ret = curPlayData.GetWideAngles;
-
-                    return ret;
+                    return curPlayData.GetWideAngles;
                 }
                 else if (m_curVideoPlayData.GetDordatorPlayType == DordatorPlayType.Offline)
                 {
                     OffLineVideoData curPlayData = m_curVideoPlayData as OffLineVideoData;
-                    var ret = curPlayData.GetWideAngles;
-                    return ret;
+                    return curPlayData.GetWideAngles;
                 }
                 return null;
             }
@@ -1657,8 +1653,7 @@ namespace ValleTra.VideoModule
         }
         public bool GlobalVideoDolbyEnabled()
         {
-            var ret = mBitStreamDataProvider.HasDolbyAudio();
-            return ret;
+            return mBitStreamDataProvider.HasDolbyAudio();
         }
 
         /// <summary>
