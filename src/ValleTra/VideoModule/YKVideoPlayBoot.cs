@@ -157,14 +157,14 @@ namespace ValleTra.VideoModule
                 YKTimeDebugerManager.StartTimer(YKTimeDebugType.PlayVideoTotal);
                 YKTimeDebugerManager.StartTimer(YKTimeDebugType.PrepareVideoData);
 
-                VRServiceManager.GetGameObjectService().RegisterEventAction(0, (object param) =>
+                VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (object param) =>
                 {
                     long albumId = taskInfo.albumId;
                     long tvId = taskInfo.episodeId;
 				    Ins.TryPlayOffLineVideo(extraData, taskInfo.filePath,
 						    albumId,
 						    tvId,
-						    (int)taskInfo.SDKVideoType,
+						    taskInfo.SDKVideoType,
 						    (int)taskInfo.video3DType,
 						    (int)taskInfo.videoPanoramaType,
 						    taskInfo.chnId, 
