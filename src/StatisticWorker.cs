@@ -178,18 +178,18 @@ public abstract class StatisticWorker : TimerService.Timer
     {
         lock (this.mLockMemCache)
         {
-            KeyValuePair<string, StatisticEntity>[] array = this.mMemCache.ToArray<KeyValuePair<string, StatisticEntity>>();
+            KeyValuePair<string, StatisticEntity>[] entries = this.mMemCache.ToArray<KeyValuePair<string, StatisticEntity>>();
             // Sorts in descending order by StatisticEntity's comparison, so the first entries kept
             // are the ones it ranks highest.
-            Array.Sort<KeyValuePair<string, StatisticEntity>>(array, (KeyValuePair<string, StatisticEntity> e1, KeyValuePair<string, StatisticEntity> e2) => -e1.Value.CompareTo(e2.Value));
+            Array.Sort<KeyValuePair<string, StatisticEntity>>(entries, (KeyValuePair<string, StatisticEntity> e1, KeyValuePair<string, StatisticEntity> e2) => -e1.Value.CompareTo(e2.Value));
             this.mMemCache.Clear();
-            int num = 0;
+            int addedCount = 0;
             // With defaults this keeps (int)(200 * 0.75) = 150 entries once the cache passes 200.
-            int num2 = (int)((float)ThresholdMaxEntityCount() * ScaleTrimEntity());
-            foreach (KeyValuePair<string, StatisticEntity> keyValuePair in array)
+            int keepCount = (int)((float)ThresholdMaxEntityCount() * ScaleTrimEntity());
+            foreach (KeyValuePair<string, StatisticEntity> keyValuePair in entries)
             {
                 this.mMemCache.Add(keyValuePair.Key, keyValuePair.Value);
-                if (++num >= num2)
+                if (++addedCount >= keepCount)
                 {
                     break;
                 }
@@ -424,36 +424,36 @@ public abstract class StatisticWorker : TimerService.Timer
                 StreamReader streamReader = fileInfo.OpenText();
                 if (streamReader != null)
                 {
-                    string text = streamReader.ReadToEnd();
+                    string json = streamReader.ReadToEnd();
                     streamReader.Close();
                     streamReader.Dispose();
                     List<KeyValuePair<string, StatisticEntity>> list = new List<KeyValuePair<string, StatisticEntity>>();
-                    JsonData jsonData = JsonMapper.ToObject(text);
+                    JsonData jsonData = JsonMapper.ToObject(json);
                     if (jsonData != null && jsonData.IsArray)
                     {
                         for (int i = 0; i < jsonData.Count; i++)
                         {
                             string key = string.Empty;
-                            List<KeyValuePair<string, string>> list2 = new List<KeyValuePair<string, string>>();
+                            List<KeyValuePair<string, string>> properties = new List<KeyValuePair<string, string>>();
                             IEnumerator<string> enumerator = jsonData[i].Keys.GetEnumerator();
                             while (enumerator.MoveNext())
                             {
-                                string text2 = enumerator.Current;
-                                if ("statisticId" == text2)
+                                string propertyName = enumerator.Current;
+                                if ("statisticId" == propertyName)
                                 {
-                                    key = jsonData[i][text2].ToString();
+                                    key = jsonData[i][propertyName].ToString();
                                 }
                                 else
                                 {
-                                    list2.Add(new KeyValuePair<string, string>(text2, jsonData[i][text2].ToString()));
+                                    properties.Add(new KeyValuePair<string, string>(propertyName, jsonData[i][propertyName].ToString()));
                                 }
                             }
                             // An entry without a "statisticId" gets an empty key, so several of
                             // them collapse onto one cache slot.
-                            list.Add(new KeyValuePair<string, StatisticEntity>(key, new StatisticEntity(list2)));
+                            list.Add(new KeyValuePair<string, StatisticEntity>(key, new StatisticEntity(properties)));
                         }
                     }
-                    PrintLog("LoadStatisticTask : finish : {0}, {1}", list.Count, text);
+                    PrintLog("LoadStatisticTask : finish : {0}, {1}", list.Count, json);
                     lock (this.mLockMemCache)
                     {
                         foreach (var item in list)
@@ -638,8 +638,7 @@ public abstract class StatisticWorker : TimerService.Timer
         bool isLogin = VRServiceManager.GetLoginService().IsLogin();
         if (isLogin)
         {
-            string u_uid = VRServiceManager.GetLoginService().GetPassportUser().GetUserUid();
-            return u_uid;
+            return VRServiceManager.GetLoginService().GetPassportUser().GetUserUid();
         }
         else
         {

@@ -155,8 +155,8 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 		this.Canvas1RectTransform.sizeDelta = this._sizeDelta;
 		// Text scale grows linearly with screen width: width 1782 gives 3.5, and 2970 gives (2970
 		// - 1782) / 1188 + 3.5 = 4.5. Widths below 1782 shrink it further.
-		float num = (video2DScreenScreenWidthAndHeightAndPosition.width - this.MinWidth) / this.WidthSpace + 3.5f;
-		this._textScale.Set(num, num, num);
+		float textScale = (video2DScreenScreenWidthAndHeightAndPosition.width - this.MinWidth) / this.WidthSpace + 3.5f;
+		this._textScale.Set(textScale, textScale, textScale);
 		this.CanvasText1.transform.localScale = this._textScale;
 	}
 
@@ -200,61 +200,60 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 			// The payload has the form "text:type". Type -1 clears, 0 is plain text, 2 is XML read
 			// through its <sub> child, and any other type changes nothing. Text that itself holds
 			// ':' is kept whole, as the type follows the last colon.
-			string text = eppyTuple.Item2.ToString();
-			int num2 = text.LastIndexOf(':');
-			string[] array = (num2 < 0) ? new string[]
+			string payload = eppyTuple.Item2.ToString();
+			int typeSeparator = payload.LastIndexOf(':');
+			string[] parts = (typeSeparator < 0) ? new string[]
 			{
-				text
+				payload
 			} : new string[]
 			{
-				text.Substring(0, num2),
-				text.Substring(num2 + 1)
+				payload.Substring(0, typeSeparator),
+				payload.Substring(typeSeparator + 1)
 			};
 			DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged strs", new object[]
 			{
-				array.Length
+				parts.Length
 			});
-			if (array.Length < 1)
+			if (parts.Length < 1)
 			{
 				this.SetSubtitles(string.Empty);
 				return;
 			}
-			int num = 0;
-			if (array.Length > 1)
+			int subtitleType = 0;
+			if (parts.Length > 1)
 			{
 				// int.Parse throws on a non-numeric type field, and nothing here catches it.
-				num = int.Parse(array[1]);
+				subtitleType = int.Parse(parts[1]);
 				DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged type", new object[]
 				{
-					num
+					subtitleType
 				});
 			}
-			if (num == -1)
+			if (subtitleType == -1)
 			{
 				DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged type", new object[]
 				{
-					num
+					subtitleType
 				});
 				this.SetSubtitles(string.Empty);
 			}
-			else if (num == 0)
+			else if (subtitleType == 0)
 			{
-				this.SetSubtitles(array[0]);
+				this.SetSubtitles(parts[0]);
 			}
-			else if (num == 2)
+			else if (subtitleType == 2)
 			{
-				string strFromXml = this.GetStrFromXml(array[0]);
-				this.SetSubtitles(strFromXml);
+				this.SetSubtitles(this.GetStrFromXml(parts[0]));
 			}
-			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.OnGotSubtitle:" + array[0], new object[0]);
+			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.OnGotSubtitle:" + parts[0], new object[0]);
 			break;
 		}
 		case VideoInfoStatus.ConvertTo2D:
 		{
 			// The unboxing cast throws if Item2 is not a bool.
-			bool flag = (bool)eppyTuple.Item2;
-			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.ConvertTo2D:" + flag, new object[0]);
-			this.ConvertTo2D(flag);
+			bool is2D = (bool)eppyTuple.Item2;
+			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.ConvertTo2D:" + is2D, new object[0]);
+			this.ConvertTo2D(is2D);
 			break;
 		}
 		case VideoInfoStatus.ProgressChange:

@@ -113,8 +113,8 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 		this.Canvas1RectTransform.sizeDelta = this._sizeDelta;
 		// Same formula as the panorama version: width 1782 gives 3.5, and each further 1188 adds
 		// 1. Here the scale goes on PanelObj instead of the text.
-		float num = (video2DScreenScreenWidthAndHeightAndPosition.width - this.MinWidth) / this.WidthSpace + 3.5f;
-		this._textScale.Set(num, num, num);
+		float textScale = (video2DScreenScreenWidthAndHeightAndPosition.width - this.MinWidth) / this.WidthSpace + 3.5f;
+		this._textScale.Set(textScale, textScale, textScale);
 		this.PanelObj.localScale = this._textScale;
 	}
 
@@ -158,60 +158,59 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 			// The payload has the form "text:type". Type -1 clears, 0 is plain text, 2 is XML read
 			// through its <sub> child, and any other type is ignored. The type follows the last ':',
 			// so the text may itself contain ':'.
-			string text = eppyTuple.Item2.ToString();
-			int typeSeparator = text.LastIndexOf(':');
-			string[] array = (typeSeparator < 0) ? new string[]
+			string payload = eppyTuple.Item2.ToString();
+			int typeSeparator = payload.LastIndexOf(':');
+			string[] parts = (typeSeparator < 0) ? new string[]
 			{
-				text
+				payload
 			} : new string[]
 			{
-				text.Substring(0, typeSeparator),
-				text.Substring(typeSeparator + 1)
+				payload.Substring(0, typeSeparator),
+				payload.Substring(typeSeparator + 1)
 			};
 			DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged strs", new object[]
 			{
-				array.Length
+				parts.Length
 			});
-			if (array.Length < 1)
+			if (parts.Length < 1)
 			{
 				this.SetSubtitles(string.Empty);
 				return;
 			}
-			int num = 0;
-			if (array.Length > 1)
+			int subtitleType = 0;
+			if (parts.Length > 1)
 			{
 				// int.Parse throws on a non-numeric type field.
-				num = int.Parse(array[1]);
+				subtitleType = int.Parse(parts[1]);
 				DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged type", new object[]
 				{
-					num
+					subtitleType
 				});
 			}
-			if (num == -1)
+			if (subtitleType == -1)
 			{
 				DordatorLog.LogDebug("[kai] VideoPlayerSubtitle OnDORDATORVideoInfoChanged type", new object[]
 				{
-					num
+					subtitleType
 				});
 				this.SetSubtitles(string.Empty);
 			}
-			else if (num == 0)
+			else if (subtitleType == 0)
 			{
-				this.SetSubtitles(array[0]);
+				this.SetSubtitles(parts[0]);
 			}
-			else if (num == 2)
+			else if (subtitleType == 2)
 			{
-				string strFromXml = this.GetStrFromXml(array[0]);
-				this.SetSubtitles(strFromXml);
+				this.SetSubtitles(this.GetStrFromXml(parts[0]));
 			}
-			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.OnGotSubtitle:" + array[0], new object[0]);
+			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.OnGotSubtitle:" + parts[0], new object[0]);
 			break;
 		}
 		case VideoInfoStatus.ConvertTo2D:
 		{
-			bool flag = (bool)eppyTuple.Item2;
-			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.ConvertTo2D:" + flag, new object[0]);
-			this.ConvertTo2D(flag);
+			bool is2D = (bool)eppyTuple.Item2;
+			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.ConvertTo2D:" + is2D, new object[0]);
+			this.ConvertTo2D(is2D);
 			break;
 		}
 		case VideoInfoStatus.ProgressChange:
