@@ -48,10 +48,10 @@ public class AuthenTicationDialogAlertBoxBase : MonoBehaviour {
         SetButtonText(firstBtnText,secondBtnText,thirdBtnText);
     }
 
-    protected virtual void SetButtonText(string str1, string str2, string str3) {
-        if (YKMenuButtonTexts.Count > 0) YKMenuButtonTexts[0].text = str1;
-        if (YKMenuButtonTexts.Count > 1) YKMenuButtonTexts[1].text = str2;
-        if (YKMenuButtonTexts.Count > 2) YKMenuButtonTexts[2].text = str3;
+    protected virtual void SetButtonText(string firstBtnText, string secondBtnText, string thirdBtnText) {
+        if (YKMenuButtonTexts.Count > 0) YKMenuButtonTexts[0].text = firstBtnText;
+        if (YKMenuButtonTexts.Count > 1) YKMenuButtonTexts[1].text = secondBtnText;
+        if (YKMenuButtonTexts.Count > 2) YKMenuButtonTexts[2].text = thirdBtnText;
     }
 
     protected virtual void SetDesc(string str) {
