@@ -110,7 +110,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
     {
         get
         {
-            if ((object)CashierAgent._agent == null)
+            if (CashierAgent._agent == null)
             {
                 CashierAgent._agent = new CashierAgent();
             }
@@ -139,8 +139,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
         this._cashierData.cashierAction = action;
         this._cashierData.customFC = fcValue;
         this._cashierData.initRotation = qua;
-        object obj = ValleTra.YKUI.YkDataManager.GetInstance().GetPageData(ValleTra.YKUI.YKPageType.YKVideoPlayPage);
-        var videoData = obj as ValleTra.YKUI.YKVideoPlayPageData;
+        var videoData = ValleTra.YKUI.YkDataManager.GetInstance().GetPageData(ValleTra.YKUI.YKPageType.YKVideoPlayPage) as ValleTra.YKUI.YKVideoPlayPageData;
         if (videoData != null)
         {
             // An all-zero quaternion is how a missing rotation shows up, because
@@ -166,8 +165,7 @@ public class CashierAgent : ValleTra.YKUI.YKLoginManage.IYKLogin
         this._cashierData.selectedTab = 1;
         this._cashierData.customFC = fcValue;
         this._cashierData.initRotation = qua;
-        object obj = ValleTra.YKUI.YkDataManager.GetInstance().GetPageData(ValleTra.YKUI.YKPageType.YKVideoPlayPage);
-        var videoData = obj as ValleTra.YKUI.YKVideoPlayPageData;
+        var videoData = ValleTra.YKUI.YkDataManager.GetInstance().GetPageData(ValleTra.YKUI.YKPageType.YKVideoPlayPage) as ValleTra.YKUI.YKVideoPlayPageData;
         if (videoData != null)
         {
             if (qua.Equals(new UnityEngine.Quaternion(0f, 0f, 0f, 0f)))
