@@ -341,15 +341,15 @@ public class CardElement : MonoBehaviour
 
     protected void SetCornerText()
     {
-        int num = 0;
-        cornerTextText = PosterTextAndSizeUtils.GetMarkString(_squareData, out num, 2);
+        int markSize = 0;
+        cornerTextText = PosterTextAndSizeUtils.GetMarkString(_squareData, out markSize, 2);
 
         Vector2 v = _cornerImage.rectTransform.sizeDelta;
         v.x = _cornerText.preferredWidth + 17f;
         _cornerImage.rectTransform.sizeDelta = v;
 
-        _cornerImage.enabled = num > 0;
-        _cornerText.enabled = num > 0;
+        _cornerImage.enabled = markSize > 0;
+        _cornerText.enabled = markSize > 0;
     }
 
     protected virtual void SetPoster()
@@ -909,8 +909,8 @@ public class CardElement : MonoBehaviour
         if (_squareData.squareType == PsSquareType.HistorySquare)
         {
             DordatorLog.LogDebug("HistorySquare", string.Format("history debug :  _squareData QipuId ({0})", _squareData.QipuId()));
-            PsHistorySquare item = _squareData as PsHistorySquare;
-            YKVideoPlayBoot.Ins.TryPlayVideoForAlbum(_squareData, item.QipuId(), item.QipuId(), string.Empty, VideoWhereSourceType.History, AutoPlayType.None);
+            PsHistorySquare historySquare = _squareData as PsHistorySquare;
+            YKVideoPlayBoot.Ins.TryPlayVideoForAlbum(_squareData, historySquare.QipuId(), historySquare.QipuId(), string.Empty, VideoWhereSourceType.History, AutoPlayType.None);
         }
         else if (_squareData.squareType == PsSquareType.Sport)
         {

@@ -641,10 +641,10 @@ public class SportImageLoader
 		}
 		foreach (var tagInfo in tags)
 		{
-			String[] array = ParsePic(tagInfo.pic);
-			if (array != null)
+			String[] coverUrls = ParsePic(tagInfo.pic);
+			if (coverUrls != null)
 			{
-				AddOrSet(_serverCoverUrls, GetDictKey(tagInfo.id, pageType), array);
+				AddOrSet(_serverCoverUrls, GetDictKey(tagInfo.id, pageType), coverUrls);
 			}
 		}
 	}
@@ -728,14 +728,14 @@ public class SportImageLoader
 	{
 		// The indexer throws if the key was never registered; callers only get here after
 		// IsServerExisted saw the key in _serverCoverUrls.
-		String[] array = _serverCoverUrls[key];
+		String[] coverUrls = _serverCoverUrls[key];
 		// Stops when every URL in the comma-separated list has failed, leaving the local default
 		// in place.
-		if (array == null || index >= array.Length)
+		if (coverUrls == null || index >= coverUrls.Length)
 		{
 			return;
 		}
-		String urlAt = array[index];
+		String urlAt = coverUrls[index];
 		LoaderParam loaderParam = new LoaderParam(key,param,index,onImageLoaded);
 		ImageMgrMono.Inst.PrepareTexture(ImageMgrMono.Inst.GetToken(), CreateImageKey(key, urlAt), urlAt, OnLoadedFromServer, loaderParam);
 	}
@@ -967,13 +967,13 @@ public class SportUtils
 			builder = builder.Remove(0, CORNER_SEPARATOR.Length);
 		}
 
-		String text = builder.ToString();
-		if (text.Contains(CORNER_SEPARATOR))
+		String cornerText = builder.ToString();
+		if (cornerText.Contains(CORNER_SEPARATOR))
 		{
 			// A visible separator adds one size unit, e.g. 6 + 8 + 1 = 15 for state plus pay text.
 			size += 1;
 		}
-		return text;
+		return cornerText;
 	}
 
 	private static void AppendCornerText(String text, ref int count, ref StringBuilder builder)

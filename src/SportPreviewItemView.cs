@@ -246,8 +246,7 @@ public class SportPreviewItemView : MonoBehaviour
         if (StringUtil.IsValid(cornerText))
         {
             _textTagName.text = cornerText;
-            Graphic[] array = new Graphic[] { _textTagName, _imgTagBg };
-            ShowGraphics(true, array);
+            ShowGraphics(true, new Graphic[] { _textTagName, _imgTagBg });
             _imgTagBg.color = PosterColorUtils.GetPosterCornerColor(sport);//背景颜色
             // The badge background is the text's preferred width plus 17 units wide, at a fixed
             // height of 17.4; the text is set first so the width is measured from the new text.
@@ -255,8 +254,7 @@ public class SportPreviewItemView : MonoBehaviour
         }
         else
         {
-            Graphic[] array = new Graphic[] { _textTagName, _imgTagBg };
-            ShowGraphics(false, array);
+            ShowGraphics(false, new Graphic[] { _textTagName, _imgTagBg });
         }
     }
 

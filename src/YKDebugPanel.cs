@@ -150,8 +150,7 @@ public class YKDebugPanel : MonoBehaviour
         {
             type = "正式统计";
         }
-        string flag = galriLia.UtilityTools.GetQAFlag();
-        mTextBuildFlag.text = flag;
+        mTextBuildFlag.text = galriLia.UtilityTools.GetQAFlag();
 
         string uuid = VrApi.GetVrApi().Uuid;
         StringBuilder sb = new StringBuilder();

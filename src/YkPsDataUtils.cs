@@ -42,8 +42,7 @@ public class YkPsDataUtils
 
 	public static PosterMarkFlag GetPayMarkFlag(SquareInterface square)
 	{
-		PosterMarkFlag flag = GetPayMarkFlagByString(square.PayMark());
-		return flag;
+		return GetPayMarkFlagByString(square.PayMark());
 	}
 
 	public static bool IsInteract(SquareInterface square)
