@@ -367,8 +367,7 @@ public partial class ProxyServer:MonoBehaviour
                     // request; the local copy is emptied too.
                     _historyStorage.Delete(null);
                     RequestDeleteHistoryRecord history = QueryRequestDeleteHistory(null, 1);
-                    int ret = history.Request();
-                    return ret;
+                    return history.Request();
                 },
                 userCallback,
                 "ProxyServer:PrepareClearHistory",
@@ -424,8 +423,7 @@ public partial class ProxyServer:MonoBehaviour
         List<HistoryDeleteItem> historyDeleteItems = (List<HistoryDeleteItem>)param;
         _historyStorage.Delete(historyDeleteItems.ConvertAll(item => item.rid));
         RequestDeleteHistoryRecord history = QueryRequestDeleteHistory(historyDeleteItems);
-        int ret = history.Request();
-        return ret;
+        return history.Request();
     }
     RequestDeleteHistoryRecord QueryRequestDeleteHistory(List<HistoryDeleteItem> historyDeleteItems, int empty=0)
     {

@@ -16,8 +16,7 @@ public class PsPlayListSquare : SquareInterface
     }
     public static PsPlayListSquare CreatePlayerListSquare(PlaylistBriefInfo briefInfo)
     {
-        PsPlayListSquare s = new PsPlayListSquare(briefInfo);
-        return s;
+        return new PsPlayListSquare(briefInfo);
     }
 
     //实现

@@ -89,9 +89,9 @@ public class SearchHistoryStorage
 		}
 
 		StringBuilder str = new StringBuilder();
-		foreach (PsSearchHistory issue in list)
+		foreach (PsSearchHistory search in list)
 		{
-			str.Append(",").Append(issue.keyword);
+			str.Append(",").Append(search.keyword);
 		}
 		if (str.Length > 0)
 		{

@@ -172,8 +172,7 @@ public static class YKViewHelper
     public static YKButtonPopUpEffect AddYKButtonPopUpEffect(this GameObject gameObject)
     {
         // Always adds a new effect, so calling this twice on one object leaves two effects.
-        YKButtonPopUpEffect tem = gameObject.AddComponent<YKButtonPopUpEffect>();
-        return tem;
+        return gameObject.AddComponent<YKButtonPopUpEffect>();
     }
 
     public static YKButtonAlphaEffect AddYKButtonAlphaEffect(GameObject gameObject)
