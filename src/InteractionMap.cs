@@ -203,32 +203,32 @@ public class InteractionMap : MonoBehaviour
             string name = child.name;
             if (name.StartsWith("btn_"))
             {
-                MapButton a = new MapButton();
-                a.CacheTransform = child;
-                a.CacheGameObject = child.gameObject;
+                MapButton mapButton = new MapButton();
+                mapButton.CacheTransform = child;
+                mapButton.CacheGameObject = child.gameObject;
 
-                _btnList.Add(a);
+                _btnList.Add(mapButton);
 
                 if (name.EndsWith("_play"))
                 {
-                    _playBtnList.Add(a);
+                    _playBtnList.Add(mapButton);
                     // For example, "btn_12_play" gives the PlayId "12". Any other number of
                     // underscore-separated parts gives an empty id.
-                    a.PlayId = GetPlayId(name);
+                    mapButton.PlayId = GetPlayId(name);
                 }
 
-                Transform selected = a.CacheTransform.Find("selected");
+                Transform selected = mapButton.CacheTransform.Find("selected");
                 if (selected != null)
                 {
-                    a.SelectGameObject = selected.gameObject;
-                    a.ViewAngleTransform = selected.Find("viewAngle");
-                    if (a.ViewAngleTransform != null)
+                    mapButton.SelectGameObject = selected.gameObject;
+                    mapButton.ViewAngleTransform = selected.Find("viewAngle");
+                    if (mapButton.ViewAngleTransform != null)
                     {
                         Log("Find ViewAngle Transform...");
                         // The marker is toggled off and then on so that it is re-activated once
                         // during discovery.
-                        a.ViewAngleTransform.gameObject.SetActive(false);
-                        a.ViewAngleTransform.gameObject.SetActive(true);
+                        mapButton.ViewAngleTransform.gameObject.SetActive(false);
+                        mapButton.ViewAngleTransform.gameObject.SetActive(true);
                     }
                     else
                     {
@@ -238,27 +238,27 @@ public class InteractionMap : MonoBehaviour
                 }
                 else
                 {
-                    LogError($"[{a.CacheTransform.name}]中不存在节点[selected]");
+                    LogError($"[{mapButton.CacheTransform.name}]中不存在节点[selected]");
                 }
 
 
-                Transform normal = a.CacheTransform.Find("normal");
+                Transform normal = mapButton.CacheTransform.Find("normal");
                 if (normal != null)
                 {
-                    a.NormalGameObject = normal.gameObject;
+                    mapButton.NormalGameObject = normal.gameObject;
                 }
 
-                Transform focus = a.CacheTransform.Find("focus");
+                Transform focus = mapButton.CacheTransform.Find("focus");
                 if (focus != null)
                 {
-                    a.FoucsGameObject = focus.gameObject;
+                    mapButton.FoucsGameObject = focus.gameObject;
                 }
                 else
                 {
-                    LogError($"[{a.CacheTransform.name}]中不存在节点[focus]");
+                    LogError($"[{mapButton.CacheTransform.name}]中不存在节点[focus]");
                 }
 
-                Transform collider = a.CacheTransform.Find("collider");
+                Transform collider = mapButton.CacheTransform.Find("collider");
                 if (collider != null)
                 {
 
@@ -271,10 +271,10 @@ public class InteractionMap : MonoBehaviour
                         // button without one.
                         continue;
                     }
-                    a.CacheCollider = col.gameObject;
+                    mapButton.CacheCollider = col.gameObject;
 
-                    a.CacheCollider.AddComponent<VRInteractiveItem>();
-                    a.CacheButton = a.CacheCollider.AddComponent<MenuButton>();
+                    mapButton.CacheCollider.AddComponent<VRInteractiveItem>();
+                    mapButton.CacheButton = mapButton.CacheCollider.AddComponent<MenuButton>();
                 }
             }
             else
@@ -287,10 +287,10 @@ public class InteractionMap : MonoBehaviour
 
     string GetPlayId(string sourceStr)
     {
-        string[] temp = sourceStr.Split('_');
-        if (temp.Length == 3)
+        string[] parts = sourceStr.Split('_');
+        if (parts.Length == 3)
         {
-            return temp[1];
+            return parts[1];
         }
 
         return string.Empty;

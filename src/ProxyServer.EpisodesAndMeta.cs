@@ -921,15 +921,15 @@ public partial class ProxyServer : MonoBehaviour
             }
             else
             {
-                IvrMetaInfo tmp = request.Response().data;
-                LOG($"QueryIvrMeta: request success, code=[{code_s}], data=[{tmp}]");
+                IvrMetaInfo ivrMetaInfo = request.Response().data;
+                LOG($"QueryIvrMeta: request success, code=[{code_s}], data=[{ivrMetaInfo}]");
 
                 // Meta is cached only when the service code means success and data is present.
                 // Otherwise NONE is returned with no meta, and nothing is cached.
-                if (IvrApiConsts.IVR_API_SUCCESS.Equals(code_s) && tmp != null)
+                if (IvrApiConsts.IVR_API_SUCCESS.Equals(code_s) && ivrMetaInfo != null)
                 {
                     lComIvrMeta = new PsIvrMeta();
-                    lComIvrMeta.SetData(tmp);
+                    lComIvrMeta.SetData(ivrMetaInfo);
 
                     SaveMetaToCache(lComIvrMeta);
                 }

@@ -267,10 +267,10 @@ public partial class ProxyServer : MonoBehaviour
             } else if (TVApiUtil.CheckIfJiemuAlbum(retPs.QipuId().ToString())) {
                 PsIvrMeta meta = RequestIvrMetaSync(retPs.QipuId());
                 if (meta != null && meta.GetData() != null) {
-                    long tmp;
-                    long.TryParse(meta.GetData().albumId, out tmp);
-                    if (tmp != 0) {
-                        PsIvrMeta albumData = RequestIvrMetaSync(tmp);
+                    long metaAlbumId;
+                    long.TryParse(meta.GetData().albumId, out metaAlbumId);
+                    if (metaAlbumId != 0) {
+                        PsIvrMeta albumData = RequestIvrMetaSync(metaAlbumId);
                         if (albumData != null) {
                             retAlbumId = albumData.QipuId();
                             albumName = albumData.Name();

@@ -319,13 +319,12 @@ public class SandBoxManager
 
     private void SetRotation(SandBoxMenuEx item, float eulerAngles)
     {
-        float tempEulerAngles = eulerAngles;
         if (prefabDict.Contains(item))
         {
-            item._cachedTf.Rotate(new Vector3(0f, tempEulerAngles, 0f));
+            item._cachedTf.Rotate(new Vector3(0f, eulerAngles, 0f));
             // The same 43 degree window as DisOnshow, checked against the angle given instead of
             // the world angle.
-            if (Mathf.Abs(CheckAngle(tempEulerAngles)) <= 43f)
+            if (Mathf.Abs(CheckAngle(eulerAngles)) <= 43f)
             {
                 item._cachedGo.SetActive(true);
             }
@@ -442,8 +441,7 @@ public class SandBoxManager
                 if (prefabDict[i].menuIndex == _selectIndex)
                 {
                     prefabDict[i].Select();
-                    float a = -CheckAngle(prefabDict[i]._cachedTf.eulerAngles.y);
-                    Rotation(a);
+                    Rotation(-CheckAngle(prefabDict[i]._cachedTf.eulerAngles.y));
                 }
                 else
                 {

@@ -373,9 +373,9 @@ public class Scroll3DItem : MonoBehaviour {
 				size = WidgetModuleUtils.GetItemNum (_pageInfo.GetCardItemList ()[0].module);
 			}
 		} else {
-			SwiperPageData tempData = pageDataList [pageDataList.Count - 1];
-			if (tempData._isEndOfCard) {
-                ValleTra.DordatorVideo.CardItem nextItem = GetNextCardId(tempData.cardInfo.cardID);
+			SwiperPageData lastPageData = pageDataList [pageDataList.Count - 1];
+			if (lastPageData._isEndOfCard) {
+                ValleTra.DordatorVideo.CardItem nextItem = GetNextCardId(lastPageData.cardInfo.cardID);
                 if (nextItem != null)
                 {
                     cardId = nextItem.cardID;
@@ -385,9 +385,9 @@ public class Scroll3DItem : MonoBehaviour {
 					isEnd = true;
 				}
 			} else {
-				cardId = tempData.cardInfo.cardID;
-				startIndex = tempData.startIndex + tempData.contentNum;
-				size = tempData.contentNum;
+				cardId = lastPageData.cardInfo.cardID;
+				startIndex = lastPageData.startIndex + lastPageData.contentNum;
+				size = lastPageData.contentNum;
 			}
 		}
 		return isEnd;
@@ -439,11 +439,11 @@ public class Scroll3DItem : MonoBehaviour {
 				ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
 				return;
 			}
-			List<PsSquare> tmpList = ProxyServer.Inst.GetCardSquare (cardId, startIndex, size);
+			List<PsSquare> squares = ProxyServer.Inst.GetCardSquare (cardId, startIndex, size);
 			// An empty result at offset 0 means the card has no content, so it is removed from the
 			// page card list. LoadMoreData then moves on to the next card. At a later offset, the
 			// last page is closed, since the card has nothing more to give.
-			if (tmpList == null || tmpList.Count == 0) {
+			if (squares == null || squares.Count == 0) {
 				// 此card无内容，锁定数据
 				if (pageDataList.Count > 0) {
 					if (startIndex == 0) {
@@ -459,13 +459,13 @@ public class Scroll3DItem : MonoBehaviour {
 				LoadMoreData();
 				return;
 			}
-			if (tmpList.Count < size) {
+			if (squares.Count < size) {
 				OnPageCountDown ();
-				OnCardContentLoaded(cardId, tmpList);
+				OnCardContentLoaded(cardId, squares);
 				ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
 			} else {
 				OnPageCountDown ();
-				OnCardContentLoaded(cardId, tmpList);
+				OnCardContentLoaded(cardId, squares);
 				ScriptManager.GetInstance().OpeningController.StopLoadingAnimation();
 			}
 			TriggerEnd ();
@@ -781,10 +781,10 @@ public class Scroll3DItem : MonoBehaviour {
 			PsCard card = ProxyServer.Inst.GetNavCard(data.cardInfo.cardID);
 			result.Insert(0, SportSquareEntrance.Create(card.Id(), card.SportTagId(), card.EntrancePic()));
 
-			int num = WidgetModuleUtils.GetItemNum(data.moduleId);
-			if (result.Count > num)
+			int itemNum = WidgetModuleUtils.GetItemNum(data.moduleId);
+			if (result.Count > itemNum)
 			{
-				result.RemoveRange(num, result.Count - num);
+				result.RemoveRange(itemNum, result.Count - itemNum);
 			}
 		}
 	}
@@ -812,8 +812,8 @@ public class Scroll3DItem : MonoBehaviour {
 				data.moduleId = cardItem.module;
 				data.cardInfo = cardItem;
 				data.squareInfoList = new List<PsSquare> ();
-				int tmpCount = numDict [cardItem.cardID];
-				data.contentNum = Mathf.Min(WidgetModuleUtils.GetItemNum (module), tmpCount);
+				int squareCount = numDict [cardItem.cardID];
+				data.contentNum = Mathf.Min(WidgetModuleUtils.GetItemNum (module), squareCount);
 				data.startIndex = 0;
 				data._type = type;
 				data._isEndOfCard = true;
@@ -824,8 +824,8 @@ public class Scroll3DItem : MonoBehaviour {
 				data.moduleId = cardItem.module;
 				data.cardInfo = cardItem;
 				data.squareInfoList = new List<PsSquare> ();
-				int tmpCount = numDict [cardItem.cardID];
-				data.contentNum = Mathf.Min(WidgetModuleUtils.GetItemNum (module), tmpCount);
+				int squareCount = numDict [cardItem.cardID];
+				data.contentNum = Mathf.Min(WidgetModuleUtils.GetItemNum (module), squareCount);
 				data.startIndex = 0;
 				data._type = type;
 				data._isEndOfCard = true;
@@ -855,9 +855,9 @@ public class Scroll3DItem : MonoBehaviour {
 					// A page is marked as the end of its card only when the server count is fully
 					// loaded and the page reaches that count. Otherwise LoadMoreData keeps asking
 					// this card for more.
-					PsCard tempCard = ProxyServer.Inst.GetNavCard (cardItem.cardID);
-					if (tempCard.ServerSquareCount () == tempCard.SquareCount ()) {
-						if (data.startIndex + data.contentNum == tempCard.ServerSquareCount ()) {
+					PsCard navCard = ProxyServer.Inst.GetNavCard (cardItem.cardID);
+					if (navCard.ServerSquareCount () == navCard.SquareCount ()) {
+						if (data.startIndex + data.contentNum == navCard.ServerSquareCount ()) {
 							data._isEndOfCard = true;
 						} 
 					}
