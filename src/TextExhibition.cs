@@ -41,19 +41,19 @@ public class TextExhibition : Text
     {
         foreach (Transform item in transform)
         {
-            RectTransform temp = item.GetComponent<RectTransform>();
+            RectTransform childRect = item.GetComponent<RectTransform>();
 
-            if (temp != null)
+            if (childRect != null)
             {
                 if (is_width)
                 {
                     // Child size is five times the measured size plus a fixed base, e.g. a width
                     // of 20 gives 20*5 + 100 = 200.
-                    temp.sizeDelta = new Vector2(tempSize * 5 + widthSize, temp.sizeDelta.y);
+                    childRect.sizeDelta = new Vector2(tempSize * 5 + widthSize, childRect.sizeDelta.y);
                 }
                 else
                 {
-                    temp.sizeDelta = new Vector2(temp.sizeDelta.x, tempSize * 5 + heightSize);
+                    childRect.sizeDelta = new Vector2(childRect.sizeDelta.x, tempSize * 5 + heightSize);
                 }
             }
             // Resizes one child per frame, so a group with many children takes that many frames to

@@ -239,9 +239,9 @@ public class UfoManager : MonoBehaviour
 
         // Keys are built from interface, strategy and cover codes, for example "a_b_c_block" and
         // "a_b_c_rseat".
-        string str = StringUtil.JonitWithNull(proto.interfaceCode, "_", proto.strategyCode, "_", proto.coverCode);
-        block = StringUtil.JonitWithNull(str, "_block");
-        rseat = StringUtil.JonitWithNull(str, "_rseat");
+        string keyPrefix = StringUtil.JonitWithNull(proto.interfaceCode, "_", proto.strategyCode, "_", proto.coverCode);
+        block = StringUtil.JonitWithNull(keyPrefix, "_block");
+        rseat = StringUtil.JonitWithNull(keyPrefix, "_rseat");
         YKStatisticMgr.GetInstance().GetPopStatistic().ShowPopBlockWithCustomAndBSTP(block, YkStatisticConfig.custom, "56", "bt_Marketing_");
     }
 

@@ -61,15 +61,15 @@ public class YKGameobjPool : MonoBehaviour {
             {
                 for (int j = 0; j < instantiateNum; j++)
                 {
-                    GameObject temp = Instantiate(kvp.Value) as GameObject;
-                    var trans = temp.transform;
+                    GameObject instance = Instantiate(kvp.Value) as GameObject;
+                    var trans = instance.transform;
                     trans.SetParent(transform);
                     trans.localPosition = Vector3.zero;
                     trans.localScale = Vector3.one;
                     trans.localRotation = Quaternion.identity;
                     // Idle instances are hidden by layer alone and stay active.
-                    YKViewHelper.SetLayerRecursively(temp, "UnVisibleLayer");
-                    _GameObjectPoolDict[kvp.Key].Add(temp);
+                    YKViewHelper.SetLayerRecursively(instance, "UnVisibleLayer");
+                    _GameObjectPoolDict[kvp.Key].Add(instance);
                 }
             }
             if (_loadFinish != null)
@@ -216,7 +216,7 @@ public class YKGameobjPool : MonoBehaviour {
     /// <returns></returns>
     private GameObject GetObject(string asset)
     {
-        GameObject tempgameobj = null;
+        GameObject instance = null;
 
         foreach (KeyValuePair<string, List<GameObject>> kvp in _GameObjectPoolDict)
         {
@@ -227,18 +227,18 @@ public class YKGameobjPool : MonoBehaviour {
                 {
                     // Takes from the front of the list, so the longest-idle instance is reused
                     // first.
-                    tempgameobj = kvp.Value[0];
+                    instance = kvp.Value[0];
                     kvp.Value.RemoveAt(0);
-                    YKViewHelper.SetLayerRecursively(tempgameobj, "UI");
-                    return tempgameobj;
+                    YKViewHelper.SetLayerRecursively(instance, "UI");
+                    return instance;
                 }
                 else
                 {
                     //如果池中没有这个物体，也就是对象池的个数不够用
-                    Object temp = _ObjectPoolDict[kvp.Key];
-                    tempgameobj = Instantiate(temp) as GameObject;
-                    YKViewHelper.SetLayerRecursively(tempgameobj, "UI");
-                    return tempgameobj;
+                    Object prefab = _ObjectPoolDict[kvp.Key];
+                    instance = Instantiate(prefab) as GameObject;
+                    YKViewHelper.SetLayerRecursively(instance, "UI");
+                    return instance;
                 }
 
             }

@@ -31,13 +31,13 @@ public static class YKViewHelper
             DordatorLog.LogError("UNITY", "can't find child  " + childname);
             return null;
         }
-        T tmpComponent = tm.GetComponent< T >();
-        if (tmpComponent == null)
+        T component = tm.GetComponent< T >();
+        if (component == null)
         {
             DordatorLog.LogError("UNITY", "child has no component" + typeof(T).Name);
             return null;
         }
-        return tmpComponent;
+        return component;
     }
 
 
@@ -51,13 +51,13 @@ public static class YKViewHelper
             return null;
         }
 		
-        T[] tmpComponent = tm.GetComponentsInChildren<T>();
-        if (tmpComponent == null)
+        T[] components = tm.GetComponentsInChildren<T>();
+        if (components == null)
         {
             DordatorLog.LogError("UNITY", "child has no component" + typeof(T).Name);
             return null;
         }
-        return tmpComponent;
+        return components;
 
 
     }
@@ -160,13 +160,13 @@ public static class YKViewHelper
 
     public static VRInteractiveItem AddVRInteractiveItem(GameObject gameObject, bool isBlockRay = true)
     {
-        VRInteractiveItem tem = gameObject.GetComponent<VRInteractiveItem>();
-        if (tem == null)
+        VRInteractiveItem interactiveItem = gameObject.GetComponent<VRInteractiveItem>();
+        if (interactiveItem == null)
         {
-            tem = gameObject.AddComponent<VRInteractiveItem>();
+            interactiveItem = gameObject.AddComponent<VRInteractiveItem>();
         }
-        tem.BlockRay = isBlockRay;
-        return tem;
+        interactiveItem.BlockRay = isBlockRay;
+        return interactiveItem;
     }
 
     public static YKButtonPopUpEffect AddYKButtonPopUpEffect(this GameObject gameObject)
@@ -177,13 +177,13 @@ public static class YKViewHelper
 
     public static YKButtonAlphaEffect AddYKButtonAlphaEffect(GameObject gameObject)
     {
-        YKButtonAlphaEffect tem = gameObject.GetComponent<YKButtonAlphaEffect>();
-        if (tem == null)
+        YKButtonAlphaEffect alphaEffect = gameObject.GetComponent<YKButtonAlphaEffect>();
+        if (alphaEffect == null)
         {
-            tem = gameObject.AddComponent<YKButtonAlphaEffect>();
+            alphaEffect = gameObject.AddComponent<YKButtonAlphaEffect>();
         }
 
-        return tem;
+        return alphaEffect;
     }
 
     /// <summary>
