@@ -143,7 +143,7 @@ public class APNGPlayer : MonoBehaviour
                 RenderFrame(curFrame, prevFrame, Material);
 
                 // The delay is in seconds; for example, DelayNum 1 and DelayDen 10 give 0.1 s.
-                float delay = (float)curFrame.fcTLChunk.DelayNum / (curFrame.fcTLChunk.DelayDen == 0 ? 100f : (float)curFrame.fcTLChunk.DelayDen);
+                float delay = (float)curFrame.fcTLChunk.DelayNum / (curFrame.fcTLChunk.DelayDen == 0 ? 100f : curFrame.fcTLChunk.DelayDen);
                 yield return new WaitForSeconds(delay);
 
                 while (pause)
@@ -187,7 +187,7 @@ public class APNGPlayer : MonoBehaviour
                 case DisposeOps.APNGDisposeOpBackground:
                     // Only the previous frame's region is cleared to transparent, not the whole
                     // canvas.
-                    Rect rect = new Rect((float)prevFrame.fcTLChunk.XOffset, prevFrame.fcTLChunk.YOffset, prevFrame.fcTLChunk.Width, prevFrame.fcTLChunk.Height);
+                    Rect rect = new Rect(prevFrame.fcTLChunk.XOffset, prevFrame.fcTLChunk.YOffset, prevFrame.fcTLChunk.Width, prevFrame.fcTLChunk.Height);
                     Graphics.DrawTexture(rect, TransparentTexture, mat);
                     break;
             }
@@ -203,7 +203,7 @@ public class APNGPlayer : MonoBehaviour
         byte[] buf = curFrame.GetStream().ToArray();
         texture.LoadImage(buf);
 
-        Rect drawRect = new Rect((float)curFrame.fcTLChunk.XOffset, curFrame.fcTLChunk.YOffset, curFrame.fcTLChunk.Width, curFrame.fcTLChunk.Height);
+        Rect drawRect = new Rect(curFrame.fcTLChunk.XOffset, curFrame.fcTLChunk.YOffset, curFrame.fcTLChunk.Width, curFrame.fcTLChunk.Height);
         switch (curFrame.fcTLChunk.BlendOp)
         {
             case BlendOps.APNGBlendOpOver:

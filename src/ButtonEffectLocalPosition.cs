@@ -30,7 +30,7 @@ public class ButtonEffectLocalPosition : ButtonEffectBase
     {
         get
         {
-            if ((UnityEngine.Object)_graphicElement == (UnityEngine.Object)null)
+            if (_graphicElement == null)
             {
                 _graphicElement = Element.transform;
             }

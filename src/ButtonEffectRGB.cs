@@ -26,7 +26,7 @@ public class ButtonEffectRGB:ButtonEffectBase
     {
         get
         {
-            if ((UnityEngine.Object)_graphicElement == (UnityEngine.Object)null)
+            if (_graphicElement == null)
             {
                 _graphicElement = Element.GetComponent<Graphic>();
             }

@@ -23,7 +23,7 @@ public class ButtonEffectScale : ButtonEffectBase
     {
         get
         {
-            if ((UnityEngine.Object)_graphicElement == (UnityEngine.Object)null)
+            if (_graphicElement == null)
             {
                 _graphicElement = this.Element.transform;
             }

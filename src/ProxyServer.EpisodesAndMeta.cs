@@ -761,7 +761,7 @@ public partial class ProxyServer : MonoBehaviour
         const int pageSize = 20;
         // Paging resumes after the entries already cached, so 45 cached ids with 20 per page start
         // at page 3.
-        int pageNo = (int)(dictOrder.Count / pageSize) + 1;
+        int pageNo = dictOrder.Count / pageSize + 1;
 
         int ret = 0;
         int total;

@@ -840,7 +840,7 @@ public partial class ProxyServer : MonoBehaviour
         {
             if (callback != null)
             {
-                callback(token, (int)RetInfo.ERET_Success);
+                callback(token, RetInfo.ERET_Success);
             }
             return;
         }

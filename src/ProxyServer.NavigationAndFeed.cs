@@ -128,7 +128,7 @@ public partial class ProxyServer : MonoBehaviour
 
         if (retReq == 0)
         {
-            NavList nav = reqNav.Response() as NavList; 
+            NavList nav = reqNav.Response(); 
 
             if (nav != null && nav.data != null && nav.data.yk != null)
             {
@@ -433,7 +433,7 @@ public partial class ProxyServer : MonoBehaviour
         if (retReq == 0)
         {
 
-            PageIndex pageIndex = reqPage.Response() as PageIndex;
+            PageIndex pageIndex = reqPage.Response();
             
             // PsPage stays null for an empty response. The callback reads that as the page no
             // longer existing.
@@ -1044,7 +1044,7 @@ public partial class ProxyServer : MonoBehaviour
 
         RequestFeedRecommend reqFeed = param as RequestFeedRecommend;
         int ret = reqFeed.Request();
-        FeedBriefProto proto = reqFeed.Response() as FeedBriefProto;
+        FeedBriefProto proto = reqFeed.Response();
 
         return new EppyTuple<int, FeedBriefProto>(ret, proto);
     }

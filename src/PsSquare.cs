@@ -70,7 +70,7 @@ public class PsSquare : SquareInterface
         {
             // The remainder keeps the sign of qipuId, so a negative id gives a negative remainder
             // and matches none of the branches below.
-            long pidLast2 = (long)(cci.qipuId % 100);
+            long pidLast2 = cci.qipuId % 100;
 
             // If no remainder value matches, no item is created and squareType keeps its default,
             // so accessors fall to their default cases.

@@ -77,7 +77,7 @@ public class Scroll3DItem : MonoBehaviour {
 		ScriptManager.GetInstance().TimerMgr.RegisterTimer(new TimerInterval(
 			() => {
 				OnLoopCheckData();
-			}, (int)ProxyServer.SECONDS_OUT_OF_DATE_SHORT * 1000));
+			}, ProxyServer.SECONDS_OUT_OF_DATE_SHORT * 1000));
 
 		_pageCtrl = YKPageManager.GetInstance().GetYKPage<YKSelectFilmPage> (YKPageType.MainPage);
 		_pageData = YkDataManager.GetInstance ().GetPageData<YKSelectFilmPageData> (YKPageType.MainPage);
@@ -449,7 +449,7 @@ public class Scroll3DItem : MonoBehaviour {
 					if (startIndex == 0) {
 						RemoveCard (cardId);
 					} else {
-						pageDataList[((int)pageDataList.Count) - 1]._isEndOfCard = true;
+						pageDataList[pageDataList.Count - 1]._isEndOfCard = true;
 					}
 				} else {
 					if (startIndex == 0) {

@@ -185,7 +185,7 @@ public abstract class StatisticWorker : TimerService.Timer
             this.mMemCache.Clear();
             int addedCount = 0;
             // With defaults this keeps (int)(200 * 0.75) = 150 entries once the cache passes 200.
-            int keepCount = (int)((float)ThresholdMaxEntityCount() * ScaleTrimEntity());
+            int keepCount = (int)(ThresholdMaxEntityCount() * ScaleTrimEntity());
             foreach (KeyValuePair<string, StatisticEntity> keyValuePair in entries)
             {
                 this.mMemCache.Add(keyValuePair.Key, keyValuePair.Value);
