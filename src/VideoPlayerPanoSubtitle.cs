@@ -163,7 +163,7 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 	private void OnDORDATORVideoInfoChanged(object obj)
 	{
 		YKVideoPlayPageData ykvideoPlayPageData = YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData;
-		EppyTuple<VideoInfoStatus, object> eppyTuple = obj as EppyTuple<VideoInfoStatus, object>;
+		EppyTuple<VideoInfoStatus, object> videoInfo = obj as EppyTuple<VideoInfoStatus, object>;
 		YKVideoPlayPage ykvideoPlayPage = YKPageManager.GetInstance().GetCurrentPage() as YKVideoPlayPage;
 		if (ykvideoPlayPage == null)
 		{
@@ -174,7 +174,7 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 		{
 			return;
 		}
-		switch (eppyTuple.Item1)
+		switch (videoInfo.Item1)
 		{
 		case VideoInfoStatus.EnterVideoPlay:
 			this.SetSubtitles(string.Empty);
@@ -200,7 +200,7 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 			// The payload has the form "text:type". Type -1 clears, 0 is plain text, 2 is XML read
 			// through its <sub> child, and any other type changes nothing. Text that itself holds
 			// ':' is kept whole, as the type follows the last colon.
-			string payload = eppyTuple.Item2.ToString();
+			string payload = videoInfo.Item2.ToString();
 			int typeSeparator = payload.LastIndexOf(':');
 			string[] parts = (typeSeparator < 0) ? new string[]
 			{
@@ -251,7 +251,7 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 		case VideoInfoStatus.ConvertTo2D:
 		{
 			// The unboxing cast throws if Item2 is not a bool.
-			bool is2D = (bool)eppyTuple.Item2;
+			bool is2D = (bool)videoInfo.Item2;
 			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.ConvertTo2D:" + is2D, new object[0]);
 			this.ConvertTo2D(is2D);
 			break;
@@ -296,8 +296,8 @@ public class VideoPlayerPanoSubtitle : SingletonMono<VideoPlayerPanoSubtitle>
 		{
 			return;
 		}
-		EppyTuple<Quaternion, Vector3> eppyTuple = YKRelactiveToCameraTools.CalUICoordWithCamera();
-		base.transform.rotation = eppyTuple.Item1;
+		EppyTuple<Quaternion, Vector3> uiCoord = YKRelactiveToCameraTools.CalUICoordWithCamera();
+		base.transform.rotation = uiCoord.Item1;
 		Vector3 eulerAngles = base.transform.rotation.eulerAngles;
 		// Roll is removed so the text stays level, and the pitch is lowered by 12 degrees so the
 		// line sits a little below the gaze.

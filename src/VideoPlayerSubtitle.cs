@@ -121,7 +121,7 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 	private void OnDORDATORVideoInfoChanged(object obj)
 	{
 		YKVideoPlayPageData ykvideoPlayPageData = YkDataManager.GetInstance().GetPageData(YKPageType.YKVideoPlayPage) as YKVideoPlayPageData;
-		EppyTuple<VideoInfoStatus, object> eppyTuple = obj as EppyTuple<VideoInfoStatus, object>;
+		EppyTuple<VideoInfoStatus, object> videoInfo = obj as EppyTuple<VideoInfoStatus, object>;
 		YKVideoPlayPage ykvideoPlayPage = YKPageManager.GetInstance().GetCurrentPage() as YKVideoPlayPage;
 		if (ykvideoPlayPage == null)
 		{
@@ -132,7 +132,7 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 		{
 			return;
 		}
-		switch (eppyTuple.Item1)
+		switch (videoInfo.Item1)
 		{
 		case VideoInfoStatus.EnterVideoPlay:
 			this.SetSubtitles(string.Empty);
@@ -158,7 +158,7 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 			// The payload has the form "text:type". Type -1 clears, 0 is plain text, 2 is XML read
 			// through its <sub> child, and any other type is ignored. The type follows the last ':',
 			// so the text may itself contain ':'.
-			string payload = eppyTuple.Item2.ToString();
+			string payload = videoInfo.Item2.ToString();
 			int typeSeparator = payload.LastIndexOf(':');
 			string[] parts = (typeSeparator < 0) ? new string[]
 			{
@@ -208,7 +208,7 @@ public class VideoPlayerSubtitle : SingletonMono<VideoPlayerSubtitle>
 		}
 		case VideoInfoStatus.ConvertTo2D:
 		{
-			bool is2D = (bool)eppyTuple.Item2;
+			bool is2D = (bool)videoInfo.Item2;
 			DordatorLog.LogDebug("[kai]VideoPlayerSubtitle.ConvertTo2D:" + is2D, new object[0]);
 			this.ConvertTo2D(is2D);
 			break;
