@@ -761,7 +761,7 @@ public partial class ProxyServer : MonoBehaviour
         const int pageSize = 20;
         // Paging resumes after the entries already cached, so 45 cached ids with 20 per page start
         // at page 3.
-        int pageNo = (int)(dictOrder.Count / pageSize) + 1;
+        int pageNo = dictOrder.Count / pageSize + 1;
 
         int ret = 0;
         int total;
@@ -921,15 +921,15 @@ public partial class ProxyServer : MonoBehaviour
             }
             else
             {
-                IvrMetaInfo tmp = request.Response().data;
-                LOG($"QueryIvrMeta: request success, code=[{code_s}], data=[{tmp}]");
+                IvrMetaInfo ivrMetaInfo = request.Response().data;
+                LOG($"QueryIvrMeta: request success, code=[{code_s}], data=[{ivrMetaInfo}]");
 
                 // Meta is cached only when the service code means success and data is present.
                 // Otherwise NONE is returned with no meta, and nothing is cached.
-                if (IvrApiConsts.IVR_API_SUCCESS.Equals(code_s) && tmp != null)
+                if (IvrApiConsts.IVR_API_SUCCESS.Equals(code_s) && ivrMetaInfo != null)
                 {
                     lComIvrMeta = new PsIvrMeta();
-                    lComIvrMeta.SetData(tmp);
+                    lComIvrMeta.SetData(ivrMetaInfo);
 
                     SaveMetaToCache(lComIvrMeta);
                 }
