@@ -88,8 +88,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -115,8 +115,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveLastPointInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveLastPointInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -135,8 +135,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveLastPointInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveLastPointInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -164,8 +164,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveFullPointsInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveFullPointsInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -191,8 +191,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveStoryLineProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveStoryLineProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -244,8 +244,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveInteractInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveInteractInfoProto;
 
                     // Only a success carrying a non-empty operationVideoInfo.scriptUrl is cached.
                     // Failed or partial replies are passed on but never stored, so the next call
@@ -325,8 +325,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveNodeInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveNodeInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -352,8 +352,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveStoryPointsInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveStoryPointsInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -379,8 +379,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveLinearStoryInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveLinearStoryInfoProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -406,8 +406,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveverifyProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveverifyProto;
                     callback(token, ret, retCallback);
                 }
             };
@@ -433,8 +433,8 @@ namespace DORDATOR.Interactive
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
-                    var retCallback = obj as InteractiveInfoProto;
+                    int ret = tuple.Item1;
+                    var retCallback = tuple.Item2 as InteractiveInfoProto;
                     callback(token, ret, retCallback);
                 }
             };

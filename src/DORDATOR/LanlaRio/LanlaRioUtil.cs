@@ -26,18 +26,18 @@ namespace DORDATOR.LanlaRio
         {
             List<string> keys = new List<string>(pairs.Keys);
             keys.Sort(string.CompareOrdinal);
-            StringBuilder text = new StringBuilder();
+            StringBuilder signText = new StringBuilder();
             foreach (string key in keys)
             {
-                if (text.Length > 0)
+                if (signText.Length > 0)
                 {
-                    text.Append('&');
+                    signText.Append('&');
                 }
-                text.AppendFormat("{0}={1}", key, pairs[key]);
+                signText.AppendFormat("{0}={1}", key, pairs[key]);
             }
-            text.Append(DordatorVideo.GetLanlarioEncryptKey());
+            signText.Append(DordatorVideo.GetLanlarioEncryptKey());
             StringBuilder sign = new StringBuilder();
-            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text.ToString())))
+            foreach (byte b in MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(signText.ToString())))
             {
                 sign.Append(b.ToString("x2"));
             }

@@ -45,9 +45,9 @@ namespace DORDATOR.LiveChat
                 if (null != callback)
                 {
                     EppyTuple<int, object> tuple = threadReturn as EppyTuple<int, object>;
-                    int ret = tuple.Item1; System.Object obj = tuple.Item2;
+                    int ret = tuple.Item1;
 
-                    var retCallback = obj as RequestLiveChatLatestMsgInfoProto;
+                    var retCallback = tuple.Item2 as RequestLiveChatLatestMsgInfoProto;
                     if (ret == (int)ErrorMessage.Success)
                     {
                         // On success retCallback is dereferenced without a null check, so a failed
