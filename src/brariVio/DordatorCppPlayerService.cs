@@ -214,11 +214,11 @@ namespace brariVio
 		void OnRefreshPingBackParam(object param)
 		{
 			string data = param as string;
-			string[] array = data.Split(';');
-			if (array.Length == 2 && !string.IsNullOrEmpty(array[0]))
+			string[] keyValue = data.Split(';');
+			if (keyValue.Length == 2 && !string.IsNullOrEmpty(keyValue[0]))
 			{
-				DordatorLog.LogInfo(LogTag, string.Format("OnRefreshPingBackParam() key={0},value={1}", array[0], array[1]));
-				LibDordatorPlayer.PlayerUpdatePingBackParam((int)mPlayerServiceType, array[0], array[1]);
+				DordatorLog.LogInfo(LogTag, string.Format("OnRefreshPingBackParam() key={0},value={1}", keyValue[0], keyValue[1]));
+				LibDordatorPlayer.PlayerUpdatePingBackParam((int)mPlayerServiceType, keyValue[0], keyValue[1]);
 			}
 		}
 

@@ -58,20 +58,18 @@ namespace brariVio
 
 		public override void UpdateRenderPlaneLayer(bool show)
 		{
-			string text = "UnVisibleLayer";
-			string layerName = "Left";
-			string layerName2 = "Right";
+			string hiddenLayerName = "UnVisibleLayer";
+			string leftLayerName = "Left";
+			string rightLayerName = "Right";
 			if (this.m_leftRenderTrs != null)
 			{
 				// The hidden layer keeps the plane objects in place but takes them out of the Left
 				// and Right eye rendering.
-				string layerName3 = show ? layerName : text;
-				YKViewHelper.SetLayerRecursively(this.m_leftRenderTrs.gameObject, layerName3);
+				YKViewHelper.SetLayerRecursively(this.m_leftRenderTrs.gameObject, show ? leftLayerName : hiddenLayerName);
 			}
 			if (this.m_rightRenderTrs != null)
 			{
-				string layerName4 = show ? layerName2 : text;
-				YKViewHelper.SetLayerRecursively(this.m_rightRenderTrs.gameObject, layerName4);
+				YKViewHelper.SetLayerRecursively(this.m_rightRenderTrs.gameObject, show ? rightLayerName : hiddenLayerName);
 			}
 		}
 
@@ -117,21 +115,20 @@ namespace brariVio
 				// Latitude counts down, so for column 1 the order is Sphere8_1, Sphere7_1 …
 				// Sphere1_1. SetTileTextures and the tile numbers in frame updates rely on this
 				// order.
-				for (int num = this.latitude; num > 0; num--)
+				for (int lat = this.latitude; lat > 0; lat--)
 				{
-					string name = string.Format("Sphere{0}/Sphere{1}_{2}", num, num, i + 1);
+					string name = string.Format("Sphere{0}/Sphere{1}_{2}", lat, lat, i + 1);
 					// Find returns null for a missing child, and then .gameObject throws, so the
 					// hierarchy must hold every Sphere{lat}_{lon} object.
-					GameObject gameObject = this.mTileRootTrs.Find(name).gameObject;
-					MeshRenderer component = gameObject.GetComponent<MeshRenderer>();
-					Material material = UnityEngine.Object.Instantiate<Material>(this.mRenderMat);
-					component.material = material;
+					GameObject tile = this.mTileRootTrs.Find(name).gameObject;
+					MeshRenderer tileRenderer = tile.GetComponent<MeshRenderer>();
+					tileRenderer.material = UnityEngine.Object.Instantiate<Material>(this.mRenderMat);
 					// Tiles start with a white texture and stay hidden until a frame update names
 					// them.
-					component.material.mainTexture = Texture2D.whiteTexture;
-					component.enabled = false;
-					this.mListTileRender.Add(component);
-					this.mListTileMat.Add(component.material);
+					tileRenderer.material.mainTexture = Texture2D.whiteTexture;
+					tileRenderer.enabled = false;
+					this.mListTileRender.Add(tileRenderer);
+					this.mListTileMat.Add(tileRenderer.material);
 				}
 			}
 			this.mTileRoot.SetActive(true);
@@ -171,8 +168,8 @@ namespace brariVio
 		public override void OnFrameAvailableUpdate(object param)
 		{
 			this.ChanageBackGround();
-			int[] array = param as int[];
-			if (array != null && array.Length > 0)
+			int[] tileIds = param as int[];
+			if (tileIds != null && tileIds.Length > 0)
 			{
 				StringBuilder stringBuilder = new StringBuilder();
 				string logTag = this.LogTag;
@@ -181,19 +178,19 @@ namespace brariVio
 				// comparisons per frame.
 				for (int i = 0; i < this.mListTileRender.Count; i++)
 				{
-					bool flag = false;
-					for (int j = 0; j < array.Length; j++)
+					bool shown = false;
+					for (int j = 0; j < tileIds.Length; j++)
 					{
 						// The ids are one-based, so id 1 refers to mListTileRender[0]; ids outside
 						// 1..Count match nothing.
-						if (array[j] == i + 1)
+						if (tileIds[j] == i + 1)
 						{
-							flag = true;
+							shown = true;
 							stringBuilder.AppendFormat("{0},", i + 1);
 							break;
 						}
 					}
-					this.mListTileRender[i].enabled = flag;
+					this.mListTileRender[i].enabled = shown;
 				}
 				ValleTra.DordatorLog.LogInfo(logTag, ":" + stringBuilder.ToString());
 			}

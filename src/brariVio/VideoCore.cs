@@ -28,47 +28,45 @@ namespace  brariVio
             {
                 return string.Empty;
             }
-            string result = p1.Substring(index + 1, p1.Length - index - 1);
-            return result;
+            return p1.Substring(index + 1, p1.Length - index - 1);
         }
 
         public static string GEtInitParamStatistic()
         {
 
-            Dictionary<string, string> str = new Dictionary<string, string>();
-            str.Add("v", "IXDENIA.04.03.01");
-            str.Add("u", VRServiceManager.GetSystemInfoService().DeviceId);
-            str.Add("pf", "4");
-            str.Add("p", "42");
-            string longyuan_p1 = PlatformManager.GetLongYuan_p1();
-            str.Add("p1", ConvertP1(longyuan_p1));
-            str.Add("p2", "3404");
-            str.Add("os", VRServiceManager.GetSystemInfoService().GetOsSummary());
-            str.Add("dt", "Talririx");
-            str.Add("hwver", VRServiceManager.GetSystemInfoService().GetDeviceUaModel());
+            Dictionary<string, string> paramPairs = new Dictionary<string, string>();
+            paramPairs.Add("v", "IXDENIA.04.03.01");
+            paramPairs.Add("u", VRServiceManager.GetSystemInfoService().DeviceId);
+            paramPairs.Add("pf", "4");
+            paramPairs.Add("p", "42");
+            paramPairs.Add("p1", ConvertP1(PlatformManager.GetLongYuan_p1()));
+            paramPairs.Add("p2", "3404");
+            paramPairs.Add("os", VRServiceManager.GetSystemInfoService().GetOsSummary());
+            paramPairs.Add("dt", "Talririx");
+            paramPairs.Add("hwver", VRServiceManager.GetSystemInfoService().GetDeviceUaModel());
 
-            str.Add("nu", VRServiceManager.GetSystemInfoService().IsFirstLaunch ? "1" : "0");
-            str.Add("qyid", VRServiceManager.GetSystemInfoService().Qyid);
-            str.Add("qyidv2", VRServiceManager.GetSystemInfoService().Qyidv2);
+            paramPairs.Add("nu", VRServiceManager.GetSystemInfoService().IsFirstLaunch ? "1" : "0");
+            paramPairs.Add("qyid", VRServiceManager.GetSystemInfoService().Qyid);
+            paramPairs.Add("qyidv2", VRServiceManager.GetSystemInfoService().Qyidv2);
 
 
-            string text = string.Empty;
-            foreach (KeyValuePair<string, string> keyValuePair in str)
+            string initParams = string.Empty;
+            foreach (KeyValuePair<string, string> keyValuePair in paramPairs)
             {
                 if (ValleTra.StringUtil.IsEmpty(keyValuePair.Key) || keyValuePair.Value == null)
                 {
                     continue;
                 }
-                if (text.Length > 0)
+                if (initParams.Length > 0)
                 {
-                    text += "&";
+                    initParams += "&";
                 }
-                text += keyValuePair.Key;
-                text += "=";
-                text += WWW.EscapeURL(keyValuePair.Value);
+                initParams += keyValuePair.Key;
+                initParams += "=";
+                initParams += WWW.EscapeURL(keyValuePair.Value);
             }
-            DordatorLog.LogInfo(DebugPrefix.s_videoMoudle +" player service param:" + text);
-            return text;
+            DordatorLog.LogInfo(DebugPrefix.s_videoMoudle +" player service param:" + initParams);
+            return initParams;
         }
         #endregion
     }

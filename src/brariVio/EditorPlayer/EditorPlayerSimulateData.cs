@@ -31,8 +31,8 @@ namespace brariVio.EditorPlayer {
 
 		public void Simulate(){
 			SimulateVideoData data=new SimulateVideoData ();
-			string text=JsonUtility.ToJson (data);
-			Debug.Log (":"+text);
+			string json=JsonUtility.ToJson (data);
+			Debug.Log (":"+json);
 		}
 		/// <summary>
 		/// Loads the simulate data.
