@@ -504,7 +504,7 @@ namespace UnityEngine
             for (int i = 0; i < batchRoot.childCount; ++i)
             {
                 Transform child = batchRoot.GetChild(i);
-                bool flag = false;
+                bool matched = false;
                 for (int j = 0; j < filter.Length; ++j)
                 {
                     //分批处理 不然Batching 会卡
@@ -512,7 +512,7 @@ namespace UnityEngine
                     {
                         if (child.name.StartsWith(filter[j]))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
@@ -520,14 +520,14 @@ namespace UnityEngine
                     {
                         if (child.name.Equals(filter[j]))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
                 }
                 // Children matching no filter entry are marked non-static, so an empty filter
                 // combines nothing.
-                if (flag)
+                if (matched)
                 {
                     child.gameObject.isStatic = true;
                     list.Add(child.gameObject);

@@ -736,12 +736,12 @@ namespace brariVio
         /// </summary>
         public bool IsSDKPlayerInReleaseProgress()
         {
-            bool flag = (mStopPlayerCount == 1) || (mPlayerReleasingState == PlayerReleasingState.IntheRoad);
+            bool inReleaseProgress = (mStopPlayerCount == 1) || (mPlayerReleasingState == PlayerReleasingState.IntheRoad);
 
             DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("IsSDKPlayerInReleaseProgress() StopCount={0},State={1}",
                 mStopPlayerCount,mPlayerReleasingState));
 
-            return flag;
+            return inReleaseProgress;
         }
 
         public enum PlayerReleasingState
