@@ -34,38 +34,38 @@ namespace IVG
                     // Splitting on the operator set must leave exactly two operands, otherwise the
                     // result is empty. Two-char operators are tested before the one-char ones so
                     // that "<=" is not read as "<".
-                    string[] strs2 = str.Split(checkOps, StringSplitOptions.RemoveEmptyEntries);
-                    if (strs2.Length != 2)
+                    string[] operands = str.Split(checkOps, StringSplitOptions.RemoveEmptyEntries);
+                    if (operands.Length != 2)
                     {
                         return string.Empty;
                     }
                     // A leading negative number still parses, because '-' is not a split token
                     // here. Non-numbers throw into the catch and produce an empty result.
-                    double num1 = double.Parse(strs2[0], System.Globalization.CultureInfo.InvariantCulture);
-                    double num2 = double.Parse(strs2[1], System.Globalization.CultureInfo.InvariantCulture);
+                    double left = double.Parse(operands[0], System.Globalization.CultureInfo.InvariantCulture);
+                    double right = double.Parse(operands[1], System.Globalization.CultureInfo.InvariantCulture);
                     if (str.IndexOf("<=") != -1)
                     {
-                        checkResult = num1 <= num2;
+                        checkResult = left <= right;
                     }
                     else if (str.IndexOf(">=") != -1)
                     {
-                        checkResult = num1 >= num2;
+                        checkResult = left >= right;
                     }
                     else if (str.IndexOf("==") != -1)
                     {
-                        checkResult = num1 == num2;
+                        checkResult = left == right;
                     }
                     else if (str.IndexOf("!=") != -1)
                     {
-                        checkResult = num1 != num2;
+                        checkResult = left != right;
                     }
                     else if (str.IndexOf(">") != -1)
                     {
-                        checkResult = num1 > num2;
+                        checkResult = left > right;
                     }
                     else if (str.IndexOf("<") != -1)
                     {
-                        checkResult = num1 < num2;
+                        checkResult = left < right;
                     }
                     // Any false part makes the whole result false. An input with no parts returns
                     // true.

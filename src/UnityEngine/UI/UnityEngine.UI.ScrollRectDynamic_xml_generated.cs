@@ -463,20 +463,19 @@ namespace UnityEngine.UI
             // Without content, empty bounds at the origin are returned.
             if (content == null)
                 return new Bounds();
-            var vector1 = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            var vector2 = new Vector3(float.MinValue, float.MinValue, float.MinValue);
-            // Despite the variable's name, this maps world corners into viewRect's local space,
-            // the same space as mViewBounds.
-            Matrix4x4 localToWorldMatrix = viewRect.worldToLocalMatrix;
+            var min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            var max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
+            // Maps world corners into viewRect's local space, the same space as mViewBounds.
+            Matrix4x4 worldToViewMatrix = viewRect.worldToLocalMatrix;
             content.GetWorldCorners(m_ContentCorners);
             for (int index = 0; index < 4; ++index)
             {
-                Vector3 point = localToWorldMatrix.MultiplyPoint3x4(m_ContentCorners[index]);
-                vector1 = Vector3.Min(point, vector1);
-                vector2 = Vector3.Max(point, vector2);
+                Vector3 point = worldToViewMatrix.MultiplyPoint3x4(m_ContentCorners[index]);
+                min = Vector3.Min(point, min);
+                max = Vector3.Max(point, max);
             }
-            var bounds = new Bounds(vector1, Vector3.zero);
-            bounds.Encapsulate(vector2);
+            var bounds = new Bounds(min, Vector3.zero);
+            bounds.Encapsulate(max);
 
             return bounds;
         }
