@@ -346,9 +346,9 @@ namespace IVG
                 return;
             }
 
-            string text = string.Format("即将从{0}处进行续播", YK_VideoMoudleTools.GetTimeText(startPos));
-            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "CheckHistoryTips() In InteractMode:" + text);
-            new Toast(YKPageType.YKVideoPlayPage).Show(text);
+            string resumeTip = string.Format("即将从{0}处进行续播", YK_VideoMoudleTools.GetTimeText(startPos));
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "CheckHistoryTips() In InteractMode:" + resumeTip);
+            new Toast(YKPageType.YKVideoPlayPage).Show(resumeTip);
         }
 
         /// <summary>

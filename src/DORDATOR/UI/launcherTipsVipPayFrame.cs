@@ -106,8 +106,7 @@ namespace DORDATOR.UI
 				auncherTipsVipPayFrameTabText1Text.text = "体育会员";
 				auncherTipsVipPayFrameTabTextSingleText.text = "体育会员";
 				var diamondVip = ProxyServer.Inst.GetOnDiamondVip();
-				string text2 = diamondVip == null ? "钻石会员" : diamondVip.showname;
-				auncherTipsVipPayFrameTabText2Text.text = text2;
+				auncherTipsVipPayFrameTabText2Text.text = diamondVip == null ? "钻石会员" : diamondVip.showname;
 
 				auncherTipsVipPayFrameTabText1Text.color = _vipType == VipType.SPORT_VIP ? CashierAgent.instance.selectSportColor : CashierAgent.instance.normalVrColor;
 				auncherTipsVipPayFrameTabText2Text.color = _vipType == VipType.DIAMOND_VIP ? CashierAgent.instance.selectDiamondColor : CashierAgent.instance.normalVrColor;
@@ -124,8 +123,7 @@ namespace DORDATOR.UI
 				auncherTipsVipPayFrameTabText1Text.text = "VR会员";
 				auncherTipsVipPayFrameTabTextSingleText.text = "VR会员";
 				var diamondVip = ProxyServer.Inst.GetOnDiamondVip();
-				string text2 = diamondVip == null ? "钻石会员" : diamondVip.showname;
-				auncherTipsVipPayFrameTabText2Text.text = text2;
+				auncherTipsVipPayFrameTabText2Text.text = diamondVip == null ? "钻石会员" : diamondVip.showname;
 
 				auncherTipsVipPayFrameTabText1Text.color = _vipType == VipType.VR_VIP ? CashierAgent.instance.selectVrColor : CashierAgent.instance.normalDiamondColor;
 				auncherTipsVipPayFrameTabTextSingleText.color = _vipType == VipType.VR_VIP ? CashierAgent.instance.selectVrColor : CashierAgent.instance.normalDiamondColor;
