@@ -1773,7 +1773,7 @@ namespace IVG
                     // A backup for the end time sent to the player. If playback runs 1 s past
                     // mSetToEndTime without a switch, it is forced now. Zero means no pending end
                     // time, which is why OnStarted and OnError clear it.
-                    if (mSetToEndTime != 0 && mSetToEndTime + 1000 <= (long)videoProgress)
+                    if (mSetToEndTime != 0 && mSetToEndTime + 1000 <= videoProgress)
                     {
                         Log(string.Format("OnVideoProgress() Just SwitchNow"));
                         mSetToEndTime = 0;
@@ -1787,7 +1787,7 @@ namespace IVG
                 HideInteractBlockUI();
             }
             // Stored after the checks, so the next tick compares against this sample.
-            preProgressTime = (long)videoProgress;
+            preProgressTime = videoProgress;
             preProgressTVId = tvId;
         }
 

@@ -180,7 +180,7 @@ namespace Passport
 			{
 				// Request in ThreadPool
 				int ret = request.Request();
-				ResponsePhoneNumUsedOrNotProto proto = request.Response() as ResponsePhoneNumUsedOrNotProto;
+				ResponsePhoneNumUsedOrNotProto proto = request.Response();
 				LOG(string.Format("PrepareCheckRegistered:ret[{0}][{1}]", ret, proto != null));
 				EppyTuple<int, ResponsePhoneNumUsedOrNotProto> threadReturn = new EppyTuple<int, ResponsePhoneNumUsedOrNotProto>(ret, proto);
 				return threadReturn;
@@ -444,7 +444,7 @@ namespace Passport
 				int resCode = ret.Item1;
                 RequestPassportUserLogin request = ret.Item2;
 
-                UserInfoProto proto = request.Response () as UserInfoProto;
+                UserInfoProto proto = request.Response ();
 
                 // On code 0 the response is assumed to carry data.authcookie.
                 if (resCode == 0)

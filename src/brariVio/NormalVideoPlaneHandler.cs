@@ -257,7 +257,7 @@ public class NormalVideoPlaneHandler : DordatorVideoPlaneBaseHandler
         mVideoPlaneZoomScale = Mathf.Lerp(MinScreenScale, MaxScreenScale, mZoomFactor);
 
         int[] defaultScreenSize = GetDefaultScreenSize();
-        float videoRatio = (float) mRealVideoSize[0]/mRealVideoSize[1];
+        float videoRatio = mRealVideoSize[0]/mRealVideoSize[1];
         float screenWorldRatio = (float) defaultScreenSize[0]/defaultScreenSize[1];
         // scaleRatio is the screen ratio divided by the video ratio; 16:9 on a 16:9 screen gives
         // 1. It is overwritten below by the real-size ratio.

@@ -153,7 +153,7 @@ namespace IVG.Protocol
         {
             get
             {
-                return (CatPlayBlockData[])mOriginCatBaseFileData.ivrPlayContent.ivrPlayblockData;
+                return mOriginCatBaseFileData.ivrPlayContent.ivrPlayblockData;
             }
         }
         /// <summary>
@@ -161,7 +161,7 @@ namespace IVG.Protocol
         /// </summary>
         public CatResData FindCatResData(string resid)
         {
-            foreach (CatResData resDataIter in (CatResData[])mOriginCatBaseFileData.ivrResData)
+            foreach (CatResData resDataIter in mOriginCatBaseFileData.ivrResData)
             {
                 if (!string.IsNullOrEmpty(resDataIter.resid))
                 {
