@@ -745,8 +745,7 @@ namespace IVG
         {
             get
             {
-                string path = mScriptModule.GetCutSceneMp4LocalFile();
-                return path;
+                return mScriptModule.GetCutSceneMp4LocalFile();
             }
         }
         private string LocalFilePath

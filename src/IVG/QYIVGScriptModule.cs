@@ -296,8 +296,7 @@ namespace IVG
         {
             get
             {
-                bool ime = (!mURL.StartsWith("file://"));
-                return ime;
+                return (!mURL.StartsWith("file://"));
             }
         }
         public string GetLocalPath

@@ -67,8 +67,7 @@ namespace Passport
                 // Request in ThreadPool
                 int ret = request.Request();
                 LOG(string.Format("PrepareRigsterProtocal:ret[{0}]", ret));
-                EppyTuple<int, RequestDynamicqAgreement> threadReturn = new EppyTuple<int, RequestDynamicqAgreement>(ret, request);
-                return threadReturn;
+                return new EppyTuple<int, RequestDynamicqAgreement>(ret, request);
             };
 
             System.Action<ClientHandle, TaskStatus, object> afterRequest = (handle, status, threadReturn) =>
@@ -123,8 +122,7 @@ namespace Passport
 				int ret = request.Request();
 				SupportAreaCode proto = request._proto;
 				LOG(string.Format("PreparePhoneAreaCode:ret[{0}][{1}]", ret, proto != null));
-				EppyTuple<int, SupportAreaCode> threadReturn = new EppyTuple<int, SupportAreaCode>(ret, proto);
-				return threadReturn;
+				return new EppyTuple<int, SupportAreaCode>(ret, proto);
 			};
 
 			System.Action<ClientHandle, TaskStatus, object> afterRequest = (handle, status, threadReturn) =>
@@ -182,8 +180,7 @@ namespace Passport
 				int ret = request.Request();
 				ResponsePhoneNumUsedOrNotProto proto = request.Response();
 				LOG(string.Format("PrepareCheckRegistered:ret[{0}][{1}]", ret, proto != null));
-				EppyTuple<int, ResponsePhoneNumUsedOrNotProto> threadReturn = new EppyTuple<int, ResponsePhoneNumUsedOrNotProto>(ret, proto);
-				return threadReturn;
+				return new EppyTuple<int, ResponsePhoneNumUsedOrNotProto>(ret, proto);
 			};
 
 			System.Action<ClientHandle, TaskStatus, object> afterRequest = (handle, status, threadReturn) =>
@@ -238,8 +235,7 @@ namespace Passport
                 int ret = request.Request();
                 SecureSendCellphoneAuthcode proto = request.Response();
                 LOG(string.Format("PrepareSMSCodeWhileLogin:ret[{0}][{1}]", ret, proto != null));
-                EppyTuple<int, SecureSendCellphoneAuthcode> threadReturn = new EppyTuple<int, SecureSendCellphoneAuthcode>(ret, proto);
-                return threadReturn;
+                return new EppyTuple<int, SecureSendCellphoneAuthcode>(ret, proto);
             };
 
             System.Action<ClientHandle, TaskStatus, object> afterRequest = (handle, status, threadReturn) =>
@@ -305,8 +301,7 @@ namespace Passport
                 int ret = request.Request();
                 CellphoneAuthcodeLogin proto = request.Response();
                 LOG(string.Format("PrepareLoginBySMSCode:ret[{0}][{1}]", ret, proto != null));
-                EppyTuple<int, CellphoneAuthcodeLogin> threadReturn = new EppyTuple<int, CellphoneAuthcodeLogin>(ret, proto);
-                return threadReturn;
+                return new EppyTuple<int, CellphoneAuthcodeLogin>(ret, proto);
             };
 
             System.Action<ClientHandle, TaskStatus, object> afterRequest = (handle, status, threadReturn) =>
@@ -387,8 +382,7 @@ namespace Passport
                 int ret = request.Request();
                 UserAuthcookieRenewProto proto = request._proto;
                 LOG(string.Format("PrepareAuthcookieRenew:ret[{0}][{1}]", ret, proto != null));
-                EppyTuple<int, UserAuthcookieRenewProto> threadReturn = new EppyTuple<int, UserAuthcookieRenewProto>(ret, request._proto);
-                return threadReturn;
+                return new EppyTuple<int, UserAuthcookieRenewProto>(ret, request._proto);
             };
 			UserTaskInfo userTaskInfo = VRServiceManager.GetThreadPoolManagerService().QueueUserTask(
 				ThreadPoolType.Login, userTask, afterRequest,
@@ -484,8 +478,7 @@ namespace Passport
 				// Request in ThreadPool
 				int ret = loginRequest.Request();
 				LOG(string.Format("PrepareLogin:ret[{0}]", ret));
-				EppyTuple<int, RequestPassportUserLogin> threadReturn = new EppyTuple<int, RequestPassportUserLogin>(ret, loginRequest);
-				return threadReturn;
+				return new EppyTuple<int, RequestPassportUserLogin>(ret, loginRequest);
 			};
 
             // NOTE:use Login thread priority
@@ -691,8 +684,7 @@ namespace Passport
 				int ret = request.Request();
 				UserLogoutProto proto = request._proto;
 				LOG(string.Format("PrepareLogout:ret[{0}][{1}]", ret, proto != null));
-				EppyTuple<int, UserLogoutProto> threadReturn = new EppyTuple<int, UserLogoutProto>(ret, request._proto);
-				return threadReturn;
+				return new EppyTuple<int, UserLogoutProto>(ret, request._proto);
 			};
 
 			// NOTE:use Login thread priority

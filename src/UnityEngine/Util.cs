@@ -640,9 +640,7 @@ namespace UnityEngine
         /// <returns>手机剩余空间字节数</returns>
         public static long GetPhoneSpaceLeft()
         {
-            long space = VRServiceManager.GetSystemInfoService().GetFreeSpace();
-
-            return space;
+            return VRServiceManager.GetSystemInfoService().GetFreeSpace();
         }
 
         /// <summary>
@@ -651,9 +649,7 @@ namespace UnityEngine
         /// <returns>手机总空间字节数</returns>
         public static long GetPhoneTotalSpace()
         {
-            long space = VRServiceManager.GetSystemInfoService().GetTotalSpace();
-
-            return space;
+            return VRServiceManager.GetSystemInfoService().GetTotalSpace();
         }
 
         /// <summary>

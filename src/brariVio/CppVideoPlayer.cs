@@ -228,14 +228,12 @@ namespace brariVio
 
 		public override int GetDuration()
 		{
-			int dur = LibDordatorPlayer.PlayerGetDuration((int)mPlayerServiceType, mPlayerId);
-			return dur;
+			return LibDordatorPlayer.PlayerGetDuration((int)mPlayerServiceType, mPlayerId);
 		}
 
 		public override long GetCurrentPosition()
 		{
-			var curPos = LibDordatorPlayer.PlayerGetCurrentPosition((int)mPlayerServiceType, mPlayerId);
-			return curPos;
+			return LibDordatorPlayer.PlayerGetCurrentPosition((int)mPlayerServiceType, mPlayerId);
 		}
 
 		public override void SetMute(bool isMute) {

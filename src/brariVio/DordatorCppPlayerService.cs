@@ -150,8 +150,7 @@ namespace brariVio
 			{
 				param.MobileConfig = mobileConfigProto.origin.ToJson();
 			}
-			string jsonParam = JsonUtility.ToJson(param);
-			return jsonParam;
+			return JsonUtility.ToJson(param);
 		}
 
 		/// <summary>

@@ -32,9 +32,7 @@ namespace brariVio
            
             // For live chat the 3D type depends only on livePlatform, not on any is3d or typeof3D
             // value.
-            Video3DType type = VideoPlayTools.GetLiveChat3DType(livePlatform);
-
-            return type;
+            return VideoPlayTools.GetLiveChat3DType(livePlatform);
         }
 
         public override DordatorPlayType GetPlayType()

@@ -280,8 +280,7 @@ public event Action OnDown;
         /// </summary>
         private bool OnSwipeGoolgeVR(SwipeDirection direction)
         {
-            bool ret = false;    
-            return ret;
+            return false;
         }
 
         private SwipeDirection DetectSwipe()

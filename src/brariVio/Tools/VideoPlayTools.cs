@@ -25,8 +25,7 @@ namespace brariVio.Tools
         {
             // The platform flag is always passed as false here, so only the common table is used
             // from this entry point. An unknown code yields an empty string, not null.
-            string videoStr = GetVideoStream(false, codecType, playerStream, isPanorama, is3DVideo, isLive);
-            return videoStr;
+            return GetVideoStream(false, codecType, playerStream, isPanorama, is3DVideo, isLive);
         }
 
         /// <summary>
@@ -458,8 +457,7 @@ namespace brariVio.Tools
         {
             Video3DType video3DType = VideoPlayTools.GetVideo3DType(is3d, typeof3D);
             bool IsPanorama = VideoPlayTools.IsPanorama((VideoRenderType)videoType);
-            int videoTypeForSDK = VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, video3DType);
-            return videoTypeForSDK;
+            return VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, video3DType);
         }
 
         /// <summary>
@@ -470,8 +468,7 @@ namespace brariVio.Tools
         {
             Video3DType live3DType = VideoPlayTools.GetLiveChat3DType(livePlatform);
             bool IsPanorama = false;
-            int videoTypeForSDK = VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, live3DType);
-            return videoTypeForSDK;
+            return VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, live3DType);
         }
 
         /// <summary>
@@ -520,8 +517,7 @@ namespace brariVio.Tools
 
             // Only the large size is side-by-side. Example: platform 100 or 7 gives Horizontal, so
             // the SDK type is 5. Platform 1 gives None, so the SDK type is 1.
-            Video3DType video3DType = playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.None;
-            return video3DType;
+            return playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.None;
         }
 
         /// <summary>
