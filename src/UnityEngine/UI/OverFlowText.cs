@@ -42,9 +42,8 @@ namespace UnityEngine.UI
                     string secondText = tmpStr.Substring(subIndex, tmpStr.Length - subIndex);
                     // index is above 0 on this path, so OverFlow is always appended even if the
                     // tail already fits.
-                    string str = HorizontalCalc(secondText,index > 0);
-                    string result = string.Format("{0}{1}", firstText, str);
-                    return result;
+                    string lastLine = HorizontalCalc(secondText,index > 0);
+                    return string.Format("{0}{1}", firstText, lastLine);
                 }
                 else
                 {
