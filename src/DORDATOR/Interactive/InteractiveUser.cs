@@ -250,7 +250,7 @@ namespace DORDATOR.Interactive
                     // Only a success carrying a non-empty operationVideoInfo.scriptUrl is cached.
                     // Failed or partial replies are passed on but never stored, so the next call
                     // asks the server again.
-                    if (ret == 0 && retCallback != null && retCallback.interactInfo != null && retCallback.interactInfo.operationVideoInfo != null && !string.IsNullOrEmpty(retCallback.interactInfo.operationVideoInfo.scriptUrl))
+                    if (ret == (int)ErrorMessage.Success && retCallback != null && retCallback.interactInfo != null && retCallback.interactInfo.operationVideoInfo != null && !string.IsNullOrEmpty(retCallback.interactInfo.operationVideoInfo.scriptUrl))
                     {
                         // The entry is stamped with DateTime.Now when SetData runs, and
                         // ChecCacheValid measures its age from that moment.
