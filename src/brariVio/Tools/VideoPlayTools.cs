@@ -529,52 +529,52 @@ namespace brariVio.Tools
             string defintionName = string.Empty;
             switch (playerStream)
             {
-                case 1:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_STANDARD:
                     defintionName = "STANDARD";
                     break;
-                case 2:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_HIGH:
                     defintionName = "HIGH";
                     break;
-                case 4:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_720P:
                     defintionName = "720P";
                     break;
-                case 5:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_1080P:
                     defintionName = "1080P";
                     break;
-                case 6:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X1080P:
                     defintionName = "X1080P";
                     break;
-                case 13:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_XX1080P:
                     defintionName = "XX1080P";
                     break;
-                case 7:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_2K:
                     defintionName = "2K";
                     break;
-                case 9:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X2K:
                     defintionName = "X2K";
                     break;
-                case 10:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_4K:
                     defintionName = "4K";
                     break;
-                case 14:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_XX4K:
                     defintionName = "XX4K";
                     break;
-                case 27:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_1080P50:
                     defintionName = "1080P50";
                     break;
-                case 56:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_XX1080P48:
                     defintionName = "XX1080P48";
                     break;
-                case 60:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_6K:
                     defintionName = "6K";
                     break;
-                case 62:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X6K:
                     defintionName = "X6K";
                     break;
-                case 80:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_8K:
                     defintionName = "8K";
                     break;
-                case 82:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X8K:
                     defintionName = "X8K";
                     break;
                 default:
