@@ -625,9 +625,9 @@ namespace IVG
             }
             else
             {
-                IXVAFENIndexPlayBlock playBlock1 = CurIndexFileData.FindPlayBlockWithFileName(tvid.ToString());
+                IXVAFENIndexPlayBlock playBlock = CurIndexFileData.FindPlayBlockWithFileName(tvid.ToString());
                 // The start position is in milliseconds and is converted to seconds here.
-                this.ExecuteSearchBlock(playBlock1, (float)startposition * 0.001f);
+                this.ExecuteSearchBlock(playBlock, (float)startposition * 0.001f);
                 mVideoInterface.SetIVGRelaxControlType(IVGRelaxControlType.RelaxControl);
             }
             mStatusData.mFirstStart = false;

@@ -87,8 +87,8 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
-                playerService2.PlayerSDKEnableDolby(enableDolby);
+                SyleVoPlayerService syleVoPlayerService = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
+                syleVoPlayerService.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareVod((int)this.mPlayerServiceType, this.mPlayerId, albumId.ToString(), tvId.ToString(), vId, videoType, (!isVip) ? 0 : 1, (int)startPosition, enableSkipHeaderAndTailer, enableSubtitle, bitStream, statisticStr);
             return result != 0;
@@ -99,8 +99,8 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
-                playerService2.PlayerSDKEnableDolby(enableDolby);
+                SyleVoPlayerService syleVoPlayerService = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
+                syleVoPlayerService.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareLive((int)this.mPlayerServiceType, this.mPlayerId, channelId.ToString(), programId.ToString(), videoType, (!isVip) ? 0 : 1, false, enableSubtitle, 0, statisticStr);
             return result != 0;
@@ -111,8 +111,8 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
-                playerService2.PlayerSDKEnableDolby(enableDolby);
+                SyleVoPlayerService syleVoPlayerService = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
+                syleVoPlayerService.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareLanlaRio((int)this.mPlayerServiceType, this.mPlayerId, roomId.ToString(), userId.ToString(), url, videoType, (!isVip) ? 0 : 1, false, enableSubtitle, 0, statisticStr);
             return result != 0;
@@ -123,8 +123,8 @@ namespace brariVio
             PlayerService playerService = VRServiceManager.GetPlayerService(PlayerService.PlayerServiceType.Dordator);
             if (playerService != null)
             {
-                SyleVoPlayerService playerService2 = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
-                playerService2.PlayerSDKEnableDolby(enableDolby);
+                SyleVoPlayerService syleVoPlayerService = PlayerServiceUtil.CastSyleVoPlayerService(playerService);
+                syleVoPlayerService.PlayerSDKEnableDolby(enableDolby);
             }
             int result = LibDordatorPlayer.PlayerPrepareOffline((int)this.mPlayerServiceType, this.mPlayerId, filePath, videoType, startPosition, tvId, isVip, enableSkipHeaderAndTailer, enableSubtitle, 0, statisticStr);
             return result != 0;

@@ -103,8 +103,8 @@ namespace brariVio
                 planeLayer.mRightMaterial = planeLayer.mRendererRight.material;
 
                 planeLayer.mBg = root.Find("beautyLivePanoramic" + suffix[i]).gameObject;
-                var t2 = planeLayer.mBg.transform;
-                planeLayer.mBgDefaultScale = new Vector3(t2.localScale.x, t2.localScale.y, t2.localScale.z);
+                var bgTransform = planeLayer.mBg.transform;
+                planeLayer.mBgDefaultScale = new Vector3(bgTransform.localScale.x, bgTransform.localScale.y, bgTransform.localScale.z);
                 planeLayer.mRendererLeft.material.mainTexture = Texture2D.blackTexture;
                 planeLayer.mRendererLeft.enabled = false;
 

@@ -165,18 +165,18 @@ namespace IVG.Protocol
                         conditionAction.mConditionList = new List<IXVAFENPlayBlockSwitchCondition>();
                         foreach (IndexBlockPlayEndActionCondition conditionIter in src.endAction.switchConditionList)
                         {
-                            IXVAFENPlayBlockSwitchCondition des2 = new IXVAFENPlayBlockSwitchCondition();
-                            des2.express = conditionIter.express;
-                            des2.expressPara = conditionIter.expressPara;
-                            des2.expressType = conditionIter.expressType;
-                            des2.nextPlayBlockid = conditionIter.nextPlayBlockid;
+                            IXVAFENPlayBlockSwitchCondition desCondition = new IXVAFENPlayBlockSwitchCondition();
+                            desCondition.express = conditionIter.express;
+                            desCondition.expressPara = conditionIter.expressPara;
+                            desCondition.expressType = conditionIter.expressType;
+                            desCondition.nextPlayBlockid = conditionIter.nextPlayBlockid;
                             float time = 0f;
                             // On parse failure TryParse sets time to 0. The error is logged but
                             // the condition is still added with start time 0.
                             bool bRet = float.TryParse(conditionIter.nextPlayTime, out time);
                             if (!bRet) DordatorLog.LogError(YKDebugLogPrefix.s_ivgDataAdapter, "AdaptIndexPlayBlock() parse condition nextplayTime Error=" + conditionIter.nextPlayTime);
-                            des2.nextPlayTime = time;
-                            conditionAction.mConditionList.Add(des2);
+                            desCondition.nextPlayTime = time;
+                            conditionAction.mConditionList.Add(desCondition);
                         }
                     }
                     action = conditionAction;

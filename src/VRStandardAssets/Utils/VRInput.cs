@@ -85,9 +85,9 @@ public event Action OnDown;
 
         private void Start()
         {
-            Vector2 v2 = getScreenSize();
-            m_ScreenWidth = (int)v2.x;
-            m_ScreenHeight = (int)v2.y;
+            Vector2 screenSize = getScreenSize();
+            m_ScreenWidth = (int)screenSize.x;
+            m_ScreenHeight = (int)screenSize.y;
             // Created here, so SubscribeCancelClick and UnsubscribeCancelClick must not be called
             // before this component's Start.
             mCancelClickActionList = new List<Action>();
