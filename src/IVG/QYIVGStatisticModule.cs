@@ -107,15 +107,15 @@ namespace IVG
             if (ifo.GetInteractBlockId.Equals(ib.mBlockId)) 
             {
                 //获取按钮qpId
-                string tmp = string.Empty;
+                string qpId = string.Empty;
                 foreach (IXVAFENInteractButton btn in ifo.mButtons) 
                 {
-                    tmp = getBtnQpid (btn);
-                    if (string.IsNullOrEmpty (tmp))
+                    qpId = getBtnQpid (btn);
+                    if (string.IsNullOrEmpty (qpId))
                     {
                         continue;
                     }
-                    strlist.Add (tmp);
+                    strlist.Add (qpId);
                 }
                 StringBuilder sb = new StringBuilder (); 
                 for (int i = 0; i < strlist.Count; i++)

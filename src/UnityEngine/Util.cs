@@ -488,19 +488,19 @@ namespace UnityEngine
         /// </summary>
         public static void StaticBatching(Transform batchRoot)
         {
-            List<GameObject> list = new List<GameObject>();
+            List<GameObject> staticChildren = new List<GameObject>();
             for (int i = 0; i < batchRoot.childCount; ++i)
             {
                 Transform child = batchRoot.GetChild(i);
                 child.gameObject.isStatic = true;
-                list.Add(child.gameObject);
+                staticChildren.Add(child.gameObject);
             }
-            StaticBatchingUtility.Combine(list.ToArray(), batchRoot.gameObject);
+            StaticBatchingUtility.Combine(staticChildren.ToArray(), batchRoot.gameObject);
         }
 
         public static void StaticBatching(Transform batchRoot, string[] filter, bool isPrefix = true)
         {
-            List<GameObject> list = new List<GameObject>();
+            List<GameObject> staticChildren = new List<GameObject>();
             for (int i = 0; i < batchRoot.childCount; ++i)
             {
                 Transform child = batchRoot.GetChild(i);
@@ -530,14 +530,14 @@ namespace UnityEngine
                 if (matched)
                 {
                     child.gameObject.isStatic = true;
-                    list.Add(child.gameObject);
+                    staticChildren.Add(child.gameObject);
                 }
                 else
                 {
                     child.gameObject.isStatic = false;
                 }
             }
-            StaticBatchingUtility.Combine(list.ToArray(), batchRoot.gameObject);
+            StaticBatchingUtility.Combine(staticChildren.ToArray(), batchRoot.gameObject);
         }
 
         public static string DecryptDES(string pToDecrypt, string sKey)

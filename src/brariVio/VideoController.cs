@@ -1496,11 +1496,11 @@ namespace brariVio
                     IGetTileBasedTextures tileTexture = CurPlayer as IGetTileBasedTextures;
                     if (tileTexture != null)
                     {
-                        List<Texture2D> list = tileTexture.GetAllTileTextures();
+                        List<Texture2D> textures = tileTexture.GetAllTileTextures();
                         ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, 
                             string.Format("OnPreparedForSelectRenderPlane OnTextureUpdated() call SetTileTextures RenderType={0},IGetTileBasedTextures count={1}",
-                            GetRenderType(),list.Count));
-                        mVideoCallback.SetTileTextures(list);
+                            GetRenderType(),textures.Count));
+                        mVideoCallback.SetTileTextures(textures);
                     }
                     else
                     {

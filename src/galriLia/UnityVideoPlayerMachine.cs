@@ -58,22 +58,22 @@ namespace galriLia
 				// object, so repeated setup does not stack components.
 				if (_instance == null)
 				{
-                    GameObject gameObject = YKRootReference.Ins.gameObject;
-                    AudioSource audio = gameObject.GetComponent<AudioSource>();
+                    GameObject rootObject = YKRootReference.Ins.gameObject;
+                    AudioSource audio = rootObject.GetComponent<AudioSource>();
                     if (audio == null)
                     {
-                        audio = gameObject.AddComponent<AudioSource>();
+                        audio = rootObject.AddComponent<AudioSource>();
                     }
                     audio.playOnAwake = false;
 					audio.volume = 0.5f;
                    
-                    VideoPlayer vp = gameObject.GetComponent<VideoPlayer>();
+                    VideoPlayer vp = rootObject.GetComponent<VideoPlayer>();
                     if (vp == null)
                     {
-                        vp = gameObject.AddComponent<VideoPlayer>();
+                        vp = rootObject.AddComponent<VideoPlayer>();
                     }
 
-                    _instance = gameObject.AddComponent<UnityVideoPlayerMachine>();
+                    _instance = rootObject.AddComponent<UnityVideoPlayerMachine>();
                     _instance.mVideoPlayer = vp;
                     _instance.mAudioSource = audio;
 
