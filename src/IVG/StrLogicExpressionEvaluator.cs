@@ -25,16 +25,16 @@ namespace IVG
             try
             {
                 text = text.Trim();
-                string[] strs = text.Split(splitStrs, StringSplitOptions.RemoveEmptyEntries);
+                string[] conditions = text.Split(splitStrs, StringSplitOptions.RemoveEmptyEntries);
                 List<int> result = new List<int>();
                 bool checkResult = false;
-                for (int i = 0; i < strs.Length; i++)
+                for (int i = 0; i < conditions.Length; i++)
                 {
-                    string str = strs[i];
+                    string condition = conditions[i];
                     // Splitting on the operator set must leave exactly two operands, otherwise the
                     // result is empty. Two-char operators are tested before the one-char ones so
                     // that "<=" is not read as "<".
-                    string[] operands = str.Split(checkOps, StringSplitOptions.RemoveEmptyEntries);
+                    string[] operands = condition.Split(checkOps, StringSplitOptions.RemoveEmptyEntries);
                     if (operands.Length != 2)
                     {
                         return string.Empty;
@@ -43,27 +43,27 @@ namespace IVG
                     // here. Non-numbers throw into the catch and produce an empty result.
                     double left = double.Parse(operands[0], System.Globalization.CultureInfo.InvariantCulture);
                     double right = double.Parse(operands[1], System.Globalization.CultureInfo.InvariantCulture);
-                    if (str.IndexOf("<=") != -1)
+                    if (condition.IndexOf("<=") != -1)
                     {
                         checkResult = left <= right;
                     }
-                    else if (str.IndexOf(">=") != -1)
+                    else if (condition.IndexOf(">=") != -1)
                     {
                         checkResult = left >= right;
                     }
-                    else if (str.IndexOf("==") != -1)
+                    else if (condition.IndexOf("==") != -1)
                     {
                         checkResult = left == right;
                     }
-                    else if (str.IndexOf("!=") != -1)
+                    else if (condition.IndexOf("!=") != -1)
                     {
                         checkResult = left != right;
                     }
-                    else if (str.IndexOf(">") != -1)
+                    else if (condition.IndexOf(">") != -1)
                     {
                         checkResult = left > right;
                     }
-                    else if (str.IndexOf("<") != -1)
+                    else if (condition.IndexOf("<") != -1)
                     {
                         checkResult = left < right;
                     }

@@ -94,17 +94,17 @@ namespace galriLia
                 var content = mytxtData.text;
                 // Lines split on '\n' keep any '\r', so the value may end with a carriage return.
                 // A later matching line overrides an earlier one.
-                var strs = content.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var str in strs)
+                var lines = content.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (var line in lines)
                 {
-                    if (str.StartsWith("APKQAFlag"))
+                    if (line.StartsWith("APKQAFlag"))
                     {
                         // Only the text between the first and second ':' is taken. The result is
                         // empty when there is no file, no key or no value.
-                        string[] s = str.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (s.Length > 1)
+                        string[] parts = line.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (parts.Length > 1)
                         {
-                            APKQAFlag = s[1];
+                            APKQAFlag = parts[1];
                         }
                     }
                 }
