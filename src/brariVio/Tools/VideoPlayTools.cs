@@ -421,30 +421,30 @@ namespace brariVio.Tools
             {
                 if (video3DType == Video3DType.Horizontal)
                 {
-                    return 3;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_PANORAMIC_LR;
                 }
                 else if (video3DType == Video3DType.Verticle)
                 {
-                    return 4;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_PANORAMIC_TB;
                 }
                 else
                 {
-                    return 2;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_PANORAMIC;
                 }
             }
             else
             {
                 if (video3DType == Video3DType.Horizontal)
                 {
-                    return 5;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_LR;
                 }
                 else if (video3DType == Video3DType.Verticle)
                 {
-                    return 6;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_TB;
                 }
                 else
                 {
-                    return 1;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_NORMAL;
                 }
             }
         }
