@@ -135,12 +135,11 @@ namespace galriLia
             mOnPrepared = mOnStarted = mOnSeekComplete = mOnError = mOnComplete =null;
         }
 
-        private bool IsPlay(string _playUrl)
+        private bool IsUnplayableUrl(string _playUrl)
         {
             string fileExt = Path.GetExtension(_playUrl);
 
-            // Despite its name, this returns true when the url must NOT be played: it is empty or
-            // does not end in "mp4".
+            // True when the url must not be played: it is empty or does not end in "mp4".
             if (string.IsNullOrEmpty(_playUrl)||!_playUrl.EndsWith("mp4"))
             {
                 return true;
@@ -220,7 +219,7 @@ namespace galriLia
             mOnComplete = complete;
 
             // Callbacks stay registered even when playback is refused here.
-            if (IsPlay(url))
+            if (IsUnplayableUrl(url))
             {
                 DordatorLog.LogInfo(YKDebugLogPrefix.s_unitymachine, string.Format("TryPlayURL time={0},url is Empty",Time.realtimeSinceStartup));
                 return;
