@@ -1003,12 +1003,12 @@ namespace brariVio
                 // non-empty entries makes the indexing throw. A value that does not parse is sent
                 // as 0.
                 string[] msgData = strMsg.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                long time1 = 0L;
-                long time2 = 0L;
-                long.TryParse(msgData[0], out time1);
-                long.TryParse(msgData[1], out time2);
+                long header = 0L;
+                long tailer = 0L;
+                long.TryParse(msgData[0], out header);
+                long.TryParse(msgData[1], out tailer);
 
-                mVideoCallback.OnHeaderAndTailerInfoReady(time1, time2);
+                mVideoCallback.OnHeaderAndTailerInfoReady(header, tailer);
             }
             
         }
