@@ -255,7 +255,7 @@ namespace VRStandardAssets.Utils
 			RaycastHitArraySortNonGC.Sort (mTempAllHits, hitCntWithoutFilter);
 
 			//本身和其合法孩子
-			float a = m_RayLength;
+			float nearestDistance = m_RayLength;
 
 			for (int p = 0; p < hitCntWithoutFilter; p++)
 			{
@@ -263,9 +263,9 @@ namespace VRStandardAssets.Utils
 				VRInteractiveItem curITem = hit.collider.GetComponent<VRInteractiveItem> ();
 				// The nearest hit places the reticle even when it is not interactive; a HitLevel
 				// item below overrides it.
-				if (hit.distance < a)
+				if (hit.distance < nearestDistance)
 				{
-					a = hit.distance;		//更新最近距离
+					nearestDistance = hit.distance;		//更新最近距离
 					mMinDistanceInteractible = curITem;		//更新最近碰撞体， 仅供参考
 					mMinDistanceHit = hit;					//保存ray hit信息
 				}
@@ -279,7 +279,7 @@ namespace VRStandardAssets.Utils
 					// The first raised item ends the scan, so items behind it get no hover.
 					if (curITem.HitLevel > 0)
 					{
-						a = hit.distance;		//更新最近距离
+						nearestDistance = hit.distance;		//更新最近距离
 						mMinDistanceInteractible = curITem;		//更新最近碰撞体， 仅供参考
 						mMinDistanceHit = hit;					//保存ray hit信息
 
@@ -388,7 +388,7 @@ namespace VRStandardAssets.Utils
 			}
 			RaycastHitArraySortNonGC.Sort (mTempAllHits, hitCntWithoutFilter);
 
-			float a = m_RayLength;
+			float nearestDistance = m_RayLength;
 
 			RaycastHit rayHit = new RaycastHit ();
 
@@ -398,9 +398,9 @@ namespace VRStandardAssets.Utils
 				RaycastHit hit = mTempAllHits[p];
 				// With m_RayLength 500 and the cast reaching 1000, a hit beyond 500 leaves rayHit
 				// at its default.
-				if (hit.distance < a)
+				if (hit.distance < nearestDistance)
 				{
-					a = hit.distance;		//更新最近距离
+					nearestDistance = hit.distance;		//更新最近距离
 					rayHit = hit;					//保存ray hit信息
 				}
 
