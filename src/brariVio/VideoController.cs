@@ -1639,7 +1639,7 @@ namespace brariVio
         {
             ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("try InitPlayerService() serviceType={0}", playerServiceType));
             int status = CppPlayerService.InitPlayerService(playerServiceType);
-            if (status == 0)
+            if (status == PlayerServiceInitErrorCode.SUCCESS)
             {
                 OnPlayerServiceInitStatus(((int)playerServiceType).ToString() + ";"+status);
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, "InitPlayerService() success");
@@ -1684,7 +1684,7 @@ namespace brariVio
             PlayerService.PlayerServiceType playerServiceType = 
                 (PlayerService.PlayerServiceType)Int32.Parse(msgArray[0]);
             int status = System.Int32.Parse(msgArray[1]);
-            if (status == 0)
+            if (status == PlayerServiceInitErrorCode.SUCCESS)
             {
                 // On success the receiver and the retry timer are both removed, so init is not
                 // repeated.
