@@ -346,9 +346,9 @@ namespace IVG
                 return;
             }
 
-            string text = string.Format("即将从{0}处进行续播", YK_VideoMoudleTools.GetTimeText(startPos));
-            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "CheckHistoryTips() In InteractMode:" + text);
-            new Toast(YKPageType.YKVideoPlayPage).Show(text);
+            string resumeTip = string.Format("即将从{0}处进行续播", YK_VideoMoudleTools.GetTimeText(startPos));
+            DordatorLog.LogInfo(YKDebugLogPrefix.s_videoMoudle, "CheckHistoryTips() In InteractMode:" + resumeTip);
+            new Toast(YKPageType.YKVideoPlayPage).Show(resumeTip);
         }
 
         /// <summary>
@@ -625,9 +625,9 @@ namespace IVG
             }
             else
             {
-                IXVAFENIndexPlayBlock playBlock1 = CurIndexFileData.FindPlayBlockWithFileName(tvid.ToString());
+                IXVAFENIndexPlayBlock playBlock = CurIndexFileData.FindPlayBlockWithFileName(tvid.ToString());
                 // The start position is in milliseconds and is converted to seconds here.
-                this.ExecuteSearchBlock(playBlock1, (float)startposition * 0.001f);
+                this.ExecuteSearchBlock(playBlock, (float)startposition * 0.001f);
                 mVideoInterface.SetIVGRelaxControlType(IVGRelaxControlType.RelaxControl);
             }
             mStatusData.mFirstStart = false;

@@ -488,23 +488,23 @@ namespace UnityEngine
         /// </summary>
         public static void StaticBatching(Transform batchRoot)
         {
-            List<GameObject> list = new List<GameObject>();
+            List<GameObject> staticChildren = new List<GameObject>();
             for (int i = 0; i < batchRoot.childCount; ++i)
             {
                 Transform child = batchRoot.GetChild(i);
                 child.gameObject.isStatic = true;
-                list.Add(child.gameObject);
+                staticChildren.Add(child.gameObject);
             }
-            StaticBatchingUtility.Combine(list.ToArray(), batchRoot.gameObject);
+            StaticBatchingUtility.Combine(staticChildren.ToArray(), batchRoot.gameObject);
         }
 
         public static void StaticBatching(Transform batchRoot, string[] filter, bool isPrefix = true)
         {
-            List<GameObject> list = new List<GameObject>();
+            List<GameObject> staticChildren = new List<GameObject>();
             for (int i = 0; i < batchRoot.childCount; ++i)
             {
                 Transform child = batchRoot.GetChild(i);
-                bool flag = false;
+                bool matched = false;
                 for (int j = 0; j < filter.Length; ++j)
                 {
                     //分批处理 不然Batching 会卡
@@ -512,7 +512,7 @@ namespace UnityEngine
                     {
                         if (child.name.StartsWith(filter[j]))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
@@ -520,24 +520,24 @@ namespace UnityEngine
                     {
                         if (child.name.Equals(filter[j]))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
                 }
                 // Children matching no filter entry are marked non-static, so an empty filter
                 // combines nothing.
-                if (flag)
+                if (matched)
                 {
                     child.gameObject.isStatic = true;
-                    list.Add(child.gameObject);
+                    staticChildren.Add(child.gameObject);
                 }
                 else
                 {
                     child.gameObject.isStatic = false;
                 }
             }
-            StaticBatchingUtility.Combine(list.ToArray(), batchRoot.gameObject);
+            StaticBatchingUtility.Combine(staticChildren.ToArray(), batchRoot.gameObject);
         }
 
         public static string DecryptDES(string pToDecrypt, string sKey)
@@ -640,9 +640,7 @@ namespace UnityEngine
         /// <returns>手机剩余空间字节数</returns>
         public static long GetPhoneSpaceLeft()
         {
-            long space = VRServiceManager.GetSystemInfoService().GetFreeSpace();
-
-            return space;
+            return VRServiceManager.GetSystemInfoService().GetFreeSpace();
         }
 
         /// <summary>
@@ -651,9 +649,7 @@ namespace UnityEngine
         /// <returns>手机总空间字节数</returns>
         public static long GetPhoneTotalSpace()
         {
-            long space = VRServiceManager.GetSystemInfoService().GetTotalSpace();
-
-            return space;
+            return VRServiceManager.GetSystemInfoService().GetTotalSpace();
         }
 
         /// <summary>

@@ -736,12 +736,12 @@ namespace brariVio
         /// </summary>
         public bool IsSDKPlayerInReleaseProgress()
         {
-            bool flag = (mStopPlayerCount == 1) || (mPlayerReleasingState == PlayerReleasingState.IntheRoad);
+            bool inReleaseProgress = (mStopPlayerCount == 1) || (mPlayerReleasingState == PlayerReleasingState.IntheRoad);
 
             DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("IsSDKPlayerInReleaseProgress() StopCount={0},State={1}",
                 mStopPlayerCount,mPlayerReleasingState));
 
-            return flag;
+            return inReleaseProgress;
         }
 
         public enum PlayerReleasingState
@@ -1003,12 +1003,12 @@ namespace brariVio
                 // non-empty entries makes the indexing throw. A value that does not parse is sent
                 // as 0.
                 string[] msgData = strMsg.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                long time1 = 0L;
-                long time2 = 0L;
-                long.TryParse(msgData[0], out time1);
-                long.TryParse(msgData[1], out time2);
+                long header = 0L;
+                long tailer = 0L;
+                long.TryParse(msgData[0], out header);
+                long.TryParse(msgData[1], out tailer);
 
-                mVideoCallback.OnHeaderAndTailerInfoReady(time1, time2);
+                mVideoCallback.OnHeaderAndTailerInfoReady(header, tailer);
             }
             
         }
@@ -1496,11 +1496,11 @@ namespace brariVio
                     IGetTileBasedTextures tileTexture = CurPlayer as IGetTileBasedTextures;
                     if (tileTexture != null)
                     {
-                        List<Texture2D> list = tileTexture.GetAllTileTextures();
+                        List<Texture2D> textures = tileTexture.GetAllTileTextures();
                         ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, 
                             string.Format("OnPreparedForSelectRenderPlane OnTextureUpdated() call SetTileTextures RenderType={0},IGetTileBasedTextures count={1}",
-                            GetRenderType(),list.Count));
-                        mVideoCallback.SetTileTextures(list);
+                            GetRenderType(),textures.Count));
+                        mVideoCallback.SetTileTextures(textures);
                     }
                     else
                     {
@@ -1639,7 +1639,7 @@ namespace brariVio
         {
             ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, string.Format("try InitPlayerService() serviceType={0}", playerServiceType));
             int status = CppPlayerService.InitPlayerService(playerServiceType);
-            if (status == 0)
+            if (status == PlayerServiceInitErrorCode.SUCCESS)
             {
                 OnPlayerServiceInitStatus(((int)playerServiceType).ToString() + ";"+status);
                 ValleTra.DordatorLog.LogInfo(DebugPrefix.s_videoMoudle, "InitPlayerService() success");
@@ -1684,7 +1684,7 @@ namespace brariVio
             PlayerService.PlayerServiceType playerServiceType = 
                 (PlayerService.PlayerServiceType)Int32.Parse(msgArray[0]);
             int status = System.Int32.Parse(msgArray[1]);
-            if (status == 0)
+            if (status == PlayerServiceInitErrorCode.SUCCESS)
             {
                 // On success the receiver and the retry timer are both removed, so init is not
                 // repeated.

@@ -25,8 +25,7 @@ namespace brariVio.Tools
         {
             // The platform flag is always passed as false here, so only the common table is used
             // from this entry point. An unknown code yields an empty string, not null.
-            string videoStr = GetVideoStream(false, codecType, playerStream, isPanorama, is3DVideo, isLive);
-            return videoStr;
+            return GetVideoStream(false, codecType, playerStream, isPanorama, is3DVideo, isLive);
         }
 
         /// <summary>
@@ -422,30 +421,30 @@ namespace brariVio.Tools
             {
                 if (video3DType == Video3DType.Horizontal)
                 {
-                    return 3;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_PANORAMIC_LR;
                 }
                 else if (video3DType == Video3DType.Verticle)
                 {
-                    return 4;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_PANORAMIC_TB;
                 }
                 else
                 {
-                    return 2;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_PANORAMIC;
                 }
             }
             else
             {
                 if (video3DType == Video3DType.Horizontal)
                 {
-                    return 5;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_LR;
                 }
                 else if (video3DType == Video3DType.Verticle)
                 {
-                    return 6;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_3D_TB;
                 }
                 else
                 {
-                    return 1;
+                    return (int)LibDordatorPlayerTypes.MediaType.MediaType_NORMAL;
                 }
             }
         }
@@ -458,8 +457,7 @@ namespace brariVio.Tools
         {
             Video3DType video3DType = VideoPlayTools.GetVideo3DType(is3d, typeof3D);
             bool IsPanorama = VideoPlayTools.IsPanorama((VideoRenderType)videoType);
-            int videoTypeForSDK = VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, video3DType);
-            return videoTypeForSDK;
+            return VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, video3DType);
         }
 
         /// <summary>
@@ -470,8 +468,7 @@ namespace brariVio.Tools
         {
             Video3DType live3DType = VideoPlayTools.GetLiveChat3DType(livePlatform);
             bool IsPanorama = false;
-            int videoTypeForSDK = VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, live3DType);
-            return videoTypeForSDK;
+            return VideoPlayTools.GetPlayerVideoTypeForSDK(IsPanorama, live3DType);
         }
 
         /// <summary>
@@ -520,8 +517,7 @@ namespace brariVio.Tools
 
             // Only the large size is side-by-side. Example: platform 100 or 7 gives Horizontal, so
             // the SDK type is 5. Platform 1 gives None, so the SDK type is 1.
-            Video3DType video3DType = playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.None;
-            return video3DType;
+            return playerSize == LanlarioVideoPlaneSize.SizeL ? Video3DType.Horizontal : Video3DType.None;
         }
 
         /// <summary>
@@ -533,52 +529,52 @@ namespace brariVio.Tools
             string defintionName = string.Empty;
             switch (playerStream)
             {
-                case 1:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_STANDARD:
                     defintionName = "STANDARD";
                     break;
-                case 2:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_HIGH:
                     defintionName = "HIGH";
                     break;
-                case 4:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_720P:
                     defintionName = "720P";
                     break;
-                case 5:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_1080P:
                     defintionName = "1080P";
                     break;
-                case 6:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X1080P:
                     defintionName = "X1080P";
                     break;
-                case 13:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_XX1080P:
                     defintionName = "XX1080P";
                     break;
-                case 7:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_2K:
                     defintionName = "2K";
                     break;
-                case 9:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X2K:
                     defintionName = "X2K";
                     break;
-                case 10:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_4K:
                     defintionName = "4K";
                     break;
-                case 14:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_XX4K:
                     defintionName = "XX4K";
                     break;
-                case 27:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_1080P50:
                     defintionName = "1080P50";
                     break;
-                case 56:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_XX1080P48:
                     defintionName = "XX1080P48";
                     break;
-                case 60:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_6K:
                     defintionName = "6K";
                     break;
-                case 62:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X6K:
                     defintionName = "X6K";
                     break;
-                case 80:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_8K:
                     defintionName = "8K";
                     break;
-                case 82:
+                case (int)LibDordatorPlayerTypes.VideoDefinition.VideoDefinition_X8K:
                     defintionName = "X8K";
                     break;
                 default:
