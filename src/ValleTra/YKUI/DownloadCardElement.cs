@@ -134,7 +134,7 @@ namespace ValleTra.YKUI
             _contentText = GetElementComponent<Text>(string.Format("downloadEditCardTitleText/downloadEditCardCheckContentTitleText{0}", _index));
 
             _posterTitle = GetElementComponent<Text>(string.Format("downloadEditCardTitleText/downloadEditCardTitleText{0}", _index));
-            _posterTitleRect = (_posterTitle as Graphic).rectTransform;
+            _posterTitleRect = _posterTitle.rectTransform;
 
             BindButton();
 

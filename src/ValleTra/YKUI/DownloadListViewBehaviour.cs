@@ -374,7 +374,7 @@ namespace ValleTra.YKUI
         {
             editModel = false;
             emptyVisiable = true;
-            if ((DownloadStateType)_selectTab == DownloadStateType.downloaded)
+            if (_selectTab == DownloadStateType.downloaded)
             {
                 _downloadingEditEmptyText.text = _downloadedEmptyStr;
                 _downloadEditEmptyIllustrator.sprite = _downloadModel.GetDefaultRes<Sprite>(DownloadResKey.downloadedEmpty);

@@ -699,8 +699,7 @@ namespace ValleTra.YKUI
 
 			myChildSlides.Clear ();
 			for (int i = 0; i < this.mPageBaseCard.Count; i++) {
-				// The cast assumes every card placed in mPageBaseCard is also a MyChildSlide.
-				this.myChildSlides.Add ((MyChildSlide)this.mPageBaseCard[i]);
+				this.myChildSlides.Add (this.mPageBaseCard[i]);
 				this.mPageBaseCard [i].Initialize (this);
 			}
 			pageView.slideAnimation.ResetView (myChildSlides);
