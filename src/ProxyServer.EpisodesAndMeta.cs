@@ -285,12 +285,16 @@ public partial class ProxyServer : MonoBehaviour
 
     /// <summary>
     /// Narrows index/count to the part not fresh in the cache. Fresh items are skipped from the
-    /// front, then from the back. An empty or null cache leaves both values unchanged.
+    /// front, then from the back. An empty or null cache leaves index unchanged, and count too
+    /// unless it is 0, which becomes 1 as it does below for a missing item.
     /// </summary>
     void GetEpisodeIndexExceptCache(PsEpisode episode, ref int index, ref int count)
     {
         if (episode == null || episode.Count == 0)
+        {
+            count = Math.Max(count, 1);
             return;
+        }
 
         int begin = index;
         int end = index + count;

@@ -350,6 +350,15 @@ public class DataTests
     }
 
     [Fact]
+    public void NoEpisodesAskedOfAnAlbumNotYetCachedAnswerAnEmptyList()
+    {
+        const string path = "/ivr/episodes/1000701";
+        _program.Server.SetAnswer(path, "{\"code\":\"N000\",\"total\":1,\"data\":[{\"qipuId\":1000700,\"name\":\"Reef 1\",\"order\":1}]}");
+        try { Assert.Empty(ProxyServer.Inst.RequestEpisodesSync(1000701, 0, 0)); }
+        finally { _program.Server.SetAnswer(path, null); }
+    }
+
+    [Fact]
     public void SportsRefuseAZeroPageOrSize()
     {
         int requests = _program.Server.Received.Count(r => r.Key.StartsWith("/sport/list"));

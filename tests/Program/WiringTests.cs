@@ -75,6 +75,36 @@ public class WiringTests
         }
     }
 
+    /// <summary>
+    /// The trigger's raw press and release reach an item under the gaze whose linked area has not
+    /// the gaze, as the raw events promise.
+    /// </summary>
+    [Fact]
+    public void TheTriggersRawPressAndReleaseReachAnItemOutsideItsArea()
+    {
+        var target = new UnityEngine.GameObject("rawItem");
+        target.AddComponent<UnityEngine.BoxCollider>();
+        var area = new UnityEngine.GameObject("rawArea");
+        var item = target.AddComponent<VRStandardAssets.Utils.VRInteractiveItem>();
+        item.SetRelyArea(area.AddComponent<VRStandardAssets.Utils.VRRelyInteractiveArea>());
+        int down = 0, up = 0;
+        item.OnDownRaw += () => down++;
+        item.OnUpRaw += () => up++;
+        try
+        {
+            UnityEngine.Physics.aimTarget = target;
+            StartedProgram.RunUntil(() => false, 0.2);
+            Player.Host.Do("press", "Fire1");
+            Assert.True(StartedProgram.RunUntil(() => down == 1 && up == 1, 1), $"raw press {down}, raw release {up}");
+        }
+        finally
+        {
+            UnityEngine.Physics.aimTarget = null;
+            UnityEngine.Object.Destroy(target);
+            UnityEngine.Object.Destroy(area);
+        }
+    }
+
     /// <summary>Leaves the play page, if it is open, for the page the video was started from.</summary>
     static void Back()
     {

@@ -43,8 +43,8 @@ namespace VRStandardAssets.Utils
         {
             get
             {
-                // With no linked area every event passes; with one, events pass only while the
-                // gaze is inside that area.
+                // With no linked area every event passes; with one, events other than the Raw
+                // ones pass only while the gaze is inside that area.
                 return m_relyArea == null ? true : m_relyArea.InArea;
             }
         }
@@ -213,10 +213,7 @@ namespace VRStandardAssets.Utils
 
         public void UpRaw()
         {
-            // The Raw variants are gated by InValidArea just like Up and Down.
-            if (!InValidArea)
-                return;
-
+            // Unlike Up and Down, the Raw variants are not gated by InValidArea.
             if (OnUpRaw != null)
             {
                 OnUpRaw();
@@ -225,8 +222,6 @@ namespace VRStandardAssets.Utils
         
         public void DownRaw()
         {
-            if (!InValidArea)
-                return;
             if (OnDownRaw != null)
             {
                 OnDownRaw();
