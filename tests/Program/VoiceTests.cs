@@ -25,4 +25,30 @@ public class VoiceTests
         }
         finally { BarrageTests.QuitSignedOut(); }
     }
+
+    [Fact]
+    public void ClosingTheCommentPanelAfterPartWasHeardStopsTheRecogniser()
+    {
+        int results = 0;
+        System.Action<ASRService.ASRResult> count = r => results++;
+        try
+        {
+            BarrageSendView view = BarrageTests.OpenSendPanel();
+            VRServiceManager.GetASRService().OnResult(new ASRService.ASRResult { ResultType = ASRService.ASRResultType.ResultPartial, ResultString = "So" });
+            Assert.True(StartedProgram.RunUntil(() => view.voiceText.text == "So", 1), "the partial result was not shown");
+            view.closeMenuButton.InteractiveItem.m_relyArea = null;  // the placeholder prefab's blank gaze area
+            Assert.True(view.closeMenuButton.InteractiveItem.Click());
+            Assert.True(StartedProgram.RunUntil(() => YKViewManager.GetInstance().GetYKView(YKViewType.BarrageSend).ViewStatus != ViewStatus.Show, 2), "the panel did not close");
+
+            // A session still running would report its input time-out and its end within its 5 s window.
+            VRServiceManager.GetASRService().OnResult += count;
+            StartedProgram.RunUntil(() => results > 0, 6);
+            Assert.Equal(0, results);
+        }
+        finally
+        {
+            VRServiceManager.GetASRService().OnResult -= count;
+            BarrageTests.QuitSignedOut();
+        }
+    }
 }

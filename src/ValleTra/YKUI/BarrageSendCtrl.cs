@@ -426,17 +426,17 @@ namespace ValleTra.YKUI
         {
             if (mIsVoiceListening)
             {
-                // A non-empty result means the session ended with text, so only the token is
-                // logged. Otherwise the service is explicitly told to quit.
+                // A non-empty result is logged with its token, an empty one as a plain ASR end.
+                // The service is told to quit either way, as a partial result leaves it listening.
                 if (!string.IsNullOrEmpty(mVoiceInputString))
                 {
                     YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatOverWithToken(rpag, "barrageInput", "ASR", mVoiceInputString);
                 }
                 else
                 {
-                    mASRService.QuitVoice();
                     YKStatisticMgr.GetInstance().GetStatisticBase().OnRseatOver(rpag, "barrageInput", "ASR");
                 }
+                mASRService.QuitVoice();
                 mASRService.OnResult -= OnVoiceResult;
                 barrageSendView.voiceText.Is_Open = false;
                 mIsVoiceListening = false;

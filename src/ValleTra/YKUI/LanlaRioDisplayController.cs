@@ -113,7 +113,7 @@ namespace ValleTra.YKUI
 
         public void ShutDown()
         {
-
+            VRServiceManager.GetMessageService().UnregisterMessageReceiver(MessageServiceKeys.MessageKey_LanlaRioSwip, GlobalSwip);
         }
     }
 }

@@ -47,6 +47,9 @@ namespace ValleTra.YKUI
         private YKGiftType _SelectedType;
         private GiftInitStart initStart;
         private YKIGiftData currentSelctGift;
+        // The gift last given from the give button. Its reply, effect, chat message and repeat
+        // window use it, since the backpack rebuild after a send clears currentSelctGift.
+        private YKIGiftData sentGift;
         private bool is_OpenInterface;
         private Text showText;
         /// <summary>
@@ -294,9 +297,9 @@ namespace ValleTra.YKUI
                         p.Add(yKPackageGiftData);
                     }
                     var temp2 = YKGiftType.Knapsack;
-                    // Dictionary.Add throws if a Knapsack entry already exists. The pool is only
-                    // cleared in OnHide.
-                    _DataPool.Add(temp2, p);
+                    // Replaces an entry that an overlapping request (a repeat send, a quick tab
+                    // switch) stored first. The pool is only cleared in OnHide.
+                    _DataPool[temp2] = p;
                 }
                 // _SelectedType is used rather than Knapsack, so the list shown is the tab
                 // selected now, even if the user switched tabs while waiting.
@@ -335,8 +338,8 @@ namespace ValleTra.YKUI
                                 p.Add(new YKGiftData(items[j], ykGiftType));
                             }
                         }
-                        // Two groups with the same type would make Dictionary.Add throw.
-                        _DataPool.Add(ykGiftType, p);
+                        // A later group, or an overlapping request's answer, replaces the entry.
+                        _DataPool[ykGiftType] = p;
                     }
                 }
                 RequestGiftData(_SelectedType, false);
@@ -391,6 +394,7 @@ namespace ValleTra.YKUI
         {
             if (currentSelctGift != null)
             {
+                sentGift = currentSelctGift;
                 DoSendGift(currentSelctGift.GetGiftType(), currentSelctGift.GetProductId(), _Num, currentSelctGift.IsVrGift(), false);
             }
         }
@@ -506,8 +510,8 @@ namespace ValleTra.YKUI
             {
                 return;
             }
-            // This uses the selection at the time the reply arrives, not at the time of sending.
-            var data = currentSelctGift;
+            // This uses the gift given, even if a backpack rebuild has cleared the selection since.
+            var data = sentGift;
             // The effect plays only when the quantity reaches the gift threshold. For example,
             // with GetEffectNum 10, sending 9 plays nothing and sending 10 plays the effect.
             if (_Num >= data.GetEffectNum())
@@ -564,12 +568,12 @@ namespace ValleTra.YKUI
                 LanlarioRolesInfo temp = lanlarioRolesInfo;
                 GiftMessageData giftMessageData = new GiftMessageData();
                 giftMessageData.UserName = temp.nick_name;
-                giftMessageData.GiftName = currentSelctGift.GetName();
+                giftMessageData.GiftName = sentGift.GetName();
                 giftMessageData.CharmLevel = temp.charm_level.ToString();
                 giftMessageData.BadgeLevel = temp.badge_level.ToString();
                 giftMessageData.GuardLevel = temp.guardLevel.ToString();
                 giftMessageData.GiftNum = this._Num;
-                giftMessageData.GiftIcon = currentSelctGift.GetUrl();
+                giftMessageData.GiftIcon = sentGift.GetUrl();
                 giftMessageData.IsContinuous = isContinous;
                 giftMessageData.UseExternalData = true;
                 YKLanlarioModel.Instance.AddGiftMessage(giftMessageData);
@@ -624,7 +628,7 @@ namespace ValleTra.YKUI
                                 var result = (WebClientService.DownLoadResultData)obj;
                                 if (result.ret == WebClientService.DownloadResult.DownloadSucceed)
                                 {
-                                    _cachedGifByteses.Add(url, result.data);
+                                    _cachedGifByteses[url] = result.data;
                                     SetGifBytes(result.data);
                                 }
                             }, null);
@@ -645,7 +649,7 @@ namespace ValleTra.YKUI
                 keyValuePairs = (Dictionary<string, LanlarioEffectInfo>)param;
 
                 // 送完之后把动效显示一下吧
-                PlayGiftEffect(currentSelctGift.GetProductId(), _Num);
+                PlayGiftEffect(sentGift.GetProductId(), _Num);
             }
         }
         /// <summary>
@@ -805,8 +809,7 @@ namespace ValleTra.YKUI
         public override void OnHide()
         {
             initStart.ShutDown();
-            // Clearing the pool makes the next show fetch fresh lists. It also keeps the
-            // Dictionary.Add calls in the request callbacks from meeting an existing key.
+            // Clearing the pool makes the next show fetch fresh lists.
             _DataPool.Clear();
             lanlarioRolesInfo = null;
 
@@ -877,7 +880,7 @@ namespace ValleTra.YKUI
         /// </summary>
         private void SetContent()
         {
-            var data = currentSelctGift;
+            var data = sentGift;
             // StartOnClick runs when the repeat window opens and EndOnClick runs when it closes.
             // Those two add and remove the OnClick handler as a pair.
             mYKGiftContinuousManager.StartTimer(data.GetUrl(), StartOnClick, EndOnClick);
@@ -893,7 +896,7 @@ namespace ValleTra.YKUI
             if (mYKGiftContinuousManager.IsShow)
             {
                 DordatorLog.LogInfo("UNITY", " GiftGivingWidget : OnClick()");
-                var data = currentSelctGift;
+                var data = sentGift;
                 DoSendGift(data.GetGiftType(), data.GetProductId(), _Num, data.IsVrGift(), true);
                 mYKGiftContinuousManager.ResetTimer();
             }
