@@ -197,8 +197,8 @@ namespace ValleTra.YKUI
                     ParticleSystemRenderer tempParticleSystemRenderer = go.GetComponent<ParticleSystemRenderer>();
                     // A very late render queue draws the particles after most other materials.
                     tempParticleSystemRenderer.material.renderQueue = 4998;
-                    // Each play is triggered by the Star_Duration event after the load finishes,
-                    // not by calling Play directly here.
+                    // The first play runs once, on the next Update after the load finishes, not by
+                    // calling Play directly here; the one-shot action is dropped after it runs.
                     VRServiceManager.GetGameObjectService().RegisterEventAction(GameObjectService.EventType.Update, (param) =>
                     {
                         PlayOtherStarEffect(tempParticleSystem);
