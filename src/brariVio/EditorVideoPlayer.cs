@@ -458,14 +458,14 @@ namespace brariVio
                 return;
             }
 
-            this.mIsPlaying = false;
             OnPlayerEvent(VideoPlayer.EventKeyOnPaused, null);
-            if (this.mLastPlayTimestamp >= 0)
+            if (this.mIsPlaying && this.mLastPlayTimestamp >= 0)
             {
                 // Example: run started at 1000, paused at 4000 with 0 stored, so the stored
-                // position becomes 3000.
+                // position becomes 3000. Not playing, the stored position already holds it.
                 this.mLastPausePosition += (TimerService.GetTimeStamp() - this.mLastPlayTimestamp);
             }
+            this.mIsPlaying = false;
         }
 
         public override void Sleep()
@@ -495,9 +495,10 @@ namespace brariVio
             }
 
             // The position is carried by the base timestamp. Example: seeking to 20000 at time
-            // 100000 sets the base to 80000, so the position reads 20000 while playing.
+            // 100000 sets the base to 80000, so the position reads 20000 while playing; while not
+            // playing it is stored, for Resume to go on from.
             this.mLastPlayTimestamp = TimerService.GetTimeStamp() - position;
-            this.mLastPausePosition = 0;
+            this.mLastPausePosition = this.mIsPlaying ? 0 : position;
 
             OnPlayerEvent(VideoPlayer.EventKeyOnSeekComplete, null);
         }

@@ -520,8 +520,8 @@ namespace brariVio
 
         /// <summary>
         /// Static, so all controllers share one native media lifecycle. Prepare moves it to
-        /// WaitingReleased, OnStopped keeps it there, and only OnReleased returns it to
-        /// ReadyToPrepare.
+        /// WaitingReleased, OnStopped keeps it there, and only OnReleased (or a failed prepare)
+        /// returns it to ReadyToPrepare.
         /// </summary>
         private static MediaPlayerStatus s_curmediaplayerstatus =MediaPlayerStatus.ReadyToPrepare;
         /// <summary>
@@ -667,10 +667,11 @@ namespace brariVio
             }
 
             // Also reached when pi is none of the four known types, or when the player is not an
-            // SyleVoPlayer. The media status then stays WaitingReleased.
+            // SyleVoPlayer. Nothing was prepared, so the media status goes back to ReadyToPrepare.
             if (!isPreparing)
             {
                 DordatorLog.LogError(DebugPrefix.s_videoMoudle, "## Fatal Video Play Error Exception Prepare() MediaStatus=" + s_curmediaplayerstatus);
+                s_curmediaplayerstatus = MediaPlayerStatus.ReadyToPrepare;
                 OnError("InternalError");
                 return SDKPrepareRet.Error;
             }
@@ -1180,7 +1181,7 @@ namespace brariVio
                 string.Format("OnReleased() Set MediaStatus={0} to MediaStatus={1}",
                 s_curmediaplayerstatus,MediaPlayerStatus.ReadyToPrepare));
 
-            // Only now may Prepare run again.
+            // Now Prepare may run again.
             s_curmediaplayerstatus = MediaPlayerStatus.ReadyToPrepare;
             mStopPlayerCount = 0;
             mPlayerReleasingState = PlayerReleasingState.RealReleased;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using brariVio;
 using UnityEngine;
 using ValleTra;
@@ -108,6 +109,58 @@ public class VideoTests
             Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= paused + 15000, 2));
             Assert.InRange(progress.GetCurrentPosition(), paused + 15000, paused + 17500);
         });
+    }
+
+    /// <summary>A paused video paused again (as the download panel opening over it does) stays where it was paused.</summary>
+    [Fact]
+    public void ASecondPauseKeepsThePausedPosition()
+    {
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
+        {
+            var player = (VideoController)typeof(YKSubVideoPlayBaseManager).GetField("m_lab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+            manager.OnPlayStatusTryToChange();
+            Assert.True(StartedProgram.RunUntil(() => ((IProgressSource)manager).IsPaused(), 2));
+            long paused = player.GetCurrentPosition();
+            StartedProgram.RunUntil(() => false, 1.2);
+            manager.Pause();
+            Assert.Equal(paused, player.GetCurrentPosition());
+        });
+    }
+
+    [Fact]
+    public void ASeekWhilePausedResumesFromItsTarget()
+    {
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager =>
+        {
+            var progress = (IProgressSource)manager;
+            manager.OnPlayStatusTryToChange();
+            Assert.True(StartedProgram.RunUntil(() => progress.IsPaused(), 2));
+            progress.OnSelectProgress(0.5f);
+            manager.OnPlayStatusTryToChange();
+            Assert.True(StartedProgram.RunUntil(() => progress.GetCurrentPosition() >= 30000, 2), "the video did not play on from the sought point");
+        });
+    }
+
+    /// <summary>
+    /// A player prepared before it is made (as a first video played offline is, its data at hand)
+    /// fails that prepare; the next video still plays.
+    /// </summary>
+    [Fact]
+    public void APrepareBeforeThePlayerIsMadeDoesNotHoldUpTheNextVideo()
+    {
+        var media = typeof(VideoController).GetField("s_curmediaplayerstatus", BindingFlags.NonPublic | BindingFlags.Static);
+        Assert.True(StartedProgram.RunUntil(() => MediaPlayerStatus.ReadyToPrepare.Equals(media.GetValue(null)), 5), "the last video was not released");
+        var controller = new VideoController();
+        controller.InitVideoController(DispatchProxy.Create<VideoCallback, NoCallback>(), false);
+        Assert.Equal(SDKPrepareRet.Error, controller.Prepare(new OffLinePrepareInfo(0, 0, 0, "", 0, false, false, ToDownload, false)));
+        WithVideo<YKSubTheaterPlayManager>(PlaySingle, manager => { });
+    }
+
+    /// <summary>A video callback that is never going on, answering each call with its type's default.</summary>
+    public class NoCallback : DispatchProxy
+    {
+        protected override object Invoke(MethodInfo method, object[] args) =>
+            method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
 
     /// <summary>Plays the single video, leaves it at the given share of its length and reads the history the program kept.</summary>
