@@ -67,8 +67,8 @@ public class AuthenTicationDialogAlertBoxBase : MonoBehaviour {
         // gives 0.
         var delta = textHeight - _descTextHeightMin;
         if (delta < 0) delta = 0;
-        // The background grows by the full text height, not only by the part above the minimum.
-        BgRectTransform.sizeDelta = new Vector2(_bgDefaultSize.x,_bgDefaultSize.y + textHeight);
+        // The background grows by the same part above the minimum.
+        BgRectTransform.sizeDelta = new Vector2(_bgDefaultSize.x,_bgDefaultSize.y + delta);
         DescText.rectTransform.anchoredPosition = new Vector2(_textDefaultPos.x, _textDefaultPos.y + delta);
     }
 }

@@ -279,6 +279,49 @@ public class PagesTests
         }
     }
 
+    /// <summary>A purchase alert's page grows its background only by the text's height above the one-line minimum.</summary>
+    [Fact]
+    public void AOneLineAuthAlertKeepsItsBackgroundSize()
+    {
+        var root = new GameObject("page");
+        root.SetActive(false);
+        var page = root.AddComponent<AuthenTicationDialogAlertBoxOneBtn>();
+        page.DescText = new GameObject("desc", typeof(Text)).GetComponent<Text>();
+        page.BgRectTransform = new GameObject("bg", typeof(RectTransform)).GetComponent<RectTransform>();
+        page.BgRectTransform.sizeDelta = new Vector2(400, 100);
+        root.SetActive(true);
+        try
+        {
+            page.DescText.rectTransform.sizeDelta = new Vector2(300, page._descTextHeightMin);
+            page.ShowAlertBox("Buy this title?");
+            Assert.Equal(new Vector2(400, 100), page.BgRectTransform.sizeDelta);
+        }
+        finally { Object.Destroy(root); }
+    }
+
+    /// <summary>A carousel that supports only horizontal sliding still moves sideways (here by the side menu's jump).</summary>
+    [Fact]
+    public void AHorizontalOnlyCarouselStillMovesSideways()
+    {
+        // One card between the two edge colliders, as the carousel's prefab holds them.
+        var root = new GameObject("carousel");
+        new GameObject("item", typeof(Scroll3DItem)).transform.SetParent(root.transform);
+        var edges = new GameObject("colliderGroup").transform;
+        edges.SetParent(root.transform);
+        foreach (string edge in new[] { "leftCollider", "rightCollider" })
+            new GameObject(edge, typeof(VRInteractiveItem), typeof(BoxCollider)).transform.SetParent(edges);
+        var view = root.AddComponent<Scroll3DWidgetSingleView>();
+        try
+        {
+            view.SupportDir = SlideDirection.Horizon;
+            view.ResetTotalNum(3);
+            view.QuickScrollByOffsetIndex(1);
+            Assert.Equal(1, view.DataIndex);
+            Frames(0.6);
+        }
+        finally { Object.Destroy(root); }
+    }
+
     // Rules the jobs rest on.
 
     [Fact]

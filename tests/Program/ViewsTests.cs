@@ -319,6 +319,39 @@ public class ViewsTests
     }
 
     [Fact]
+    public void TheCashiersBenefitsGoBackIntoTheirGridsWhenTheListGrowsAgain()
+    {
+        DordatorVideo.DynamicqVipRights rights = null;
+        System.Collections.Generic.List<DordatorVideo.Rights> vr = null, sport = null;
+        try
+        {
+            SignIn();
+            Pages.SwitchToPage(YKPageType.MyPage, null);
+            MyPageView page = null;
+            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
+            Press(page.mVrBaseCard.secondButton);
+            launcherTipsVipPayPower power = null;
+            Assert.True(StartedProgram.RunUntil(() => (power = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayPower>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null, 10), "no cashier");
+            rights = ProxyServer.Inst.GetVipRights();
+            (vr, sport) = (rights.vrvip, rights.sportvip);
+            // The list shrinks and grows again, as the server's list may between two shows.
+            foreach (int count in new[] { 2, 1, 2 })
+            {
+                rights.vrvip = rights.sportvip = Enumerable.Range(0, count).SelectMany(i => new[] { "normal", "super" }).Select(t => new DordatorVideo.Rights { type = t }).ToList();
+                power.SetVipType(CashierCtrl.VipType.VR_VIP);
+                power.SetVipType(CashierCtrl.VipType.SPORT_VIP);
+            }
+            foreach (string grid in new[] { "_vrCommonLayout", "_vrSuperLayout", "_sportCommonLayout", "_sportSuperLayout" })
+                Assert.Equal(2, ((Component)typeof(launcherTipsVipPayPower).GetField(grid, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(power)).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        }
+        finally
+        {
+            if (rights != null) (rights.vrvip, rights.sportvip) = (vr, sport);
+            Home(); SignOut();
+        }
+    }
+
+    [Fact]
     public void TheCashierSendsThePurchaseSmsAndAPaymentNotMadeIsNotTakenForOne()
     {
         try

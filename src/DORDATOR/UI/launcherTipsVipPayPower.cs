@@ -228,6 +228,7 @@ namespace DORDATOR.UI
 				{
 					if (i < commonItemsList.Count)
 					{
+						commonItemsList[i]._transform.SetParent(commonLayout.transform);
 						commonItemsList[i]._gameObject.SetActive(true);
 						commonItemsList[i].SetItemData(_commonRightList[i]);
 					}
@@ -263,6 +264,7 @@ namespace DORDATOR.UI
 				{
 					if (i < superItemsList.Count)
 					{
+						superItemsList[i]._transform.SetParent(superLayout.transform);
 						superItemsList[i]._gameObject.SetActive(true);
 						superItemsList[i].SetItemData(_superRightList[i]);
 					}
@@ -299,6 +301,7 @@ namespace DORDATOR.UI
 				{
 					if (i < _sportCommonItemsList.Count)
 					{
+						_sportCommonItemsList[i]._transform.SetParent(_sportCommonLayout.transform);
 						_sportCommonItemsList[i]._gameObject.SetActive(true);
 						_sportCommonItemsList[i].SetItemData(_commonRightList[i]);
 					}
@@ -330,6 +333,7 @@ namespace DORDATOR.UI
 				{
 					if (i < _sportSuperItemsList.Count)
 					{
+						_sportSuperItemsList[i]._transform.SetParent(_sportSuperLayout.transform);
 						_sportSuperItemsList[i]._gameObject.SetActive(true);
 						_sportSuperItemsList[i].SetItemData(_superRightList[i]);
 					}

@@ -333,7 +333,7 @@ namespace ValleTra.YKUI
                 case VRInput.SwipeDirection.LEFT:
                     // In this view LEFT moves forward through the data, and the second statistics
                     // argument is true.
-                    if (SupportDir == SlideDirection.Horizon)
+                    if (SupportDir == SlideDirection.Vertical)
                     {
                         return;
                     }
@@ -351,7 +351,7 @@ namespace ValleTra.YKUI
                     this._isquick = false;
                     break;
                 case VRInput.SwipeDirection.RIGHT:
-                    if (SupportDir == SlideDirection.Horizon)
+                    if (SupportDir == SlideDirection.Vertical)
                     {
                         return;
                     }

@@ -241,7 +241,7 @@ namespace ValleTra.YKUI
                     SetSwiperDirection(direction, moveStep);
                     return;
                 case VRInput.SwipeDirection.LEFT:
-                    if (SupportDir == SlideDirection.Horizon)
+                    if (SupportDir == SlideDirection.Vertical)
                     {
                         return;
                     }
@@ -260,7 +260,7 @@ namespace ValleTra.YKUI
 
                     break;
                 case VRInput.SwipeDirection.RIGHT:
-                    if (SupportDir == SlideDirection.Horizon)
+                    if (SupportDir == SlideDirection.Vertical)
                     {
                         return;
                     }
