@@ -72,6 +72,15 @@ public class ViewsTests
         Assert.True(StartedProgram.RunUntil(() => reply.Result != null, 10) && Login.IsLogin(), "not signed in: " + reply.Result);
     }
 
+    /// <summary>Opens the cashier from My page's VR membership card.</summary>
+    static void OpenCashier()
+    {
+        Pages.SwitchToPage(YKPageType.MyPage, null);
+        MyPageView page = null;
+        Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
+        Press(page.mVrBaseCard.secondButton);
+    }
+
     static void SignOut()
     {
         if (!Login.IsLogin()) return;
@@ -326,10 +335,7 @@ public class ViewsTests
         try
         {
             SignIn();
-            Pages.SwitchToPage(YKPageType.MyPage, null);
-            MyPageView page = null;
-            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
-            Press(page.mVrBaseCard.secondButton);
+            OpenCashier();
             launcherTipsVipPayPower power = null;
             Assert.True(StartedProgram.RunUntil(() => (power = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayPower>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null, 10), "no cashier");
             rights = ProxyServer.Inst.GetVipRights();
@@ -358,10 +364,7 @@ public class ViewsTests
         {
             // A user of their own: purchase SMS go out at most once a minute per user and kind.
             SignIn("buyer");
-            Pages.SwitchToPage(YKPageType.MyPage, null);
-            MyPageView page = null;
-            Assert.True(StartedProgram.RunUntil(() => (page = Active("YKMyPage")?.GetComponent<MyPageView>()) != null && page.mVrBaseCard.secondButton.mOnHandleSelected != null, 10), "no my page");
-            Press(page.mVrBaseCard.secondButton);
+            OpenCashier();
             launcherTipsVipPayUser user = null;
             Assert.True(StartedProgram.RunUntil(() => (user = UnityEngine.Object.FindObjectsOfType<launcherTipsVipPayUser>().FirstOrDefault(u => u.gameObject.activeInHierarchy)) != null, 10), "no cashier");
             Assert.True(user.launcherTipsVipPayUserName3GameObject.activeSelf);
