@@ -244,6 +244,20 @@ public class PagesTests
         Assert.Equal(ViewStatus.Destroy, Status(YKViewType.HallAllSelect));
     }
 
+    [Fact]
+    public void HallModelRequestsMadeBeforeTheConfigOrDuringALoadAreEachAnsweredWithEveryModel()
+    {
+        var loader = new ValleTra.ClientAsset.DORDATORSportHallLoader();
+        loader.InitDORDATORSportLogoLoader((ValleTra.ClientAsset.DORDATORClientAssetManager)ScriptManager.GetInstance().ResMgr);
+        var counts = new[] { -1, -1, -1 };
+        loader.LoadHallModule(models => counts[0] = models.Count);
+        loader.LoadHallModule(models => counts[1] = models.Count);
+        loader.GetHallConfig();
+        Assert.True(StartedProgram.RunUntil(() => loader.mhallConfig != null, 5));
+        loader.LoadHallModule(models => counts[2] = models.Count); // the models are still loading
+        Assert.True(StartedProgram.RunUntil(() => counts.All(c => c == 2), 5), string.Join(" ", counts));
+    }
+
     /// <summary>
     /// A home card page takes its module's layout from the pool by the config's asset name: the title bar shows the
     /// channel and the card, and a dislike of the card sends the feedback.

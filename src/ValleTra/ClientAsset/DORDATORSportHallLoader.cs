@@ -81,9 +81,9 @@ namespace ValleTra.ClientAsset
                 configSuc = false;
             }
 
-            // Only one model request can wait, because a later LoadHallModule before the config
-            // overwrites mWaitcallback. If the config failed, LoadModel still runs, but it does
-            // nothing without a config.
+            // Every model request made before the config waits in mWaitcallback and is answered
+            // by this one load. If the config failed, LoadModel still runs, but it does nothing
+            // without a config.
             if (mWaitcallback != null)
             {
                 LoadModel(mWaitcallback);
@@ -124,13 +124,13 @@ namespace ValleTra.ClientAsset
                 return;
             }
 
-            if (this.mStatus == -1)
+            if (this.mStatus == -1 || mWaitcallback != null)
             {
-                // A model request made before the config replaces any earlier waiting one.
-                mWaitcallback = callBack;
+                // A model request made before the config or while a load runs joins the waiting
+                // one, and each is answered with that load's list.
+                mWaitcallback += callBack;
             }
-
-            if (this.mStatus == 0)
+            else if (this.mStatus == 0)
             {
                 LoadModel(callBack);
             }
@@ -139,8 +139,8 @@ namespace ValleTra.ClientAsset
         private System.Action<List<Object>> mWaitcallback;
         /// <summary>
         /// i counts finished loads and gameObjects collects their results; both are shared across
-        /// calls. A second LoadModel before the first finishes resets them and takes over the
-        /// callback.
+        /// calls. LoadHallModule starts no second LoadModel while one runs, so that they aren't
+        /// reset under it.
         /// </summary>
         private void LoadModel(System.Action<List<Object>> callBack)
         {
