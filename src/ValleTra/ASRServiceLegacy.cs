@@ -72,7 +72,7 @@ namespace ValleTra
         /// </summary>
         public static ASRService Create()
         {
-            return new ASRService();
+            return ASRService.Create();
         }
 
         public void Initialize()
