@@ -177,6 +177,42 @@ public class LiveShowTests
         }
     }
 
+    /// <summary>The gift panel shown again, its routine tab still on, for a room or back from recharge, lists the routine gifts again.</summary>
+    [Fact]
+    public void TheGiftPanelShownAgainListsItsGiftsAgain()
+    {
+        var views = YKViewManager.GetInstance();
+        var gifts = (NewGiftTaskCtrl)views.GetYKView(YKViewType.GiftGiving);
+        program.Server.SetAnswer("/v2/gift/vr_list.json", "{\"code\":\"A00000\",\"data\":[{\"type\":0,\"items\":[{\"product_id\":11,\"name\":\"Rose\"}]}]}");
+        try
+        {
+            Login();
+            // Made as the view manager makes it; its quantity list gets the number a prefab's holds (the placeholder's is empty).
+            UnityEngine.Object prefab = null;
+            ScriptManager.GetInstance().ResMgr.LoadPrefab(gifts.AbName, gifts.AssetName, o => prefab = o);
+            Assert.True(StartedProgram.RunUntil(() => prefab != null));
+            views.CreateView(YKViewType.GiftGiving, UnityEngine.Object.Instantiate((GameObject)prefab), Vector3.zero);
+            var bag = gifts.viewGameobject.GetComponent<ShowGiftBagView>();
+            var numbers = bag.ShowGiftBag_showGiftBtnTextures_NumberListPanel.GetComponent<ShowGiftBagNum>();
+            typeof(ShowGiftBagNum).GetField("toggleList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(numbers, new List<Toggle> { numbers.gameObject.AddComponent<Toggle>() });
+            gifts.ViewStatus = ViewStatus.Hide;
+            var list = bag.ShowGiftBag_GiftScrollView.GetComponent<LoopScrollRect>();
+            for (int shown = 1; shown <= 3; shown++)
+            {
+                // The third time it comes back from recharge, with no new request.
+                views.OpenView(YKViewType.GiftGiving, shown < 3 ? new ViewData(new LanlarioRequest(1001, 2002)) : null);
+                Assert.True(StartedProgram.RunUntil(() => list.totalCount == 1), "the gifts are not listed when shown " + shown);
+                views.HideView(YKViewType.GiftGiving);
+            }
+        }
+        finally
+        {
+            views.CloseView(YKViewType.GiftGiving);
+            program.Server.SetAnswer("/v2/gift/vr_list.json", null);
+            if (VRServiceManager.GetLoginService().IsLogin()) Logout();
+        }
+    }
+
     [Fact]
     public void StarsAreShownAndSent()
     {

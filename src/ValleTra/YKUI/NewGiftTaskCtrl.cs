@@ -123,6 +123,12 @@ namespace ValleTra.YKUI
             {
                 RefreshWidget();
             }
+            else
+            {
+                // Back from recharge: OnHide cleared the list, so the selected tab's list is loaded
+                // again.
+                RequestGiftData(_SelectedType);
+            }
             // This fetches role info with a null extra param, so RolesInfo only stores it and
             // posts no chat message.
             VRServiceManager.GetLoginService().GetLanlaRioUser().PrepareRolesInfo(
@@ -687,8 +693,13 @@ namespace ValleTra.YKUI
         {
             RefreshUserInfo();
             // Turning the routine tab on fires its listener, which loads or rebuilds the routine
-            // list.
-            mShowGiftBagView.ShowGiftBag_showGiftTextures_showGiftTabRoutineNormal.GetComponent<Toggle>().isOn = true;
+            // list. A tab still on from the last show fires nothing, so its list is loaded here.
+            Toggle routineToggle = mShowGiftBagView.ShowGiftBag_showGiftTextures_showGiftTabRoutineNormal.GetComponent<Toggle>();
+            if (routineToggle.isOn)
+            {
+                RequestGiftData(YKGiftType.Routine);
+            }
+            routineToggle.isOn = true;
             InitSelect();
         }
 
