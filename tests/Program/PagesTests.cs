@@ -299,6 +299,27 @@ public class PagesTests
         finally { Object.Destroy(root); }
     }
 
+    /// <summary>A bounded carousel's move tells each item, before it moves, the slot it leaves.</summary>
+    [Fact]
+    public void ABoundedCarouselTellsEachItemTheSlotItLeaves()
+    {
+        var root = Object.Instantiate(Resources.Load<GameObject>("boundedCarousel"));
+        var types = new[] { Scroll3DItem.NodeType.Second, Scroll3DItem.NodeType.Main, Scroll3DItem.NodeType.Hide };
+        for (int i = 0; i < types.Length; i++)
+            root.transform.Find("item" + i).GetComponent<Scroll3DItem>()._nodeType = types[i];
+        var view = root.AddComponent<Scroll3DWidgetSingleView>();
+        var left = new List<Scroll3DItem.NodeType>();
+        view._onPreSelectItem = (item, from, to, index) => left.Add(from);
+        try
+        {
+            view.ResetTotalNum(3);
+            view.QuickScrollByOffsetIndex(1);
+            Assert.Equal(types, left);
+            Frames(0.6);
+        }
+        finally { Object.Destroy(root); }
+    }
+
     /// <summary>A carousel that supports only horizontal sliding still moves sideways (here by the side menu's jump).</summary>
     [Fact]
     public void AHorizontalOnlyCarouselStillMovesSideways()

@@ -496,15 +496,16 @@ namespace ValleTra.YKUI
             {
                 _scrollSequence.Kill();
             }
+            _scrollSequence = DOTween.Sequence();
 
             // The UI pointer moves one slot whatever the step, so a quick jump animates by a
             // single slot.
             _uiIndex += direction == VRInput.SwipeDirection.RIGHT ? 1 : -1;
             for (int i = 0; i < _scrollItems.Length; i++)
             {
-                // The tweens are appended, so items move one after another and not together.
-                _scrollSequence.Append(_scrollItems[i]._transform.DOMove(_dummyPostList[GetRealUIIndex(i)], Duration));
-                var fromIndex = GetFromNodeType(_scrollItems[i]._itemIndex);
+                // The tweens are joined, so all items move together within Duration.
+                _scrollSequence.Join(_scrollItems[i]._transform.DOMove(_dummyPostList[GetRealUIIndex(i)], Duration));
+                var fromIndex = GetFromNodeType(i);
                 var fromUIIndex = GetRealUIIndex(fromIndex);
                 if (_onPreSelectItem != null)
                 {
