@@ -173,8 +173,8 @@ public partial class ProxyServer : MonoBehaviour
         int count = loadParams.Item3;
         LOG($"QueryEpisodes: albumId={albumId}, index={index}, count={count}");
 
-        // The cache may be filled from worker threads as well as the calling thread; this class
-        // takes no lock around it.
+        // The cache may be filled from worker threads as well as the calling thread, so an entry
+        // is never changed once saved: a query saves a new copy instead.
         dictEpisodesCache.TryGetValue(albumId, out PsEpisode episode);
 
         int fixIndex = index, fixCount = count;
@@ -248,15 +248,18 @@ public partial class ProxyServer : MonoBehaviour
         List<PsEpisodeSquare> result = null;
         if (ListUtil.IsNotEmpty(requestResult))
         {
-            if (episode == null)
-                episode = new PsEpisode();
+            lock (dictEpisodesCache)
+            {
+                // Fetched items are merged into a copy of the latest cache entry, so earlier cached
+                // ranges, also those another query saved meanwhile, are kept.
+                dictEpisodesCache.TryGetValue(albumId, out episode);
+                episode = episode == null ? new PsEpisode() : episode.Copy();
 
-            // Fetched items are merged into the existing cache object, so earlier cached ranges
-            // are kept.
-            episode.Append(serverTotal, requestResult, requestBeginIndex);
+                episode.Append(serverTotal, requestResult, requestBeginIndex);
 
-            // 更新缓存
-            SaveEpisodesToCache(albumId, episode);
+                // 更新缓存
+                SaveEpisodesToCache(albumId, episode);
+            }
 
             // 返回最终结果
             result = episode.GetRangeByIndex(index, count);
@@ -279,7 +282,7 @@ public partial class ProxyServer : MonoBehaviour
         }
         else
         {
-            dictEpisodesCache.Add(albumId, episode);
+            dictEpisodesCache.TryAdd(albumId, episode);
         }
     }
 

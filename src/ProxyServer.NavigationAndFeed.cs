@@ -548,7 +548,8 @@ public partial class ProxyServer : MonoBehaviour
             };
             VRThreadPool.UserTask task2 = new VRThreadPool.UserTask(this.QueryNavCard);
 
-            object _var = new EppyTuple<int, int, int>(cardId, index, count); 
+            // The pool thread pages a copy of the cached card, never the card the main thread reads.
+            object _var = EppyTuple.Create(new EppyTuple<int, int, int>(cardId, index, count), GetNavCard(cardId)?.Copy());
             VRServiceManager.GetThreadPoolManagerService().QueueUserTask(ThreadPoolType.TVAPI, task2, callbackThreadFor3D, "ProxyServer:PrepareNavCard", _var);
         }
     }
@@ -616,13 +617,15 @@ public partial class ProxyServer : MonoBehaviour
     {
         LOG("QueryNavCard");
 
-        EppyTuple<int, int, int> _var = param as EppyTuple<int, int, int>;
+        EppyTuple<EppyTuple<int, int, int>, PsCard> _param = param as EppyTuple<EppyTuple<int, int, int>, PsCard>;
+        EppyTuple<int, int, int> _var = _param.Item1;
         int cardId = _var.Item1;
         int index = _var.Item2;
         int count = _var.Item3;
 
-        PsCard pc = null;
-        if (!_dictNavPsCard.TryGetValue(cardId, out pc))
+        // A cached card comes as the copy taken on the main thread; the callback installs it.
+        PsCard pc = _param.Item2;
+        if (pc == null)
         {
             pc = new PsCard();
             ContentsItem cardItem;

@@ -112,7 +112,8 @@ public partial class ProxyServer : MonoBehaviour
     private readonly PsSportTags _sportTagsCache = new PsSportTags();
     private readonly Dictionary<string, PsSport> _dictSportStartedCache = new Dictionary<string, PsSport>();
     private readonly Dictionary<string, PsSport> _dictSportPreviewCache = new Dictionary<string, PsSport>();
-    private readonly Dictionary<long, PsEpisode> dictEpisodesCache = new Dictionary<long, PsEpisode>();
+    // Episode queries read and write it from pool threads while the main thread reads it.
+    private readonly System.Collections.Concurrent.ConcurrentDictionary<long, PsEpisode> dictEpisodesCache = new System.Collections.Concurrent.ConcurrentDictionary<long, PsEpisode>();
     private readonly Dictionary<string, List<PsEpisodeSquare>> dictAlbumByDateCache = new Dictionary<string, List<PsEpisodeSquare>>();
     private readonly Dictionary<long, Dictionary<long, int>> dictEpisodeOrderCache = new Dictionary<long, Dictionary<long, int>>();
     private readonly Dictionary<long, PsIvrMeta> _dictMetaCache = new Dictionary<long, PsIvrMeta>();

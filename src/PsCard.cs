@@ -162,6 +162,16 @@ public class PsCard
         this.sequenceSquare.InsertRange(0, old.sequenceSquare);
     }
 
+    /// <summary>
+    /// A copy with its own square list, so pages appended to it leave this card as it is.
+    /// </summary>
+    public PsCard Copy()
+    {
+        PsCard copy = (PsCard)MemberwiseClone();
+        copy.sequenceSquare = new List<PsSquare>(sequenceSquare);
+        return copy;
+    }
+
     public int Id()
     {
         if (this.card != null)

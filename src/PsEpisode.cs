@@ -27,6 +27,19 @@ public class PsEpisode
     public int ServerTotalCount { get; private set; }
 
 	public int Count { get { return Data.Count; } }
+
+    /// <summary>
+    /// A copy that takes new pages while readers of this one see it unchanged.
+    /// </summary>
+    public PsEpisode Copy()
+    {
+        PsEpisode copy = new PsEpisode();
+        copy.Data.AddRange(Data);
+        copy.FirstOrder = FirstOrder;
+        copy.ServerTotalCount = ServerTotalCount;
+        return copy;
+    }
+
     public PsEpisodeSquare GetSquareAt(int index)
     {
         return ListUtil.Get(Data, index);
