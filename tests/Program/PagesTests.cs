@@ -322,6 +322,45 @@ public class PagesTests
         finally { Object.Destroy(root); }
     }
 
+    /// <summary>
+    /// The unbounded carousel: a jump of zero stays put, a jump moves all items one slot at once and tells each the
+    /// slot it leaves, and a reset in mid-move leaves it free to move again.
+    /// </summary>
+    [Fact]
+    public void TheUnboundedCarouselMovesItsItemsTogether()
+    {
+        var root = Object.Instantiate(Resources.Load<GameObject>("unboundedCarousel"));
+        var types = new[] { Scroll3DItem.NodeType.Second, Scroll3DItem.NodeType.Main, Scroll3DItem.NodeType.Hide };
+        var items = types.Select((type, i) =>
+        {
+            var item = root.transform.Find("item" + i).GetComponent<Scroll3DItem>();
+            item.transform.position = new Vector3(i, 0, 0);
+            item._nodeType = type;
+            return item.transform;
+        }).ToArray();
+        var view = root.AddComponent<Scroll3DWidgetView>();
+        var left = new List<Scroll3DItem.NodeType>();
+        view._onPreSelectItem = (item, from, to, index) => left.Add(from);
+        view._onSelectItem = (item, from, to, index) => { };
+        void Jump(int offset, params float[] xs)
+        {
+            view.QuickScrollByOffsetIndex(offset);
+            GameSeconds(0.6f);
+            Assert.Equal(xs, items.Select(t => t.position.x));
+            Frames(0.6); // the move's end timer
+        }
+        try
+        {
+            Jump(0, 0, 1, 2);
+            Jump(2, 2, 0, 1);
+            Assert.Equal(types, left);
+            view.QuickScrollByOffsetIndex(1);
+            view.ResetView();
+            Jump(1, 2, 0, 1);
+        }
+        finally { Object.Destroy(root); }
+    }
+
     // Rules the jobs rest on.
 
     [Fact]

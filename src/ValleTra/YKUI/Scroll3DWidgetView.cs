@@ -348,7 +348,7 @@ namespace ValleTra.YKUI
 
         public void QuickScrollByOffsetIndex(int offsetIndex)
         {
-            if (_inAnimate)
+            if (_inAnimate || offsetIndex == 0)
             {
                 return;
             }
@@ -392,13 +392,14 @@ namespace ValleTra.YKUI
             {
                 _scrollSequence.Kill();
             }
+            _scrollSequence = DOTween.Sequence();
             // One UI slot per move, whatever moveStep is.
             _uiIndex += direction == VRInput.SwipeDirection.RIGHT ? 1 : -1;
 
             for (int i = 0; i < _scrollItems.Length; i++)
             {
-                _scrollSequence.Append(_scrollItems[i]._transform.DOMove(_dummyPostList[GetRealUIIndex(i)], Duration));
-                var fromIndex = GetFromNodeType(_scrollItems[i]._itemIndex);
+                _scrollSequence.Join(_scrollItems[i]._transform.DOMove(_dummyPostList[GetRealUIIndex(i)], Duration));
+                var fromIndex = GetFromNodeType(i);
                 var fromUIIndex = GetRealUIIndex(fromIndex);
                 if (_onPreSelectItem != null)
                 {
@@ -452,6 +453,7 @@ namespace ValleTra.YKUI
             }
             this._dataIndex = 0;
             this._uiIndex = 0;
+            this._inAnimate = false;
             this._leftCollider.enabled = true;
             this._rightCollider.enabled = true;
         }
